@@ -1,0 +1,9 @@
+namespace CytaVan.Editor.Adapters
+{
+    /// <summary>
+    /// ガイドエディタについてのサーキットです。
+    /// </summary>
+    public sealed class EditorGuideCircuit : EditorBase
+    {
+    }
+}

@@ -1,0 +1,79 @@
+using CytaVan.Editor.K2;
+using CytaVan.Editor.MissionAssistant;
+using CytaVan.Editor.Resources;
+using CytaVan.Editor.UIs.Fragments;
+using CytaVan.Editor.UIs.Helpers;
+using CytaVan.Editor.UIs.Libraries;
+using CytaVan.Editor.Utilities;
+using CytaVan.Talk.Primitives;
+using CytaVan.Talk.RemoteService;
+using Microsoft.Practices.EnterpriseLibrary.Logging;
+using System;
+using System.IO;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Interop;
+
+namespace CytaVan.Editor.UIs
+{
+    /// <summary>
+    /// MainWindow.xaml の相互作用ロジック
+    /// </summary>
+    public partial class MainWindow : Window,System.Windows.Forms.IWin32Window
+        {
+        /// <summary>
+        /// Lazy so the interop helper is built on first use of Handle, after the constructor has
+        /// run.
+        /// </summary>
+        private readonly Lazy<WindowInteropHelper> helper;
+
+        /// <summary>
+        /// ハンドルを取得します。
+        /// </summary>
+        public IntPtr Handle
+        {
+            get
+            {
+                // Returns zero until the window's native handle exists, which happens when it is
+                // shown or the handle is created explicitly.
+                return this.helper.Value.Handle;
+            }
+        }
+        /// <summary>
+        /// Built once per process on first access and shared by every window that reads WindowIcon.
+        /// </summary>
+        private static readonly Lazy<System.Windows.Media.Imaging.BitmapSource> windowIcon 
+            = new Lazy<System.Windows.Media.Imaging.BitmapSource>(() =>
+        {
+            //C#バインドだと、Windows7未満ではアイコン設定できない為、Resource Kit 6をInstallしたslnでXP以前用icoを作成した。
+            return System.Windows.Media.Imaging.BitmapFrame.Create(new Uri(
+                Environment.OSVersion.Version.Major >= 6
+                ? "pack://application:,,,/Icon_Free.ico"
+                : "pack://application:,,,/Resources/Icon_Free (XP or earlier).ico"));
+        });
+
+        /// <summary>
+        /// このApplicationのアイコンです。
+        /// </summary>
+        public static System.Windows.Media.Imaging.BitmapSource WindowIcon
+        {
+            // A missing .ico resource surfaces here as an exception on the first read, and Lazy
+            // caches that exception for later reads.
+            get { return windowIcon.Value; }
+        }
+
+        /// <summary>
+        /// <see cref="MainWindow"/> クラスの新しいインスタンスを初期化します。
+        /// </summary>
+        public MainWindow()
+        {
+            InitializeComponent();
+            // The helper holds this window, so the handle it reports always belongs to this
+            // instance.
+            this.helper = new Lazy<WindowInteropHelper>(() =>
+            {
+                return new WindowInteropHelper(this);
+            });
+        }
+    }
+}

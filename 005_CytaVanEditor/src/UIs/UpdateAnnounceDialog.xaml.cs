@@ -1,0 +1,17 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace CytaVan.Editor.UIs
+{
+  /// <summary>
+  /// UpdateAnnounceDialog.xaml の相互作用ロジック
+  /// </summary>
+  public partial class UpdateAnnounceDialog : Window
+  {
+    public UpdateAnnounceDialog()
+    {
+      // browseButton is not the default or cancel button, so it acts only when clicked.
+      InitializeComponent();
+    }
+  }
+}

@@ -1,0 +1,51 @@
+namespace CytaVan.SongEditorControl
+{
+  using System;
+  using System.Windows;
+  using System.Windows.Controls;
+  using System.Windows.Input;
+using CytaVan.SongEditorControl.Utilities;
+
+  public partial class PhoneticWindow : Window
+  {
+    /// <summary>
+    /// Defaults to no-op delegates so events raised before the constructor assigns the real
+    /// callbacks do nothing.
+    /// </summary>
+    internal Action<string> MouseLeftButtonDownCallback = d => { };
+    internal Action ClosedCallback = () => { };
+
+    public PhoneticWindow(Window owner, double x, double y, Action<string> mouseLeftButtonDownCallback, Action closedCallback)
+    {
+      InitializeComponent();
+      Owner = owner;
+      Move(x, y);
+      MouseLeftButtonDownCallback = mouseLeftButtonDownCallback;
+      ClosedCallback = closedCallback;
+    }
+
+    internal void Move(double x, double y)
+    {
+      Left = x;
+      Top = y;
+    }
+
+    private void Window_Closed(object sender, EventArgs e)
+    {
+      // Lets the owner drop its reference to this picker once the window is gone.
+      ClosedCallback();
+    }
+
+    private void TextBlock_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+    {
+      MouseLeftButtonDownCallback(((TextBlock)sender).Text);
+    }
+
+    private void PhoneticButton_Click(object sender, RoutedEventArgs e)
+    {
+      // Every Button in this window routes here through the style's EventSetter, so the button's
+      // caption is the symbol passed back.
+      MouseLeftButtonDownCallback (((Button)sender).Content.ToString());
+    }
+  }
+}

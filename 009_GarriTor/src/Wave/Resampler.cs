@@ -1,0 +1,162 @@
+using System;
+using System.Runtime.InteropServices;
+using System.Runtime.ExceptionServices;
+
+namespace GarriTor.Wave
+{
+	/// <summary>
+	/// IPP-based audio resampling class.
+	/// </summary>
+	public class Resampler : IDisposable
+	{
+		private AudioConfig cInput;
+		private AudioConfig cOutput;
+		private int upSample;
+		private int downSample;
+		private int filterLength;
+		private int delayLength;
+		private unsafe float* pTaps;
+		private unsafe short* pDelayLine;
+		private bool isInitialized;
+		private bool m_isDisposed;
+
+		/// <summary>Initializes a new instance of the <see cref="GarriTor.Wave.Resampler"/> class.</summary>
+		public Resampler()
+		{
+			m_isDisposed = false;
+			this.cInput = new AudioConfig();
+			this.cOutput = new AudioConfig();
+			this.isInitialized = false;
+			DelegateInvocation.Invoke();
+		}
+
+		/// <summary>Releases the object.</summary>
+		private unsafe void ReleaseResources()
+		{
+			if (!m_isDisposed)
+			{
+				NativeMethods.ippsFree(this.pTaps);
+				NativeMethods.ippsFree(this.pDelayLine);
+				this.pTaps = null;
+				this.pDelayLine = null;
+				m_isDisposed = true;
+			}
+		}
+
+		/// <summary>Releases the native buffers.</summary>
+		private unsafe void FreeBuffers()
+		{
+			NativeMethods.ippsFree(this.pTaps);
+			NativeMethods.ippsFree(this.pDelayLine);
+			this.pTaps = null;
+			this.pDelayLine = null;
+		}
+
+		/// <summary>
+		/// Initializes the object.
+		/// </summary>
+		/// <returns>A <see cref="bool"/> value indicating the success of the initialization.</returns>
+		[return: MarshalAs(UnmanagedType.U1)]
+		public unsafe bool Init()
+		{
+			AudioConfig input = this.cInput;
+			// Only mono 16-bit input and output are accepted; any other combination throws.
+			if (input.Channels == 1)
+			{
+				AudioConfig output = this.cOutput;
+				if (output.Channels == 1)
+				{
+					if (input.BitsPerSample == 16 && output.BitsPerSample == 16)
+					{
+						int sampleRate = output.SampleRate;
+						// Rates are reduced to hundredths, so 16000 to 8000 Hz gives an up factor
+						// of 80 and a down factor of 160; rates below 100 Hz yield zero.
+						this.upSample = sampleRate / 100;
+						this.downSample = input.SampleRate / 100;
+						// The triangular interpolation filter has 2·up−1 taps, so an up factor of
+						// 80 gives 159 taps.
+						int tapCount = this.upSample * 2 - 1;
+						this.filterLength = tapCount;
+						float* taps = NativeMethods.ippsMalloc_32f(tapCount);
+						this.pTaps = taps;
+						int factor = this.upSample;
+						float step = (float)(1.0 / (double)factor);
+						// The rising half runs 1/up, 2/up … up to 1.0 at index up−1.
+						NativeMethods.ippsVectorRamp_32f(taps, factor, step, step);
+						factor = this.upSample;
+						// The falling half starts at the peak, overwriting it with the same 1.0,
+						// and steps down by 1/up.
+						NativeMethods.ippsVectorRamp_32f(this.pTaps + factor - 1, factor, 1f, (float)(-1.0 / (double)factor));
+						int interpolation = this.upSample;
+						// The delay line holds ceil(taps/up) samples, so 159 taps with an up
+						// factor of 80 gives 2.
+						int delayCount = (interpolation + this.filterLength - 1) / interpolation;
+						this.delayLength = delayCount;
+						short* delayLine = NativeMethods.ippsMalloc_16s(delayCount);
+						this.pDelayLine = delayLine;
+						// Zeroing the delay line makes the first output start from silence instead
+						// of uninitialised memory.
+						NativeMethods.ippsZero_16s(delayLine, this.delayLength);
+						this.isInitialized = true;
+						return true;
+					}
+					else
+					{
+						throw new NotSupportedException(@"Resampler only supports 16-bit sample size.");
+					}
+				}
+			}
+			throw new NotSupportedException(@"No Channel merging/(de)interleaving supported! Amount of Channels must be 1.");
+		}
+
+		/// <summary>Gets or sets the input.</summary>
+		public AudioConfig Input
+		{
+			get
+			{
+				return this.cInput;
+			}
+			set
+			{
+				this.cInput = value;
+			}
+		}
+
+		/// <summary>Gets or sets the output.</summary>
+		public AudioConfig Output
+		{
+			get
+			{
+				return this.cOutput;
+			}
+			set
+			{
+				this.cOutput = value;
+			}
+		}
+
+		/// <summary>Releases unmanaged and - optionally - managed resources</summary>
+		/// <param name="disposing"><c>true</c> to release both managed and unmanaged resources; <c>false</c> to release only unmanaged</param>
+		[HandleProcessCorruptedStateExceptions]
+		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+		{
+			if (disposing)
+			{
+				ReleaseResources();
+			}
+			else
+			{
+				FreeBuffers();
+			}
+		}
+
+		/// <summary>
+		/// Performs application-defined tasks associated with freeing, releasing, or resetting unmanaged resources.
+		/// </summary>
+		public void Dispose()
+		{
+			Dispose(true);
+			GC.SuppressFinalize(this);
+		}
+	}
+}
