@@ -5,6 +5,8 @@ using System.Text;
 
 namespace CytaVan.Talk.Primitives.TSTalker2Assistance
 {
+	using Mora = AlvoNor2Assistance.Mora;
+	using Word = AlvoNor2Assistance.Word;
 	/// <summary>
 	/// <see cref=" Word"/> のひとかたまり。
 	/// </summary>
@@ -436,7 +438,7 @@ namespace CytaVan.Talk.Primitives.TSTalker2Assistance
 					if (ppsr < pronunciation.Length && pronunciation[ppsr] == '’')
 						pronu.Append(pronunciation[ppsr++]);
 				}
-				word = new WordDefinition(null);
+				word = new WordDefinition();
 				word.Text = text.ToString();
 				word.Phonemes = string.Join("|", phonemes, moraIndex, phonemes.Length - moraIndex);
 				word.Pronunciation = pronu.ToString();

@@ -4,6 +4,8 @@ using System.Collections.Generic;
 
 namespace CytaVan.Talk.Primitives.TSTalker2Assistance
 {
+	using Mora = AlvoNor2Assistance.Mora;
+	using Word = AlvoNor2Assistance.Word;
 	/// <summary>
 	/// ワード配列へのアクセスを提供します。
 	/// </summary>

@@ -5,6 +5,8 @@ using System.Text;
 using System.Xml;
 
 namespace CytaVan.Talk.Primitives.TSTalker2Assistance {
+	using Mora = AlvoNor2Assistance.Mora;
+	using Word = AlvoNor2Assistance.Word;
 	/// <summary>
 	/// タグ付きテキストをアクセント句・オブジェクトにしてラップし、編集機能を提供する。
 	/// </summary>
