@@ -19,6 +19,7 @@ namespace GarriTor.Wave
 		private unsafe short* pDelayLine;
 		private bool isInitialized;
 		private bool m_isDisposed;
+		private byte[] pendingInput = new byte[0];
 
 		/// <summary>Initializes a new instance of the <see cref="GarriTor.Wave.Resampler"/> class.</summary>
 		public Resampler()
@@ -107,6 +108,69 @@ namespace GarriTor.Wave
 				}
 			}
 			throw new NotSupportedException(@"No Channel merging/(de)interleaving supported! Amount of Channels must be 1.");
+		}
+
+		/// <summary>
+		/// Resamples 16-bit mono PCM: up by the up factor, through the triangular filter, down by the
+		/// down factor. Every down input samples give up output samples; input short of a whole block
+		/// and the delay line carry over to the next call, so consecutive chunks join without a gap.
+		/// </summary>
+		/// <param name="input">The input samples as bytes.</param>
+		/// <returns>The resampled samples as bytes.</returns>
+		public unsafe byte[] Resample(byte[] input)
+		{
+			byte[] data = new byte[this.pendingInput.Length + input.Length];
+			Buffer.BlockCopy(this.pendingInput, 0, data, 0, this.pendingInput.Length);
+			Buffer.BlockCopy(input, 0, data, this.pendingInput.Length, input.Length);
+			int blocks = data.Length / 2 / this.downSample;
+			int used = blocks * this.downSample * 2;
+			this.pendingInput = new byte[data.Length - used];
+			Buffer.BlockCopy(data, used, this.pendingInput, 0, this.pendingInput.Length);
+			byte[] output = new byte[blocks * this.upSample * 2];
+			fixed (byte* pData = data, pOutput = output)
+			{
+				short* src = (short*)pData;
+				short* dst = (short*)pOutput;
+				for (int block = 0; block < blocks; block++)
+				{
+					int fed = 0;
+					for (int i = 0; i < this.upSample; i++)
+					{
+						// Output i of the block is sample i·down of the upsampled signal, which lies
+						// at phase p after input n of the block.
+						long position = (long)i * this.downSample;
+						int n = (int)(position / this.upSample);
+						int phase = (int)(position % this.upSample);
+						for (; fed <= n; fed++)
+						{
+							this.Push(src[fed]);
+						}
+						float sum = 0f;
+						for (int k = 0; k < this.delayLength && phase + k * this.upSample < this.filterLength; k++)
+						{
+							sum += this.pTaps[phase + k * this.upSample] * this.pDelayLine[this.delayLength - 1 - k];
+						}
+						double rounded = Math.Round(sum);
+						*dst++ = (short)(rounded > short.MaxValue ? short.MaxValue : rounded < short.MinValue ? short.MinValue : rounded);
+					}
+					for (; fed < this.downSample; fed++)
+					{
+						this.Push(src[fed]);
+					}
+					src += this.downSample;
+				}
+			}
+			return output;
+		}
+
+		/// <summary>Shifts the delay line by one, the newest sample last.</summary>
+		private unsafe void Push(short sample)
+		{
+			for (int i = 1; i < this.delayLength; i++)
+			{
+				this.pDelayLine[i - 1] = this.pDelayLine[i];
+			}
+			this.pDelayLine[this.delayLength - 1] = sample;
 		}
 
 		/// <summary>Gets or sets the input.</summary>

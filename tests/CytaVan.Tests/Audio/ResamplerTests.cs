@@ -1,0 +1,81 @@
+using System;
+using System.IO;
+using System.Linq;
+using GarriTor.Wave;
+using Xunit;
+
+namespace CytaVan.Tests.Audio
+{
+    public class ResamplerTests
+    {
+        // Set up as audio import does (005 OuterAudioCircuit.ResampleTo48kHz).
+        private static Resampler From44k()
+        {
+            var resampler = new Resampler
+            {
+                Input = new AudioConfig { SampleRate = 44100, BitsPerSample = 16, Channels = 1 },
+                Output = new AudioConfig { SampleRate = 48000, BitsPerSample = 16, Channels = 1 }
+            };
+            Assert.True(resampler.Init());
+            return resampler;
+        }
+
+        private static byte[] Pcm(int count, Func<int, double> sample)
+        {
+            return Enumerable.Range(0, count).SelectMany(i => BitConverter.GetBytes((short)sample(i))).ToArray();
+        }
+
+        [Fact]
+        public void OneSecondAt44kBecomesOneSecondAt48k()
+        {
+            const int n = 44100;
+            using (var resampler = From44k())
+            {
+                var output = resampler.Resample(Pcm(n, i => 8000 * Math.Sin(i * 0.05)));
+                Assert.InRange(output.Length / 2, n * 480 / 441 - 1, n * 480 / 441 + 1);
+            }
+        }
+
+        [Fact]
+        public void ChunksJoinToTheSameBytesAsOneCall()
+        {
+            var input = Pcm(5000, i => 12000 * Math.Sin(i * 0.3) + 3000 * Math.Cos(i * 1.7));
+            byte[] whole;
+            using (var resampler = From44k())
+            {
+                whole = resampler.Resample(input);
+            }
+            var joined = new MemoryStream();
+            using (var resampler = From44k())
+            {
+                // Cut points off the 441-sample blocks, one of them mid-sample.
+                foreach (var (start, length) in new[] { (0, 1001), (1001, 3332), (4333, input.Length - 4333) })
+                {
+                    var chunk = new byte[length];
+                    Array.Copy(input, start, chunk, 0, length);
+                    var part = resampler.Resample(chunk);
+                    joined.Write(part, 0, part.Length);
+                }
+            }
+            Assert.Equal(whole, joined.ToArray());
+        }
+
+        [Fact]
+        public void LinearRampStaysLinear()
+        {
+            byte[] output;
+            using (var resampler = From44k())
+            {
+                output = resampler.Resample(Pcm(4410, i => 7 * i));
+            }
+            var samples = Enumerable.Range(0, output.Length / 2).Select(i => (int)BitConverter.ToInt16(output, i * 2)).ToArray();
+            Assert.Equal(4800, samples.Length);
+            // After the first two (the zeroed delay line), each output step covers 441/480 of an input
+            // step: 6.43 per sample, give or take rounding.
+            for (var i = 2; i < samples.Length; i++)
+            {
+                Assert.InRange(samples[i] - samples[i - 1], 6, 7);
+            }
+        }
+    }
+}
