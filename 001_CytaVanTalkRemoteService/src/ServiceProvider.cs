@@ -43,7 +43,7 @@ namespace CytaVan.Talk.RemoteService
                         // GetObject only builds a proxy. Setting WorkingDirectory is the first
                         // remote call, so a host that cannot be reached fails here and the error
                         // is rethrown to the caller.
-                        service = Activator.GetObject(typeof(InterdomainDatagram.ITalkingService), string.Format("ipc://{0}/{1}", "services.cytavan.jp", "TalkingService")) as InterdomainDatagram.ITalkingService;
+                        service = Activator.GetObject(typeof(InterdomainDatagram.ITalkingService), string.Format("ipc://{0}/{1}", Definitions.PortName, Definitions.ServiceName)) as InterdomainDatagram.ITalkingService;
                         service.WorkingDirectory = Directory.GetCurrentDirectory();
                     }
                     return true;
@@ -105,7 +105,7 @@ namespace CytaVan.Talk.RemoteService
         {
             // The channel is registered once per process, because only the Lazy singleton calls
             // this constructor.
-            ChannelServices.RegisterChannel(channel, ensureSecurity: true);
+            ChannelSecurity.Register(channel);
         }
 
         ~ServiceProvider()
@@ -129,10 +129,10 @@ namespace CytaVan.Talk.RemoteService
                 var result = service.QueryTalker(Process.GetCurrentProcess().Id.ToString(), cast);
                 switch (result.Result)
                 {
-                    case InterdomainDatagram.QueryTalkerResult.Code.ServerError:
+                    case InterdomainDatagram.QueryTalkerResult.Code.UnExpected:
                         MessageBox.Show("キャスト設定時に、CytaVan Creative Studio にてエラーが発生しました。", "CytaVan Creative Studio", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                         return Silentness;
-                    case InterdomainDatagram.QueryTalkerResult.Code.CastIsNotExistOrHasNoLicense:
+                    case InterdomainDatagram.QueryTalkerResult.Code.CastNotFound:
                         MessageBox.Show("指定されたキャストは存在しないか、ライセンスが認証されていません。", "CytaVan Creative Studio", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                         return Silentness;
                     case InterdomainDatagram.QueryTalkerResult.Code.LimitIsOver:
@@ -243,7 +243,6 @@ namespace CytaVan.Talk.RemoteService
             if (service == null)
                 return;
 
-            mode = HostCloseMode.Default;
             try
             {
                 if (mode == HostCloseMode.Interrupt)
@@ -274,8 +273,9 @@ namespace CytaVan.Talk.RemoteService
             if (!disposed)
             {
                 // IsReady confirms the host is still running before talkers for this process are
-                // released.
-                if (service != null && IsReady)
+                // released. Only on Dispose: from the finalizer (at process exit) the remote call
+                // cannot be made, and the host releases talkers of exited processes itself.
+                if (disposing && service != null && IsReady)
                 {
                     service.ReleaseTalkers(Process.GetCurrentProcess().Id.ToString());
                     service = null;

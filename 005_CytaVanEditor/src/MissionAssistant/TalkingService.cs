@@ -86,7 +86,7 @@ namespace CytaVan.Editor.MissionAssistant
 				if (channel == null)
 				{
 					Hashtable properties = new Hashtable();
-					properties["portName"] = "services.example";
+					properties["portName"] = CytaVan.Talk.RemoteService.Definitions.PortName;
 					using (WindowsIdentity identity = WindowsIdentity.GetCurrent())
 					{
 						properties["authorizedGroup"] = identity.Name;
@@ -94,10 +94,10 @@ namespace CytaVan.Editor.MissionAssistant
 					BinaryServerFormatterSinkProvider provider = new BinaryServerFormatterSinkProvider();
 					provider.TypeFilterLevel = TypeFilterLevel.Low;
 					channel = new IpcServerChannel(properties, provider);
-					ChannelServices.RegisterChannel(channel, true);
+					CytaVan.Talk.RemoteService.ChannelSecurity.Register(channel);
 					this.TalkingService = new TalkingService();
-					System.Runtime.Remoting.RemotingServices.Marshal(this.TalkingService, "TalkingService", typeof(TalkingService));
-					this.mutex = new Mutex(false, Definitions.HandshakeKey);
+					System.Runtime.Remoting.RemotingServices.Marshal(this.TalkingService, CytaVan.Talk.RemoteService.Definitions.ServiceName, typeof(TalkingService));
+					this.mutex = new Mutex(false, CytaVan.Talk.RemoteService.Definitions.HandshakeKey);
 				}
 				else
 				{

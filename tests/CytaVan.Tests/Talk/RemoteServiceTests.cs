@@ -1,0 +1,15 @@
+using CytaVan.Talk.RemoteService;
+using Xunit;
+
+namespace CytaVan.Tests.Talk
+{
+    public class RemoteServiceTests
+    {
+        [Fact]
+        public void WithNoHostRunningTheHostIsNotStarted()
+        {
+            Assert.False(ServiceControl.IsHostStarted);
+            Assert.Null(ServiceControl.HostVersion);
+        }
+    }
+}
