@@ -131,7 +131,7 @@ namespace CytaVan.TalkAnalyzeControl
         }
 
         public static readonly DependencyProperty IsLegacyProperty =
-            DependencyProperty.Register(nameof(IsLegacy), typeof(bool), typeof(TalkAnalyzeControl), new FrameworkPropertyMetadata(false));
+            DependencyProperty.Register(nameof(IsLegacy), typeof(bool), typeof(TalkAnalyzeControl), new FrameworkPropertyMetadata(false, (d, e) => (d as TalkAnalyzeControl)?.ChangeEditMode()));
         public bool IsLegacy
         {
             get { return (bool)GetValue(IsLegacyProperty); }
@@ -268,10 +268,19 @@ namespace CytaVan.TalkAnalyzeControl
             Edited?.Invoke(this, new EditedEventArgs());
         }
 
+        /// <summary>
+        /// The panel draws lengths as bars only in the legacy layout; otherwise length mode keeps
+        /// showing the tone or volume graph last shown (the panel's overlapEditMode), whose phoneme
+        /// boundaries are then what the drags move.
+        /// </summary>
         private void ChangeEditMode()
         {
             FinishDrag();
             analyzePanel.EditMode = EditMode;
+            if (EditMode == EditMode.Speed && !IsLegacy)
+            {
+                analyzePanel.EditMode = analyzePanel.overlapEditMode == EditMode.Volume ? EditMode.Volume : EditMode.Tone;
+            }
             analyzePanel.AutoExtentWidth();
             analyzePanel.AutoExtentHeight();
             analyzePanel.InvalidateVisual();
