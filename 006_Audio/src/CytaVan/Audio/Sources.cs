@@ -76,7 +76,7 @@ namespace CytaVan.Audio
 
     public class GeneralDescription : IPlaybackDescription
     {
-        public enum StandbyResult { Continue, Completed }
+        public enum StandbyResult { Continued, Finished, Play }
         public delegate StandbyResult StandbyAction(TimeSpan time, TimeSpan duration);
         public delegate void CancelAction();
         public delegate SoundBuffer SoundSourceGenerator();
@@ -133,9 +133,9 @@ namespace CytaVan.Audio
                 {
                     var result = standbyAction_(
                       range.Time, range.Duration);
-                    if (result == StandbyResult.Completed)
+                    if (result != StandbyResult.Continued)
                     {
-                        // Returning Completed clears the action, so it is never called again.
+                        // Any result but Continued clears the action, so it is never called again.
                         standbyAction_ = null;
                     }
                 }
@@ -356,11 +356,12 @@ namespace CytaVan.Audio
                             {
                                 // A source already partly consumed continues at the start of this
                                 // buffer; a fresh one is placed at its location relative to
-                                // startTime, in interleaved samples. Example: stereo at 48000 Hz
+                                // startTime, rounded up to whole frames so the channels keep
+                                // their places, in interleaved samples. Example: stereo at 48000 Hz
                                 // with a location 0.5 s after startTime gives a shift of 48000.
                                 var shift = source.IsInProcess ? 0 :
-                                  (int)Math.Ceiling(channels_ *
-                                    ((current.Location - startTime).TotalSeconds * samplesPerSecond_));
+                                  (int)(channels_ * Math.Ceiling(
+                                    (current.Location - startTime).TotalSeconds * samplesPerSecond_));
 
                                 // The cast makes a negative shift a very large value, so an item
                                 // located before startTime that has not started yet is skipped

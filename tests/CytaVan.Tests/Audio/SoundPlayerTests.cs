@@ -1,0 +1,95 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Threading;
+using CytaVan.Audio;
+using Xunit;
+
+namespace CytaVan.Tests.Audio
+{
+    public class SoundPlayerTests
+    {
+        private static GeneralDescription Silence(double seconds)
+        {
+            var buffer = new SoundBuffer(48000, 2);
+            buffer.StoreSamples(48000, 1, new double[(int)(48000 * seconds)]);
+            return new GeneralDescription(TimeSpan.Zero, buffer.Duration, buffer);
+        }
+
+        [Fact]
+        public void ScheduleRaisesStartedProgressCompletedInOrderAndStopEndsIt()
+        {
+            var events = new List<string>();
+            var completed = new ManualResetEventSlim();
+            var started = new ManualResetEventSlim();
+            Action<string> add = name => { lock (events) events.Add(name); };
+            using (var player = new SoundPlayer())
+            {
+                Assert.True(player.OpenDefaultDevice());
+                player.PlaybackStarted += (s, e) => { add("Started"); started.Set(); };
+                player.ProgressChanged += (s, e) => add("Progress");
+                player.EndPointArrival += (s, e) => add("EndPoint");
+                player.PlaybackCompleted += (s, e) => { add("Completed"); completed.Set(); };
+
+                player.Schedule(Silence(0.3));
+                player.BeginSchedule();
+                Assert.True(player.IsPlaying);
+                Assert.True(completed.Wait(TimeSpan.FromSeconds(5)));
+                lock (events)
+                {
+                    Assert.Equal("Started", events[0]);
+                    Assert.Equal("Completed", events[events.Count - 1]);
+                    Assert.Equal(3, events.FindAll(name => name == "Progress").Count);
+                    Assert.True(events.IndexOf("EndPoint") < events.IndexOf("Completed"));
+                }
+                Assert.True(player.IsStopped);
+                Assert.True(player.CurrentPosition >= TimeSpan.FromMilliseconds(300));
+
+                // A long schedule, stopped once it runs: nothing more is reported.
+                player.EndSchedule();
+                player.ResetPosition();
+                player.Schedule(Silence(5));
+                started.Reset();
+                player.BeginSchedule();
+                Assert.True(started.Wait(TimeSpan.FromSeconds(5)));
+                player.Stop();
+                Assert.True(player.IsStopped);
+                Thread.Sleep(50);
+                int count;
+                lock (events) count = events.Count;
+                Thread.Sleep(300);
+                lock (events) Assert.Equal(count, events.Count);
+                Assert.Equal(TimeSpan.Zero, player.CurrentPosition);
+            }
+        }
+
+        [Fact]
+        public void PlaySamplesCallsItsHandlerOnce()
+        {
+            using (var player = new SoundPlayer())
+            {
+                Assert.True(player.OpenDefaultDevice());
+                var calls = 0;
+                var done = new ManualResetEventSlim();
+                var clock = Stopwatch.StartNew();
+                player.PlaySamples(new double[4800], -6f, 0.5f, (subject, progress, whole) => { Interlocked.Increment(ref calls); done.Set(); });
+                Assert.True(player.IsInSinglePlayback);
+                player.ContinueToPlaySamples(new double[4800]);
+                Assert.True(done.Wait(TimeSpan.FromSeconds(5)));
+                // Called at the end of both parts, and not again.
+                Assert.True(clock.Elapsed >= TimeSpan.FromMilliseconds(180));
+                Thread.Sleep(100);
+                player.Stop();
+                Assert.Equal(1, calls);
+                Assert.False(player.IsInSinglePlayback);
+
+                // Stopped before its end, a preview's handler is called by Stop, once.
+                calls = 0;
+                player.PlaySamples(new double[48000], (subject, progress, whole) => Interlocked.Increment(ref calls));
+                player.Stop();
+                player.Stop();
+                Assert.Equal(1, calls);
+            }
+        }
+    }
+}
