@@ -1,0 +1,506 @@
+// Stands in for the native singing engine behind 004 tssinger (CytaVan.Song). It works from the
+// score it is given: one phoneme group per note from its lyric (kana, Latin letters, or a
+// bracketed phonetic such as "か[k,a]"), "sil" for leading/trailing rests and "pau" for the
+// others, "br" for a breath; note boundaries (1 start, 2 end, 3 both, 0 otherwise); five state
+// end times per phoneme in seconds; 5 ms frames of c0 (ln amplitude from the dynamics mark),
+// logF0 (ln Hz of the note pitch, A4 = 440 Hz), vibrato amplitude (cents) and frequency (Hz),
+// and logF0 with the vibrato applied. Forced values replace the generated ones except
+// -2e10 ("not edited"); -1e10 means "no data" (no vibrato, silence). Synthesis renders a tone at
+// the sung pitch and level as 48 kHz mono doubles (16-bit scale) on a worker thread, in 100 ms
+// blocks, then calls the end callback, also after Stop. The Generate calls are synchronous.
+namespace tssinger
+{
+    using System;
+    using System.Collections.Generic;
+    using System.IO;
+    using System.Linq;
+    using System.Runtime.InteropServices;
+    using System.Text;
+    using System.Threading;
+
+    internal sealed class SingEngine
+    {
+        internal const double FramePeriod = 0.005;
+        const int SampleRate = 48000;
+        const int BlockLength = 4800;
+        const double Unedited = -2e10;
+        const double NoData = -1e10;
+        const double TicksPerQuarter = 960;
+        // c0 is ln amplitude: 60 dB is full scale; the dynamics marks pppp..ffff give 30..60 dB.
+        static readonly double FullScaleC0 = 60 * Math.Log(10) / 20;
+        static readonly double PauseC0 = -21 * Math.Log(10) / 20;
+
+        static readonly Dictionary<char, string> Kana = (
+            "あa いi うu えe おo かka きki くku けke こko がga ぎgi ぐgu げge ごgo さsa しshi すsu せse そso " +
+            "ざza じji ずzu ぜze ぞzo たta ちchi つtsu てte とto だda ぢji づzu でde どdo なna にni ぬnu ねne のno " +
+            "はha ひhi ふfu へhe ほho ばba びbi ぶbu べbe ぼbo ぱpa ぴpi ぷpu ぺpe ぽpo まma みmi むmu めme もmo " +
+            "やya ゆyu よyo らra りri るru れre ろro わwa ゐi ゑe をo んN っcl ゔvu ぁa ぃi ぅu ぇe ぉo ゃa ゅu ょo ゎa")
+            .Split(' ').ToDictionary(e => e[0], e => e.Substring(1));
+
+        sealed class Segment
+        {
+            internal double Length;
+            internal bool IsNote;
+            internal string Lyric;
+            internal int Midi;
+            internal int Level;
+            internal bool TieStop;
+            internal bool Breath;
+        }
+
+        internal sealed class Phoneme
+        {
+            internal string Name;
+            internal int Boundary;
+            internal bool Voiced;
+            internal int Midi;
+            internal int Level;
+            internal double Length;
+        }
+
+        internal sealed class Analysis
+        {
+            internal List<Phoneme> Phonemes;
+            internal double Total;
+            internal double[] Timing, C0, LogF0, VibAmp, VibFrq, LogF0WithVib;
+            internal bool[] Voiced;
+        }
+
+        readonly object sync = new object();
+        readonly List<Segment> score = new List<Segment>();
+        string language;
+        VoiceBank voices;
+        double alpha;
+        double tempo = 120;
+        int level = 5;
+        uint beats = 4, beatType = 4;
+        bool minor;
+        int fifths;
+        volatile bool running, stopping;
+
+        internal bool SetLanguages(string language, string dictionaryFolder)
+        {
+            if ((language != "j" && language != "e") || !Directory.Exists(dictionaryFolder)) return false;
+            this.language = language;
+            return true;
+        }
+
+        internal bool SetVoices(VoiceBank bank)
+        {
+            if (bank == null || bank.Path == null) return false;
+            voices = bank;
+            return true;
+        }
+
+        internal void UnsetVoices() { voices = null; }
+
+        internal void ClearScore()
+        {
+            lock (sync)
+            {
+                score.Clear();
+                tempo = 120;
+                level = 5;
+                beats = beatType = 4;
+                minor = false;
+                fifths = 0;
+            }
+        }
+
+        internal void SetAlpha(double value) { alpha = value; }
+        internal void AddTempoMark(double bpm) { tempo = bpm; }
+        internal void AddBeatMark(uint beats, uint beatType) { this.beats = beats; this.beatType = beatType; }
+        internal void AddKeyMark(bool minor, int fifths) { this.minor = minor; this.fifths = fifths; }
+        internal void AddSuddenDynamicsMark(int level) { this.level = level; }
+
+        internal void AddNote(uint ticks, string lyric, uint octave, int step, bool tieStop, bool breath)
+        {
+            lock (sync) score.Add(new Segment { Length = Seconds(ticks), IsNote = true, Lyric = lyric ?? "", Midi = (int)(octave + 1) * 12 + step, Level = level, TieStop = tieStop, Breath = breath });
+        }
+
+        internal void AddRest(uint ticks)
+        {
+            lock (sync) score.Add(new Segment { Length = Seconds(ticks) });
+        }
+
+        double Seconds(uint ticks) { return ticks * 60.0 / (tempo * TicksPerQuarter); }
+
+        static bool IsVowel(string name) { return name == "N" || name.IndexOfAny("aeiou".ToCharArray()) >= 0; }
+
+        /// <summary>The phoneme names of one lyric; empty for a lyric that only continues the last note.</summary>
+        static List<string> Split(string lyric)
+        {
+            var names = new List<string>();
+            int open = lyric.IndexOf('[');
+            if (open >= 0 && lyric.EndsWith("]"))
+            {
+                foreach (var part in lyric.Substring(open + 1, lyric.Length - open - 2).Split(',', ' ', '|'))
+                {
+                    var name = part.Replace("*", "").Replace("~", "");
+                    if (name.Length > 0) names.Add(name);
+                }
+                return names;
+            }
+            if (lyric.Any(ch => ch >= '\u3041' && ch <= '\u30FC'))
+            {
+                foreach (char raw in lyric)
+                {
+                    char c = raw >= 'ァ' && raw <= 'ヶ' ? (char)(raw - 0x60) : raw;
+                    string roman;
+                    if (c == 'ー')
+                    {
+                        var vowel = names.LastOrDefault(IsVowel);
+                        if (vowel != null) names.Add(vowel);
+                    }
+                    else if (!Kana.TryGetValue(c, out roman))
+                    {
+                        continue;
+                    }
+                    else if ("ぁぃぅぇぉゃゅょゎ".IndexOf(c) >= 0 && names.Count > 0 && IsVowel(names[names.Count - 1]))
+                    {
+                        // A small kana replaces the vowel before it: き+ゃ = ky a, し+ゃ = sh a, ふ+ぁ = f a.
+                        names.RemoveAt(names.Count - 1);
+                        int last = names.Count - 1;
+                        if ("ゃゅょ".IndexOf(c) >= 0 && last >= 0 && !IsVowel(names[last]) && names[last] != "sh" && names[last] != "ch" && names[last] != "j")
+                            names[last] += "y";
+                        names.Add(roman);
+                    }
+                    else if (roman == "N" || roman == "cl" || roman.Length == 1)
+                    {
+                        names.Add(roman);
+                    }
+                    else
+                    {
+                        names.Add(roman.Substring(0, roman.Length - 1));
+                        names.Add(roman.Substring(roman.Length - 1));
+                    }
+                }
+                return names;
+            }
+            // Latin letters: each run of vowel letters and each run of consonant letters is one phoneme.
+            var run = new StringBuilder();
+            bool runVowel = false;
+            foreach (char ch in lyric.ToLowerInvariant())
+            {
+                if (ch < 'a' || ch > 'z') continue;
+                bool vowel = "aeiouy".IndexOf(ch) >= 0;
+                if (run.Length > 0 && vowel != runVowel)
+                {
+                    names.Add(run.ToString());
+                    run.Clear();
+                }
+                run.Append(ch);
+                runVowel = vowel;
+            }
+            if (run.Length > 0) names.Add(run.ToString());
+            return names;
+        }
+
+        List<Phoneme> Phonemes()
+        {
+            var list = new List<Phoneme>();
+            Phoneme lastSung = null;
+            foreach (var s in score)
+            {
+                var previous = list.Count > 0 ? list[list.Count - 1] : null;
+                if (!s.IsNote)
+                {
+                    if (previous != null && previous.Name == "pau") previous.Length += s.Length;
+                    else list.Add(new Phoneme { Name = "pau", Length = s.Length });
+                    continue;
+                }
+                var names = Split(s.Lyric);
+                if (names.Count == 0)
+                {
+                    // A tied note without a lyric holds the last phoneme on; any other empty
+                    // lyric repeats it.
+                    if (s.TieStop && lastSung != null && previous == lastSung)
+                    {
+                        lastSung.Length += s.Length;
+                        continue;
+                    }
+                    names.Add(lastSung != null ? lastSung.Name : "a");
+                }
+                double span = s.Length;
+                if (s.Breath && previous != null && previous.Name != "pau")
+                {
+                    double breath = Math.Min(0.1, span / 4);
+                    list.Add(new Phoneme { Name = "br", Length = breath });
+                    span -= breath;
+                }
+                // Consonants take up to 50 ms each, the vowels share the rest of the note.
+                int vowels = names.Count(IsVowel);
+                double consonant = vowels == 0 ? span / names.Count : Math.Min(0.05, span / 2 / Math.Max(1, names.Count - vowels));
+                double vowelLength = vowels == 0 ? 0 : (span - consonant * (names.Count - vowels)) / vowels;
+                for (int i = 0; i < names.Count; i++)
+                {
+                    lastSung = new Phoneme
+                    {
+                        Name = names[i],
+                        Boundary = names.Count == 1 ? 3 : i == 0 ? 1 : i == names.Count - 1 ? 2 : 0,
+                        Voiced = names[i] != "cl",
+                        Midi = s.Midi,
+                        Level = s.Level,
+                        Length = IsVowel(names[i]) ? vowelLength : consonant,
+                    };
+                    list.Add(lastSung);
+                }
+            }
+            if (list.Count > 0 && list[0].Name == "pau") list[0].Name = "sil";
+            if (list.Count > 1 && list[list.Count - 1].Name == "pau") list[list.Count - 1].Name = "sil";
+            // Unsung phonemes keep the pitch of the note before them (the first note's before any).
+            var sung = list.FirstOrDefault(p => p.Voiced);
+            int midi = sung != null ? sung.Midi : 69;
+            foreach (var p in list)
+            {
+                if (p.Name == "pau" || p.Name == "sil" || p.Name == "br") p.Midi = midi;
+                else midi = p.Midi;
+            }
+            return list;
+        }
+
+        static void Force(double[] generated, double[] forced, double? noData)
+        {
+            if (forced == null) return;
+            for (int i = 0; i < generated.Length && i < forced.Length; i++)
+            {
+                if (forced[i] == Unedited) continue;
+                if (forced[i] > NoData) generated[i] = forced[i];
+                else if (noData.HasValue) generated[i] = noData.Value;
+            }
+        }
+
+        internal Analysis Analyze(ForcedParam forced)
+        {
+            var a = new Analysis();
+            lock (sync)
+            {
+                a.Phonemes = Phonemes();
+                a.Total = score.Sum(s => s.Length);
+            }
+            a.Timing = new double[a.Phonemes.Count * 5];
+            double start = 0;
+            for (int i = 0; i < a.Phonemes.Count; i++)
+            {
+                for (int k = 0; k < 5; k++) a.Timing[i * 5 + k] = start + a.Phonemes[i].Length * (k + 1) / 5;
+                start += a.Phonemes[i].Length;
+            }
+            Force(a.Timing, forced.Timing, null);
+
+            int frames = (int)Math.Ceiling(a.Total / FramePeriod);
+            a.C0 = new double[frames];
+            a.LogF0 = new double[frames];
+            a.VibAmp = new double[frames];
+            a.VibFrq = new double[frames];
+            a.LogF0WithVib = new double[frames];
+            a.Voiced = new bool[frames];
+            for (int t = 0, p = 0; t < frames; t++)
+            {
+                while (p < a.Phonemes.Count - 1 && a.Timing[p * 5 + 4] <= t * FramePeriod) p++;
+                var phoneme = a.Phonemes[p];
+                a.Voiced[t] = phoneme.Voiced;
+                a.LogF0[t] = Math.Log(440 * Math.Pow(2, (phoneme.Midi - 69) / 12.0));
+                a.C0[t] = phoneme.Voiced ? (30 + 3 * phoneme.Level) * Math.Log(10) / 20 : PauseC0;
+                a.VibFrq[t] = 5.5;
+            }
+            Force(a.C0, forced.C0, double.NegativeInfinity);
+            Force(a.LogF0, forced.LogF0, double.NegativeInfinity);
+            Force(a.VibAmp, forced.VibAmp, 0);
+            Force(a.VibFrq, forced.VibFrq, null);
+            for (int t = 0; t < frames; t++)
+                a.LogF0WithVib[t] = a.LogF0[t] + a.VibAmp[t] * Math.Log(2) / 1200 * Math.Sin(2 * Math.PI * a.VibFrq[t] * t * FramePeriod);
+            return a;
+        }
+
+        internal bool Generate(ForcedParam forced, GeneratedParam into)
+        {
+            if (voices == null || language == null) return false;
+            into.Set(Analyze(forced));
+            return true;
+        }
+
+        internal unsafe bool Synthesize(TSSynthCondition* condition, Notifier notifier, ForcedParam forced)
+        {
+            if (voices == null || language == null || running) return false;
+            var a = Analyze(forced);
+            long first = Math.Max(0, (long)(condition->begin * SampleRate));
+            long last = (long)((condition->end > 0 ? condition->end : a.Total) * SampleRate);
+            var synthesized = notifier.Synthesized;
+            var end = notifier.End;
+            running = true;
+            stopping = false;
+            var worker = new Thread(() => Render(a, first, last, synthesized, end)) { IsBackground = true, Name = "SingEngine" };
+            worker.Start();
+            if (condition->wait != 0) worker.Join();
+            return true;
+        }
+
+        internal bool Stop()
+        {
+            if (!running) return false;
+            stopping = true;
+            return true;
+        }
+
+        static double Amplitude(Analysis a, long t)
+        {
+            if (t >= a.C0.Length || !a.Voiced[t] || double.IsNegativeInfinity(a.LogF0[t])) return 0;
+            return 32767 * Math.Exp(a.C0[t] - FullScaleC0);
+        }
+
+        void Render(Analysis a, long first, long last, TSSingerCLI.CallbackDelegateIpInt synthesized, TSSingerCLI.CallbackDelegate end)
+        {
+            var block = new double[BlockLength];
+            IntPtr buffer = Marshal.AllocHGlobal(BlockLength * sizeof(double));
+            try
+            {
+                double phase = 0;
+                for (long n = first; n < last && !stopping; )
+                {
+                    int count = (int)Math.Min(BlockLength, last - n);
+                    for (int i = 0; i < count; i++, n++)
+                    {
+                        double frame = n / (SampleRate * FramePeriod);
+                        long t = (long)frame;
+                        double amplitude = Amplitude(a, t) + (Amplitude(a, t + 1) - Amplitude(a, t)) * (frame - t);
+                        if (t < a.LogF0WithVib.Length && amplitude > 0) phase += 2 * Math.PI * Math.Exp(a.LogF0WithVib[t]) / SampleRate;
+                        if (phase > 2 * Math.PI) phase -= 2 * Math.PI;
+                        block[i] = amplitude * Math.Sin(phase);
+                    }
+                    Marshal.Copy(block, 0, buffer, count);
+                    if (synthesized != null) synthesized(buffer, count);
+                }
+            }
+            finally
+            {
+                Marshal.FreeHGlobal(buffer);
+                running = false;
+                if (end != null) end();
+            }
+        }
+    }
+
+    /// <summary>The callbacks a synthesis reports to.</summary>
+    internal sealed class Notifier
+    {
+        internal TSSingerCLI.CallbackDelegateIpInt Synthesized;
+        internal TSSingerCLI.CallbackDelegate End;
+    }
+
+    /// <summary>Edited curves that replace the generated ones (null = none).</summary>
+    internal sealed class ForcedParam
+    {
+        internal double[] Timing, C0, LogF0, VibAmp, VibFrq, Alpha;
+    }
+
+    /// <summary>The last generated parameters, in unmanaged memory as the callbacks read them.</summary>
+    internal sealed class GeneratedParam
+    {
+        readonly List<IntPtr> blocks = new List<IntPtr>();
+        internal IntPtr Phonemes, Boundaries, Timing, C0, LogF0, VibAmp, VibFrq, LogF0WithVib;
+        internal int PhonemeCount, TimingCount, FrameCount;
+
+        internal void Set(SingEngine.Analysis a)
+        {
+            Free();
+            PhonemeCount = a.Phonemes.Count;
+            TimingCount = a.Timing.Length;
+            FrameCount = a.C0.Length;
+            var names = new IntPtr[PhonemeCount];
+            var boundaries = new IntPtr[PhonemeCount];
+            for (int i = 0; i < PhonemeCount; i++)
+            {
+                names[i] = Keep(Marshal.StringToHGlobalAnsi(a.Phonemes[i].Name));
+                boundaries[i] = (IntPtr)a.Phonemes[i].Boundary;
+            }
+            Phonemes = Copy(names);
+            Boundaries = Copy(boundaries);
+            Timing = Copy(a.Timing);
+            C0 = Copy(a.C0);
+            LogF0 = Copy(a.LogF0);
+            VibAmp = Copy(a.VibAmp);
+            VibFrq = Copy(a.VibFrq);
+            LogF0WithVib = Copy(a.LogF0WithVib);
+        }
+
+        IntPtr Keep(IntPtr block)
+        {
+            blocks.Add(block);
+            return block;
+        }
+
+        IntPtr Copy(double[] values)
+        {
+            var block = Keep(Marshal.AllocHGlobal(Math.Max(1, values.Length) * sizeof(double)));
+            Marshal.Copy(values, 0, block, values.Length);
+            return block;
+        }
+
+        IntPtr Copy(IntPtr[] values)
+        {
+            var block = Keep(Marshal.AllocHGlobal(Math.Max(1, values.Length) * IntPtr.Size));
+            Marshal.Copy(values, 0, block, values.Length);
+            return block;
+        }
+
+        internal void Free()
+        {
+            foreach (var block in blocks) Marshal.FreeHGlobal(block);
+            blocks.Clear();
+        }
+    }
+
+    /// <summary>A voice bank: its model file.</summary>
+    internal sealed class VoiceBank
+    {
+        internal string Path;
+
+        internal bool Load(string path)
+        {
+            if (!File.Exists(path)) return false;
+            Path = path;
+            return true;
+        }
+    }
+
+    /// <summary>
+    /// English syllable dictionary: each line holds a word with hyphens between its syllables
+    /// ("hel-lo"), optionally followed by other columns; '#' starts a comment line.
+    /// </summary>
+    internal sealed class SyllableDictionary
+    {
+        readonly Dictionary<string, int[]> words = new Dictionary<string, int[]>(StringComparer.OrdinalIgnoreCase);
+
+        /// <summary>Reads the *.dic files of a folder (or one file) and an optional user file; 0 = loaded.</summary>
+        internal int Load(string dictionaryPath, string userDictionaryPath)
+        {
+            var files = new List<string>();
+            if (Directory.Exists(dictionaryPath)) files.AddRange(Directory.GetFiles(dictionaryPath, "*.dic"));
+            else if (File.Exists(dictionaryPath)) files.Add(dictionaryPath);
+            if (files.Count == 0) return -1;
+            if (!string.IsNullOrEmpty(userDictionaryPath))
+            {
+                if (!File.Exists(userDictionaryPath)) return -2;
+                files.Add(userDictionaryPath);
+            }
+            foreach (var line in files.SelectMany(File.ReadLines))
+            {
+                var entry = line.Trim();
+                if (entry.Length == 0 || entry[0] == '#') continue;
+                var parts = entry.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries)[0].Split('-');
+                words[string.Concat(parts)] = parts.Select(p => p.Length).ToArray();
+            }
+            return 0;
+        }
+
+        /// <summary>The word cut into its syllables, keeping its letters' case; an unknown word comes back whole.</summary>
+        internal string[] Separate(string word)
+        {
+            int[] lengths;
+            if (word == null || !words.TryGetValue(word, out lengths)) return new[] { word };
+            var syllables = new string[lengths.Length];
+            for (int i = 0, at = 0; i < lengths.Length; at += lengths[i++]) syllables[i] = word.Substring(at, lengths[i]);
+            return syllables;
+        }
+    }
+}
