@@ -4,9 +4,9 @@
 // others, "br" for a breath; note boundaries (1 start, 2 end, 3 both, 0 otherwise); five state
 // end times per phoneme in seconds; 5 ms frames of c0 (ln amplitude from the dynamics mark),
 // logF0 (ln Hz of the note pitch, A4 = 440 Hz), vibrato amplitude (cents) and frequency (Hz),
-// and logF0 with the vibrato applied. Forced values replace the generated ones except
-// -2e10 ("not edited"); -1e10 means "no data" (no vibrato, silence). Synthesis renders a tone at
-// the sung pitch and level as 48 kHz mono doubles (16-bit scale) on a worker thread, in 100 ms
+// and logF0 with the vibrato applied; unvoiced frames (rests, "cl") carry -1e10, "no data".
+// Forced values replace the generated ones except -2e10, "not edited". Synthesis renders a tone
+// at the sung pitch and level as 48 kHz mono doubles (16-bit scale) on a worker thread, in 100 ms
 // blocks, then calls the end callback, also after Stop. The Generate calls are synchronous.
 namespace tssinger
 {
@@ -63,7 +63,6 @@ namespace tssinger
             internal List<Phoneme> Phonemes;
             internal double Total;
             internal double[] Timing, C0, LogF0, VibAmp, VibFrq, LogF0WithVib;
-            internal bool[] Voiced;
         }
 
         readonly object sync = new object();
@@ -248,27 +247,18 @@ namespace tssinger
             }
             if (list.Count > 0 && list[0].Name == "pau") list[0].Name = "sil";
             if (list.Count > 1 && list[list.Count - 1].Name == "pau") list[list.Count - 1].Name = "sil";
-            // Unsung phonemes keep the pitch of the note before them (the first note's before any).
-            var sung = list.FirstOrDefault(p => p.Voiced);
-            int midi = sung != null ? sung.Midi : 69;
-            foreach (var p in list)
-            {
-                if (p.Name == "pau" || p.Name == "sil" || p.Name == "br") p.Midi = midi;
-                else midi = p.Midi;
-            }
             return list;
         }
 
-        static void Force(double[] generated, double[] forced, double? noData)
+        static void Force(double[] generated, double[] forced)
         {
-            if (forced == null) return;
-            for (int i = 0; i < generated.Length && i < forced.Length; i++)
+            for (int i = 0; forced != null && i < generated.Length && i < forced.Length; i++)
             {
-                if (forced[i] == Unedited) continue;
-                if (forced[i] > NoData) generated[i] = forced[i];
-                else if (noData.HasValue) generated[i] = noData.Value;
+                if (forced[i] != Unedited) generated[i] = forced[i];
             }
         }
+
+        static bool HasData(double value) { return value > NoData; }
 
         internal Analysis Analyze(ForcedParam forced)
         {
@@ -285,7 +275,7 @@ namespace tssinger
                 for (int k = 0; k < 5; k++) a.Timing[i * 5 + k] = start + a.Phonemes[i].Length * (k + 1) / 5;
                 start += a.Phonemes[i].Length;
             }
-            Force(a.Timing, forced.Timing, null);
+            Force(a.Timing, forced.Timing);
 
             int frames = (int)Math.Ceiling(a.Total / FramePeriod);
             a.C0 = new double[frames];
@@ -293,22 +283,26 @@ namespace tssinger
             a.VibAmp = new double[frames];
             a.VibFrq = new double[frames];
             a.LogF0WithVib = new double[frames];
-            a.Voiced = new bool[frames];
             for (int t = 0, p = 0; t < frames; t++)
             {
                 while (p < a.Phonemes.Count - 1 && a.Timing[p * 5 + 4] <= t * FramePeriod) p++;
                 var phoneme = a.Phonemes[p];
-                a.Voiced[t] = phoneme.Voiced;
-                a.LogF0[t] = Math.Log(440 * Math.Pow(2, (phoneme.Midi - 69) / 12.0));
-                a.C0[t] = phoneme.Voiced ? (30 + 3 * phoneme.Level) * Math.Log(10) / 20 : PauseC0;
-                a.VibFrq[t] = 5.5;
+                bool voiced = phoneme.Voiced;
+                a.LogF0[t] = voiced ? Math.Log(440 * Math.Pow(2, (phoneme.Midi - 69) / 12.0)) : NoData;
+                a.C0[t] = voiced ? (30 + 3 * phoneme.Level) * Math.Log(10) / 20 : PauseC0;
+                a.VibAmp[t] = voiced ? 0 : NoData;
+                a.VibFrq[t] = voiced ? 5.5 : NoData;
             }
-            Force(a.C0, forced.C0, double.NegativeInfinity);
-            Force(a.LogF0, forced.LogF0, double.NegativeInfinity);
-            Force(a.VibAmp, forced.VibAmp, 0);
-            Force(a.VibFrq, forced.VibFrq, null);
+            Force(a.C0, forced.C0);
+            Force(a.LogF0, forced.LogF0);
+            Force(a.VibAmp, forced.VibAmp);
+            Force(a.VibFrq, forced.VibFrq);
             for (int t = 0; t < frames; t++)
-                a.LogF0WithVib[t] = a.LogF0[t] + a.VibAmp[t] * Math.Log(2) / 1200 * Math.Sin(2 * Math.PI * a.VibFrq[t] * t * FramePeriod);
+            {
+                bool vibrato = HasData(a.VibAmp[t]) && HasData(a.VibFrq[t]);
+                a.LogF0WithVib[t] = !HasData(a.LogF0[t]) ? NoData : !vibrato ? a.LogF0[t] :
+                    a.LogF0[t] + a.VibAmp[t] * Math.Log(2) / 1200 * Math.Sin(2 * Math.PI * a.VibFrq[t] * t * FramePeriod);
+            }
             return a;
         }
 
@@ -344,8 +338,13 @@ namespace tssinger
 
         static double Amplitude(Analysis a, long t)
         {
-            if (t >= a.C0.Length || !a.Voiced[t] || double.IsNegativeInfinity(a.LogF0[t])) return 0;
+            if (t >= a.C0.Length || !HasData(a.LogF0WithVib[t]) || !HasData(a.C0[t])) return 0;
             return 32767 * Math.Exp(a.C0[t] - FullScaleC0);
+        }
+
+        static double Hertz(Analysis a, long t)
+        {
+            return t < a.LogF0WithVib.Length && HasData(a.LogF0WithVib[t]) ? Math.Exp(a.LogF0WithVib[t]) : 0;
         }
 
         void Render(Analysis a, long first, long last, TSSingerCLI.CallbackDelegateIpInt synthesized, TSSingerCLI.CallbackDelegate end)
@@ -363,7 +362,7 @@ namespace tssinger
                         double frame = n / (SampleRate * FramePeriod);
                         long t = (long)frame;
                         double amplitude = Amplitude(a, t) + (Amplitude(a, t + 1) - Amplitude(a, t)) * (frame - t);
-                        if (t < a.LogF0WithVib.Length && amplitude > 0) phase += 2 * Math.PI * Math.Exp(a.LogF0WithVib[t]) / SampleRate;
+                        phase += 2 * Math.PI * Hertz(a, t < a.LogF0WithVib.Length && HasData(a.LogF0WithVib[t]) ? t : t + 1) / SampleRate;
                         if (phase > 2 * Math.PI) phase -= 2 * Math.PI;
                         block[i] = amplitude * Math.Sin(phase);
                     }
