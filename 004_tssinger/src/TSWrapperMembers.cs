@@ -125,30 +125,30 @@ namespace tssinger
 
         unsafe public void AddBeatMark(Beat beat)
         {
-            Module1.Singer(singer).AddBeatMark(beat.Beats, beat.BeatType);
+            Module1.Singer(singer).AddBeatMark(beat);
         }
 
         unsafe public void AddKeyMark(Mode mode, int fifths)
         {
-            Module1.Singer(singer).AddKeyMark(mode == Mode.MINOR, fifths);
+            Module1.Singer(singer).AddKeyMark(mode, fifths);
         }
 
         unsafe public void AddSuddenDynamicsMark(SuddenDynamics dynamics)
         {
-            Module1.Singer(singer).AddSuddenDynamicsMark((int)dynamics);
+            Module1.Singer(singer).AddSuddenDynamicsMark(dynamics);
         }
 
         /// <summary>
-        /// The note's values are taken at once, so the caller may reuse the object.
+        /// The note is copied, so the caller may reuse the object.
         /// </summary>
         unsafe public void AddNote(Note note)
         {
-            Module1.Singer(singer).AddNote(note.Duration, note.Lyric, note.Pitch.Octave, (int)note.Pitch.Step, note.TieStop, note.Breath);
+            Module1.Singer(singer).AddNote(note);
         }
 
         unsafe public void AddRest(Rest rest)
         {
-            Module1.Singer(singer).AddRest(rest.Duration);
+            Module1.Singer(singer).AddRest(rest);
         }
         #endregion
 
@@ -173,6 +173,14 @@ namespace tssinger
         public bool Synthesize(double beginSec, double endSec, CallbackDelegateIpInt synthesized, CallbackDelegate end, bool wait)
         {
             return Synthesize(beginSec, endSec, synthesized, end, wait, null, null, null, null, null, null);
+        }
+
+        /// <summary>
+        /// Writes the score as a MusicXML file; false when it cannot be written.
+        /// </summary>
+        unsafe public bool SaveScoreToMusicXML(string fileName)
+        {
+            return Module1.Singer(singer).SaveMusicXml(fileName);
         }
 
         unsafe public bool Stop()

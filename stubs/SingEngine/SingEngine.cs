@@ -7,7 +7,8 @@
 // and logF0 with the vibrato applied; unvoiced frames (rests, "cl") carry -1e10, "no data".
 // Forced values replace the generated ones except -2e10, "not edited". Synthesis renders a tone
 // at the sung pitch and level as 48 kHz mono doubles (16-bit scale) on a worker thread, in 100 ms
-// blocks, then calls the end callback, also after Stop. The Generate calls are synchronous.
+// blocks, then calls the end callback, also after Stop. The Generate calls are synchronous. It
+// also writes the score it holds as MusicXML.
 namespace tssinger
 {
     using System;
@@ -17,6 +18,7 @@ namespace tssinger
     using System.Runtime.InteropServices;
     using System.Text;
     using System.Threading;
+    using System.Xml.Linq;
 
     internal sealed class SingEngine
     {
@@ -66,15 +68,12 @@ namespace tssinger
         }
 
         readonly object sync = new object();
-        readonly List<Segment> score = new List<Segment>();
+        // The score as given: copies of the notes and rests, and the marks (tempo as a double,
+        // Beat, key as (Mode, fifths), SuddenDynamics), in order.
+        readonly List<object> score = new List<object>();
         string language;
         VoiceBank voices;
         double alpha;
-        double tempo = 120;
-        int level = 5;
-        uint beats = 4, beatType = 4;
-        bool minor;
-        int fifths;
         volatile bool running, stopping;
 
         internal bool SetLanguages(string language, string dictionaryFolder)
@@ -93,36 +92,154 @@ namespace tssinger
 
         internal void UnsetVoices() { voices = null; }
 
-        internal void ClearScore()
+        internal void ClearScore() { lock (sync) score.Clear(); }
+        internal void SetAlpha(double value) { alpha = value; }
+        internal void AddTempoMark(double bpm) { lock (sync) score.Add(bpm); }
+        internal void AddBeatMark(Beat beat) { lock (sync) score.Add(beat); }
+        internal void AddKeyMark(Mode mode, int fifths) { lock (sync) score.Add(Tuple.Create(mode, fifths)); }
+        internal void AddSuddenDynamicsMark(SuddenDynamics dynamics) { lock (sync) score.Add(dynamics); }
+        internal void AddNote(Note note) { lock (sync) score.Add(new Note(note)); }
+        internal void AddRest(Rest rest) { lock (sync) score.Add(new Rest(rest)); }
+
+        /// <summary>The notes and rests in seconds, with the level of the dynamics mark before each.</summary>
+        List<Segment> Segments()
         {
-            lock (sync)
+            var list = new List<Segment>();
+            double tempo = 120;
+            var level = SuddenDynamics.N;
+            foreach (var mark in score)
             {
-                score.Clear();
-                tempo = 120;
-                level = 5;
-                beats = beatType = 4;
-                minor = false;
-                fifths = 0;
+                var note = mark as Note;
+                if (mark is double) tempo = (double)mark;
+                else if (mark is SuddenDynamics) level = (SuddenDynamics)mark;
+                else if (mark is Rest) list.Add(new Segment { Length = ((Rest)mark).Duration * 60.0 / (tempo * TicksPerQuarter) });
+                else if (note != null) list.Add(new Segment
+                {
+                    Length = note.Duration * 60.0 / (tempo * TicksPerQuarter),
+                    IsNote = true,
+                    Lyric = note.Lyric ?? "",
+                    Midi = (int)(note.Pitch.Octave + 1) * 12 + (int)note.Pitch.Step,
+                    Level = (int)level,
+                    TieStop = note.TieStop,
+                    Breath = note.Breath,
+                });
+            }
+            return list;
+        }
+
+        /// <summary>
+        /// Writes the score as MusicXML (divisions 960 per quarter), cutting notes at the
+        /// barlines of the beat marks into tied pieces.
+        /// </summary>
+        internal bool SaveMusicXml(string path)
+        {
+            List<object> marks;
+            lock (sync) marks = score.ToList();
+            var part = new XElement("part", new XAttribute("id", "P1"));
+            XElement measure = null;
+            long position = 0, measureStart = 0, measureEnd = 0, measureLength = 3840;
+            Func<XElement> current = () =>
+            {
+                if (measure == null || position >= measureEnd)
+                {
+                    measure = new XElement("measure", new XAttribute("number", part.Elements().Count() + 1));
+                    if (part.IsEmpty) measure.Add(new XElement("attributes", new XElement("divisions", (int)TicksPerQuarter)));
+                    part.Add(measure);
+                    measureStart = position;
+                    measureEnd = position + measureLength;
+                }
+                return measure;
+            };
+            Func<XElement> attributes = () =>
+            {
+                var m = current();
+                if (m.LastNode is XElement && ((XElement)m.LastNode).Name == "attributes") return (XElement)m.LastNode;
+                m.Add(new XElement("attributes"));
+                return (XElement)m.LastNode;
+            };
+            foreach (var mark in marks)
+            {
+                var note = mark as Note;
+                var beat = mark as Beat;
+                var key = mark as Tuple<Mode, int>;
+                if (mark is double)
+                {
+                    current().Add(new XElement("sound", new XAttribute("tempo", (double)mark)));
+                }
+                else if (beat != null)
+                {
+                    var time = new XElement("time", new XElement("beats", beat.Beats), new XElement("beat-type", beat.BeatType));
+                    attributes().Add(time);
+                    measureLength = 3840 / beat.BeatType * beat.Beats;
+                    if (position == measureStart) measureEnd = measureStart + measureLength;
+                }
+                else if (key != null)
+                {
+                    var element = new XElement("key", new XElement("fifths", key.Item2), new XElement("mode", key.Item1 == Mode.MINOR ? "minor" : "major"));
+                    var a = attributes();
+                    if (a.Element("time") != null) a.Element("time").AddBeforeSelf(element);
+                    else a.Add(element);
+                }
+                else if (mark is SuddenDynamics)
+                {
+                    var dynamics = (SuddenDynamics)mark;
+                    current().Add(new XElement("direction", new XElement("direction-type", new XElement("dynamics",
+                        dynamics == SuddenDynamics.N ? new XElement("other-dynamics", "n") : new XElement(dynamics.ToString().ToLowerInvariant())))));
+                }
+                else
+                {
+                    long left = note != null ? note.Duration : ((Rest)mark).Duration;
+                    for (bool first = true; left > 0; first = false)
+                    {
+                        var m = current();
+                        long piece = Math.Min(left, measureEnd - position);
+                        left -= piece;
+                        position += piece;
+                        m.Add(MusicXmlNote(note, piece, first, left == 0));
+                    }
+                }
+            }
+            try
+            {
+                new XDocument(new XElement("score-partwise", new XAttribute("version", "3.0"),
+                    new XElement("part-list", new XElement("score-part", new XAttribute("id", "P1"), new XElement("part-name", "Song"))),
+                    part)).Save(path);
+                return true;
+            }
+            catch (IOException)
+            {
+                return false;
+            }
+            catch (UnauthorizedAccessException)
+            {
+                return false;
             }
         }
 
-        internal void SetAlpha(double value) { alpha = value; }
-        internal void AddTempoMark(double bpm) { tempo = bpm; }
-        internal void AddBeatMark(uint beats, uint beatType) { this.beats = beats; this.beatType = beatType; }
-        internal void AddKeyMark(bool minor, int fifths) { this.minor = minor; this.fifths = fifths; }
-        internal void AddSuddenDynamicsMark(int level) { this.level = level; }
-
-        internal void AddNote(uint ticks, string lyric, uint octave, int step, bool tieStop, bool breath)
+        /// <summary>One piece of a note (null = rest); the lyric and marks go on the first piece.</summary>
+        static XElement MusicXmlNote(Note note, long duration, bool first, bool last)
         {
-            lock (sync) score.Add(new Segment { Length = Seconds(ticks), IsNote = true, Lyric = lyric ?? "", Midi = (int)(octave + 1) * 12 + step, Level = level, TieStop = tieStop, Breath = breath });
+            if (note == null) return new XElement("note", new XElement("rest"), new XElement("duration", duration));
+            var step = note.Pitch.Step.ToString();
+            var pitch = new XElement("pitch", new XElement("step", step.Substring(0, 1)));
+            if (step.Length > 1) pitch.Add(new XElement("alter", -1));
+            pitch.Add(new XElement("octave", note.Pitch.Octave));
+            var x = new XElement("note", pitch, new XElement("duration", duration));
+            var notations = new XElement("notations");
+            if (!first || note.TieStop) notations.Add(new XElement("tied", new XAttribute("type", "stop")));
+            if (!last || note.TieStart) notations.Add(new XElement("tied", new XAttribute("type", "start")));
+            if (first && note.SlurStart) notations.Add(new XElement("slur", new XAttribute("type", "start")));
+            if (last && note.SlurStop) notations.Add(new XElement("slur", new XAttribute("type", "stop")));
+            var articulations = new XElement("articulations");
+            if (first && note.Accent) articulations.Add(new XElement("accent"));
+            if (first && note.Staccato) articulations.Add(new XElement("staccato"));
+            if (first && note.Breath) articulations.Add(new XElement("breath-mark"));
+            if (!articulations.IsEmpty) notations.Add(articulations);
+            if (!notations.IsEmpty) x.Add(notations);
+            if (first && !string.IsNullOrEmpty(note.Lyric))
+                x.Add(new XElement("lyric", new XElement("syllabic", note.Syllabic.ToString().ToLowerInvariant()), new XElement("text", note.Lyric)));
+            return x;
         }
-
-        internal void AddRest(uint ticks)
-        {
-            lock (sync) score.Add(new Segment { Length = Seconds(ticks) });
-        }
-
-        double Seconds(uint ticks) { return ticks * 60.0 / (tempo * TicksPerQuarter); }
 
         static bool IsVowel(string name) { return name == "N" || name.IndexOfAny("aeiou".ToCharArray()) >= 0; }
 
@@ -195,11 +312,11 @@ namespace tssinger
             return names;
         }
 
-        List<Phoneme> Phonemes()
+        static List<Phoneme> Phonemes(List<Segment> segments)
         {
             var list = new List<Phoneme>();
             Phoneme lastSung = null;
-            foreach (var s in score)
+            foreach (var s in segments)
             {
                 var previous = list.Count > 0 ? list[list.Count - 1] : null;
                 if (!s.IsNote)
@@ -263,11 +380,10 @@ namespace tssinger
         internal Analysis Analyze(ForcedParam forced)
         {
             var a = new Analysis();
-            lock (sync)
-            {
-                a.Phonemes = Phonemes();
-                a.Total = score.Sum(s => s.Length);
-            }
+            List<Segment> segments;
+            lock (sync) segments = Segments();
+            a.Phonemes = Phonemes(segments);
+            a.Total = segments.Sum(s => s.Length);
             a.Timing = new double[a.Phonemes.Count * 5];
             double start = 0;
             for (int i = 0; i < a.Phonemes.Count; i++)

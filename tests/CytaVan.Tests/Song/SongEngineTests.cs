@@ -65,7 +65,7 @@ namespace CytaVan.Tests.Song
             // The singer's methods 007 calls through dynamic, with their argument counts.
             foreach (var call in ("SetLanguages 2, SetVoices 1, UnsetVoices 0, ClearScore 0, SetAlpha 1, AddTempoMark 1, AddBeatMark 1, " +
                 "AddKeyMark 2, AddSuddenDynamicsMark 1, AddNote 1, AddRest 1, Synthesize 5, Synthesize 11, Stop 0, GeneratePhonemeSequence 1, " +
-                "GenerateTimingParameter 1, GenerateParameter 2, GenerateParameter 1, GenerateLogF0WithVibParameter 6, Dispose 0").Split(','))
+                "GenerateTimingParameter 1, GenerateParameter 2, GenerateParameter 1, GenerateLogF0WithVibParameter 6, SaveScoreToMusicXML 1, Dispose 0").Split(','))
             {
                 var parts = call.Trim().Split(' ');
                 Assert.True(singer.GetMethods().Any(m => m.Name == parts[0] && m.GetParameters().Length == int.Parse(parts[1])), call);
