@@ -728,8 +728,8 @@ namespace CytaVan.TalkAnalyzeControl
                             // is shown.
                             if (IsDragging && DragIndex >= 0)
                             {
-                                if (TaggedTextWrapper.Moras[startIndex].AccentState == AccentState.Down && p.Y > DragBeginY
-                                || TaggedTextWrapper.Moras[startIndex].AccentState == AccentState.Up && p.Y < DragBeginY)
+                                if (TaggedTextWrapper.Moras[startIndex].AccentState == AccentState.Low && p.Y > DragBeginY
+                                || TaggedTextWrapper.Moras[startIndex].AccentState == AccentState.High && p.Y < DragBeginY)
                                 {
                                     deltaY = Math.Abs(p.Y - DragBeginY);
                                 }
@@ -755,11 +755,11 @@ namespace CytaVan.TalkAnalyzeControl
                                             // so its box stays on the centre line.
                                             if (TaggedTextWrapper.Phrases[i].Moras.Count > 1)
                                             {
-                                                if (TaggedTextWrapper.Moras[moraIndex].AccentState == AccentState.Down)
+                                                if (TaggedTextWrapper.Moras[moraIndex].AccentState == AccentState.Low)
                                                 {
                                                     yBase = downY;
                                                 }
-                                                else if (TaggedTextWrapper.Moras[moraIndex].AccentState == AccentState.Up)
+                                                else if (TaggedTextWrapper.Moras[moraIndex].AccentState == AccentState.High)
                                                 {
                                                     yBase = upY;
                                                 }
@@ -771,9 +771,9 @@ namespace CytaVan.TalkAnalyzeControl
                                             // overshoots either row.
                                             if (IsDragging && IsAccentDragEnable && !IsEraserMode)
                                             {
-                                                if (NewAccentState[moraIndex] != AccentState.None && NewAccentState[moraIndex] != TaggedTextWrapper.Moras[moraIndex].AccentState)
+                                                if (NewAccentState[moraIndex] != AccentState.Undefined && NewAccentState[moraIndex] != TaggedTextWrapper.Moras[moraIndex].AccentState)
                                                 {
-                                                    yBase += NewAccentState[moraIndex] == AccentState.Up ? deltaY : -deltaY;
+                                                    yBase += NewAccentState[moraIndex] == AccentState.High ? deltaY : -deltaY;
                                                     if (yBase < downY)
                                                     {
                                                         yBase = downY;
@@ -815,18 +815,18 @@ namespace CytaVan.TalkAnalyzeControl
                                                     var nextyBase = roundY;
                                                     if (TaggedTextWrapper.Phrases[i].Moras.Count > 1)
                                                     {
-                                                        if (TaggedTextWrapper.Moras[moraIndex + 1].AccentState == AccentState.Down)
+                                                        if (TaggedTextWrapper.Moras[moraIndex + 1].AccentState == AccentState.Low)
                                                         {
                                                             nextyBase = downY;
                                                         }
-                                                        else if (TaggedTextWrapper.Moras[moraIndex + 1].AccentState == AccentState.Up)
+                                                        else if (TaggedTextWrapper.Moras[moraIndex + 1].AccentState == AccentState.High)
                                                         {
                                                             nextyBase = upY;
                                                         }
                                                     }
                                                     if (IsDragging && IsAccentDragEnable && !IsEraserMode && NewAccentState[moraIndex + 1] != TaggedTextWrapper.Moras[moraIndex + 1].AccentState)
                                                     {
-                                                        nextyBase += NewAccentState[moraIndex + 1] == AccentState.Up ? deltaY : -deltaY;
+                                                        nextyBase += NewAccentState[moraIndex + 1] == AccentState.High ? deltaY : -deltaY;
                                                         if (nextyBase < downY)
                                                         {
                                                             nextyBase = downY;

@@ -33,6 +33,25 @@ namespace CytaVan.Talk.Primitives
             LCMAP_HIRAGANA_FLEXIBLE = (LCMAP_HIRAGANA | LCMAP_FULLWIDTH),
         }
 
+        // Win32のLCMapStringがない環境（Linux/Mono）ではstubs/Kernel32の置き換えを使う
+        private static bool lacksWin32;
+
+        private static int MapString(int locale, LCMapStringFlags flags, string source, int sourceLength, char[] destination, int destinationLength)
+        {
+            if (!lacksWin32)
+            {
+                try
+                {
+                    return LCMapString(locale, flags, source, sourceLength, destination, destinationLength);
+                }
+                catch (Exception ex) when (ex is EntryPointNotFoundException || ex is DllNotFoundException)
+                {
+                    lacksWin32 = true;
+                }
+            }
+            return Kernel32.LCMapString(locale, (uint)flags, source, sourceLength, destination, destinationLength);
+        }
+
         #endregion
 
         #region static members
@@ -84,7 +103,7 @@ namespace CytaVan.Talk.Primitives
         private static String ConvertString(String value, LCMapStringFlags flags)
         {
             // A null buffer with size 0 asks for the required length in characters.
-            var length = LCMapString(japaneseCulture.LCID, flags, value, value.Length, null, 0);
+            var length = MapString(japaneseCulture.LCID, flags, value, value.Length, null, 0);
 
             // If either call fails, the input is returned unchanged instead of an error being
             // raised.
@@ -96,7 +115,7 @@ namespace CytaVan.Talk.Primitives
             // The buffer is sized to the exact length returned by the first call, so the new
             // string holds the whole result.
             var destinationStr = new Char[length];
-            length = LCMapString(japaneseCulture.LCID, flags, value, value.Length, destinationStr, destinationStr.Length);
+            length = MapString(japaneseCulture.LCID, flags, value, value.Length, destinationStr, destinationStr.Length);
 
             if (length <= 0)
             {

@@ -98,7 +98,11 @@ namespace CytaVan.Talk.Primitives
         /// <summary>
         /// 合成が終わった
         /// </summary>
-        Synthesized = 4
+        Synthesized = 4,
+        /// <summary>
+        /// アクセント句の合成が進んだ（appendixはその時点のIPhonemeCluster）
+        /// </summary>
+        Phrase = 5
     }
 
     /// <summary>

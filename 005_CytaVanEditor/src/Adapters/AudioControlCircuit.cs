@@ -749,7 +749,7 @@ namespace CytaVan.Editor.Adapters
             {
                 switch (subject)
                 {
-                    case VocalizerCallbackSubject.FetchedAllSamples:
+                    case VocalizerCallbackSubject.Completed:
                         {
                             if (!SoundPlayer.IsPlaying)
                             {
@@ -769,7 +769,7 @@ namespace CytaVan.Editor.Adapters
                             generatedSongSamples = null;
                         }
                         break;
-                    case VocalizerCallbackSubject.NotifyGeneratedSamples:
+                    case VocalizerCallbackSubject.Synthesized:
                         {
                             generatedSongSamples.AddRange(appendix as double[]);
                             if (generatedSongSamples.Count >= bufferSize)

@@ -279,7 +279,7 @@ namespace CytaVan.Editor.Adapters
                     {
                         // Only fields left at None or Undefined take the base value. User edits
                         // are kept.
-                        if (item.phoneme.AccentGroupMark == AccentGroupMark.None)
+                        if (item.phoneme.AccentGroupMark == AccentGroupMark.Undefined)
                             item.phoneme.AccentGroupMark = item.@base.AccentGroupMark;
                         if (item.phoneme.AccentState == AccentState.Undefined)
                             item.phoneme.AccentState = item.@base.AccentState;
@@ -344,12 +344,12 @@ namespace CytaVan.Editor.Adapters
         {
             switch (e.EventType)
             {
-                case TaggedTextEventType.Begin:
+                case TaggedTextEventType.Preliminary:
                     {
                         var op = e.TriggerOperation;
                         switch (op)
                         {
-                            case TaggedTextOperation.Regulate:
+                            case TaggedTextOperation.ClearEditedStates:
                                 {
                                     var vocalizer = GetVocalizer(true);
                                     var phonemes = vocalizer.CreatePhonemeCluster(TalkerEmbeddedDirective.ReplaceToTSMetaText(CastId, this.Data.Text));
@@ -361,8 +361,8 @@ namespace CytaVan.Editor.Adapters
                                     phonemes.Destroy();
                                 }
                                 break;
-                            case TaggedTextOperation.Edit:
-                            case TaggedTextOperation.Renew:
+                            case TaggedTextOperation.ChangeAccent:
+                            case TaggedTextOperation.ImportAccentStates:
                                 break;
                             default:
                                 // Other operations return before a backup is saved, so they get no
@@ -375,7 +375,7 @@ namespace CytaVan.Editor.Adapters
                         e.DataStore["BackupPath"] = this.Data.SaveTSAnalyzedDataForUndo((IEnumerable<Phoneme>)Phonemes);
                     }
                     break;
-                case TaggedTextEventType.SucceedOperation:
+                case TaggedTextEventType.StateChanged:
                     {
                         // The cluster is rebuilt from the edited definition before BasePhonemes is
                         // regenerated in every case below.
@@ -383,19 +383,19 @@ namespace CytaVan.Editor.Adapters
                         TaggedTextOperation trigger = e.TriggerOperation;
                         switch (trigger)
                         {
-                            case TaggedTextOperation.AddPhraseBreak:
-                            case TaggedTextOperation.BreakPauses:
+                            case TaggedTextOperation.DividePhrase:
+                            case TaggedTextOperation.CombinePhrase:
                                 {
                                     this.BasePhonemes = phonemeCluster.Select(item => new Phoneme(item)).ToArray();
                                     ObjectHolder.TalkAnalyze.Commit();
                                 }
                                 break;
-                            case TaggedTextOperation.Edit:
-                            case TaggedTextOperation.Renew:
+                            case TaggedTextOperation.ChangeAccent:
+                            case TaggedTextOperation.ImportAccentStates:
                                 {
                                     // Only Renew regenerates the working phonemes. Edit changes
                                     // the base alone.
-                                    var requiresToUpdatePhonemes = e.TriggerOperation == TaggedTextOperation.Renew;
+                                    var requiresToUpdatePhonemes = e.TriggerOperation == TaggedTextOperation.ImportAccentStates;
                                     // This is the path saved at Begin for this same operation,
                                     // read back through the event's data store.
                                     var backup = e.DataStore["BackupPath"] as System.String;
@@ -416,7 +416,7 @@ namespace CytaVan.Editor.Adapters
                                     ObjectHolder.TalkAnalyze.Commit();
                                 }
                                 break;
-                            case TaggedTextOperation.Regulate:
+                            case TaggedTextOperation.ClearEditedStates:
                                 {
                                     var backup = e.DataStore["BackupPath"] as System.String;
                                     this.Data.SaveTSAnalyzedDataForRedo(backup);

@@ -243,7 +243,7 @@ namespace CytaVan.Editor.Adapters
                     {
                         switch (subject)
                         {
-                            case VocalizerCallbackSubject.Sample:
+                            case VocalizerCallbackSubject.Synthesized:
                                 var samples = appendix as IEnumerable<double>;
                                 // tag holds the seconds already rendered, so this is the sample
                                 // position of the block.
@@ -286,18 +286,18 @@ namespace CytaVan.Editor.Adapters
                                 {
                                     // 進捗更新のみの為、ここではシーケンシャル以外を検出しても無視.
 
-                                    if (rawPhonemes.All(item => (item as Phoneme).Identifier < ColumnWidths.Length))
+                                    if (rawPhonemes.All(item => item.Index < ColumnWidths.Length))
                                     {
                                         for (var i = 0; i < rawPhonemes.Count; i++)
                                         {
-                                            ColumnWidths[(rawPhonemes[i] as Phoneme).Identifier] = rawPhonemes.GetTimes()[i];
+                                            ColumnWidths[rawPhonemes[(uint)i].Index] = rawPhonemes[(uint)i].Duration;
                                         }
 
                                         App.Current.MainWindowCircuit.NotifyColumnWidthChanged();
                                     }
                                 }
                                 break;
-                            case VocalizerCallbackSubject.Exit:
+                            case VocalizerCallbackSubject.Completed:
                                 // An Exit after a cancel leaves result false.
                                 if (!requestsStop) result = true;
                                 signal.Set();
@@ -524,7 +524,7 @@ namespace CytaVan.Editor.Adapters
 
                         ObjectHolder.VocalLauncher.Launch(GetVocalizer(true), BuildPhonemeCluster(), 0, duration.TotalSeconds, (subject, tag, appendix) =>
                         {
-                            if (subject == VocalizerCallbackSubject.Sample)
+                            if (subject == VocalizerCallbackSubject.Synthesized)
                             {
                                 try
                                 {

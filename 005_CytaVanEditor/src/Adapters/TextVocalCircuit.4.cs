@@ -28,9 +28,9 @@ namespace CytaVan.Editor.Adapters
 				Relative = rhs
 			}).ForEach((item, index) =>
 			{
-				this.phonemeCluster[index].Volume = TextVocalCircuit.SaturateVolumeForTA(item.Absolute.Volume + item.Relative.Volume);
-				this.phonemeCluster[index].Speed = TextVocalCircuit.SaturateSpeedForTA(item.Absolute.Speed + item.Relative.Speed);
-				this.phonemeCluster[index].Tone = TextVocalCircuit.SaturateToneForTA(item.Absolute.Tone + item.Relative.Tone);
+				this.phonemeCluster[(uint)index].Volume = TextVocalCircuit.SaturateVolumeForTA(item.Absolute.Volume + item.Relative.Volume);
+				this.phonemeCluster[(uint)index].Speed = TextVocalCircuit.SaturateSpeedForTA(item.Absolute.Speed + item.Relative.Speed);
+				this.phonemeCluster[(uint)index].Tone = TextVocalCircuit.SaturateToneForTA(item.Absolute.Tone + item.Relative.Tone);
 			});
 			return this.phonemeCluster;
 		}

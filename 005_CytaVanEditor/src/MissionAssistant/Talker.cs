@@ -179,9 +179,9 @@ namespace CytaVan.Editor.MissionAssistant
                     this.generatedSamples = new List<double>(bufferSize);
                     speakingState.IsSucceeded = this.vocalizer.BeginTextToSamples(TalkerEmbeddedDirective.ReplaceToTSMetaText(this.VocalizerSetting, text), 0.0, 0.0, delegate (VocalizerCallbackSubject subject, object _, object appendix)
                     {
-                        if (subject != VocalizerCallbackSubject.LastSample)
+                        if (subject != VocalizerCallbackSubject.Completed)
                         {
-                            if (subject == VocalizerCallbackSubject.SomeSamples)
+                            if (subject == VocalizerCallbackSubject.Synthesized)
                             {
                                 this.generatedSamples.AddRange(appendix as double[]);
                                 if (this.generatedSamples.Count >= bufferSize)

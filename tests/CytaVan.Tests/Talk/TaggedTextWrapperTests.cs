@@ -47,5 +47,16 @@ namespace CytaVan.Tests.Talk
                 TaggedTextWrapper.OperationNotice -= handler;
             }
         }
+
+        [Fact]
+        public void DividePhraseInsideAWordSplitsItIntoHiraganaHalves()
+        {
+            var wrapper = new TaggedTextWrapper(Sentence);
+
+            wrapper.DividePhrase(7); // between テ and ンキ of 天気 (moras: キョウワ, pau, イイ, テンキ)
+
+            Assert.Equal(new[] { "今日は", "", "いいて", "んき" }, System.Array.ConvertAll(wrapper.Phrases, p => p.Text));
+            Assert.Contains("pronunciation=\"ンキ\"", wrapper.GetEditedDefinition());
+        }
     }
 }

@@ -25,7 +25,7 @@ namespace CytaVan.Talk
         }
 
         /// <summary>
-        /// tag must be this context. appendix on Wav must be IEnumerable&lt;double&gt;, otherwise
+        /// tag must be this context. appendix on Synthesized must be IEnumerable&lt;double&gt;, otherwise
         /// the cast throws.
         /// </summary>
         private static void InnerCallback(VocalizerCallbackSubject subject, object tag, object appendix)
@@ -34,12 +34,12 @@ namespace CytaVan.Talk
 
             switch (subject)
             {
-                case VocalizerCallbackSubject.PlaybackCompleted:
-                // Cancellation also releases Wait, so the samples collected so far are returned.
-                case VocalizerCallbackSubject.PlaybackCanceled:
+                case VocalizerCallbackSubject.Completed:
+                // An error also releases Wait, so the samples collected so far are returned.
+                case VocalizerCallbackSubject.ErrorOccurred:
                     context.eventObject_.Set();
                     break;
-                case VocalizerCallbackSubject.Wav:
+                case VocalizerCallbackSubject.Synthesized:
                     // Chunks are appended in arrival order.
                     context.samples_.AddRange((IEnumerable<double>)appendix);
                     break;

@@ -38,7 +38,7 @@ namespace CytaVan.Talk.English
         }
 
         /// <summary>
-        /// Text or Phoneme events release Wait; OfBuffer events append that buffer's Double
+        /// Completed or ErrorOccurred events release Wait; Synthesized events append that buffer's Double
         /// samples; every other subject is ignored.
         /// </summary>
         private static void InnerCallback(VocalizerCallbackSubject subject, Object tag, Object appendix)
@@ -46,8 +46,8 @@ namespace CytaVan.Talk.English
             TextToSamplesContext context1 = (TextToSamplesContext)tag;
             switch (subject)
             {
-                case VocalizerCallbackSubject.Text:
-                case VocalizerCallbackSubject.Phoneme:
+                case VocalizerCallbackSubject.Completed:
+                case VocalizerCallbackSubject.ErrorOccurred:
                 {
                     // The completion signal arrives on this event, so samples delivered after it
                     // are not seen by a caller that has already read GetSamples.
@@ -56,7 +56,7 @@ namespace CytaVan.Talk.English
                 }
                 default:
                 {
-                    if (subject != VocalizerCallbackSubject.OfBuffer)
+                    if (subject != VocalizerCallbackSubject.Synthesized)
                     {
                         return;
                     }
