@@ -14,6 +14,19 @@ namespace CytaVan.Talk
             return new AccentedSentence(new Word[0]);
         }
 
+        internal static AccentedSentence Create(Vocalizer vocalizer, string text)
+        {
+            PhonemeCluster cluster = PhonemeCluster.Create(vocalizer, text, null);
+            try
+            {
+                return (AccentedSentence)cluster.GenerateAccentedSentence();
+            }
+            finally
+            {
+                cluster.Destroy();
+            }
+        }
+
         private AccentedSentence(Word[] words) : base(words)
         {
         }

@@ -24,6 +24,12 @@ namespace CytaVan.Talk
             return samples_.ToArray();
         }
 
+        /// <summary>このコンテキストへ結果を集めるコールバックを返します。</summary>
+        public VocalizerCallback CreateVocalizerCallback()
+        {
+            return (subject, tag, appendix) => InnerCallback(subject, this, appendix);
+        }
+
         /// <summary>
         /// tag must be this context. appendix on Synthesized must be IEnumerable&lt;double&gt;, otherwise
         /// the cast throws.

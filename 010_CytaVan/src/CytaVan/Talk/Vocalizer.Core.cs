@@ -5,6 +5,8 @@ namespace CytaVan.Talk
     using System;
     using System.Collections.Generic;
     using System.IO;
+    using System.Runtime.InteropServices;
+    using System.Text;
     using System.Threading;
     using Primitives;
     using tsjapanesetalker;
@@ -78,6 +80,352 @@ namespace CytaVan.Talk
         {
             Destroy();
             GC.SuppressFinalize(this);
+        }
+
+        private static int idCounter_;
+        private double volume_;
+        private double speed_ = 1.0;
+        private double tone_;
+        private double alpha_ = 0.55;
+        private double logF0Scale_ = 1.0;
+
+        /// <summary>インスタンスを生成します（<see cref="Activator.CreateInstance(Type, bool)"/>から）。</summary>
+        private Vocalizer()
+        {
+            id_ = (uint)Interlocked.Increment(ref idCounter_);
+            components_ = new VocalComponents(this);
+            indexMap_ = new Dictionary<string, uint>();
+        }
+
+        /// <summary>インスタンスを破棄します。</summary>
+        ~Vocalizer()
+        {
+            Dispose(false);
+        }
+
+        /// <summary>発音を止めて、エンジンを解放します。</summary>
+        public void Destroy()
+        {
+            Stop(true);
+            if (pCore_ != null)
+            {
+                Native.TSJapaneseTalker_dtor(pCore_);
+                Native.delete((void*)pCore_, 88ul);
+                pCore_ = null;
+            }
+            loadedVoiceCount_ = 0u;
+        }
+
+        /// <summary>音量（dB）。</summary>
+        public double Volume
+        {
+            get { return volume_; }
+            set { volume_ = value; Native.TSJapaneseTalker_SetVoiceParameter(Core, TSVoiceParameter.Volume, value); }
+        }
+
+        /// <summary>話す速さ（倍率）。</summary>
+        public double Speed
+        {
+            get { return speed_; }
+            set { speed_ = value; Native.TSJapaneseTalker_SetVoiceParameter(Core, TSVoiceParameter.Speed, value); }
+        }
+
+        /// <summary>声の高さ（半音）。</summary>
+        public double Tone
+        {
+            get { return tone_; }
+            set { tone_ = value; Native.TSJapaneseTalker_SetVoiceParameter(Core, TSVoiceParameter.Tone, value); }
+        }
+
+        /// <summary>声質のパラメータAlpha。</summary>
+        public double Alpha
+        {
+            get { return alpha_; }
+            set { alpha_ = value; Native.TSJapaneseTalker_SetVoiceParameter(Core, TSVoiceParameter.Alpha, value); }
+        }
+
+        /// <summary>対数ピッチのスケール。</summary>
+        public double LogF0Scale
+        {
+            get { return logF0Scale_; }
+            set { logF0Scale_ = value; Native.TSJapaneseTalker_SetVoiceParameter(Core, TSVoiceParameter.LogF0Scale, value); }
+        }
+
+        /// <summary>辞書と音声を読み込みます。音声ごとのファイル名が成分の名前になります。</summary>
+        /// <returns>処理の成否。ファイルがなければ<see cref="VocalizerResult.IOError"/>。</returns>
+        public VocalizerResult Load(string dictionary, string userDictionary, ICollection<string> voices, Language language)
+        {
+            if (language != Language.Japanese)
+            {
+                return VocalizerResult.InvalidInputError;
+            }
+            Unload();
+            string[] paths = voices == null ? new string[0] : new List<string>(voices).ToArray();
+            TSErrorCode code = Native.TSJapaneseTalker_Load(Core, dictionary, userDictionary, paths);
+            if (code != TSErrorCode.None)
+            {
+                return code <= TSErrorCode.LogicError ? (VocalizerResult)(int)code : VocalizerResult.UnknownError;
+            }
+            // Reload reads these again; a failed load keeps the last good ones.
+            loadedDictionaryPath_ = dictionary;
+            loadedUserDictionaryPath_ = userDictionary;
+            loadedVoices_ = voices;
+            RemakeIndexMap(paths);
+            loadedVoiceCount_ = (uint)paths.Length;
+            Invalidate();
+            return VocalizerResult.Success;
+        }
+
+        /// <summary>発音を止めて、辞書と音声を手放します。</summary>
+        public void Unload()
+        {
+            Stop(true);
+            Native.TSJapaneseTalker_Unload(Core);
+            loadedVoiceCount_ = 0u;
+            RemakeIndexMap(new string[0]);
+        }
+
+        /// <summary>声質のパラメータをエンジンに渡し直します。</summary>
+        public void Invalidate()
+        {
+            Volume = volume_;
+            Speed = speed_;
+            Tone = tone_;
+            Alpha = alpha_;
+            LogF0Scale = logF0Scale_;
+        }
+
+        /// <summary>指定されたテキストを発音します。</summary>
+        /// <returns>処理の成否。</returns>
+        public bool Play(object text, double beginSeconds, double endSeconds, bool asynchronous)
+        {
+            if (!BeginPlay(text, beginSeconds, endSeconds, null, null))
+            {
+                return false;
+            }
+            if (!asynchronous)
+            {
+                WaitForCompletion();
+            }
+            return true;
+        }
+
+        /// <summary>指定されたテキストを発音開始します。</summary>
+        /// <returns>処理の成否。</returns>
+        public bool BeginPlay(object text, double beginSeconds, double endSeconds, VocalizerCallback callback, object callbackTag)
+        {
+            return BeginSynthesis(text, beginSeconds, endSeconds, callback, callbackTag, true);
+        }
+
+        /// <summary>テキストから音声データの生成を開始します。Synthesizedのtagはそれまでに渡した秒数です。</summary>
+        /// <returns>処理の成否。</returns>
+        public bool BeginTextToSamples(object text, double beginSeconds, double endSeconds, VocalizerCallback callback, object callbackTag)
+        {
+            return BeginSynthesis(text, beginSeconds, endSeconds, callback, callbackTag, false);
+        }
+
+        /// <summary>指定されたテキストから、16ビット48kHzモノラルのWAVファイルを保存します。</summary>
+        /// <returns>処理の成否。</returns>
+        public bool Save(object text, string fileName, double beginSeconds, double endSeconds)
+        {
+            PendingResult pending = new PendingResult(new List<double>(), new ManualResetEvent(false));
+            bool completed = false;
+            if (!BeginTextToSamples(text, beginSeconds, endSeconds, (subject, tag, appendix) =>
+                {
+                    if (subject == VocalizerCallbackSubject.Synthesized)
+                    {
+                        pending.Result.AddRange((double[])appendix);
+                    }
+                    else if (subject == VocalizerCallbackSubject.Completed || subject == VocalizerCallbackSubject.ErrorOccurred)
+                    {
+                        completed = subject == VocalizerCallbackSubject.Completed;
+                        pending.Signal.Set();
+                    }
+                }, null))
+            {
+                return false;
+            }
+            pending.Signal.WaitOne();
+            if (!completed)
+            {
+                return false;
+            }
+            using (BinaryWriter writer = new BinaryWriter(File.Create(fileName)))
+            {
+                int dataLength = pending.Result.Count * 2;
+                writer.Write(Encoding.ASCII.GetBytes("RIFF"));
+                writer.Write(36 + dataLength);
+                writer.Write(Encoding.ASCII.GetBytes("WAVEfmt "));
+                writer.Write(16);
+                writer.Write((short)1);
+                writer.Write((short)1);
+                writer.Write(OutputSampleRate);
+                writer.Write(OutputSampleRate * 2);
+                writer.Write((short)2);
+                writer.Write((short)16);
+                writer.Write(Encoding.ASCII.GetBytes("data"));
+                writer.Write(dataLength);
+                foreach (double sample in pending.Result)
+                {
+                    writer.Write((short)Math.Max(short.MinValue, Math.Min(short.MaxValue, Math.Round(sample))));
+                }
+            }
+            return true;
+        }
+
+        /// <summary>テキストを発音したときの秒数を返します。</summary>
+        public double GetDuration(object text)
+        {
+            PhonemeCluster cluster = ClusterOf(text);
+            try
+            {
+                cluster.QueryDuration();
+                double seconds = 0;
+                foreach (Phoneme phoneme in cluster)
+                {
+                    seconds += phoneme.Duration;
+                }
+                return seconds;
+            }
+            finally
+            {
+                if (!ReferenceEquals(cluster, text))
+                {
+                    cluster.Destroy();
+                }
+            }
+        }
+
+        /// <summary>発音を中止します。</summary>
+        /// <param name="wait">止まるまで待つとき真。</param>
+        /// <returns>処理の成否。</returns>
+        public bool Stop(bool wait)
+        {
+            if (isBusy_)
+            {
+                Native.TSJapaneseTalker_Stop(Core, true);
+                if (wait)
+                {
+                    WaitForCompletion();
+                }
+            }
+            return true;
+        }
+
+        /// <summary>テキスト（文字列か音素列）をこのインスタンスの音素列にします。</summary>
+        private PhonemeCluster ClusterOf(object text)
+        {
+            PhonemeCluster cluster = text as PhonemeCluster;
+            return cluster != null ? cluster.Translate(this) : PhonemeCluster.Create(this, Convert.ToString(text), null);
+        }
+
+        /// <summary>
+        /// Synthesis runs on a worker thread: Started, then Synthesized chunks (tag = seconds already
+        /// delivered, appendix = double[]) and Phrase at the end of each accent phrase (appendix = the
+        /// cluster with its durations), then Completed, or ErrorOccurred when it failed or was stopped.
+        /// The instance is busy until then.
+        /// </summary>
+        private bool BeginSynthesis(object text, double beginSeconds, double endSeconds, VocalizerCallback callback, object callbackTag, bool playsOnDevice)
+        {
+            if (!IsReady)
+            {
+                return false;
+            }
+            Stop(true);
+            PhonemeCluster cluster;
+            try
+            {
+                cluster = ClusterOf(text);
+                cluster.QueryDuration();
+            }
+            catch (VocalizerException)
+            {
+                return false;
+            }
+            Native.TSJapaneseTalker_Stop(Core, false);
+            ChangeSignal(false);
+            Thread worker = new Thread(() => Synthesize(cluster, !ReferenceEquals(cluster, text), beginSeconds, endSeconds, callback ?? delegate { }, callbackTag, playsOnDevice));
+            worker.IsBackground = true;
+            worker.Start();
+            return true;
+        }
+
+        private void Synthesize(PhonemeCluster cluster, bool ownsCluster, double beginSeconds, double endSeconds, VocalizerCallback callback, object callbackTag, bool playsOnDevice)
+        {
+            TSSynthSink sink = (samples, seconds) =>
+            {
+                if (samples != null)
+                {
+                    callback(VocalizerCallbackSubject.Synthesized, seconds, samples);
+                }
+                else
+                {
+                    callback(VocalizerCallbackSubject.Phrase, callbackTag, cluster);
+                }
+            };
+            GCHandle handle = GCHandle.Alloc(sink);
+            Exception error = null;
+            bool succeeded = false;
+            try
+            {
+                callback(VocalizerCallbackSubject.Started, callbackTag, null);
+                TSSynthCondition condition = new TSSynthCondition();
+                condition.BeginSeconds = beginSeconds;
+                condition.EndSeconds = endSeconds;
+                condition.Sink = GCHandle.ToIntPtr(handle);
+                condition.PlaysOnDevice = playsOnDevice ? 1 : 0;
+                succeeded = cluster.Synthesize(&condition);
+            }
+            catch (Exception ex)
+            {
+                error = ex;
+            }
+            finally
+            {
+                handle.Free();
+                if (ownsCluster)
+                {
+                    cluster.Destroy();
+                }
+            }
+            try
+            {
+                callback(succeeded ? VocalizerCallbackSubject.Completed : VocalizerCallbackSubject.ErrorOccurred, callbackTag, error);
+            }
+            finally
+            {
+                OnCallbackCompleted(this);
+            }
+        }
+
+        internal void SetComponents(IList<double> values)
+        {
+            // values[i] goes to the voice at index i.
+            for (int i = 0; i < values.Count; ++i)
+            {
+                SetComponent((uint)i, values[i]);
+            }
+        }
+
+        internal TSAnalyzedText* Analyze(string text, ICollection<AccentState> accents)
+        {
+            TSAnalyzedText* result;
+            TSErrorCode code = Native.TSJapaneseTalker_Analyze(Core, text, accents == null ? null : new List<AccentState>(accents).ToArray(), &result);
+            if (code != TSErrorCode.None)
+            {
+                throw new VocalizerException(string.Format("テキストを解析できません ({0})", code));
+            }
+            return result;
+        }
+
+        internal bool QueryDuration(TSAnalyzedText* text, TSForcedParam* forcedParam, double[] durations)
+        {
+            return Native.TSJapaneseTalker_QueryDuration(Core, text, forcedParam, durations) == TSErrorCode.None;
+        }
+
+        internal static string GetWordwiseDescription(TSAnalyzedText* text)
+        {
+            return Native.TSAnalyzedText_GetWordwiseDescription(text);
         }
 
         /// <summary>辞書を再読込します。</summary>
