@@ -27,6 +27,9 @@ namespace csbase
 			public string Pronunciation = string.Empty;
 			public string HighOrLow = string.Empty;
 			public bool IsChained;
+			/// <summary>Attributes of a tagged word the engine does not read (the wrapper's edit
+			/// history), handed back unchanged.</summary>
+			public List<XAttribute> Others = new List<XAttribute>();
 		}
 
 		private const string PauseMarks = "、，,。．.！？!?";
@@ -214,6 +217,10 @@ namespace csbase
 						var unit = new Unit { Text = element.InnerText, Pronunciation = element.GetAttribute("pronunciation"), HighOrLow = element.GetAttribute("hl").ToLower(), IsChained = element.GetAttribute("chain") == "1" };
 						foreach (var mora in phonemes.Split('|')) unit.Moras.Add(mora.Split(','));
 						if (unit.HighOrLow.Length != unit.Moras.Count) unit.HighOrLow = PatternOf(unit.Moras.Count, 0);
+						foreach (XmlAttribute attribute in element.Attributes)
+						{
+							if (Array.IndexOf(new[] { "phoneme", "pronunciation", "hl", "chain" }, attribute.Name) < 0) unit.Others.Add(new XAttribute(attribute.Name, attribute.Value));
+						}
 						units.Add(unit);
 					}
 					else
@@ -270,7 +277,7 @@ namespace csbase
 						});
 					}
 				}
-				description.Append(new XElement("word", new XAttribute("phoneme", string.Join("|", unit.Moras.ConvertAll(mora => string.Join(",", mora)))), new XAttribute("pronunciation", unit.Pronunciation), new XAttribute("hl", new string(highOrLow)), new XAttribute("chain", unit.IsChained ? "1" : "0"), unit.Text).ToString(SaveOptions.DisableFormatting));
+				description.Append(new XElement("word", new XAttribute("phoneme", string.Join("|", unit.Moras.ConvertAll(mora => string.Join(",", mora)))), new XAttribute("pronunciation", unit.Pronunciation), new XAttribute("hl", new string(highOrLow)), new XAttribute("chain", unit.IsChained ? "1" : "0"), unit.Others, unit.Text).ToString(SaveOptions.DisableFormatting));
 			}
 			// A question rises on its last mora.
 			for (var i = lastMora; question && i >= 0 && i < list.Count; ++i) list[i].Tone += 0.25 * talker.LogF0Scale;

@@ -63,7 +63,11 @@ namespace CytaVan.Tests.Talk
 
             var wrapper = new TaggedTextWrapper(cluster.GetWordwiseDescription());
             Assert.Equal(new[] { "今日は", "、", "いい", "天気" }, wrapper.Phrases.Select(p => p.Text).ToArray());
-            Assert.Equal(cluster.Count, vocalizer.CreatePhonemeCluster(wrapper.GetEditedDefinition()).Count);
+            wrapper.DividePhrase(7); // テ|ンキ: the edited tagged text goes back through the engine with its edit history
+            var edited = vocalizer.CreatePhonemeCluster(wrapper.GetEditedDefinition());
+            Assert.Equal(cluster.Count, edited.Count);
+            Assert.Equal(5, new TaggedTextWrapper(edited.GetWordwiseDescription()).PhraseCount);
+            Assert.Contains("sbd=", edited.GetWordwiseDescription());
         }
 
         [Fact]

@@ -649,8 +649,9 @@ namespace CytaVan.Talk
             }
             if (value)
             {
-                busySignal_.Set();
+                // Cleared before the event is set, so a waiter that wakes sees the instance idle.
                 isBusy_ = false;
+                busySignal_.Set();
             }
             else
             {
