@@ -277,7 +277,13 @@ namespace csbase
 						});
 					}
 				}
-				description.Append(new XElement("word", new XAttribute("phoneme", string.Join("|", unit.Moras.ConvertAll(mora => string.Join(",", mora)))), new XAttribute("pronunciation", unit.Pronunciation), new XAttribute("hl", new string(highOrLow)), new XAttribute("chain", unit.IsChained ? "1" : "0"), unit.Others, unit.Text).ToString(SaveOptions.DisableFormatting));
+				description.Append(new XElement("word",
+					new XAttribute("phoneme", string.Join("|", unit.Moras.ConvertAll(mora => string.Join(",", mora)))),
+					new XAttribute("pronunciation", unit.Pronunciation),
+					new XAttribute("hl", new string(highOrLow)),
+					new XAttribute("chain", unit.IsChained ? "1" : "0"),
+					unit.Others,
+					unit.Text).ToString(SaveOptions.DisableFormatting));
 			}
 			// A question rises on its last mora.
 			for (var i = lastMora; question && i >= 0 && i < list.Count; ++i) list[i].Tone += 0.25 * talker.LogF0Scale;
