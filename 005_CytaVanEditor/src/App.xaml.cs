@@ -69,6 +69,22 @@ namespace CytaVan.Editor {
       get { return productNameBase; }
     }
 
+    string MissionAssistant.IProductData.InstallFolder {
+      get { return AppDomain.CurrentDomain.BaseDirectory.TrimEnd( '\\' ); }
+    }
+
+    bool MissionAssistant.IProductData.AllowsFreeUse {
+      get { return PackageModel == PackageModel.Free; }
+    }
+
+    bool MissionAssistant.IProductData.IsTriable {
+      get { return PackageModel != PackageModel.Free; }
+    }
+
+    ProductLicense MissionAssistant.IProductData.License {
+      get { return Authorizer.Licenses.SingleOrDefault( item => item.PackageCode == packageCode.Value ); }
+    }
+
     private Mutex mutex;
 
     [DllImport( "User32.dll" )]

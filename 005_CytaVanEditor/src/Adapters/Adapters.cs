@@ -186,7 +186,7 @@ namespace CytaVan.Editor.Adapters
                     }
 
                     // Import is declared with a forced restart rather than applied in place.
-                    AppSettingArchiveHelper.DeclareToImportSettings(this.archiveAnalysisResult.SourcePath, instructions, forceRestart: true);
+                    AppSettingArchiveHelper.DeclareToImportSettings(this.archiveAnalysisResult.SourcePath, instructions, rebootNow: true);
                 }, context => this.Settings.Any(item => item.IsEnabled && item.IsTargeted)));
             }
         }

@@ -482,17 +482,6 @@ namespace CytaVan.Editor.MissionAssistant
     }
 
     /// <summary>
-    /// 製品版データを表わします。
-    /// </summary>
-    public interface IProductData
-    {
-        Guid ProductCode { get; }
-        Guid PackageCode { get; }
-        bool IsAvailable { get; }
-        string ProductName { get; }
-    }
-
-    /// <summary>
     /// 履歴に登録できることを表わします。
     /// </summary>
     public interface IRecordableAction : ICancelableAction
@@ -522,6 +511,11 @@ namespace CytaVan.Editor.MissionAssistant
         /// 差し込み。
         /// </summary>
         Merge,
+
+        /// <summary>
+        /// 上書き。
+        /// </summary>
+        Overwrite,
     }
 
     /// <summary>
@@ -636,7 +630,7 @@ namespace CytaVan.Editor.MissionAssistant
         /// <summary>
         /// 読み替え辞書情報、言語：中国語。
         /// </summary>
-        TalkDictionary_zh
+        TalkDictionary_ZHCN
     }
 
     /// <summary>

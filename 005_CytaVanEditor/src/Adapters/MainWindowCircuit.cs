@@ -1,7 +1,6 @@
 using CytaVan.Editor.Data;
 using CytaVan.Editor.MissionAssistant;
 using CytaVan.Editor.ServiceReference;
-using CytaVan.Editor.UIs.Dialogs;
 using CytaVan.Editor.UIs.Fragments;
 using CytaVan.Editor.Utilities;
 using System;

@@ -4,7 +4,6 @@ using System.Text;
 using System.Windows.Input;
 using CytaVan.Editor.Data;
 using CytaVan.Editor.MissionAssistant;
-using MediaSuite.Standard;
 
 namespace CytaVan.Editor.Adapters
 {

@@ -7,7 +7,6 @@ using System.Windows.Input;
 using CytaVan.Editor.Data;
 using CytaVan.Editor.MissionAssistant;
 using CytaVan.Editor.UIs.Boosters;
-using MediaSuite.Standard;
 
 namespace CytaVan.Editor.Adapters
 {

@@ -7,15 +7,9 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Interactivity;
 using CytaVan.Editor.Data;
-using CytaVan.Editor.Models;
-using CytaVan.Editor.Models.Commands;
 using CytaVan.Editor.MissionAssistant;
 using CytaVan.Editor.Properties;
-using CytaVan.Editor.SpeechProductionTool;
-using CytaVan.Editor.Tools.ListAndGroup;
 using CytaVan.Editor.Utilities;
-using CytaVan.Editor.ViewModels;
-using CytaVan.Editor.Views;
 
 namespace CytaVan.Editor.Adapters
 {

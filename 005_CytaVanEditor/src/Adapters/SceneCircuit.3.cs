@@ -5,12 +5,9 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Windows;
 using CytaVan.Editor.Data;
-using CytaVan.Editor.Markup;
 using CytaVan.Editor.MissionAssistant;
 using CytaVan.Editor.UIs;
 using CytaVan.Editor.Utilities;
-using CytaVan.Talk.RemoteService2;
-using DataLibrary;
 
 namespace CytaVan.Editor.Adapters
 {

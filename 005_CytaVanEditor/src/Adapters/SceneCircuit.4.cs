@@ -1,10 +1,7 @@
 using CytaVan.Editor.Adapters;
 using CytaVan.Editor.Data;
-using CytaVan.Editor.Settings;
 using CytaVan.Editor.Utilities;
-using CytaVan.Editor.Controls.ViewModels;
 using CytaVan.Editor.MissionAssistant;
-using CytaVan.Editor.Views;
 using Microsoft.Win32;
 using System;
 using System.Collections;

@@ -14,7 +14,6 @@ using CytaVan.Editor.Data;
 using CytaVan.Editor.MissionAssistant;
 using CytaVan.Editor.UIs.Fragments;
 using CytaVan.Editor.Utilities;
-using CytaVan.Editor.ViewModels;
 
 #endregion
 
@@ -23,7 +22,7 @@ namespace CytaVan.Editor.Adapters {
     /// Editor adapter for a scene: imports text lines as spoken-voice clips with undo support and
     /// exports tracks to 48 kHz WAV files.
     /// </summary>
-    public sealed class SceneCircuit : ViewModelBase {
+    public sealed partial class SceneCircuit : ViewModelBase {
 
         /// <summary>テキスト入力により録音ボーカルを生成します。</summary>
         /// <param name="busyIndicator"></param>

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Text;
 using System.Threading;
 using CytaVan.Audio;
-using CytaVan.Editor.Adapters.ToolBarChamber;
 using CytaVan.Editor.MissionAssistant;
 using CytaVan.Editor.Properties;
 using CytaVan.Editor.UIs;

@@ -5,24 +5,7 @@ using System.Windows.Interop;
 using System.Windows.Input;
 using System.Xml.Serialization;
 using Microsoft.WindowsAPICodePack.Dialogs;
-using Xceed.Wpf.Toolkit;
-using CytaVan.Editor.Common;
-using CytaVan.Editor.CgarbManagement;
-using CytaVan.Editor.Clipboard;
-using CytaVan.Editor.Commands;
-using CytaVan.Editor.ComponentModel;
-using CytaVan.Editor.EditableTexts;
 using CytaVan.Editor.MissionAssistant;
-using CytaVan.Editor.Overlay;
-using CytaVan.Editor.PluginManagement;
-using CytaVan.Editor.PluginManagement.Exchanges;
-using CytaVan.Editor.Scenes;
-using CytaVan.Editor.Song;
-using CytaVan.Editor.Song.Midi;
-using CytaVan.Editor.Tracks;
-using CytaVan.Editor.UserStrings;
-using CytaVan.Editor.Vocalize.Quaver;
-using CytaVan.Talk.Sdk.Common;
 
 namespace CytaVan.Editor.Adapters
 {

@@ -1,5 +1,4 @@
 using CytaVan.Audio;
-using CytaVan.Editor.Actions;
 using CytaVan.Editor.Data;
 using CytaVan.Editor.MissionAssistant;
 using CytaVan.Editor.UIs;

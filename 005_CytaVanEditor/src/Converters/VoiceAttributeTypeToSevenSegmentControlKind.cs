@@ -14,7 +14,7 @@ namespace CytaVan.Editor.Converters
             // kind map to 0.
             switch ((VoiceAttributeType)value)
             {
-                case VoiceAttributeType.AP:
+                case VoiceAttributeType.LogF0Scale:
                 case VoiceAttributeType.Volume:
                 case VoiceAttributeType.Speed:
                 case VoiceAttributeType.Tone:

@@ -3,16 +3,6 @@ using CytaVan.Editor.Utilities;
 
 namespace CytaVan.Editor.Data
 {
-    public interface IPreservable
-    {
-        XElement ToXElement();
-        bool IsValid { get; }
-        AlterationSensor Sensor { get; }
-        bool IsSensitive { set; }
-        bool HasModified { get; }
-        void CommitSensing();
-    }
-
     /// <summary>
     /// Base for models saved to XML; every instance gets its own change sensor at construction.
     /// </summary>

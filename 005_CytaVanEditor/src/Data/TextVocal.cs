@@ -16,6 +16,7 @@ namespace CytaVan.Editor.Data
     using Properties;
     using Talk.Primitives;
     using Talk.Primitives.TSTalker2Assistance;
+    using Language = CytaVan.Editor.Language;
 
     public sealed class TextVocal : TimedUnit, ICastable, IPhraseClipLinkage
     {

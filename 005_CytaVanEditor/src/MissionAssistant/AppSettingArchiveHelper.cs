@@ -48,7 +48,7 @@ namespace CytaVan.Editor.MissionAssistant
         /// </summary>
         private static readonly Dictionary<SettingDataKind, string> fileNameMap = new Dictionary<SettingDataKind, string>()
         {
-            { SettingDataKind.ApplicationSettings, "RuntimeSettings.xml" },
+            { SettingDataKind.RuntimeSettings, "RuntimeSettings.xml" },
             { SettingDataKind.Personality, "Personality.xml" },
             { SettingDataKind.PhraseClips, "PhraseClips.xml" },
             { SettingDataKind.TalkDictionary, "TalkDictionary3.dic" },

@@ -12,7 +12,6 @@ using CytaVan.Editor.ServiceReference;
 using CytaVan.Editor.UIs;
 using CytaVan.Editor.Utilities;
 using CytaVan.Talk.RemoteService;
-using CytaVan.Editor.ViewModels;
 
 namespace CytaVan.Editor.MissionAssistant
 {
@@ -149,7 +148,7 @@ namespace CytaVan.Editor.MissionAssistant
 
                     // サービスに対しアクティベーションを依頼
                     LicensingContext response = serviceClient.Value.GetLicense5(context);
-                    if (response.Result != ServiceResult.Complete)
+                    if (response.Result != ServiceResult.Succeeded)
                     {
 	                    switch (response.Result)
                         {

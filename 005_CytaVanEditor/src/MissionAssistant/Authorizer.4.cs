@@ -9,8 +9,6 @@ using System.Text;
 using System.Windows;
 using CytaVan.Editor.ServiceReference;
 using CytaVan.Editor.Utilities;
-using KTWave;
-using MediaSuite;
 
 namespace CytaVan.Editor.MissionAssistant;
 

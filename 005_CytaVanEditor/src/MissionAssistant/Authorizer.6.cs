@@ -23,7 +23,6 @@ using CytaVan.Editor.Adapters;
 using CytaVan.Editor.Properties;
 using CytaVan.Editor.ServiceReference;
 using CytaVan.Editor.UIs;
-using CytaVan.Editor.ViewModels;
 using CytaVan.Editor.Utilities;
 
 

@@ -77,7 +77,7 @@ namespace CytaVan.Editor.MissionAssistant
                                             // ends up InUse. A null result from the evaluation
                                             // counts as false, and its error notices are
                                             // suppressed.
-                                            return EvaluateTrialUseOfProducts(oneSources.Select((item) => item.ProductCode), broadcastsErrorNotice: false)?.Any((state) => state == TrialState.InUse) ?? false;
+                                            return EvaluateTrialUseOfProducts(oneSources.Select((item) => item.ProductCode), delayedNotice: false)?.Any((state) => state == TrialState.InUse) ?? false;
                                         }
                                         else
                                         {
@@ -85,7 +85,7 @@ namespace CytaVan.Editor.MissionAssistant
                                             // rebuild the full key. True is returned once
                                             // authorization has been requested, without looking at
                                             // its result.
-                                            AuthorizeAtRuntime(string.Join("-", circuit.Sections), allowsSitesLottery: false);
+                                            AuthorizeAtRuntime(string.Join("-", circuit.Sections), synchronizesAll: false);
                                             return true;
                                         }
                                     }
@@ -94,7 +94,7 @@ namespace CytaVan.Editor.MissionAssistant
                                 {
                                     if (Notice.ShowQuestion(Properties.Resources.Message_License_ProductTrial_FoundNewTriableProduct, "ONEソング＆トーク", "5/31") == MessageBoxResult.Yes)
                                     {
-                                        return EvaluateTrialUseOfProducts(oneSources.Select((item) => item.ProductCode), broadcastsErrorNotice: false)?.Any((state) => state == TrialState.InUse) ?? false;
+                                        return EvaluateTrialUseOfProducts(oneSources.Select((item) => item.ProductCode), delayedNotice: false)?.Any((state) => state == TrialState.InUse) ?? false;
                                     }
                                 }
                             }
@@ -154,11 +154,11 @@ namespace CytaVan.Editor.MissionAssistant
                                     {
                                         if (circuit.TrialUse)
                                         {
-                                            return EvaluateTrialUseOfProducts(sources.Select((item) => item.ProductCode), broadcastsErrorNotice: false)?.Any((state) => state == TrialState.InUse) ?? false;
+                                            return EvaluateTrialUseOfProducts(sources.Select((item) => item.ProductCode), delayedNotice: false)?.Any((state) => state == TrialState.InUse) ?? false;
                                         }
                                         else
                                         {
-                                            AuthorizeAtRuntime(string.Join("-", circuit.Sections), allowsSitesLottery: false);
+                                            AuthorizeAtRuntime(string.Join("-", circuit.Sections), synchronizesAll: false);
                                             return true;
                                         }
                                     }
@@ -167,7 +167,7 @@ namespace CytaVan.Editor.MissionAssistant
                                 {
                                     if (Notice.ShowQuestion(Properties.Resources.Message_License_ProductTrial_FoundNewTriableProduct, "IAトークボイス", "2/28") == MessageBoxResult.Yes)
                                     {
-                                        return EvaluateTrialUseOfProducts(sources.Select((item) => item.ProductCode), broadcastsErrorNotice: false)?.Any((state) => state == TrialState.InUse) ?? false;
+                                        return EvaluateTrialUseOfProducts(sources.Select((item) => item.ProductCode), delayedNotice: false)?.Any((state) => state == TrialState.InUse) ?? false;
                                     }
                                 }
                             }

@@ -120,10 +120,15 @@ namespace CytaVan.Editor.MissionAssistant
     }
 
     [DebuggerDisplay("{Name}")]
-    internal sealed class CommandLineSwitch
+    internal class CommandLineSwitch
     {
         public string Name { get; private set; }
         public CommandLineSwitchParameters Parameters { get; private set; }
+
+        /// <summary>
+        /// スイッチの種類（名前が <see cref="CommandLineSwitchType"/> にないものは Unknown）。
+        /// </summary>
+        public CommandLineSwitchType Type { get; private set; }
 
         public bool HasParameters
         {
@@ -134,6 +139,13 @@ namespace CytaVan.Editor.MissionAssistant
         {
             Name = name;
             Parameters = new CommandLineSwitchParameters(parameters);
+            CommandLineSwitchType type;
+            Type = Enum.TryParse(name, true, out type) ? type : CommandLineSwitchType.Unknown;
+        }
+
+        protected CommandLineSwitch(CommandLineSwitchType type)
+            : this(type.ToString(), null)
+        {
         }
     }
 

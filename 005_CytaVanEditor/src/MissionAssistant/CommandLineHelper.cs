@@ -10,7 +10,7 @@ namespace CytaVan.Editor.MissionAssistant
 	/// <summary>
 	/// 歌詞の読込指示。
 	/// </summary>
-	public sealed class LoadingSwitch : CommandLineSwitch
+	internal sealed class LoadingSwitch : CommandLineSwitch
 	{
 		/// <summary>
 		/// 入力ファイルのパスを取得します。
@@ -39,7 +39,7 @@ namespace CytaVan.Editor.MissionAssistant
 	/// <summary>
 	/// コマンドライン引数のヘルパークラス。
 	/// </summary>
-	public sealed class CommandLineHelper
+	internal sealed class CommandLineHelper
 	{
 		private const string functionPrefix = "/";
 		private const string delimiter = ":";

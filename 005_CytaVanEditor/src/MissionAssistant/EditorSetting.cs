@@ -6,9 +6,7 @@ using System.Windows;
 using System.Windows.Media;
 using System.Windows.Threading;
 using System.Xml.Linq;
-using CytaVan.Editor.Extensions;
 using CytaVan.Editor.Utilities;
-using CytaVan.Editor.Utilities.NetServices;
 
 namespace CytaVan.Editor.MissionAssistant
 {
@@ -146,7 +144,7 @@ namespace CytaVan.Editor.MissionAssistant
             ColorPattern =
                 (PianoRollColorPattern)(Enum.TryParse(source.ElementOf("ColorPattern").Value, out colorPattern) ? (int)colorPattern : (int)PianoRollColorPattern.Rainbow);
             DetailColorPattern =
-                (PianoRollColorPattern)(Enum.TryParse(source.ElementOf("DetailColorPattern").Value, out colorPattern) ? (int)colorPattern : (int)PianoRollColorPattern.Light);
+                (PianoRollColorPattern)(Enum.TryParse(source.ElementOf("DetailColorPattern").Value, out colorPattern) ? (int)colorPattern : (int)PianoRollColorPattern.Gray);
             try
             {
                 RightPaneWidth = (GridLength)new GridLengthConverter().ConvertFromString(source.ElementOf("RightPaneWidth").Value);

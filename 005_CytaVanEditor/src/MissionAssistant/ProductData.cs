@@ -49,6 +49,11 @@ namespace CytaVan.Editor.MissionAssistant
         /// ライセンスの取得をします。
         /// </summary>
         ProductLicense License { get; }
+
+        /// <summary>
+        /// 製品名の取得をします。
+        /// </summary>
+        string ProductName { get; }
     }
 
 
@@ -231,7 +236,7 @@ namespace CytaVan.Editor.MissionAssistant
         {
             BasicEffectorName nameTmp;
             // An unknown name becomes NA, and each missing or unparsable number becomes 0.0.
-            Name = Enum.TryParse(source.AttributeOf("Name"), out nameTmp) ? nameTmp : BasicEffectorName.NA;
+            Name = Enum.TryParse(source.AttributeOf("Name"), out nameTmp) ? nameTmp : BasicEffectorName.None;
 
             double value;
             Minimum = double.TryParse(source.AttributeOf("Minimum"), out value) ? value : 0.0;

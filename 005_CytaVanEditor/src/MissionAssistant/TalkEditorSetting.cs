@@ -12,7 +12,6 @@ using System.Windows.Media;
 using System.Xml.Linq;
 using CytaVan.Editor.Adapters;
 using CytaVan.Editor.Utilities;
-using CyDoc;
 
 namespace CytaVan.Editor.MissionAssistant
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using CytaVan.Audio;
 using CytaVan.Editor.Data;
-using CytaVan.Editor.MVVM;
 using CytaVan.Editor.Properties;
 using CytaVan.Editor.Utilities;
 using CytaVan.Talk.Primitives;
@@ -264,7 +263,7 @@ namespace CytaVan.Editor.MissionAssistant
                 IPhonemeCluster phonemeCluster = vocalizer.CreatePhonemeCluster(TalkerEmbeddedDirective.ReplaceToTSMetaText(this.VocalizerSetting, text));
                 double duration = 0.0;
                 phonemeCluster.QueryDuration();
-                return phonemeCluster.Select(delegate (Phoneme phoneme)
+                return phonemeCluster.Select(delegate (CytaVan.Talk.Primitives.Phoneme phoneme)
                 {
                     // The assignment in the third argument advances the running offset, so each
                     // slice ends where the next begins; durations 0.1 and 0.2 give slices 0.0–0.1

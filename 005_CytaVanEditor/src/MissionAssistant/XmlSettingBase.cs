@@ -1,6 +1,5 @@
 using System.Xml.Linq;
 using CytaVan.Editor.Data;
-using CytaVan.Editor.MVVM;
 
 namespace CytaVan.Editor.MissionAssistant
 {

@@ -1,9 +1,6 @@
-using CytaVan.Editor.K2;
 using CytaVan.Editor.MissionAssistant;
-using CytaVan.Editor.Resources;
 using CytaVan.Editor.UIs.Fragments;
 using CytaVan.Editor.UIs.Helpers;
-using CytaVan.Editor.UIs.Libraries;
 using CytaVan.Editor.Utilities;
 using CytaVan.Talk.Primitives;
 using CytaVan.Talk.RemoteService;

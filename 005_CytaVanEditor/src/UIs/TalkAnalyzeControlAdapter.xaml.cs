@@ -1,6 +1,5 @@
 using CytaVan.Editor.Data;
 using CytaVan.Editor.MissionAssistant;
-using CytaVan.Editor.Models;
 using CytaVan.TalkAnalyzeControl;
 using CytaVan.TalkAnalyzeControl.Models;
 using System;

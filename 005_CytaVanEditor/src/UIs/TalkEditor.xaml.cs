@@ -3,9 +3,7 @@ using System.Windows.Controls;
 using System.Windows.Interactivity;
 using System.Windows.Media.Animation;
 using CytaVan.Editor.Adapters;
-using CytaVan.Editor.AILipSync;
 using CytaVan.Editor.Data;
-using CytaVan.Editor.Models;
 using CytaVan.Editor.MissionAssistant;
 namespace CytaVan.Editor.UIs {
 	/// <summary>

@@ -1,4 +1,3 @@
-using CytaVan.Editor.VoiceGlossary;
 using System.Windows;
 using System.Windows.Controls;
 

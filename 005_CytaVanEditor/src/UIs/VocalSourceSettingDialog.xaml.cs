@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using CytaVan.Editor.Models;
 using DataGridCell = System.Windows.Controls.DataGridCell;
 using DataGridColumn = System.Windows.Controls.DataGridColumn;
 using DataGrid = System.Windows.Controls.DataGrid;

@@ -1,5 +1,3 @@
-using CytaVan.Editor.K2;
-using CytaVan.Editor.Resources;
 using CytaVan.Editor.Utilities;
 using Microsoft.Practices.EnterpriseLibrary.Logging;
 using System.Windows;

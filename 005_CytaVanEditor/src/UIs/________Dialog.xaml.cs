@@ -1,4 +1,3 @@
-using CytaVan.Editor.Resources;
 using CytaVan.Editor.Utilities;
 using System.Windows;
 using System.Windows.Controls;

@@ -1,4 +1,3 @@
-using CytaVan.Editor.Models;
 using CytaVan.Editor.UIs.Fragments;
 using System.Drawing.Text;
 using System.Runtime.Remoting.Messaging;

@@ -1,4 +1,3 @@
-using CytaVan.Editor.Models;
 using System.Windows;
 using System.Windows.Controls;
 

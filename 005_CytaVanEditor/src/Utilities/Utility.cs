@@ -392,6 +392,22 @@ namespace CytaVan.Editor.Utilities
 		}
 
 		/// <summary>
+		/// アプリケーションの Resources フォルダに埋め込まれた画像を、凍結した<see cref="ImageSource"/>として返します。
+		/// </summary>
+		/// <param name="fileName">Resources フォルダ内の画像のファイル名。</param>
+		/// <returns>読み込まれた画像。</returns>
+		public static ImageSource ToImageSource( string fileName )
+		{
+			var image = new System.Windows.Media.Imaging.BitmapImage();
+			image.BeginInit();
+			image.UriSource = new Uri( "pack://application:,,,/" + Assembly.GetExecutingAssembly().GetName().Name + ";component/Resources/" + fileName, UriKind.Absolute );
+			image.CacheOption = System.Windows.Media.Imaging.BitmapCacheOption.OnLoad;
+			image.EndInit();
+			image.Freeze();
+			return image;
+		}
+
+		/// <summary>
 		/// 指定されたファイルのMD5ハッシュを計算してバイト配列で返します。
 		/// </summary>
 		/// <param name="path">MD5ハッシュを計算するファイルのパス。</param>

@@ -1,6 +1,5 @@
 using CytaVan.Editor.Adapters;
 using CytaVan.Editor.Data;
-using CytaVan.Editor.Extras;
 using CytaVan.Editor.MissionAssistant;
 using CytaVan.Editor.UIs.Fragments;
 using CytaVan.Editor.Utilities;

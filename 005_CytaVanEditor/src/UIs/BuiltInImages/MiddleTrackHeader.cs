@@ -1,4 +1,5 @@
 using System.Windows.Media;
+using CytaVan.Editor.Utilities;
 
 namespace CytaVan.Editor.UIs.BuiltInImages
 {

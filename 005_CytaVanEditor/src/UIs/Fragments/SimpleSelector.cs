@@ -36,7 +36,7 @@ namespace CytaVan.Editor.UIs.Fragments {
             base.OnMouseDown(e);
             // Insensitive mode selects on the bubbling MouseDown; no selection happens while
             // another element holds mouse capture.
-            if (ItemsControl.ItemsControlFromItemContainer(this) is SimpleSelector selector && selector.SelectionSensitivity == SelectionSensitivity.Insensitive && Mouse.Captured is null) {
+            if (ItemsControl.ItemsControlFromItemContainer(this) is SimpleSelector selector && selector.SelectionSensitivity == SelectionSensitivity.Dull && Mouse.Captured is null) {
                 // Content is used as the item, which assumes the container's Content is the data
                 // item itself.
                 selector.SelectedItem = Content;

@@ -1,5 +1,4 @@
 using CytaVan.Editor.MissionAssistant;
-using CytaVan.Editor.UIs.Libraries;
 using CytaVan.Editor.Utilities;
 using System;
 using System.Linq;
