@@ -85,5 +85,25 @@ namespace CytaVan.Editor.Utilities
         {
             WriteErrorLog(exception, null);
         }
+
+        /// <summary>
+        /// 書き出しの記録をログに残します。
+        /// </summary>
+        /// <param name="outputPath">書き出したファイルのパス。</param>
+        /// <param name="singerId">話者の識別子（該当なしは空）。</param>
+        /// <param name="exportCount">書き出した数。</param>
+        /// <param name="exportId">この書き出しの識別子。</param>
+        public static void WriteEntExportLog(string outputPath, string singerId, int exportCount, string exportId)
+        {
+            Microsoft.Practices.EnterpriseLibrary.Logging.Logger.Write(
+                new LogEntry
+                {
+                    TimeStamp = DateTime.Now,
+                    Categories = new[] { "Export" },
+                    Severity = TraceEventType.Information,
+                    Message = outputPath,
+                    ExtendedProperties = { { "singerId", singerId }, { "exportCount", exportCount }, { "exportId", exportId } }
+                });
+        }
     }
 }

@@ -15,12 +15,21 @@ namespace CytaVan.Tests.Editor
     /// </summary>
     public class EditorResourceTests
     {
+        private static Assembly Editor
+        {
+            get { return Assembly.LoadFrom(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "CytaVan Creative Studio.exe")); }
+        }
+
+        private static string Source
+        {
+            get { return Path.Combine(ControlResourceTests.RepoRoot, "005_CytaVanEditor", "src"); }
+        }
+
         [Fact]
         public void EveryDesignerKeyResolves()
         {
-            var assembly = Assembly.LoadFrom(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "CytaVan Creative Studio.exe"));
-            var manager = new ResourceManager("CytaVan.Editor.Properties.Resources", assembly);
-            var src = Path.Combine(ControlResourceTests.RepoRoot, "005_CytaVanEditor", "src");
+            var manager = new ResourceManager("CytaVan.Editor.Properties.Resources", Editor);
+            var src = Source;
             var designers = Directory.GetFiles(Path.Combine(src, "Properties"), "Resources*.cs").Select(File.ReadAllText).ToArray();
             var declared = designers.SelectMany(s => Regex.Matches(s, "ResourceManager\\.Get(?:String|Object)\\(\"(\\w+)\"").Cast<Match>())
                 .Select(m => m.Groups[1].Value).Distinct().ToArray();
@@ -39,6 +48,27 @@ namespace CytaVan.Tests.Editor
             var rebooter = (byte[])manager.GetObject("CytaVanRebooter");
             Assert.Equal("MZ", System.Text.Encoding.ASCII.GetString(rebooter, 0, 2));
             Assert.NotEmpty((byte[])manager.GetObject("_header"));
+        }
+
+        /// <summary>Each image and portrait tag the code loads from the exe (pack URIs, ToImageSource names, the splash).</summary>
+        [Fact]
+        public void EveryImageTheCodeNamesIsEmbedded()
+        {
+            var entries = ControlResourceTests.PackEntries(Editor);
+            var sources = Directory.GetFiles(Source, "*.cs", SearchOption.AllDirectories)
+                .Where(f => !f.Contains(Path.DirectorySeparatorChar + "obj" + Path.DirectorySeparatorChar)).Select(File.ReadAllText).ToArray();
+            var named = sources.SelectMany(s => Regex.Matches(s, "pack://application:,,,/(?:CytaVan Creative Studio;component/)?([^\"]+\\.(?:png|ico|jpg))\"").Cast<Match>()).Select(m => m.Groups[1].Value)
+                .Concat(sources.SelectMany(s => Regex.Matches(s, "ToImageSource\\(\"([^\"]+)\"\\)").Cast<Match>()).Select(m => "Resources/" + m.Groups[1].Value))
+                .Concat(sources.SelectMany(s => Regex.Matches(s, "new SplashScreen\\( *\"([^\"]+)\"").Cast<Match>()).Select(m => m.Groups[1].Value))
+                .Distinct().ToArray();
+            var tags = named.Where(n => n.StartsWith("Resources/character_visual_") || n.StartsWith("Resources/cytavan_logo_")).Select(n => n + ".tag").ToArray();
+
+            Assert.True(named.Length >= 60, named.Length + " images");
+            foreach (var name in named.Concat(tags))
+            {
+                // WPF keeps the entry names lower-cased and URI-escaped, as a pack URI's path reads.
+                Assert.Contains(Uri.EscapeUriString(name).ToLowerInvariant(), entries);
+            }
         }
     }
 }

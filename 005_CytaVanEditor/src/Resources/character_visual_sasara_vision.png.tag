@@ -1,0 +1,1 @@
+<Image Id="http://images.cytavan.jp/sasara_sato_vision" />

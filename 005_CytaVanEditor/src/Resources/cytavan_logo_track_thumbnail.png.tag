@@ -1,0 +1,1 @@
+<Image Id="http://images.cytavan.jp/cytavan_logo_track_thumbnail" Use="TrackThumbnail" />
