@@ -145,8 +145,8 @@ namespace CytaVan.SongEditorControl {
 			set { SetValue(IsClickNoteCreateProperty, value); }
 		}
 
-		public RangeSelectionModeKind RangeSelectionMode {
-			get { return (RangeSelectionModeKind)GetValue(RangeSelectionModeProperty); }
+		public SongEditorControl.RangeSelectionModeKind RangeSelectionMode {
+			get { return (SongEditorControl.RangeSelectionModeKind)GetValue(RangeSelectionModeProperty); }
 			set { SetValue(RangeSelectionModeProperty, value); }
 		}
 

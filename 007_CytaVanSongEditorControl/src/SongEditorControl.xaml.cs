@@ -8,7 +8,6 @@ using System.ComponentModel;
 using CytaVan.SongEditorControl.Models;
 using System;
 using System.Windows.Controls.Primitives;
-using XceedComboBox = Xceed.Wpf.Toolkit.ComboBox;
 using Microsoft.Win32;
 using CytaVan.Audio;
 using CytaVan.ToolBarControl;

@@ -11,7 +11,7 @@ namespace CytaVan.SongEditorControl.Models
 {
 	#region Using Namespace
 
-	using SR = SongEditorControl.Properties.Resources;
+	using SR = CytaVan.SongEditorControl.Properties.Resources;
 
 	#endregion
 

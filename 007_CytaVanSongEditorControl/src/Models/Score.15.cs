@@ -1,10 +1,7 @@
 namespace CytaVan.SongEditorControl.Models
 {
     using CytaVan.SongEditorControl.Memento;
-    using CytaVan.SongEditorControl.Models.Dynamics;
-    using CytaVan.SongEditorControl.Parameter;
     using CytaVan.SongEditorControl.Properties;
-    using CytaVan.SongEditorControl.Streaming;
     using CytaVan.SongEditorControl.Utilities;
     using System; using System.Linq; using System.Text; using System.Threading.Tasks; using System.Collections.Generic; using System.Dynamic; using Microsoft.CSharp.RuntimeBinder;
     using System.IO;

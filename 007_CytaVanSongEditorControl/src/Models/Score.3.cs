@@ -1,5 +1,4 @@
 using CytaVan.SongEditorControl.Memento;
-using CytaVan.SongEditorControl.ViewModels;
 using System;
 using System.Collections.Generic;
 using System.Linq;

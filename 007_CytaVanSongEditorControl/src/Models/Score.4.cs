@@ -1,14 +1,11 @@
 using CytaVan.SevenSegmentControl;
 using CytaVan.SongEditorControl.Memento;
-using CytaVan.SongEditorControl.Modals;
-using CytaVan.SongEditorControl.ViewModels;
 using Microsoft.Win32;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 
-using static System.Windows.Forms.VisualStyles.VisualStyleElement.ToolTip;
 using System.Runtime.CompilerServices;
 using System.Security.Cryptography;
 using System.IO.Compression;

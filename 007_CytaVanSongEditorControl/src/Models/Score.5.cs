@@ -5,7 +5,6 @@ using System.Linq;
 using System.IO.Compression;
 
 using System.Windows;
-using CytaVan.SongEditorControl.Message;
 
 namespace CytaVan.SongEditorControl.Models
 {

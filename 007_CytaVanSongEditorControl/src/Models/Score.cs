@@ -6,8 +6,6 @@ using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Windows;
 using CytaVan.SongEditorControl.Memento;
-using CytaVan.SongEditorControl.Service;
-using CytaVan.SongEditorControl.ViewModels;
 using CytaVan.ToolBarControl;
 
 namespace CytaVan.SongEditorControl.Models
