@@ -24,7 +24,7 @@ namespace CytaVan.SongEditorControl
         private void BeatChangedEventHandler(object sender, EventArgs e)
         {
             var commands = new List<ICommand>();
-            var memento = new BeatListMemento(Score.CloneBeatElements());
+            var memento = new BeatListMemento(Score.CloneBeatElements(), Score);
             var isMultiScore = false;
 
             foreach (var score in ScoreDictionary)
@@ -73,8 +73,8 @@ namespace CytaVan.SongEditorControl
                     {
                         var memFile = new MementFile(oldFile);
                         var memNewFile = new MementFile(newFile);
-                        var scoreMemento = new ScoreMemento(memFile);
-                        var scoreMementoNew = new ScoreMemento(memNewFile);
+                        var scoreMemento = new ScoreMemento(memFile, Guid.Empty);
+                        var scoreMementoNew = new ScoreMemento(memNewFile, Guid.Empty);
                         var command = new MementoCommand<MementFile, Guid>(scoreMemento, scoreMementoNew);
 
                         commands.Add(command);
@@ -156,8 +156,8 @@ namespace CytaVan.SongEditorControl
             }
 
             var commands = new List<ICommand>();
-            var tempoMemento = new TempoListMemento(Score.CloneTempoElements());
-            var beatMemento = new BeatListMemento(Score.CloneBeatElements());
+            var tempoMemento = new TempoListMemento(Score.CloneTempoElements(), Score);
+            var beatMemento = new BeatListMemento(Score.CloneBeatElements(), Score);
 
             commands.Add(new MementoCommand<ScoreTempo[], Score>(Score.TempoListMemento, tempoMemento));
             commands.Add(new MementoCommand<ScoreBeat[], Score>(Score.BeatListMemento, beatMemento));
@@ -261,8 +261,8 @@ namespace CytaVan.SongEditorControl
                     {
                         var memFile = new MementFile(oldFile);
                         var memNewFile = new MementFile(newFile);
-                        var scoreMemento = new ScoreMemento(memFile);
-                        var scoreMementoNew = new ScoreMemento(memNewFile);
+                        var scoreMemento = new ScoreMemento(memFile, Guid.Empty);
+                        var scoreMementoNew = new ScoreMemento(memNewFile, Guid.Empty);
                         var command = new MementoCommand<MementFile, Guid>(scoreMemento, scoreMementoNew);
                         var commands = new List<ICommand>();
 
@@ -303,8 +303,8 @@ namespace CytaVan.SongEditorControl
                     {
                         var memFile = new MementFile(oldFile);
                         var memNewFile = new MementFile(newFile);
-                        var scoreMemento = new ScoreMemento(memFile);
-                        var scoreMementoNew = new ScoreMemento(memNewFile);
+                        var scoreMemento = new ScoreMemento(memFile, score.TrackId);
+                        var scoreMementoNew = new ScoreMemento(memNewFile, score.TrackId);
                         var command = new MementoCommand<MementFile, Guid>(scoreMemento, scoreMementoNew);
                         var commands = new List<ICommand>();
 
@@ -415,7 +415,7 @@ namespace CytaVan.SongEditorControl
 
         private void UpdateParameter4(Score score, bool timing)
         {
-            if (score.VoiceModelPath != null && score.VoiceDicPath != null && score.AnalyzedFlag != AnalyzeFlags.All)
+            if (score.VoiceModelPath != null && score.VoiceDicPath != null && score.AnalyzedFlag != (AnalyzeFlags.Timing | AnalyzeFlags.C0 | AnalyzeFlags.LogF0 | AnalyzeFlags.VibAmp | AnalyzeFlags.VibFrq | AnalyzeFlags.LogF0WithVib | AnalyzeFlags.Alpha))
             {
                 // Only one analysis task at a time: the previous one is waited for before
                 // parameterTask is replaced.
@@ -455,7 +455,7 @@ namespace CytaVan.SongEditorControl
                 // Reanalysis runs only when the mode and reference flags ask for vibrato (mode 1)
                 // or F0 (mode above 1).
                 if (AnalyzeMode == 1 && (AnalyzeRefer & (AnalyzeFlags.VibAmp | AnalyzeFlags.VibFrq)) != 0 ||
-                    AnalyzeMode > 1 && (AnalyzeRefer & AnalyzeFlags.F0) != 0)
+                    AnalyzeMode > 1 && (AnalyzeRefer & AnalyzeFlags.LogF0) != 0)
                 {
                     ParameterTaskWait();
                     score.AnalyzingFlag = true;
@@ -483,7 +483,7 @@ namespace CytaVan.SongEditorControl
 
         private void UpdateParameter5(Score score)
         {
-            if (score.VoiceModelPath != null && score.VoiceDicPath != null && score.AnalyzedFlag != AnalyzeFlags.All)
+            if (score.VoiceModelPath != null && score.VoiceDicPath != null && score.AnalyzedFlag != (AnalyzeFlags.Timing | AnalyzeFlags.C0 | AnalyzeFlags.LogF0 | AnalyzeFlags.VibAmp | AnalyzeFlags.VibFrq | AnalyzeFlags.LogF0WithVib | AnalyzeFlags.Alpha))
             {
                 ParameterTaskWait();
                 score.AnalyzingFlag = true;
@@ -540,7 +540,7 @@ namespace CytaVan.SongEditorControl
 
         private void UpdateDefaultParameter(Score score)
         {
-            if (score.VoiceModelPath != null && score.VoiceDicPath != null && score.AnalyzedFlag != AnalyzeFlags.All)
+            if (score.VoiceModelPath != null && score.VoiceDicPath != null && score.AnalyzedFlag != (AnalyzeFlags.Timing | AnalyzeFlags.C0 | AnalyzeFlags.LogF0 | AnalyzeFlags.VibAmp | AnalyzeFlags.VibFrq | AnalyzeFlags.LogF0WithVib | AnalyzeFlags.Alpha))
             {
                 ParameterTaskWait();
                 score.AnalyzingFlag = true;

@@ -59,7 +59,7 @@ namespace CytaVan.SongEditorControl
             }
 
             // IMEの処理
-            if (score.Language == VocalLanguage.Ja) {
+            if (score.Language == SongEditorControl.Language.Japanese) {
                 // IMEをひらがな入力にする
                 System.Windows.Input.InputMethod.Current.ImeState = System.Windows.Input.InputMethodState.On;
                 // Japanese scores switch the IME to hiragana: native characters, full width.

@@ -371,8 +371,8 @@ namespace CytaVan.SongEditorControl {
 			  new FrameworkPropertyMetadata(false));
 
 		public static readonly DependencyProperty RangeSelectionModeProperty
-			= DependencyProperty.Register("RangeSelectionMode", typeof(RangeSelectionModeKind), typeof(PianoRollPanel),
-			  new FrameworkPropertyMetadata(RangeSelectionModeKind.None, FrameworkPropertyMetadataOptions.AffectsRender | FrameworkPropertyMetadataOptions.SubPropertiesDoNotAffectRender));
+			= DependencyProperty.Register("RangeSelectionMode", typeof(SongEditorControl.RangeSelectionModeKind), typeof(PianoRollPanel),
+			  new FrameworkPropertyMetadata(SongEditorControl.RangeSelectionModeKind.None, FrameworkPropertyMetadataOptions.AffectsRender | FrameworkPropertyMetadataOptions.SubPropertiesDoNotAffectRender));
 
 		public static readonly DependencyProperty RangeSelectionClockProperty
 			= DependencyProperty.Register("RangeSelectionClock", typeof(int), typeof(PianoRollPanel),
@@ -1228,7 +1228,7 @@ namespace CytaVan.SongEditorControl {
 			}
 		}
 
-		internal bool NoteDragStart(double x, double y, DragModeKind dragMode, ScoreNote note) {
+		internal bool NoteDragStart(double x, double y, DragModeKind dragMode, ScoreNote note = null) {
 			int beats, beatType;
 			if(Score != null) {
 				beats = Score.BeatList[0].Beats;
@@ -1446,30 +1446,30 @@ namespace CytaVan.SongEditorControl {
 					if(isDrawSub) {
 						// Reference curves skip the one that matches the current mode, since that
 						// one is drawn as the live curve.
-						if(AnalyzeMode != 5 && (AnalyzeRefer & AnalyzeFlags.Tmg) != 0) {
+						if(AnalyzeMode != 5 && (AnalyzeRefer & AnalyzeFlags.Timing) != 0) {
 							DrawTimingPoint(drawingContext, mousePoint, true);
 						}
 						if(Score.IsVibrato) {
 							// The vibrato-included pitch reference is drawn in pitch mode when the
 							// Amp or Note reference flag is set.
-							if(AnalyzeMode == 1 && (AnalyzeRefer & (AnalyzeFlags.Amp | AnalyzeFlags.Note)) != 0) {
+							if(AnalyzeMode == 1 && (AnalyzeRefer & (AnalyzeFlags.VibAmp | AnalyzeFlags.VibFrq)) != 0) {
 								linePointsLogF0WithVib[0] = GetParameterPoint2(logF0Bottom, logF0Pos, Definition.LogF0Min, Definition.LogF0Range, Score.LogF0WithVib, null);
 								DrawLines(drawingContext, (PianoRollAnalyzeBG == 4 ? logF0RefLinePenB : logF0RefLinePen), linePointsLogF0WithVib[0]);
 							}
-							if(AnalyzeMode != 4 && (AnalyzeRefer & AnalyzeFlags.Note) != 0) {
+							if(AnalyzeMode != 4 && (AnalyzeRefer & AnalyzeFlags.VibFrq) != 0) {
 								linePointsVibFrq[0] = GetParameterPoint2(vibAmpHeight, vibAmpBottom, 2, 8, Score.BaseVibFrq, Score.NewVibFrq);
 								DrawLines(drawingContext, (PianoRollAnalyzeBG == 4 ? vibFrqRefLinePenB : vibFrqRefLinePen), linePointsVibFrq[0]);
 							}
-							if(AnalyzeMode != 3 && (AnalyzeRefer & AnalyzeFlags.Amp) != 0) {
+							if(AnalyzeMode != 3 && (AnalyzeRefer & AnalyzeFlags.VibAmp) != 0) {
 								linePointsVibAmp[0] = GetParameterPoint2(vibAmpHeight, vibAmpBottom, 0, 200, Score.BaseVibAmp, Score.NewVibAmp);
 								DrawLines(drawingContext, (PianoRollAnalyzeBG == 4 ? vibAmpRefLinePenB : vibAmpRefLinePen), linePointsVibAmp[0]);
 							}
 						}
-						if(AnalyzeMode != 2 && (AnalyzeRefer & AnalyzeFlags.Vol) != 0) {
+						if(AnalyzeMode != 2 && (AnalyzeRefer & AnalyzeFlags.C0) != 0) {
 							linePointsC0[0] = GetParameterPoint2(vibAmpHeight, vibAmpBottom, Definition.C0Min, Definition.C0Range, Score.BaseC0, Score.NewC0);
 							DrawLinesFast(drawingContext, (PianoRollAnalyzeBG == 4 ? c0RefLinePenB : c0RefLinePen), linePointsC0[0]);
 						}
-						if(AnalyzeMode != 1 && (AnalyzeRefer & AnalyzeFlags.Pit) != 0) {
+						if(AnalyzeMode != 1 && (AnalyzeRefer & AnalyzeFlags.LogF0) != 0) {
 							if(Score.IsVibrato && Score.LogF0WithVib != null) {
 								linePointsLogF0WithVib[0] = GetParameterPoint2(logF0Bottom, logF0Pos, Definition.LogF0Min, Definition.LogF0Range, Score.LogF0WithVib, null);
 								DrawLines(drawingContext, (PianoRollAnalyzeBG == 4 ? logF0RefLinePenB : logF0RefLinePen), linePointsLogF0WithVib[0]);
@@ -1478,7 +1478,7 @@ namespace CytaVan.SongEditorControl {
 								DrawLines(drawingContext, (PianoRollAnalyzeBG == 4 ? logF0RefLinePenB : logF0RefLinePen), linePointsLogF0[0]);
 							}
 						}
-						if(AnalyzeMode != 6 && (AnalyzeRefer & AnalyzeFlags.Alp) != 0) {
+						if(AnalyzeMode != 6 && (AnalyzeRefer & AnalyzeFlags.Alpha) != 0) {
 							linePointsAlpha[0] = GetAlphaParameterPoint2(vibAmpHeight, vibAmpBottom, Definition.AlphaMin, Definition.AlphaRange, Score.CS7EngineAlpha, Score.NewAlpha);
 							DrawLinesFast(drawingContext, (PianoRollAnalyzeBG == 4 ? alphaRefLinePenB : alphaRefLinePen), linePointsAlpha[0]);
 						}
@@ -1568,7 +1568,7 @@ namespace CytaVan.SongEditorControl {
 					if(isDrawSub) {
 						// (AnalyzeFlags)32 is a raw flag value tested here alongside the named
 						// ones.
-						if(!Score.IsVibrato && (AnalyzeRefer & (AnalyzeFlags.Pit | AnalyzeFlags.Amp | AnalyzeFlags.Note | (AnalyzeFlags)32)) != 0) {
+						if(!Score.IsVibrato && (AnalyzeRefer & (AnalyzeFlags.LogF0 | AnalyzeFlags.VibAmp | AnalyzeFlags.VibFrq | (AnalyzeFlags)32)) != 0) {
 							FormattedText text = new FormattedText(Properties.Resources.VibratoDisabled, CultureInfo.CurrentUICulture, FlowDirection.LeftToRight, systemTypeface, LyricFontSize, Brushes.Red, DpiScale);
 							drawingContext.DrawText(text, new Point(11, topPos));
 							topPos += text.Height;
@@ -1597,24 +1597,24 @@ namespace CytaVan.SongEditorControl {
 			}
 
 			int p = 0;
-			if(AnalyzeMode != 5 && (AnalyzeRefer & AnalyzeFlags.Tmg) != 0) {
+			if(AnalyzeMode != 5 && (AnalyzeRefer & AnalyzeFlags.Timing) != 0) {
 				// The icon slot counter p advances only for icons that are drawn, so the shown
 				// icons pack to the left in a fixed order.
 				drawingContext.DrawImage(analyzeTmgSmallImage, analyzeSmallImagePoint[p++]);
 			}
-			if(AnalyzeMode != 2 && (AnalyzeRefer & AnalyzeFlags.Vol) != 0) {
+			if(AnalyzeMode != 2 && (AnalyzeRefer & AnalyzeFlags.C0) != 0) {
 				drawingContext.DrawImage(analyzeVolSmallImage, analyzeSmallImagePoint[p++]);
 			}
-			if(AnalyzeMode != 1 && (AnalyzeRefer & AnalyzeFlags.Pit) != 0) {
+			if(AnalyzeMode != 1 && (AnalyzeRefer & AnalyzeFlags.LogF0) != 0) {
 				drawingContext.DrawImage(analyzePitSmallImage, analyzeSmallImagePoint[p++]);
 			}
-			if(AnalyzeMode != 3 && (AnalyzeRefer & AnalyzeFlags.Amp) != 0) {
+			if(AnalyzeMode != 3 && (AnalyzeRefer & AnalyzeFlags.VibAmp) != 0) {
 				drawingContext.DrawImage(analyzeViaSmallImage, analyzeSmallImagePoint[p++]);
 			}
-			if(AnalyzeMode != 4 && (AnalyzeRefer & AnalyzeFlags.Note) != 0) {
+			if(AnalyzeMode != 4 && (AnalyzeRefer & AnalyzeFlags.VibFrq) != 0) {
 				drawingContext.DrawImage(analyzeVifSmallImage, analyzeSmallImagePoint[p++]);
 			}
-			if(AnalyzeMode != 6 && (AnalyzeRefer & AnalyzeFlags.Alp) != 0) {
+			if(AnalyzeMode != 6 && (AnalyzeRefer & AnalyzeFlags.Alpha) != 0) {
 				drawingContext.DrawImage(analyzeAlpSmallImage, analyzeSmallImagePoint[p]);
 			}
 

@@ -42,14 +42,14 @@ namespace CytaVan.SongEditorControl
 							// is divided by 100 when editing parameter curves and by 8 otherwise.
 							// Example: 20 px past the left edge in Arrow mode gives -20/8 = -2.5
 							// px per frame.
-							scrollX = (AnalyzeMode != 0 && editMode2 != EditMode.Arrow && editMode2 != EditMode.BulkSelect) ? (scrollX / 100.0) : (scrollX / 8.0);
+							scrollX = (AnalyzeMode != 0 && editMode2 != EditMode.Select && editMode2 != EditMode.BulkSelect) ? (scrollX / 100.0) : (scrollX / 8.0);
 							pianoRollScrollViewer.ScrollToHorizontalOffset(pianoRollScrollViewer.HorizontalOffset + scrollX);
 							isScrolled = true;
 						}
 						else if (dragPosition.X > pianoRollScrollViewer.ViewportWidth - 24.0)
 						{
 							double scrollX2 = dragPosition.X - pianoRollScrollViewer.ViewportWidth + 24.0;
-							scrollX2 = (AnalyzeMode != 0 && editMode2 != EditMode.Arrow && editMode2 != EditMode.BulkSelect) ? (scrollX2 / 100.0) : (scrollX2 / 8.0);
+							scrollX2 = (AnalyzeMode != 0 && editMode2 != EditMode.Select && editMode2 != EditMode.BulkSelect) ? (scrollX2 / 100.0) : (scrollX2 / 8.0);
 							// If this step would run past the right end, the extent is widened
 							// first. Otherwise ScrollToHorizontalOffset would clamp and the drag
 							// could never reach beyond the current end.
@@ -66,14 +66,14 @@ namespace CytaVan.SongEditorControl
 						if (dragPosition.Y < 24.0)
 						{
 							double scrollY = dragPosition.Y - 24.0;
-							scrollY = (AnalyzeMode != 0 && editMode2 != EditMode.Arrow && editMode2 != EditMode.BulkSelect) ? (scrollY / 100.0) : (scrollY / 8.0);
+							scrollY = (AnalyzeMode != 0 && editMode2 != EditMode.Select && editMode2 != EditMode.BulkSelect) ? (scrollY / 100.0) : (scrollY / 8.0);
 							pianoRollScrollViewer.ScrollToVerticalOffset(pianoRollScrollViewer.VerticalOffset + scrollY);
 							isScrolled = true;
 						}
 						else if (dragPosition.Y > pianoRollScrollViewer.ViewportHeight - 24.0)
 						{
 							double scrollY2 = dragPosition.Y - pianoRollScrollViewer.ViewportHeight + 24.0;
-							scrollY2 = (AnalyzeMode != 0 && editMode2 != EditMode.Arrow && editMode2 != EditMode.BulkSelect) ? (scrollY2 / 100.0) : (scrollY2 / 8.0);
+							scrollY2 = (AnalyzeMode != 0 && editMode2 != EditMode.Select && editMode2 != EditMode.BulkSelect) ? (scrollY2 / 100.0) : (scrollY2 / 8.0);
 							pianoRollScrollViewer.ScrollToVerticalOffset(pianoRollScrollViewer.VerticalOffset + scrollY2);
 							isScrolled = true;
 						}
@@ -462,8 +462,8 @@ namespace CytaVan.SongEditorControl
 							}
 							else
 							{
-								pianoRollScrollViewer.Cursor = ((editMode2 == EditMode.Arrow || editMode2 == EditMode.BulkSelect) ? null : Cursors.Pen);
-								if (editMode2 != EditMode.Arrow)
+								pianoRollScrollViewer.Cursor = ((editMode2 == EditMode.Select || editMode2 == EditMode.BulkSelect) ? null : Cursors.Pen);
+								if (editMode2 != EditMode.Select)
 								{
 									double num7 = MeterWidth * Quantize / 960.0;
 									// The guide line snaps to the quantize grid in content space,
@@ -584,7 +584,7 @@ namespace CytaVan.SongEditorControl
 								}
 								else
 								{
-									pianoInfoScrollViewer.Cursor = ((editMode2 == EditMode.Arrow || editMode2 == EditMode.BulkSelect) ? null : Cursors.Pen);
+									pianoInfoScrollViewer.Cursor = ((editMode2 == EditMode.Select || editMode2 == EditMode.BulkSelect) ? null : Cursors.Pen);
 								}
 							}
 						}

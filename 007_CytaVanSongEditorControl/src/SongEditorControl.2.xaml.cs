@@ -21,7 +21,7 @@ namespace CytaVan.SongEditorControl
         {
             valueToolTip.HorizontalOffset = point.X;
             valueToolTip.VerticalOffset = point.Y + 32.0;
-            Cursor cursor = this.editMode2 == SongEditorControl.EditMode.ValueEdit || this.editMode2 == SongEditorControl.EditMode.BulkSelect ? (Cursor)null : this.pianoRollScrollViewer.Cursor;
+            Cursor cursor = this.editMode2 == SongEditorControl.EditMode.Select || this.editMode2 == SongEditorControl.EditMode.BulkSelect ? (Cursor)null : this.pianoRollScrollViewer.Cursor;
             string str = (string)null;
             bool isOpen = false;
             switch (this.AnalyzeMode)
@@ -50,7 +50,7 @@ namespace CytaVan.SongEditorControl
                             // The pointer must be within 8 px of the line to count as over it.
                             if (point.Y < num + 8.0 && point.Y >= num - 8.0)
                             {
-                                if (this.editMode2 == SongEditorControl.EditMode.ValueEdit || this.editMode2 == SongEditorControl.EditMode.BulkSelect)
+                                if (this.editMode2 == SongEditorControl.EditMode.Select || this.editMode2 == SongEditorControl.EditMode.BulkSelect)
                                 {
                                     // Converts pointer x to clock so it can be compared with the
                                     // selection range, whose end is exclusive.
@@ -109,7 +109,7 @@ namespace CytaVan.SongEditorControl
                         double num = bottom - (val1 - Definition.C0Min) * height / Definition.C0Range;
                         if (point.Y < num + 8.0 && point.Y >= num - 8.0)
                         {
-                            if (this.editMode2 == SongEditorControl.EditMode.ValueEdit || this.editMode2 == SongEditorControl.EditMode.BulkSelect)
+                            if (this.editMode2 == SongEditorControl.EditMode.Select || this.editMode2 == SongEditorControl.EditMode.BulkSelect)
                             {
                                 int num1 = (int)(x * 960.0 / this.MeterWidth);
                                 if (this.RangeSelectionMode != RangeSelectionModeKind.None && num1 >= this.RangeSelectionClock && num1 < this.RangeSelectionClock + this.RangeSelectionDuration)
@@ -153,7 +153,7 @@ namespace CytaVan.SongEditorControl
                             double num = bottom - (val1 - 0.0) * height / 200.0;
                             if (point.Y < num + 8.0 && point.Y >= num - 8.0)
                             {
-                                if (this.editMode2 == SongEditorControl.EditMode.ValueEdit || this.editMode2 == SongEditorControl.EditMode.BulkSelect)
+                                if (this.editMode2 == SongEditorControl.EditMode.Select || this.editMode2 == SongEditorControl.EditMode.BulkSelect)
                                 {
                                     int num1 = (int)(x * 960.0 / this.MeterWidth);
                                     if (this.RangeSelectionMode != RangeSelectionModeKind.None && num1 >= this.RangeSelectionClock && num1 < this.RangeSelectionClock + this.RangeSelectionDuration)
@@ -199,7 +199,7 @@ namespace CytaVan.SongEditorControl
                             double num = bottom - (val1 - 2.0) * height / 8.0;
                             if (point.Y < num + 8.0 && point.Y >= num - 8.0)
                             {
-                                if (this.editMode2 == SongEditorControl.EditMode.ValueEdit || this.editMode2 == SongEditorControl.EditMode.BulkSelect)
+                                if (this.editMode2 == SongEditorControl.EditMode.Select || this.editMode2 == SongEditorControl.EditMode.BulkSelect)
                                 {
                                     int num1 = (int)(x * 960.0 / this.MeterWidth);
                                     if (this.RangeSelectionMode != RangeSelectionModeKind.None && num1 >= this.RangeSelectionClock && num1 < this.RangeSelectionClock + this.RangeSelectionDuration)
@@ -332,7 +332,7 @@ namespace CytaVan.SongEditorControl
                         double num = bottom - (val1 - Definition.AlphaMin) * height / Definition.AlphaRange;
                         if (point.Y < num + 8.0 && point.Y >= num - 8.0)
                         {
-                            if (this.editMode2 == SongEditorControl.EditMode.ValueEdit || this.editMode2 == SongEditorControl.EditMode.BulkSelect)
+                            if (this.editMode2 == SongEditorControl.EditMode.Select || this.editMode2 == SongEditorControl.EditMode.BulkSelect)
                             {
                                 int num1 = (int)(x * 960.0 / this.MeterWidth);
                                 if (this.RangeSelectionMode != RangeSelectionModeKind.None && num1 >= this.RangeSelectionClock && num1 < this.RangeSelectionClock + this.RangeSelectionDuration)

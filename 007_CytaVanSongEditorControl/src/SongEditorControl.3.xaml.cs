@@ -44,7 +44,7 @@ namespace CytaVan.SongEditorControl
                             // Entering curve editing turns off the audition toggle.
                             auditionButton.IsChecked = false;
                             //パラメータ下部エリアではドラッグ編集モードになる
-                            if (AnalyzeMode == AnalyzeModeKind.Parameter && editMode2 != EditMode.Selection && editMode2 != EditMode.BulkSelect)
+                            if (AnalyzeMode == AnalyzeModeKind.Parameter && editMode2 != EditMode.Select && editMode2 != EditMode.BulkSelect)
                             {
                                 // The background parameter task is waited on before its arrays are
                                 // read or cloned.
@@ -66,14 +66,14 @@ namespace CytaVan.SongEditorControl
                                     {
                                         if ((i + 1) % 5 == 0)
                                         {
-                                            // TEMPORARY in NewTiming marks an unedited entry, so
+                                            // FORCEDPARAM_DONTOVERWRITE in NewTiming marks an unedited entry, so
                                             // the base timing is shown and dragged in its place.
-                                            double timing = Score.NewTiming[i] == Score.TEMPORARY ? Score.BaseTiming[i] : Score.NewTiming[i];
+                                            double timing = Score.NewTiming[i] == Definition.FORCEDPARAM_DONTOVERWRITE ? Score.BaseTiming[i] : Score.NewTiming[i];
                                             // The timing is multiplied by 1000 before GetClock,
                                             // then converted from clock to pixels. With
-                                            // TickPerQuarterNote 480 and MeterWidth 40, a clock of
-                                            // 960 maps to 80 px.
-                                            double wakuPosition = Score.GetClock(timing * 1000) * MeterWidth / Score.TickPerQuarterNote; // 4分音符1個がMeterWidth
+                                            // PPQ 960 and MeterWidth 40, a clock of 960 maps to
+                                            // 40 px.
+                                            double wakuPosition = Score.GetClock(timing * 1000) * MeterWidth / Definition.PPQ; // 4分音符1個がMeterWidth
                                             // The early break relies on the timing positions
                                             // rising with i. Once a position is 4 px or more right
                                             // of the pointer, no later index can be within the hit
@@ -105,8 +105,8 @@ namespace CytaVan.SongEditorControl
                                     double pointWaku = double.MaxValue;
                                     for (int i = 0; i < Score.BaseTiming.Length - 1 && i < Score.NewTiming.Length - 1; i++)
                                     {
-                                        double timing = Score.NewTiming[i] == Score.TEMPORARY ? Score.BaseTiming[i] : Score.NewTiming[i];
-                                        double wakuPosition = Score.GetClock(timing * 1000) * MeterWidth / Score.TickPerQuarterNote; // 4分音符1個がMeterWidth
+                                        double timing = Score.NewTiming[i] == Definition.FORCEDPARAM_DONTOVERWRITE ? Score.BaseTiming[i] : Score.NewTiming[i];
+                                        double wakuPosition = Score.GetClock(timing * 1000) * MeterWidth / Definition.PPQ; // 4分音符1個がMeterWidth
                                         if (wakuPosition >= pointX + 4)
                                         {
                                             break;
@@ -123,16 +123,16 @@ namespace CytaVan.SongEditorControl
                                         }
                                     }
                                 }
-                                // The eraser resets the hit timing to TEMPORARY at once, on the
+                                // The eraser resets the hit timing to FORCEDPARAM_DONTOVERWRITE at once, on the
                                 // press. prevParameter is cloned before that write, so it holds
                                 // the values as they were before the erase.
                                 if (editMode2 == EditMode.Eraser)
                                 {
                                     isDragDone = pianoRollPanel.DragStart(pointX, pointY, PianoRollPanel.DragModeKind.Param);
                                     prevParameter = (double[])Score.NewTiming.Clone();
-                                    if (dragIndex >= 0 && Score.NewTiming[dragIndex] != Score.TEMPORARY)
+                                    if (dragIndex >= 0 && Score.NewTiming[dragIndex] != Definition.FORCEDPARAM_DONTOVERWRITE)
                                     {
-                                        Score.NewTiming[dragIndex] = Score.TEMPORARY;
+                                        Score.NewTiming[dragIndex] = Definition.FORCEDPARAM_DONTOVERWRITE;
                                         // minParameterIndex and maxParameterIndex bound the
                                         // indices changed by this drag. Here the range starts as
                                         // the single erased index.
@@ -167,20 +167,19 @@ namespace CytaVan.SongEditorControl
                                 // truncated. A time of 1003 gives index 200. A point left of time
                                 // zero can give a negative index, and that index is rejected
                                 // below.
-                                int index = (int)(Score.GetTime((int)(Score.TickPerQuarterNote * pointX / MeterWidth)) / 5);
+                                int index = (int)(Score.GetTime((int)(Definition.PPQ * pointX / MeterWidth)) / 5);
 
-                                if (editMode2 == EditMode.Selection || editMode2 == EditMode.BulkSelect)
+                                if (editMode2 == EditMode.Select || editMode2 == EditMode.BulkSelect)
                                 {
                                     // Holding Alt turns snapping off. Otherwise X is floored to
-                                    // the quantize grid. With MeterWidth 40, Quantize 120 and
-                                    // TickPerQuarterNote 480, the grid is 10 px, so an X of 37
-                                    // becomes 30.
+                                    // the quantize grid. With MeterWidth 40, Quantize 240 and
+                                    // PPQ 960, the grid is 10 px, so an X of 37 becomes 30.
                                     if ((Keyboard.Modifiers & ModifierKeys.Alt) == 0)
                                     {
-                                        double quantizedWidth = MeterWidth * Quantize / Score.TickPerQuarterNote;
+                                        double quantizedWidth = MeterWidth * Quantize / Definition.PPQ;
                                         pointX = Math.Floor(pointX / quantizedWidth) * quantizedWidth;
                                     }
-                                    int pointClock = (int)(pointX * Score.TickPerQuarterNote / MeterWidth);
+                                    int pointClock = (int)(pointX * Definition.PPQ / MeterWidth);
 
                                     // 選択範囲内ではパラメータの移動
                                     if (RangeSelectionMode != RangeSelectionModeKind.None && pointClock >= RangeSelectionClock && pointClock < RangeSelectionClock + RangeSelectionDuration && index >= 0)
@@ -192,7 +191,7 @@ namespace CytaVan.SongEditorControl
                                                 // where some value exists: either an edited value,
                                                 // or a base value that is not that curve's own
                                                 // absent marker. C0 and Alpha have no such check.
-                                                if (index < Score.NewLogF0.Length && (Score.NewLogF0[index] != Score.TEMPORARY || Score.BaseLogF0[index] != Score.LOGF0_TEMPORARY))
+                                                if (index < Score.NewLogF0.Length && (Score.NewLogF0[index] != Definition.FORCEDPARAM_DONTOVERWRITE || Score.BaseLogF0[index] != Definition.FORCEDPARAM_DONTOVERWRITE))
                                                 {
                                                     // LogF0 is drawn against the note grid, which
                                                     // scrolls vertically, rather than in the fixed
@@ -201,7 +200,7 @@ namespace CytaVan.SongEditorControl
                                                     // offset.
                                                     high = NoteHeight * Definition.LogF0GridCount;
                                                     elementOffsetPos = high - pianoRollScrollViewer.VerticalOffset + NoteHeight / 2d + 0.5;
-                                                    double org = Score.NewLogF0[index] == Score.TEMPORARY ? Score.BaseLogF0[index] : Score.NewLogF0[index];
+                                                    double org = Score.NewLogF0[index] == Definition.FORCEDPARAM_DONTOVERWRITE ? Score.BaseLogF0[index] : Score.NewLogF0[index];
                                                     // A value maps to Y as offset − (value − min) × high
                                                     // / range, so larger values sit higher. For example,
                                                     // with high 200 and range 10, a value 5 above min
@@ -220,7 +219,7 @@ namespace CytaVan.SongEditorControl
                                             case AnalyzeModeKind.C0:
                                                 if (index < Score.NewC0.Length)
                                                 {
-                                                    double org = Score.NewC0[index] == Score.TEMPORARY ? Score.BaseC0[index] : Score.NewC0[index];
+                                                    double org = Score.NewC0[index] == Definition.FORCEDPARAM_DONTOVERWRITE ? Score.BaseC0[index] : Score.NewC0[index];
                                                     double c0Y = elementOffsetPos - ((org - Definition.C0Min) * high / Definition.C0Range);
                                                     if (e.GetPosition(pianoRollPanel).Y < c0Y + Definition.PitchEditHitTestRange &&
                                                         e.GetPosition(pianoRollPanel).Y >= c0Y - Definition.PitchEditHitTestRange)
@@ -230,9 +229,9 @@ namespace CytaVan.SongEditorControl
                                                 }
                                                 break;
                                             case AnalyzeModeKind.VibAmp:
-                                                if (index < Score.NewVibAmp.Length && (Score.NewVibAmp[index] != Score.TEMPORARY || Score.BaseVibAmp[index] != Score.VIB_TEMPORARY))
+                                                if (index < Score.NewVibAmp.Length && (Score.NewVibAmp[index] != Definition.FORCEDPARAM_DONTOVERWRITE || Score.BaseVibAmp[index] != Definition.FORCEDPARAM_DONTOVERWRITE))
                                                 {
-                                                    double org = Score.NewVibAmp[index] == Score.TEMPORARY ? Score.BaseVibAmp[index] : Score.NewVibAmp[index];
+                                                    double org = Score.NewVibAmp[index] == Definition.FORCEDPARAM_DONTOVERWRITE ? Score.BaseVibAmp[index] : Score.NewVibAmp[index];
                                                     double vibAmpY = elementOffsetPos - ((org - Definition.VibAmpMin) * high / Definition.VibAmpRange);
                                                     if (e.GetPosition(pianoRollPanel).Y < vibAmpY + Definition.PitchEditHitTestRange &&
                                                         e.GetPosition(pianoRollPanel).Y >= vibAmpY - Definition.PitchEditHitTestRange)
@@ -242,9 +241,9 @@ namespace CytaVan.SongEditorControl
                                                 }
                                                 break;
                                             case AnalyzeModeKind.VibFrq:
-                                                if (index < Score.NewVibFrq.Length && (Score.NewVibFrq[index] != Score.TEMPORARY || Score.BaseVibFrq[index] != Score.VIB_TEMPORARY))
+                                                if (index < Score.NewVibFrq.Length && (Score.NewVibFrq[index] != Definition.FORCEDPARAM_DONTOVERWRITE || Score.BaseVibFrq[index] != Definition.FORCEDPARAM_DONTOVERWRITE))
                                                 {
-                                                    double org = Score.NewVibFrq[index] == Score.TEMPORARY ? Score.BaseVibFrq[index] : Score.NewVibFrq[index];
+                                                    double org = Score.NewVibFrq[index] == Definition.FORCEDPARAM_DONTOVERWRITE ? Score.BaseVibFrq[index] : Score.NewVibFrq[index];
                                                     double vibFrqY = elementOffsetPos - ((org - Definition.VibFrqMin) * high / Definition.VibFrqRange);
                                                     if (e.GetPosition(pianoRollPanel).Y < vibFrqY + Definition.PitchEditHitTestRange &&
                                                         e.GetPosition(pianoRollPanel).Y >= vibFrqY - Definition.PitchEditHitTestRange)
@@ -285,7 +284,7 @@ namespace CytaVan.SongEditorControl
                                         // BulkSelect mode makes a bulk range, and plain Selection
                                         // mode makes a single range.
                                         RangeSelectionMode = editMode2 == EditMode.BulkSelect ? RangeSelectionModeKind.Bulk : RangeSelectionModeKind.Single;
-                                        RangeSelectionClock = (int)(pointX * Score.TickPerQuarterNote / MeterWidth);
+                                        RangeSelectionClock = (int)(pointX * Definition.PPQ / MeterWidth);
                                         RangeSelectionDuration = 0;
                                         RangeSelectionAdjustClock = 0;
                                     }
@@ -375,8 +374,8 @@ namespace CytaVan.SongEditorControl
                                 if (ScoreNote != null)
                                 { // ノートの上にカーソルがあれば
                                     //ノートのサイズの変更方法を変える
-                                    double noteX = MeterWidth * ScoreNote.Clock / Score.TickPerQuarterNote;
-                                    double noteWidth = MeterWidth * ScoreNote.Duration / Score.TickPerQuarterNote;
+                                    double noteX = MeterWidth * ScoreNote.Clock / Definition.PPQ;
+                                    double noteWidth = MeterWidth * ScoreNote.Duration / Definition.PPQ;
                                     double noteMaxX = noteX + noteWidth;
                                     // The resize grip width depends on note width. Notes narrower
                                     // than 8 × SelectedNoteResizeThreshold get a grip of width /
@@ -489,19 +488,19 @@ namespace CytaVan.SongEditorControl
                                         // parameter area.
                                         if ((Keyboard.Modifiers & ModifierKeys.Alt) == 0)
                                         {
-                                            double quantizedWidth = MeterWidth * Quantize / Score.TickPerQuarterNote;
+                                            double quantizedWidth = MeterWidth * Quantize / Definition.PPQ;
                                             pointX = Math.Floor(pointX / quantizedWidth) * quantizedWidth;
                                         }
                                         isDragDone = pianoRollPanel.DragStart(pointX, 0, PianoRollPanel.DragModeKind.Area);
                                         RangeSelectionMode = RangeSelectionModeKind.Bulk;
-                                        RangeSelectionClock = (int)(pointX * Score.TickPerQuarterNote / MeterWidth);
+                                        RangeSelectionClock = (int)(pointX * Definition.PPQ / MeterWidth);
                                         RangeSelectionDuration = 0;
                                         RangeSelectionAdjustClock = 0;
                                     }
                                     else
                                     {
                                         RangeSelectionMode = RangeSelectionModeKind.None;
-                                        if (editMode2 == EditMode.Selection)
+                                        if (editMode2 == EditMode.Select)
                                         {
                                             isDragDone = pianoRollPanel.NoteDragStart(pointX, pointY, PianoRollPanel.DragModeKind.Select);
                                         }
@@ -591,10 +590,10 @@ namespace CytaVan.SongEditorControl
                             if (position.Y < 24)
                             {
                                 //エンド・スタートマーカーからのクリック
-                                double p0 = StartMarker * MeterWidth / Score.TickPerQuarterNote;
+                                double p0 = StartMarker * MeterWidth / Definition.PPQ;
                                 // The end marker's hit box lies just to the left of its position,
                                 // and the start marker's box just to the right.
-                                double p1 = EndMarker * MeterWidth / Score.TickPerQuarterNote - StartEndMarkerWidth;
+                                double p1 = EndMarker * MeterWidth / Definition.PPQ - StartEndMarkerWidth;
                                 // The start marker is tested first, so where the two boxes
                                 // overlap, the start marker is the one dragged.
                                 if ((position.Y < StartEndMarkerMeasurementHeight) && IsStartMarkerEnable && (xPos >= p0 && xPos < p0 + StartEndMarkerWidth))

@@ -70,7 +70,7 @@ namespace CytaVan.SongEditorControl
               Score.AnalyzedFlag &= ~AnalyzeFlags.LogF0WithVib;
               // The combined curve is rebuilt only when vibrato is part of the analysis reference.
               // Otherwise it stays marked stale until it is next needed.
-              if ((AnalyzeRefer & AnalyzeFlags.NewVibAmp) != 0)
+              if ((AnalyzeRefer & AnalyzeFlags.LogF0WithVib) != 0)
                 UpdateLogF0WithVibParameter(Score);
             }
             else if (AnalyzeMode == 4)
@@ -81,7 +81,7 @@ namespace CytaVan.SongEditorControl
               ParameterMementoInvoke(prevData, data, Score);
               Score.IsWroteNewVibFrq = Score.CheckParameterWrote(Score.NewVibFrq, -2e10);
               Score.AnalyzedFlag &= ~AnalyzeFlags.LogF0WithVib;
-              if ((AnalyzeRefer & AnalyzeFlags.NewVibAmp) != 0)
+              if ((AnalyzeRefer & AnalyzeFlags.LogF0WithVib) != 0)
                 UpdateLogF0WithVibParameter(Score);
             }
             else if (AnalyzeMode == 6)
@@ -570,12 +570,12 @@ namespace CytaVan.SongEditorControl
           {
             if (score.BaseTiming == null && !score.IsWroteNewLogF0 && !score.IsWroteNewC0 && !score.IsWroteNewVibAmp && !score.IsWroteNewVibFrq && !score.IsWroteNewTiming)
               UpdateDefaultParameter(score);
-            else if (score.AnalyzedFlag != AnalyzeFlags.AllFlag)
+            else if (score.AnalyzedFlag != (AnalyzeFlags.Timing | AnalyzeFlags.C0 | AnalyzeFlags.LogF0 | AnalyzeFlags.VibAmp | AnalyzeFlags.VibFrq | AnalyzeFlags.LogF0WithVib | AnalyzeFlags.Alpha))
             {
               // In mode 5, an already analyzed pitch is enough, so no further update is run.
-              if (AnalyzeMode != 5 || (score.AnalyzedFlag & AnalyzeFlags.NewLogF0) == 0)
+              if (AnalyzeMode != 5 || (score.AnalyzedFlag & AnalyzeFlags.LogF0) == 0)
               {
-                if ((score.AnalyzedFlag & AnalyzeFlags.NewLogF0) != 0)
+                if ((score.AnalyzedFlag & AnalyzeFlags.LogF0) != 0)
                   UpdateParameter4(score, false);
                 else
                   UpdateParameter5(score);

@@ -46,7 +46,7 @@ namespace CytaVan.SongEditorControl
 			Edited(this, new MementoEventArgs(score.TrackId));
             // Redraws only when the roll shows alpha: mode 6 or the Alp reference flag; otherwise
             // an alpha change leaves the view untouched.
-            if (AnalyzeMode == 6 || (AnalyzeRefer & AnalyzeFlags.Alp) != AnalyzeFlags.None) {
+            if (AnalyzeMode == 6 || (AnalyzeRefer & AnalyzeFlags.Alpha) != AnalyzeFlags.None) {
                 if (pianoRollPanel != null)
                     pianoRollPanel.InvalidateVisual();
             }

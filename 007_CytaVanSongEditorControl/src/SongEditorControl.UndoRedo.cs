@@ -45,7 +45,7 @@ namespace CytaVan.SongEditorControl
 							case 1:
 								SetMementoParameter(memento.MementoData, ref rtnScore.NewLogF0);
 								rtnScore.IsWroteNewLogF0 = Score.CheckParameterWrote(rtnScore.NewLogF0, -2e+10); ;
-								rtnScore.AnalyzedFlag &= ~AnalyzeFlags.Vibrato;
+								rtnScore.AnalyzedFlag &= ~AnalyzeFlags.LogF0WithVib;
 								break;
 
 							case 2:
@@ -56,13 +56,13 @@ namespace CytaVan.SongEditorControl
 							case 3:
 								SetMementoParameter(memento.MementoData, ref rtnScore.NewVibAmp);
 								rtnScore.IsWroteNewVibAmp = Score.CheckParameterWrote(rtnScore.NewVibAmp, -2e+10); ;
-								rtnScore.AnalyzedFlag &= ~AnalyzeFlags.Vibrato;
+								rtnScore.AnalyzedFlag &= ~AnalyzeFlags.LogF0WithVib;
 								break;
 
 							case 4:
 								SetMementoParameter(memento.MementoData, ref rtnScore.NewVibFrq);
 								rtnScore.IsWroteNewVibFrq = Score.CheckParameterWrote(rtnScore.NewVibFrq, -2e+10); ;
-								rtnScore.AnalyzedFlag &= ~AnalyzeFlags.Vibrato;
+								rtnScore.AnalyzedFlag &= ~AnalyzeFlags.LogF0WithVib;
 								break;
 
 							case 5:
@@ -75,7 +75,7 @@ namespace CytaVan.SongEditorControl
 								rtnScore.IsWroteNewTiming = Score.CheckParameterWrote(rtnScore.NewTiming, -2e+10); ;
 								// Timing drives every other curve, so all analysis results except
 								// Timing are marked stale.
-								rtnScore.AnalyzedFlag &= ~(AnalyzeFlags.Logf0 | AnalyzeFlags.Vibrato | AnalyzeFlags.C0 | AnalyzeFlags.Alpha | AnalyzeFlags.Breathiness);
+								rtnScore.AnalyzedFlag &= ~(AnalyzeFlags.LogF0 | AnalyzeFlags.LogF0WithVib | AnalyzeFlags.C0 | AnalyzeFlags.Alpha | AnalyzeFlags.VibAmp | AnalyzeFlags.VibFrq);
 								break;
 
 							case 6:
@@ -94,7 +94,7 @@ namespace CytaVan.SongEditorControl
 						rtnScore.Alpha = memento.MementoData;
 						rtnScore.AlphaMemento = memento;
 						rtnScore.TotalLength = -1;
-						rtnScore.AnalyzedFlag = AnalyzeFlags.Null;
+						rtnScore.AnalyzedFlag = AnalyzeFlags.None;
 						alphaParameterSlider_Update(rtnScore);
 					}
 					else if (cmd is MementoCommand<ScoreTempo[], Score>)
@@ -106,7 +106,7 @@ namespace CytaVan.SongEditorControl
 						foreach (KeyValuePair<Guid, Score> pair in ScoreDictionary)
 						{
 							pair.Value.TotalLength = -1;
-							pair.Value.AnalyzedFlag = AnalyzeFlags.Null;
+							pair.Value.AnalyzedFlag = AnalyzeFlags.None;
 						}
 					}
 					else if (cmd is MementoCommand<ScoreBeat[], Score>)
@@ -116,7 +116,7 @@ namespace CytaVan.SongEditorControl
 						foreach (KeyValuePair<Guid, Score> pair in ScoreDictionary)
 						{
 							pair.Value.TotalLength = -1;
-							pair.Value.AnalyzedFlag = AnalyzeFlags.Null;
+							pair.Value.AnalyzedFlag = AnalyzeFlags.None;
 						}
 					}
 					else if (cmd is MementoCommand<ElementListMementData, Guid>)
@@ -144,7 +144,7 @@ namespace CytaVan.SongEditorControl
 						}
 
 						rtnScore.TotalLength = -1;
-						rtnScore.AnalyzedFlag = AnalyzeFlags.Null;
+						rtnScore.AnalyzedFlag = AnalyzeFlags.None;
 					}
 					else if (cmd is MementoCommand<ScoreElement, Guid>)
 					{
@@ -164,7 +164,7 @@ namespace CytaVan.SongEditorControl
 						// command starts from the restored state.
 						current.memento = memento;
 						rtnScore.TotalLength = -1;
-						rtnScore.AnalyzedFlag = AnalyzeFlags.Null;
+						rtnScore.AnalyzedFlag = AnalyzeFlags.None;
 					}
 					else if (cmd is MementoCommand<MementFile, Guid>)
 					{
@@ -201,14 +201,14 @@ namespace CytaVan.SongEditorControl
                 // Nothing is re-analysed when the current score still has all six flags set.
                 // Otherwise the stale flags pick the cheapest update: only Vibrato missing,
                 // everything missing, or a partial rebuild.
-                if (Score != null && Score.AnalyzedFlag != (AnalyzeFlags.Breathiness| AnalyzeFlags.C0 | AnalyzeFlags.Alpha | AnalyzeFlags.Logf0 | AnalyzeFlags.Vibrato | AnalyzeFlags.Timing))
+                if (Score != null && Score.AnalyzedFlag != (AnalyzeFlags.VibAmp | AnalyzeFlags.VibFrq| AnalyzeFlags.C0 | AnalyzeFlags.Alpha | AnalyzeFlags.LogF0 | AnalyzeFlags.LogF0WithVib | AnalyzeFlags.Timing))
 				{
 					// Re-analysis happens only when analysis is on or some curve was hand-written.
 					if(AnalyzeMode != 0 || Score.IsWroteNewTiming || Score.IsWroteNewLogF0 || Score.IsWroteNewC0 || Score.IsWroteNewVibAmp || Score.IsWroteNewVibFrq)
                     {
-                        if (Score.AnalyzedFlag == (AnalyzeFlags.Timing | AnalyzeFlags.Logf0 | AnalyzeFlags.C0 | AnalyzeFlags.Alpha | AnalyzeFlags.Breathiness))
+                        if (Score.AnalyzedFlag == (AnalyzeFlags.Timing | AnalyzeFlags.LogF0 | AnalyzeFlags.C0 | AnalyzeFlags.Alpha | AnalyzeFlags.VibAmp | AnalyzeFlags.VibFrq))
                             UpdateLogF0WithVibParameter(Score);
-                        else if(Score.AnalyzedFlag == AnalyzeFlags.Null && !rtnTiming)
+                        else if(Score.AnalyzedFlag == AnalyzeFlags.None && !rtnTiming)
                             UpdateParameter5(Score);
                         else
                             UpdateParameter4(Score, rtnTiming);
@@ -247,7 +247,7 @@ namespace CytaVan.SongEditorControl
 							case 1:
 								SetMementoParameter(memento.MementoData, ref rtnScore.NewLogF0);
 								rtnScore.IsWroteNewLogF0 = Score.CheckParameterWrote(rtnScore.NewLogF0, -2e+10); ;
-								rtnScore.AnalyzedFlag &= ~AnalyzeFlags.Vibrato;
+								rtnScore.AnalyzedFlag &= ~AnalyzeFlags.LogF0WithVib;
 								break;
 
 							case 2:
@@ -258,20 +258,20 @@ namespace CytaVan.SongEditorControl
 							case 3:
 								SetMementoParameter(memento.MementoData, ref rtnScore.NewVibAmp);
 								rtnScore.IsWroteNewVibAmp = Score.CheckParameterWrote(rtnScore.NewVibAmp, -2e+10); ;
-								rtnScore.AnalyzedFlag &= ~AnalyzeFlags.Vibrato;
+								rtnScore.AnalyzedFlag &= ~AnalyzeFlags.LogF0WithVib;
 								break;
 
 							case 4:
 								SetMementoParameter(memento.MementoData, ref rtnScore.NewVibFrq);
 								rtnScore.IsWroteNewVibFrq = Score.CheckParameterWrote(rtnScore.NewVibFrq, -2e+10); ;
-								rtnScore.AnalyzedFlag &= ~AnalyzeFlags.Vibrato;
+								rtnScore.AnalyzedFlag &= ~AnalyzeFlags.LogF0WithVib;
 								break;
 
 							case 5:
 								rtnTiming = memento.MementoData.Data.Length != rtnScore.NewTiming.Length;
 								SetMementoParameter(memento.MementoData, ref rtnScore.NewTiming);
 								rtnScore.IsWroteNewTiming = Score.CheckParameterWrote(rtnScore.NewTiming, -2e+10); ;
-								rtnScore.AnalyzedFlag &= ~(AnalyzeFlags.Logf0 | AnalyzeFlags.Vibrato | AnalyzeFlags.C0 | AnalyzeFlags.Alpha | AnalyzeFlags.Breathiness);
+								rtnScore.AnalyzedFlag &= ~(AnalyzeFlags.LogF0 | AnalyzeFlags.LogF0WithVib | AnalyzeFlags.C0 | AnalyzeFlags.Alpha | AnalyzeFlags.VibAmp | AnalyzeFlags.VibFrq);
 								break;
 
 							case 6:
@@ -288,7 +288,7 @@ namespace CytaVan.SongEditorControl
 						rtnScore.Alpha = memento.MementoData;
 						rtnScore.AlphaMemento = memento;
 						rtnScore.TotalLength = -1;
-						rtnScore.AnalyzedFlag = AnalyzeFlags.Null;
+						rtnScore.AnalyzedFlag = AnalyzeFlags.None;
 						alphaParameterSlider_Update(rtnScore);
 					}
 					else if (cmd is MementoCommand<ScoreTempo[], Score>)
@@ -298,7 +298,7 @@ namespace CytaVan.SongEditorControl
 						foreach (KeyValuePair<Guid, Score> pair in ScoreDictionary)
 						{
 							pair.Value.TotalLength = -1;
-							pair.Value.AnalyzedFlag = AnalyzeFlags.Null;
+							pair.Value.AnalyzedFlag = AnalyzeFlags.None;
 						}
 					}
 					else if (cmd is MementoCommand<ScoreBeat[], Score>)
@@ -308,7 +308,7 @@ namespace CytaVan.SongEditorControl
 						foreach (KeyValuePair<Guid, Score> pair in ScoreDictionary)
 						{
 							pair.Value.TotalLength = -1;
-							pair.Value.AnalyzedFlag = AnalyzeFlags.Null;
+							pair.Value.AnalyzedFlag = AnalyzeFlags.None;
 						}
 					}
 					else if (cmd is MementoCommand<ElementListMementData, Guid>)
@@ -334,7 +334,7 @@ namespace CytaVan.SongEditorControl
 						}
 
 						rtnScore.TotalLength = -1;
-						rtnScore.AnalyzedFlag = AnalyzeFlags.Null;
+						rtnScore.AnalyzedFlag = AnalyzeFlags.None;
 					}
 					else if (cmd is MementoCommand<ScoreElement, Guid>)
 					{
@@ -347,7 +347,7 @@ namespace CytaVan.SongEditorControl
 						current.IsSelected = false;
 						current.memento = memento;
 						rtnScore.TotalLength = -1;
-						rtnScore.AnalyzedFlag = AnalyzeFlags.Null;
+						rtnScore.AnalyzedFlag = AnalyzeFlags.None;
 					}
 					else if (cmd is MementoCommand<MementFile, Guid>)
 					{
@@ -379,13 +379,13 @@ namespace CytaVan.SongEditorControl
 					}
 				}
 
-                if (Score != null && Score.AnalyzedFlag != (AnalyzeFlags.C0 | AnalyzeFlags.Alpha | AnalyzeFlags.Breathiness | AnalyzeFlags.Logf0 | AnalyzeFlags.Vibrato | AnalyzeFlags.Timing))
+                if (Score != null && Score.AnalyzedFlag != (AnalyzeFlags.C0 | AnalyzeFlags.Alpha | AnalyzeFlags.VibAmp | AnalyzeFlags.VibFrq | AnalyzeFlags.LogF0 | AnalyzeFlags.LogF0WithVib | AnalyzeFlags.Timing))
 				{
                     if (AnalyzeMode != 0 || Score.IsWroteNewTiming || Score.IsWroteNewLogF0 || Score.IsWroteNewC0 || Score.IsWroteNewVibAmp || Score.IsWroteNewVibFrq)
                     {
-                        if (Score.AnalyzedFlag == (AnalyzeFlags.Timing | AnalyzeFlags.Logf0 | AnalyzeFlags.C0 | AnalyzeFlags.Alpha | AnalyzeFlags.Breathiness))
+                        if (Score.AnalyzedFlag == (AnalyzeFlags.Timing | AnalyzeFlags.LogF0 | AnalyzeFlags.C0 | AnalyzeFlags.Alpha | AnalyzeFlags.VibAmp | AnalyzeFlags.VibFrq))
                             UpdateLogF0WithVibParameter(Score);
-                        else if (Score.AnalyzedFlag == AnalyzeFlags.Null && !rtnTiming)
+                        else if (Score.AnalyzedFlag == AnalyzeFlags.None && !rtnTiming)
                             UpdateParameter5(Score);
                         else
                             UpdateParameter4(Score, rtnTiming);
@@ -453,7 +453,7 @@ namespace CytaVan.SongEditorControl
                     
 					// Every note edit marks all analysis stale, whether or not parameters are
 					// rebuilt below.
-					rtnScore.AnalyzedFlag = AnalyzeFlags.Null;
+					rtnScore.AnalyzedFlag = AnalyzeFlags.None;
 
 					if (rtnScore.NewTiming != null)
 					{
@@ -571,7 +571,7 @@ namespace CytaVan.SongEditorControl
 						pair.Value.TempoConvertParameter(Score.TempoListMemento.MementoData);
 					else
 					{
-						pair.Value.AnalyzedFlag = AnalyzeFlags.Null;
+						pair.Value.AnalyzedFlag = AnalyzeFlags.None;
 						if (pair.Value == Score && AnalyzeMode != 0 && pair.Value.GetParameter())
 						{
 							pair.Value.GetLogF0WithVibParameter();
@@ -608,7 +608,7 @@ namespace CytaVan.SongEditorControl
 				{
 					foreach (KeyValuePair<Guid, Score> pair in ScoreDictionary)
 					{
-						pair.Value.AnalyzedFlag = AnalyzeFlags.Null;
+						pair.Value.AnalyzedFlag = AnalyzeFlags.None;
 						if (pair.Value == Score && AnalyzeMode != 0)
 						{
 							GetParameter5(Score);

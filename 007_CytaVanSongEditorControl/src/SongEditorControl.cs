@@ -213,9 +213,9 @@ namespace CytaVan.SongEditorControl
 
             if (saveFileDialog.ShowDialog() == true)
             {
-                // Bit 1 of AnalyzedFlag or a null BaseTiming means the data is not analysed; LAB
+                // An unset Timing flag or a null BaseTiming means the data is not analysed; LAB
                 // export needs the timings.
-                if (((Score.AnalyzedFlag & 1) == 0) || (Score.BaseTiming == null))
+                if (((Score.AnalyzedFlag & ToolBarControl.AnalyzeFlags.Timing) == 0) || (Score.BaseTiming == null))
                 {   // F0等譜面データが解析されていなければ解析を行う
                     Score.GetParameter();
                 }

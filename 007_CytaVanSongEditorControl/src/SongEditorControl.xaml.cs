@@ -426,84 +426,84 @@ namespace CytaVan.SongEditorControl
 		{
 			// Turning a reference on also selects its mode when no mode is active. A reference
 			// whose mode is the current AnalyzeMode cannot be switched off.
-			if ((AnalyzeRefer & AnalyzeFlags.Tim) == 0) {
+			if ((AnalyzeRefer & AnalyzeFlags.Timing) == 0) {
 				if (AnalyzeMode == 0) {
 					AnalyzeMode = 5;
 				}
-				AnalyzeRefer |= AnalyzeFlags.Tim;
+				AnalyzeRefer |= AnalyzeFlags.Timing;
 			} else {
 				if (AnalyzeMode != 5) {
-					AnalyzeRefer &= ~AnalyzeFlags.Tim;
+					AnalyzeRefer &= ~AnalyzeFlags.Timing;
 				}
 			}
 		}
 
 		public void ExecutedReferVolCommand(object sender, ExecutedRoutedEventArgs e)
 		{
-			if ((AnalyzeRefer & AnalyzeFlags.Vol) == 0) {
+			if ((AnalyzeRefer & AnalyzeFlags.C0) == 0) {
 				if (AnalyzeMode == 0) {
 					AnalyzeMode = 2;
 				}
-				AnalyzeRefer |= AnalyzeFlags.Vol;
+				AnalyzeRefer |= AnalyzeFlags.C0;
 			} else {
 				if (AnalyzeMode != 2) {
-					AnalyzeRefer &= ~AnalyzeFlags.Vol;
+					AnalyzeRefer &= ~AnalyzeFlags.C0;
 				}
 			}
 		}
 
 		public void ExecutedReferPitCommand(object sender, ExecutedRoutedEventArgs e)
 		{
-			if ((AnalyzeRefer & AnalyzeFlags.Pit) == 0) {
+			if ((AnalyzeRefer & AnalyzeFlags.LogF0) == 0) {
 				if (AnalyzeMode == 0) {
 					AnalyzeMode = 1;
 				}
-				AnalyzeRefer |= AnalyzeFlags.Pit;
+				AnalyzeRefer |= AnalyzeFlags.LogF0;
 			} else {
 				if (AnalyzeMode != 1) {
-					AnalyzeRefer &= ~AnalyzeFlags.Pit;
+					AnalyzeRefer &= ~AnalyzeFlags.LogF0;
 				}
 			}
 		}
 
 		public void ExecutedReferViaCommand(object sender, ExecutedRoutedEventArgs e)
 		{
-			if ((AnalyzeRefer & AnalyzeFlags.Vib) == 0) {
+			if ((AnalyzeRefer & AnalyzeFlags.VibAmp) == 0) {
 				if (AnalyzeMode == 0) {
 					AnalyzeMode = 3;
 				}
-				AnalyzeRefer |= AnalyzeFlags.Vib;
+				AnalyzeRefer |= AnalyzeFlags.VibAmp;
 			} else {
 				if (AnalyzeMode != 3) {
-					AnalyzeRefer &= ~AnalyzeFlags.Vib;
+					AnalyzeRefer &= ~AnalyzeFlags.VibAmp;
 				}
 			}
 		}
 
 		public void ExecutedReferVifCommand(object sender, ExecutedRoutedEventArgs e)
 		{
-			if ((AnalyzeRefer & AnalyzeFlags.Frq) == 0) {
+			if ((AnalyzeRefer & AnalyzeFlags.VibFrq) == 0) {
 				if (AnalyzeMode == 0) {
 					AnalyzeMode = 4;
 				}
-				AnalyzeRefer |= AnalyzeFlags.Frq;
+				AnalyzeRefer |= AnalyzeFlags.VibFrq;
 			} else {
 				if (AnalyzeMode != 4) {
-					AnalyzeRefer &= ~AnalyzeFlags.Frq;
+					AnalyzeRefer &= ~AnalyzeFlags.VibFrq;
 				}
 			}
 		}
 
 		public void ExecutedReferAlpCommand(object sender, ExecutedRoutedEventArgs e)
 		{
-			if ((AnalyzeRefer & AnalyzeFlags.Alp) == 0) {
+			if ((AnalyzeRefer & AnalyzeFlags.Alpha) == 0) {
 				if (AnalyzeMode == 0) {
 					AnalyzeMode = 6;
 				}
-				AnalyzeRefer |= AnalyzeFlags.Alp;
+				AnalyzeRefer |= AnalyzeFlags.Alpha;
 			} else {
 				if (AnalyzeMode != 6) {
-					AnalyzeRefer &= ~AnalyzeFlags.Alp;
+					AnalyzeRefer &= ~AnalyzeFlags.Alpha;
 				}
 			}
 		}

@@ -144,7 +144,7 @@ namespace CytaVan.SongEditorControl.Models
                         }
                         if (singer.GenerateParameter(getParameterCallback, NewTiming2))
                         {
-                            AnalyzedFlag = AnalyzeFlags.Formant | AnalyzeFlags.Fundamental | AnalyzeFlags.Volume;
+                            AnalyzedFlag = AnalyzeFlags.Timing | AnalyzeFlags.C0 | AnalyzeFlags.LogF0 | AnalyzeFlags.VibAmp | AnalyzeFlags.VibFrq | AnalyzeFlags.Alpha;
                             return true;
                         }
                     }

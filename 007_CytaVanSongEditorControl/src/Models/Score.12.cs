@@ -114,7 +114,7 @@ namespace CytaVan.SongEditorControl.Models
                     }
                     if (singer.GenerateParameter(getParameterCallback, NewTiming2))
                     {
-                        AnalyzedFlag = ToolBarControl.AnalyzeFlags.TimingParameterChanged | ToolBarControl.AnalyzeFlags.SineWaveParameterChanged | ToolBarControl.AnalyzeFlags.DynamicParameterChanged | ToolBarControl.AnalyzeFlags.OtherParameterChanged | ToolBarControl.AnalyzeFlags.AllParameterChanged;
+                        AnalyzedFlag = ToolBarControl.AnalyzeFlags.Timing | ToolBarControl.AnalyzeFlags.C0 | ToolBarControl.AnalyzeFlags.LogF0 | ToolBarControl.AnalyzeFlags.VibAmp | ToolBarControl.AnalyzeFlags.VibFrq | ToolBarControl.AnalyzeFlags.Alpha;
                         return true;
                     }
                 }

@@ -81,7 +81,7 @@ namespace CytaVan.SongEditorControl.Models
 
 		/// <summary>
 		/// Base data is always replaced by the engine values. Existing forced values are kept by
-		/// index up to the new length, and any extra slots start as VocalNoteLogF0Default.
+		/// index up to the new length, and any extra slots start as Definition.FORCEDPARAM_DONTOVERWRITE.
 		/// </summary>
 		private void GetParameterSub(IntPtr value, int length, ref double[] baseData, ref double[] forceData, double min, double max)
 		{
@@ -90,7 +90,7 @@ namespace CytaVan.SongEditorControl.Models
 			if (forceData == null)
 			{
 				forceData = new double[length];
-				forceData.ArrayFill(Definition.VocalNoteLogF0Default);
+				forceData.ArrayFill(Definition.FORCEDPARAM_DONTOVERWRITE);
 			}
 			else
 			{
@@ -98,7 +98,7 @@ namespace CytaVan.SongEditorControl.Models
 				{
 					var oldLength = forceData.Length;
 					Array.Resize(ref forceData, length);
-					forceData.ArrayFill(oldLength, length - oldLength, Definition.VocalNoteLogF0Default);
+					forceData.ArrayFill(oldLength, length - oldLength, Definition.FORCEDPARAM_DONTOVERWRITE);
 				}
 				else
 				{
@@ -110,7 +110,7 @@ namespace CytaVan.SongEditorControl.Models
 					}
 					for (; i < newForceData.Length; ++i)
 					{
-						newForceData[i] = Definition.VocalNoteLogF0Default;
+						newForceData[i] = Definition.FORCEDPARAM_DONTOVERWRITE;
 					}
 					forceData = newForceData;
 				}
@@ -196,18 +196,18 @@ namespace CytaVan.SongEditorControl.Models
 				}
 			}
 
-			// NewTiming holds user edits, with VocalNoteTimingDefault meaning no edit. Entries are
+			// NewTiming holds user edits, with Definition.FORCEDPARAM_DONTOVERWRITE meaning no edit. Entries are
 			// kept by index, and any added entries start out unedited.
 			if (this.NewTiming == null)
 			{
 				this.NewTiming = new double[timingLength];
-				this.NewTiming.ArrayFill(Definition.VocalNoteTimingDefault);
+				this.NewTiming.ArrayFill(Definition.FORCEDPARAM_DONTOVERWRITE);
 			}
 			else if (this.NewTiming.Length != timingLength)
 			{
 				var length = this.NewTiming.Length;
 				Array.Resize<double>(ref this.NewTiming, timingLength);
-				this.NewTiming.ArrayFill(length, timingLength - length, Definition.VocalNoteTimingDefault);
+				this.NewTiming.ArrayFill(length, timingLength - length, Definition.FORCEDPARAM_DONTOVERWRITE);
 			}
 			// Cleared because NewTiming may have changed length or content.
 			this.NewTiming2 = null;
@@ -287,13 +287,13 @@ namespace CytaVan.SongEditorControl.Models
 			if (this.NewTiming == null)
 			{
 				this.NewTiming = new double[timingLength];
-				this.NewTiming.ArrayFill(Definition.VocalNoteTimingDefault);
+				this.NewTiming.ArrayFill(Definition.FORCEDPARAM_DONTOVERWRITE);
 			}
 			else if (baseTimingOld == null || this.PhonemeSequence == null)
 			{
 				var length = this.NewTiming.Length;
 				Array.Resize<double>(ref this.NewTiming, timingLength);
-				this.NewTiming.ArrayFill(length, timingLength - length, Definition.VocalNoteTimingDefault);
+				this.NewTiming.ArrayFill(length, timingLength - length, Definition.FORCEDPARAM_DONTOVERWRITE);
 				var beginIndex = 0;
 				var endIndex = 0;
 				this.TimingNormalize(ref beginIndex, ref endIndex);
@@ -301,7 +301,7 @@ namespace CytaVan.SongEditorControl.Models
 			else
 			{
 				var tempNewTiming = new double[timingLength];
-				tempNewTiming.ArrayFill(Definition.VocalNoteTimingDefault);
+				tempNewTiming.ArrayFill(Definition.FORCEDPARAM_DONTOVERWRITE);
 
 				// Each phoneme owns five consecutive timing entries (index * 5 to index * 5 + 4).
 				// An edit on a shared leading phoneme keeps its offset from the base. For example,
@@ -312,7 +312,7 @@ namespace CytaVan.SongEditorControl.Models
 				{
 					for (var i = min * 5; i < min * 5 + 5; ++i)
 					{
-						if (this.BaseTiming[i] != Definition.VocalNoteTimingDefault && this.NewTiming[i] != Definition.VocalNoteTimingDefault && baseTimingOld[i] != Definition.VocalNoteTimingDefault)
+						if (this.BaseTiming[i] != Definition.FORCEDPARAM_DONTOVERWRITE && this.NewTiming[i] != Definition.FORCEDPARAM_DONTOVERWRITE && baseTimingOld[i] != Definition.FORCEDPARAM_DONTOVERWRITE)
 						{
 							tempNewTiming[i] = this.BaseTiming[i] + this.NewTiming[i] - baseTimingOld[i];
 						}
@@ -332,7 +332,7 @@ namespace CytaVan.SongEditorControl.Models
 					{
 						// Old arrays are read at the old position (maxKey) and new arrays at the
 						// shifted position (max2Key).
-						if (this.BaseTiming[max2Key] != Definition.VocalNoteTimingDefault && this.NewTiming[maxKey] != Definition.VocalNoteTimingDefault && baseTimingOld[maxKey] != Definition.VocalNoteTimingDefault)
+						if (this.BaseTiming[max2Key] != Definition.FORCEDPARAM_DONTOVERWRITE && this.NewTiming[maxKey] != Definition.FORCEDPARAM_DONTOVERWRITE && baseTimingOld[maxKey] != Definition.FORCEDPARAM_DONTOVERWRITE)
 						{
 							tempNewTiming[max2Key] = this.BaseTiming[max2Key] + this.NewTiming[maxKey] - baseTimingOld[maxKey];
 						}
@@ -428,7 +428,7 @@ namespace CytaVan.SongEditorControl.Models
 		internal void TimingNormalize(ref int beginIndex, ref int endIndex)
 		{
 			// Any edit on the last entry is pinned to the engine's final base timing.
-			if (this.NewTiming[this.NewTiming.Length - 1] != Definition.VocalNoteTimingDefault)
+			if (this.NewTiming[this.NewTiming.Length - 1] != Definition.FORCEDPARAM_DONTOVERWRITE)
 			{
 				this.NewTiming[this.NewTiming.Length - 1] = this.BaseTiming[this.BaseTiming.Length - 1];
 			}
@@ -437,17 +437,17 @@ namespace CytaVan.SongEditorControl.Models
 			// then drops edits that are not before their successor.
 			for (int i = 1; i < this.NewTiming.Length; ++i)
 			{
-				if (this.NewTiming[i] == Definition.VocalNoteTimingDefault)
+				if (this.NewTiming[i] == Definition.FORCEDPARAM_DONTOVERWRITE)
 				{
 					continue;
 				}
 
-				if (((this.NewTiming[i - 1] == Definition.VocalNoteTimingDefault) ? this.BaseTiming[i - 1] : this.NewTiming[i - 1]) < this.NewTiming[i])
+				if (((this.NewTiming[i - 1] == Definition.FORCEDPARAM_DONTOVERWRITE) ? this.BaseTiming[i - 1] : this.NewTiming[i - 1]) < this.NewTiming[i])
 				{
 					continue;
 				}
 
-				this.NewTiming[i] = Definition.VocalNoteTimingDefault;
+				this.NewTiming[i] = Definition.FORCEDPARAM_DONTOVERWRITE;
 				if (beginIndex > i)
 				{
 					beginIndex = i;
@@ -460,17 +460,17 @@ namespace CytaVan.SongEditorControl.Models
 
 			for (int i = this.NewTiming.Length - 2; i >= 0; --i)
 			{
-				if (this.NewTiming[i] == Definition.VocalNoteTimingDefault)
+				if (this.NewTiming[i] == Definition.FORCEDPARAM_DONTOVERWRITE)
 				{
 					continue;
 				}
 
-				if (((this.NewTiming[i + 1] == Definition.VocalNoteTimingDefault) ? this.BaseTiming[i + 1] : this.NewTiming[i + 1]) > this.NewTiming[i])
+				if (((this.NewTiming[i + 1] == Definition.FORCEDPARAM_DONTOVERWRITE) ? this.BaseTiming[i + 1] : this.NewTiming[i + 1]) > this.NewTiming[i])
 				{
 					continue;
 				}
 
-				this.NewTiming[i] = Definition.VocalNoteTimingDefault;
+				this.NewTiming[i] = Definition.FORCEDPARAM_DONTOVERWRITE;
 
 				if (beginIndex > i)
 				{
@@ -510,7 +510,7 @@ namespace CytaVan.SongEditorControl.Models
 				{
 					if (singer.GenerateParameter(this.getDefaultParameterCallback))
 					{
-						this.AnalyzedFlag = ToolBarControl.AnalyzeFlags.All;
+						this.AnalyzedFlag = ToolBarControl.AnalyzeFlags.Timing | ToolBarControl.AnalyzeFlags.C0 | ToolBarControl.AnalyzeFlags.LogF0 | ToolBarControl.AnalyzeFlags.VibAmp | ToolBarControl.AnalyzeFlags.VibFrq | ToolBarControl.AnalyzeFlags.LogF0WithVib | ToolBarControl.AnalyzeFlags.Alpha;
 						return true;
 					}
 				}
@@ -598,12 +598,12 @@ namespace CytaVan.SongEditorControl.Models
 			{
 				var length = this.NewTiming.Length;
 				Array.Resize<double>(ref this.NewTiming, timingLength);
-				this.NewTiming.ArrayFill(length, timingLength - length, Definition.VocalNoteTimingDefault);
+				this.NewTiming.ArrayFill(length, timingLength - length, Definition.FORCEDPARAM_DONTOVERWRITE);
 			}
 			else
 			{
 				this.NewTiming = new double[timingLength];
-				this.NewTiming.ArrayFill(Definition.VocalNoteTimingDefault);
+				this.NewTiming.ArrayFill(Definition.FORCEDPARAM_DONTOVERWRITE);
 			}
 
 			this.BaseC0 = new double[c0Length];
@@ -612,12 +612,12 @@ namespace CytaVan.SongEditorControl.Models
 			{
 				var length = this.NewC0.Length;
 				Array.Resize<double>(ref this.NewC0, c0Length);
-				this.NewC0.ArrayFill(length, c0Length - length, Definition.VocalNoteC0Default);
+				this.NewC0.ArrayFill(length, c0Length - length, Definition.FORCEDPARAM_DONTOVERWRITE);
 			}
 			else
 			{
 				this.NewC0 = new double[c0Length];
-				this.NewC0.ArrayFill(Definition.VocalNoteC0Default);
+				this.NewC0.ArrayFill(Definition.FORCEDPARAM_DONTOVERWRITE);
 			}
 
 			this.BaseLogF0 = new double[logF0Length];
@@ -626,12 +626,12 @@ namespace CytaVan.SongEditorControl.Models
 			{
 				var length = this.NewLogF0.Length;
 				Array.Resize<double>(ref this.NewLogF0, logF0Length);
-				this.NewLogF0.ArrayFill(length, logF0Length - length, Definition.VocalNoteLogF0Default);
+				this.NewLogF0.ArrayFill(length, logF0Length - length, Definition.FORCEDPARAM_DONTOVERWRITE);
 			}
 			else
 			{
 				this.NewLogF0 = new double[logF0Length];
-				this.NewLogF0.ArrayFill(Definition.VocalNoteLogF0Default);
+				this.NewLogF0.ArrayFill(Definition.FORCEDPARAM_DONTOVERWRITE);
 			}
 
 			this.BaseVibAmp = new double[vibAmpLength];
@@ -640,12 +640,12 @@ namespace CytaVan.SongEditorControl.Models
 			{
 				var length = this.NewVibAmp.Length;
 				Array.Resize<double>(ref this.NewVibAmp, vibAmpLength);
-				this.NewVibAmp.ArrayFill(length, vibAmpLength - length, Definition.VocalNoteVibAmpDefault);
+				this.NewVibAmp.ArrayFill(length, vibAmpLength - length, Definition.FORCEDPARAM_DONTOVERWRITE);
 			}
 			else
 			{
 				this.NewVibAmp = new double[vibAmpLength];
-				this.NewVibAmp.ArrayFill(Definition.VocalNoteVibAmpDefault);
+				this.NewVibAmp.ArrayFill(Definition.FORCEDPARAM_DONTOVERWRITE);
 			}
 
 			this.BaseVibFrq = new double[vibFrqLength];
@@ -654,12 +654,12 @@ namespace CytaVan.SongEditorControl.Models
 			{
 				var length = this.NewVibFrq.Length;
 				Array.Resize<double>(ref this.NewVibFrq, vibFrqLength);
-				this.NewVibFrq.ArrayFill(length, vibFrqLength - length, Definition.VocalNoteVibFrqDefault);
+				this.NewVibFrq.ArrayFill(length, vibFrqLength - length, Definition.FORCEDPARAM_DONTOVERWRITE);
 			}
 			else
 			{
 				this.NewVibFrq = new double[vibFrqLength];
-				this.NewVibFrq.ArrayFill(Definition.VocalNoteVibFrqDefault);
+				this.NewVibFrq.ArrayFill(Definition.FORCEDPARAM_DONTOVERWRITE);
 			}
 
 			// Alpha has no engine base and follows the vibrato frequency length.
@@ -667,12 +667,12 @@ namespace CytaVan.SongEditorControl.Models
 			{
 				var length = this.NewAlpha.Length;
 				Array.Resize<double>(ref this.NewAlpha, vibFrqLength);
-				this.NewAlpha.ArrayFill(length, vibFrqLength - length, Definition.VocalNoteAlphaDefault);
+				this.NewAlpha.ArrayFill(length, vibFrqLength - length, Definition.FORCEDPARAM_DONTOVERWRITE);
 			}
 			else
 			{
 				this.NewAlpha = new double[vibFrqLength];
-				this.NewAlpha.ArrayFill(Definition.VocalNoteAlphaDefault);
+				this.NewAlpha.ArrayFill(Definition.FORCEDPARAM_DONTOVERWRITE);
 			}
 
 			// Stored as delivered, with no edit counterpart.

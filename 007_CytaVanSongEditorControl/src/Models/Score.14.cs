@@ -41,7 +41,7 @@ namespace CytaVan.SongEditorControl.Models
                         // Without vibrato, the amplitude array is still filled, one slot per 5 ms.
                         // For example, 1000 ms gives 200 slots.
                         int length = (this.NewVibAmp is null) ?
-                            (int)Math.Ceiling(this.GetTime(this.TotalLength) / 5.0) :
+                            (int)Math.Ceiling(GetTime(this.TotalLength) / 5.0) :
                             this.NewVibAmp.Length;
                         this.NewVibAmp2 = new double[length];
                         // When vibrato is off, every slot gets -1e+10.
@@ -68,7 +68,7 @@ namespace CytaVan.SongEditorControl.Models
                     if (singer.GenerateLogF0WithVibParameter(getLogF0WithVibParameterCallback, this.NewTiming2,
                         this.NewC0, this.NewLogF0, this.NewVibAmp2, this.NewVibFrq))
                     {
-                        this.AnalyzedFlag |= ToolBarControl.AnalyzeFlags.Vibrato;
+                        this.AnalyzedFlag |= ToolBarControl.AnalyzeFlags.LogF0WithVib;
                         return true;
                     }
                 }

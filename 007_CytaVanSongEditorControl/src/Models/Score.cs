@@ -63,7 +63,7 @@ namespace CytaVan.SongEditorControl.Models
         internal string TrackName { get; set; }
         internal bool IsMute { get; set; }
 
-        internal static Dictionary<string, object> VoicesTable = new Dictionary<string, object>();
+        internal static Dictionary<string, dynamic> VoicesTable = new Dictionary<string, object>();
         private SongEditorControl songEditorControl;
         private Type tssingerCallbackDelegate;
         private Type tssingerCallbackDelegateIpInt;
@@ -73,8 +73,8 @@ namespace CytaVan.SongEditorControl.Models
         private Type tssingerCallbackDelegateIpInt8;
         private static Type tssingerTSVoicesCLI;
         private static Type tssingerTSSyllableSeparatorCLI;
-        private static object tsSyllableSeparatorCLI;
-        internal object singer;
+        private static dynamic tsSyllableSeparatorCLI;
+        internal dynamic singer;
         private object synthesizedCallback;
         private object endCallback;
         private object sequenceSynthesizedCallback;

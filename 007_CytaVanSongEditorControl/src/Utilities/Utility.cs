@@ -4,7 +4,7 @@ using System.Windows.Media;
 
 namespace CytaVan.SongEditorControl.Utilities
 {
-    class Utility
+    static class Utility
     {
         /// <summary>
         /// Windowが画面外に出てしまわないように正しい位置に補正する
@@ -48,7 +48,7 @@ namespace CytaVan.SongEditorControl.Utilities
             }
         }
 
-        public static void ArrayFill<T>(T[] array, T value)
+        public static void ArrayFill<T>(this T[] array, T value)
         {
             for (var i = 0; i < array.Length; i++)
             {
@@ -60,7 +60,7 @@ namespace CytaVan.SongEditorControl.Utilities
         /// Writes length items starting at index; only index is checked against the array, so index
         /// + length past the end throws.
         /// </summary>
-        public static void ArrayFill<T>(T[] array, int index, int length, T value)
+        public static void ArrayFill<T>(this T[] array, int index, int length, T value)
         {
             if (index < array.Length && length > 0)
             {
