@@ -81,6 +81,11 @@ namespace CytaVan.SongEditorControl {
         internal const double GraphMarginTop = 8;
         internal const double GraphMarginBottom = 8;
 
+        /// <summary>
+        /// Half height, in pixels, of the band around a drawn curve in which a press grabs it.
+        /// </summary>
+        internal const double PitchEditHitTestRange = 4;
+
         internal const double TimingGraphBeltMarginTop = 16;
         internal const double TimingGraphBeltMarginBottom = 16;
 

@@ -139,7 +139,7 @@ namespace CytaVan.SongEditorControl
         #endregion
 
         #region インスタンスのコンストラクタ
-        internal PianoKeyPanel()
+        public PianoKeyPanel()
         {
             // 8 octaves of 13 rows each. At the default NoteHeight of 14 this is 1456. The value
             // comes from NoteHeight when the panel is constructed, so a later NoteHeight change

@@ -1121,7 +1121,7 @@ namespace CytaVan.SongEditorControl {
 			analyzeAlpSmallImage.Freeze();
 		}
 
-		internal PianoRollPanel() {
+		public PianoRollPanel() {
 			InitExtentWidth();
 			// 104 rows make up the vertical extent; row 0 is the highest pitch, since pitch p is
 			// drawn at row 103 - p.
@@ -2395,7 +2395,7 @@ namespace CytaVan.SongEditorControl {
 								int midashi = (int)Math.Floor(height / NoteHeight);
 								dragY = midashi * NoteHeight - offset.Y;
 								int dragX = (int)Math.Floor(960 * dragWidthLeftX / MeterWidth);
-								if(RangeSelectionMode == RangeSelectionModeKind.Bulk) {
+								if(RangeSelectionMode == SongEditorControl.RangeSelectionModeKind.Bulk) {
 									RangeSelectionAdjustClock = dragX - DragNote.Clock;
 									// In bulk range mode the shift is capped so the selection
 									// cannot start before clock 0.
@@ -2407,7 +2407,7 @@ namespace CytaVan.SongEditorControl {
 								// A row index is turned back to a pitch offset: rows count down
 								// from pitch 103.
 								int dragPitch = 103 - ((int)DragNote.PitchOctave * 12 + DragNote.PitchStep) - midashi;
-								DrawSelectedNote(drawingContext, dragX - DragNote.Clock, 0, dragPitch, !(RangeSelectionMode == RangeSelectionModeKind.Bulk));
+								DrawSelectedNote(drawingContext, dragX - DragNote.Clock, 0, dragPitch, !(RangeSelectionMode == SongEditorControl.RangeSelectionModeKind.Bulk));
 								break;
 							case DragModeKind.Select:
 								double selectX1 = DragBeginX - offset.X;
@@ -2439,9 +2439,9 @@ namespace CytaVan.SongEditorControl {
 						// the live layer is drawn here.
 						AnalyzeRender(drawingContext, true, !IsDragging);
 					}
-					if(RangeSelectionMode != RangeSelectionModeKind.None && RangeSelectionDuration > 0) {
+					if(RangeSelectionMode != SongEditorControl.RangeSelectionModeKind.None && RangeSelectionDuration > 0) {
 						double rangeSelectionWidth = RangeSelectionDuration * MeterWidth / 960;
-						if(RangeSelectionMode == RangeSelectionModeKind.Bulk) {
+						if(RangeSelectionMode == SongEditorControl.RangeSelectionModeKind.Bulk) {
 							double rangeSelectionX = (RangeSelectionClock + RangeSelectionAdjustClock) * MeterWidth / 960;
 							if(rangeSelectionWidth > 4) {
 								// Narrow ranges (4 px or less) skip the shaded fill and show only

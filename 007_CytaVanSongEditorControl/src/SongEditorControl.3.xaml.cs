@@ -161,8 +161,8 @@ namespace CytaVan.SongEditorControl
                                 dragIndex = -1;
 
                                 //新規パラメータエリア内では
-                                double high = pianoRollPanel.ViewportHeight - Definition.ParameterMargin - Definition.ParameterMargin; // pianoRollPanel全体の高さからパラメータ表示行の上下の余白分を引いた高さ
-                                double elementOffsetPos = pianoRollPanel.ViewportHeight - Definition.ParameterMargin - 1; //pianoRollPanel全体の高さからパラメータ表示行の下の余白分を引いた高さ、移動(ParamMove)時の位置
+                                double high = pianoRollPanel.ViewportHeight - Definition.GraphMarginTop - Definition.GraphMarginBottom; // pianoRollPanel全体の高さからパラメータ表示行の上下の余白分を引いた高さ
+                                double elementOffsetPos = pianoRollPanel.ViewportHeight - Definition.GraphMarginBottom - 1; //pianoRollPanel全体の高さからパラメータ表示行の下の余白分を引いた高さ、移動(ParamMove)時の位置
                                 // The frame index is the time from GetTime divided by 5,
                                 // truncated. A time of 1003 gives index 200. A point left of time
                                 // zero can give a negative index, and that index is rejected
@@ -198,7 +198,7 @@ namespace CytaVan.SongEditorControl
                                                     // parameter band. Both the height and the baseline
                                                     // are recomputed from NoteHeight and the vertical
                                                     // offset.
-                                                    high = NoteHeight * Definition.LogF0GridCount;
+                                                    high = NoteHeight * Definition.PitchRawBottom;
                                                     elementOffsetPos = high - pianoRollScrollViewer.VerticalOffset + NoteHeight / 2d + 0.5;
                                                     double org = Score.NewLogF0[index] == Definition.FORCEDPARAM_DONTOVERWRITE ? Score.BaseLogF0[index] : Score.NewLogF0[index];
                                                     // A value maps to Y as offset − (value − min) × high
@@ -307,7 +307,7 @@ namespace CytaVan.SongEditorControl
                                         switch (AnalyzeMode)
                                         {
                                             case AnalyzeModeKind.LogF0:
-                                                high = NoteHeight * Definition.LogF0GridCount;
+                                                high = NoteHeight * Definition.PitchRawBottom;
                                                 elementOffsetPos = high - pianoRollScrollViewer.VerticalOffset + NoteHeight / 2d + 0.5;
                                                 // This is the inverse of the value-to-Y mapping,
                                                 // taken from the raw pointer Y. The result is

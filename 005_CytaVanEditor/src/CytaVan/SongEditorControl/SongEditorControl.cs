@@ -734,7 +734,7 @@ namespace CytaVan.SongEditorControl {
 				.GetValue(null) as System.Windows.DependencyProperty;
 			SongEditorControl.IsValueModeProperty = type.GetField("IsValueModeProperty", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public)
 				.GetValue(null) as System.Windows.DependencyProperty;
-			SongEditorControl.IsTargetAllMeasureProperty = type.GetField("IsTargetMeasureProperty", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public)
+			SongEditorControl.IsTargetAllMeasureProperty = type.GetField("IsTargetAllMeasureProperty", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public)
 				.GetValue(null) as System.Windows.DependencyProperty;
 			SongEditorControl.UndoLevelsProperty = type.GetField("UndoLevelsProperty", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public)
 				.GetValue(null) as System.Windows.DependencyProperty;

@@ -6,7 +6,7 @@ namespace CytaVan.SongEditorControl
   using System.Windows.Input;
 using CytaVan.SongEditorControl.Utilities;
 
-  public partial class PhoneticWindow : Window
+  public partial class PhoneticWindowEn : Window
   {
     /// <summary>
     /// Defaults to no-op delegates so events raised before the constructor assigns the real
@@ -15,7 +15,7 @@ using CytaVan.SongEditorControl.Utilities;
     internal Action<string> MouseLeftButtonDownCallback = d => { };
     internal Action ClosedCallback = () => { };
 
-    public PhoneticWindow(Window owner, double x, double y, Action<string> mouseLeftButtonDownCallback, Action closedCallback)
+    public PhoneticWindowEn(Window owner, double x, double y, Action<string> mouseLeftButtonDownCallback, Action closedCallback)
     {
       InitializeComponent();
       Owner = owner;
