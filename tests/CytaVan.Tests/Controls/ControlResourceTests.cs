@@ -88,6 +88,7 @@ namespace CytaVan.Tests.Controls
         [InlineData("002_CytaVanKnobControl", "CytaVan.KnobControl", 168)]
         [InlineData("008_CytaVanToolBarControl", "CytaVan.ToolBarControl", 97)]
         [InlineData("012_CytaVanSevenSegmentControl", "CytaVan.SevenSegmentControl", 12)]
+        [InlineData("007_CytaVanSongEditorControl", "CytaVan.SongEditorControl", 24)]
         public void EveryPackUriAndDesignerKeyResolves(string part, string assemblyName, int minimumUris)
         {
             AssertResourcesResolve(part, assemblyName, minimumUris);
