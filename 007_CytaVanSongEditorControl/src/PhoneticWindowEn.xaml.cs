@@ -18,6 +18,11 @@ using CytaVan.SongEditorControl.Utilities;
     public PhoneticWindowEn(Window owner, double x, double y, Action<string> mouseLeftButtonDownCallback, Action closedCallback)
     {
       InitializeComponent();
+      // One button per English phoneme symbol; the style's Click handler sends its text.
+      foreach (var symbol in Models.Score.PhoneticCmu[SongEditorControl.Language.English])
+      {
+        phoneticPanel.Children.Add(new Button { Content = symbol, MinWidth = 32, Margin = new Thickness(1) });
+      }
       Owner = owner;
       Move(x, y);
       MouseLeftButtonDownCallback = mouseLeftButtonDownCallback;

@@ -17,6 +17,10 @@ namespace CytaVan.SongEditorControl
             Action closedCallback)
         {
             InitializeComponent();
+            // One button per Japanese phoneme symbol; the style's Click handler sends its text.
+            foreach (var symbol in Models.Score.PhoneticCmu[SongEditorControl.Language.Japanese]) {
+                phoneticPanel.Children.Add(new System.Windows.Controls.Button { Content = symbol, MinWidth = 32, Margin = new Thickness(1) });
+            }
 
             // オーナーウインドウ
             Owner = owner;

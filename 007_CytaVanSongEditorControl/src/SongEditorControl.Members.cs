@@ -281,8 +281,8 @@ namespace CytaVan.SongEditorControl
 		public static readonly DependencyProperty IsAutoPlaybackProperty = Register("IsAutoPlayback", false);
 		public static readonly DependencyProperty AuditionLeftMarginProperty = Register("AuditionLeftMargin", 0);
 		public static readonly DependencyProperty AuditionRightMarginProperty = Register("AuditionRightMargin", 0);
-		public static readonly DependencyProperty MeterWidthProperty = Register("MeterWidth", Definition.DefaultMeterWidth, Call(c => c.HorizontalSliderValue = Nearest(horizontalSlider2MeterWidth, c.MeterWidth)));
-		public static readonly DependencyProperty NoteHeightProperty = Register("NoteHeight", Definition.DefaultNoteHeight, Call(c => c.VerticalSliderValue = Nearest(VerticalSlider2NoteHeight, c.NoteHeight)));
+		public static readonly DependencyProperty MeterWidthProperty = Register("MeterWidth", Definition.DefaultMeterWidth, Call(c => { Score.MeterWidth = c.MeterWidth; c.HorizontalSliderValue = Nearest(horizontalSlider2MeterWidth, c.MeterWidth); }));
+		public static readonly DependencyProperty NoteHeightProperty = Register("NoteHeight", Definition.DefaultNoteHeight, Call(c => { Score.NoteHeight = c.NoteHeight; c.VerticalSliderValue = Nearest(VerticalSlider2NoteHeight, c.NoteHeight); }));
 		public static readonly DependencyProperty IsRulerNearestAlignProperty = Register("IsRulerNearestAlign", false);
 		public static readonly DependencyProperty IsClickNoteCreateProperty = Register("IsClickNoteCreate", false);
 		public static readonly DependencyProperty IsEnglishLyricsSeparateProperty = Register("IsEnglishLyricsSeparate", true);
@@ -549,6 +549,9 @@ namespace CytaVan.SongEditorControl
 			}
 			HorizontalSliderValue = Nearest(horizontalSlider2MeterWidth, MeterWidth);
 			VerticalSliderValue = Nearest(VerticalSlider2NoteHeight, NoteHeight);
+			// The Score's hit tests read these statics, so they follow the control's values.
+			Score.MeterWidth = MeterWidth;
+			Score.NoteHeight = NoteHeight;
 			Score.DefaultLyric = DefaultLyric;
 			Score.IsDoremiFollowKey = IsDoremiFollowKey;
 			SetRulerHeight();

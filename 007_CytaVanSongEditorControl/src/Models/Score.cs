@@ -351,7 +351,7 @@ namespace CytaVan.SongEditorControl.Models
         /// Row 0 holds the phoneme symbols for the first language and row 1 those for the second,
         /// in the same order as Languages.
         /// </summary>
-        private static readonly string[][] PhoneticCmu = new string[][]
+        internal static readonly string[][] PhoneticCmu = new string[][]
         {
             new string[] {"N", "a", "b", "by", "ch", "cl", "d", "dy", "e", "f", "g", "gy", "h", "hy", "i", "j", "k", "ky", "m", "my", "n", "ny", "o", "p", "py", "r", "ry", "s", "sh", "t", "ts", "ty", "u", "v", "w", "y", "z"},
             new string[] {"aa", "ae", "ah", "ax", "ao", "aw", "axr", "ay", "eh", "ey", "ih", "iy", "jjh", "ll", "mm", "nn", "ow", "oy", "uh", "uw", "zz", "b", "ch", "d", "dd", "dh",
