@@ -688,6 +688,100 @@ namespace CytaVan.SongEditorControl
 
 		#endregion
 
+		#region ドラッグ確定
+
+		/// <summary>
+		/// Commits a piano-roll drag when the button is released: a drawn note is added, moved or
+		/// resized notes take the positions the panel previewed (Ctrl copies a move), and a curve
+		/// stroke becomes one undo step. Selection, area and eraser drags act while moving.
+		/// </summary>
+		private void baseContainer_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
+		{
+			if (pianoRollPanel == null || !pianoRollPanel.IsDragging || Score == null) {
+				return;
+			}
+			pianoRollPanel.IsDragging = false;
+			Mouse.Capture(null);
+			Point position = e.GetPosition(pianoRollPanel);
+			bool moved = Math.Abs(position.X + pianoRollScrollViewer.HorizontalOffset - pianoRollPanel.DragBeginX) >= 4.0
+				|| Math.Abs(position.Y + pianoRollScrollViewer.VerticalOffset - pianoRollPanel.DragBeginY) >= 4.0;
+			switch (pianoRollPanel.DragMode) {
+				case PianoRollPanel.DragModeKind.Create:
+					// A click without a drag makes a one-quantize note only when click creation is on.
+					int duration = pianoRollPanel.DragNoteDuration != 0 ? pianoRollPanel.DragNoteDuration : (IsClickNoteCreate ? Quantize : 0);
+					if (Score.AddNotePosition(pianoRollPanel.DragNoteX, pianoRollPanel.DragBeginY, duration, IsNoteSolid) > 0) {
+						UpdateTotalSeconds();
+					}
+					break;
+				case PianoRollPanel.DragModeKind.Move:
+				case PianoRollPanel.DragModeKind.SizeW:
+				case PianoRollPanel.DragModeKind.SizeE:
+					if (moved && Score.UpdateNoteLocation(pianoRollPanel.DragMode == PianoRollPanel.DragModeKind.Move && (Keyboard.Modifiers & ModifierKeys.Control) != 0) > 0) {
+						UpdateTotalSeconds();
+					}
+					break;
+				case PianoRollPanel.DragModeKind.Param:
+					// In intersect mode the stroke only drew the held line; Alt's release commits it.
+					if (!IsIntersectMode && prevParameter != null && maxParameterIndex >= minParameterIndex) {
+						CommitParameterStroke();
+					}
+					break;
+			}
+			if (editMode2 != editMode && !isLeftCtrlToggled) {
+				editMode2 = editMode;
+				SetCursor();
+			}
+			pianoRollPanel.InvalidateVisual();
+			pianoInfoPanel.InvalidateVisual();
+		}
+
+		/// <summary>
+		/// Records the stroke between minParameterIndex and maxParameterIndex against the copy
+		/// taken at the press, marks the curve as written and refreshes what depends on it, as the
+		/// intersect commit on Alt release does.
+		/// </summary>
+		private void CommitParameterStroke()
+		{
+			double[] curve = GetModeParameter();
+			if (curve == null) {
+				return;
+			}
+			RecordParameterEdit(prevParameter, minParameterIndex, maxParameterIndex);
+			switch (AnalyzeMode) {
+				case AnalyzeModeKind.LogF0:
+					Score.IsWroteNewLogF0 = Score.CheckParameterWrote(Score.NewLogF0, -2e10);
+					Score.AnalyzedFlag &= ~AnalyzeFlags.LogF0WithVib;
+					UpdateLogF0WithVibParameter(Score);
+					break;
+				case AnalyzeModeKind.C0:
+					Score.IsWroteNewC0 = Score.CheckParameterWrote(Score.NewC0, -2e10);
+					break;
+				case AnalyzeModeKind.VibAmp:
+				case AnalyzeModeKind.VibFrq:
+					if (AnalyzeMode == AnalyzeModeKind.VibAmp) {
+						Score.IsWroteNewVibAmp = Score.CheckParameterWrote(Score.NewVibAmp, -2e10);
+					} else {
+						Score.IsWroteNewVibFrq = Score.CheckParameterWrote(Score.NewVibFrq, -2e10);
+					}
+					Score.AnalyzedFlag &= ~AnalyzeFlags.LogF0WithVib;
+					if ((AnalyzeRefer & AnalyzeFlags.LogF0WithVib) != 0) {
+						UpdateLogF0WithVibParameter(Score);
+					}
+					break;
+				case AnalyzeModeKind.Parameter:
+					// New phoneme timings change every curve, so they are regenerated from them.
+					Score.IsWroteNewTiming = Score.CheckParameterWrote(Score.NewTiming, -2e10);
+					UpdateParameter4(Score, true);
+					break;
+				case AnalyzeModeKind.Alpha:
+					Score.IsWroteNewAlpha = Score.CheckParameterWrote(Score.NewAlpha, 0);
+					break;
+			}
+			prevParameter = null;
+		}
+
+		#endregion
+
 		#region キー操作
 
 		private void baseContainer_KeyDown(object sender, KeyEventArgs e)
