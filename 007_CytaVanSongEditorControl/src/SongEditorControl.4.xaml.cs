@@ -520,6 +520,7 @@ namespace CytaVan.SongEditorControl
       Score.ScoreInit();
       commandManager.Clear();
       ResetTempoBeatMemento();
+      HistoryCleared(this, EventArgs.Empty);
     }
 
     public void Reset()

@@ -680,6 +680,7 @@ namespace CytaVan.SongEditorControl
         {
             this.commandManager.Clear();
             SongEditorControl.ResetTempoBeatMemento();
+            SongEditorControl.HistoryCleared(this, EventArgs.Empty);
         }
 
         public void Undo()

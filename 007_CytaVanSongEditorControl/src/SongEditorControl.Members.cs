@@ -288,7 +288,7 @@ namespace CytaVan.SongEditorControl
 		public static readonly DependencyProperty IsEnglishLyricsSeparateProperty = Register("IsEnglishLyricsSeparate", true);
 		public static readonly DependencyProperty IsDoremiFollowKeyProperty = Register("IsDoremiFollowKey", true, Call(c => Score.IsDoremiFollowKey = c.IsDoremiFollowKey));
 		public static readonly DependencyProperty IsTargetAllMeasureProperty = Register("IsTargetAllMeasure", false);
-		public static readonly DependencyProperty UndoLevelsProperty = Register("UndoLevels", 100, Call(c => c.commandManager = new CommandManager(c.UndoLevels)));
+		public static readonly DependencyProperty UndoLevelsProperty = Register("UndoLevels", 100, Call(c => { c.commandManager = new CommandManager(c.UndoLevels); HistoryCleared(c, EventArgs.Empty); }));
 
 		public static readonly DependencyProperty ScoreProperty = Register<Score>("Score", null);
 		public static readonly DependencyProperty ScoreDictionaryProperty = Register<Dictionary<Guid, Score>>("ScoreDictionary", null);
@@ -450,10 +450,11 @@ namespace CytaVan.SongEditorControl
 					Score score = Score;
 					if (score.BaseTiming == null && !score.IsWroteNewLogF0 && !score.IsWroteNewC0 && !score.IsWroteNewVibAmp && !score.IsWroteNewVibFrq && !score.IsWroteNewTiming) {
 						UpdateDefaultParameter(score);
-					} else if ((score.AnalyzedFlag & AnalyzeFlags.LogF0) != 0) {
-						UpdateParameter4(score, false);
-					} else if (score.AnalyzedFlag == AnalyzeFlags.None) {
+					} else if ((score.AnalyzedFlag & AnalyzeFlags.LogF0) == 0) {
 						UpdateParameter5(score);
+					} else if (AnalyzeMode != AnalyzeModeKind.Parameter) {
+						// In timing mode an analysed pitch is enough; elsewhere the rest is filled in.
+						UpdateParameter4(score, false);
 					}
 				}
 			}
@@ -786,7 +787,7 @@ namespace CytaVan.SongEditorControl
 
 		private void baseContainer_KeyDown(object sender, KeyEventArgs e)
 		{
-			if (lyricTextBox != null || Score == null) {
+			if (lyricTextBox != null || alphaParameterSevenSegment.IsInput || Score == null) {
 				return;
 			}
 			Key key = e.Key == Key.System ? e.SystemKey : e.Key;
@@ -816,6 +817,14 @@ namespace CytaVan.SongEditorControl
 				}
 			} else if (key == Key.Escape) {
 				AuditionCancel(true);
+			} else if (key == Key.Space && Keyboard.Modifiers == ModifierKeys.None) {
+				// Space asks the editor to start or stop playback.
+				if (IsPlay || IsPlaying) {
+					Stoped(this, EventArgs.Empty);
+				} else {
+					Played(this, EventArgs.Empty);
+				}
+				e.Handled = true;
 			}
 		}
 
