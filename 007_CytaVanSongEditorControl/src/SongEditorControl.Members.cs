@@ -737,9 +737,9 @@ namespace CytaVan.SongEditorControl
 		}
 
 		/// <summary>
-		/// Records the stroke between minParameterIndex and maxParameterIndex against the copy
-		/// taken at the press, marks the curve as written and refreshes what depends on it, as the
-		/// intersect commit on Alt release does.
+		/// Records the edit between minParameterIndex and maxParameterIndex against the copy in
+		/// prevParameter (taken at the press, or before a paste or delete), marks the curve as
+		/// written and refreshes what depends on it, as the intersect commit on Alt release does.
 		/// </summary>
 		private void CommitParameterStroke()
 		{
@@ -1088,11 +1088,11 @@ namespace CytaVan.SongEditorControl
 			ParameterTaskWait();
 			AuditionCancel(true);
 			if (AnalyzeMode != AnalyzeModeKind.None) {
-				if (HasRange) {
-					double[] curve = GetModeParameter();
-					double[] before = curve == null ? null : (double[])curve.Clone();
-					if (Score.DeleteParameter(RangeSelectionClock, RangeSelectionDuration, AnalyzeMode, out int beginIndex, out int endIndex) && before != null) {
-						RecordParameterEdit(before, beginIndex, endIndex);
+				double[] curve = GetModeParameter();
+				if (HasRange && curve != null) {
+					prevParameter = (double[])curve.Clone();
+					if (Score.DeleteParameter(RangeSelectionClock, RangeSelectionDuration, AnalyzeMode, out minParameterIndex, out maxParameterIndex)) {
+						CommitParameterStroke();
 					}
 				}
 			} else if (RangeSelectionMode == RangeSelectionModeKind.Bulk && RangeSelectionDuration > 0) {
@@ -1116,21 +1116,25 @@ namespace CytaVan.SongEditorControl
 			int clock = SongCursor;
 			if (AnalyzeMode != AnalyzeModeKind.None) {
 				double[] curve = GetModeParameter();
-				if (curve != null) {
-					double[] before = (double[])curve.Clone();
+				double[] clip = AnalyzeMode == AnalyzeModeKind.LogF0 ? Score.ClipLogF0 : AnalyzeMode == AnalyzeModeKind.C0 ? Score.ClipC0
+					: AnalyzeMode == AnalyzeModeKind.VibAmp ? Score.ClipVibAmp : AnalyzeMode == AnalyzeModeKind.VibFrq ? Score.ClipVibFrq
+					: AnalyzeMode == AnalyzeModeKind.Alpha ? Score.ClipAlpha : Score.ClipTiming;
+				if (curve != null && clip != null) {
+					prevParameter = (double[])curve.Clone();
 					double begin = Score.GetTime(clock);
-					int beginIndex, endIndex, pasted;
+					int beginIndex, endIndex;
 					switch (AnalyzeMode) {
-						case AnalyzeModeKind.LogF0: pasted = Score.PasteClipLogF0(begin, out beginIndex, out endIndex); break;
-						case AnalyzeModeKind.C0: pasted = Score.PasteClipC0(begin, out beginIndex, out endIndex); break;
-						case AnalyzeModeKind.VibAmp: pasted = Score.PasteClipVibAmp(begin, out beginIndex, out endIndex); break;
-						case AnalyzeModeKind.VibFrq: pasted = Score.PasteClipVibFrq(begin, out beginIndex, out endIndex); break;
-						case AnalyzeModeKind.Alpha: pasted = Score.PasteClipAlpha(begin, out beginIndex, out endIndex); break;
-						default: pasted = Score.PasteClipTiming(begin, out beginIndex, out endIndex); break;
+						case AnalyzeModeKind.LogF0: Score.PasteClipLogF0(begin, out beginIndex, out endIndex); break;
+						case AnalyzeModeKind.C0: Score.PasteClipC0(begin, out beginIndex, out endIndex); break;
+						case AnalyzeModeKind.VibAmp: Score.PasteClipVibAmp(begin, out beginIndex, out endIndex); break;
+						case AnalyzeModeKind.VibFrq: Score.PasteClipVibFrq(begin, out beginIndex, out endIndex); break;
+						case AnalyzeModeKind.Alpha: Score.PasteClipAlpha(begin, out beginIndex, out endIndex); break;
+						// Timings are kept in seconds.
+						default: Score.PasteClipTiming(begin / 1000.0, out beginIndex, out endIndex); break;
 					}
-					if (pasted > 0) {
-						RecordParameterEdit(before, beginIndex, endIndex);
-					}
+					minParameterIndex = beginIndex;
+					maxParameterIndex = endIndex;
+					CommitParameterStroke();
 				}
 			} else if ((Score.ClipStatus & Score.ClipContents.Bulk) != 0) {
 				Score.PasteClipElementBulk(clock, 0, true);
@@ -1186,7 +1190,7 @@ namespace CytaVan.SongEditorControl
 		private void RecordParameterEdit(double[] before, int beginIndex, int endIndex)
 		{
 			double[] after = GetModeParameter();
-			if (after == null || beginIndex < 0 || endIndex < beginIndex) {
+			if (after == null || before == null || beginIndex < 0 || endIndex < beginIndex) {
 				return;
 			}
 			ParameterMementoData prevData = GetParameterMementoData(before, beginIndex, endIndex, AnalyzeMode);
