@@ -721,6 +721,11 @@ namespace CytaVan.SongEditorControl
 						UpdateTotalSeconds();
 					}
 					break;
+				case PianoRollPanel.DragModeKind.ParamMove:
+					if (moved && !IsIntersectMode) {
+						MoveParameterRange(position.Y + pianoRollScrollViewer.VerticalOffset - pianoRollPanel.DragBeginY);
+					}
+					break;
 				case PianoRollPanel.DragModeKind.Param:
 					// In intersect mode the stroke only drew the held line; Alt's release commits it.
 					if (!IsIntersectMode && prevParameter != null && maxParameterIndex >= minParameterIndex) {
@@ -734,6 +739,52 @@ namespace CytaVan.SongEditorControl
 			}
 			pianoRollPanel.InvalidateVisual();
 			pianoInfoPanel.InvalidateVisual();
+		}
+
+		/// <summary>
+		/// Moves the curve inside the range selection up or down by dy pixels, as the panel
+		/// previewed it: the pixels map to values over the curve's drawn height, and each value
+		/// stays within the curve's range. Samples with no value are left as they are.
+		/// </summary>
+		private void MoveParameterRange(double dy)
+		{
+			double[] curve = GetModeParameter();
+			if (curve == null || AnalyzeMode == AnalyzeModeKind.Parameter) {
+				return;
+			}
+			double[] baseCurve;
+			double min, max;
+			switch (AnalyzeMode) {
+				case AnalyzeModeKind.LogF0: baseCurve = Score.BaseLogF0; min = Definition.LogF0Min; max = Definition.LogF0Max; break;
+				case AnalyzeModeKind.C0: baseCurve = Score.BaseC0; min = Definition.C0Min; max = Definition.C0Max; break;
+				case AnalyzeModeKind.VibAmp: baseCurve = Score.BaseVibAmp; min = Definition.VibAmpMin; max = Definition.VibAmpMax; break;
+				case AnalyzeModeKind.VibFrq: baseCurve = Score.BaseVibFrq; min = Definition.VibFrqMin; max = Definition.VibFrqMax; break;
+				default: baseCurve = null; min = Definition.AlphaMin; max = Definition.AlphaMax; break;
+			}
+			// Pitch is drawn against the note rows; the other curves fill the viewport less its
+			// margins.
+			double height = AnalyzeMode == AnalyzeModeKind.LogF0 ? NoteHeight * Definition.PitchRawBottom : pianoRollPanel.ViewportHeight - Definition.GraphMarginTop - Definition.GraphMarginBottom;
+			double delta = -dy * (max - min) / height;
+			int begin = Math.Max(0, (int)(Score.GetTime(RangeSelectionClock) / 5));
+			int end = Math.Min(curve.Length - 1, (int)(Score.GetTime(RangeSelectionClock + RangeSelectionDuration) / 5) - 1);
+			if (end < begin || delta == 0) {
+				return;
+			}
+			prevParameter = (double[])curve.Clone();
+			for (int i = begin; i <= end; i++) {
+				if (AnalyzeMode == AnalyzeModeKind.Alpha) {
+					// Alpha is kept relative to the engine's alpha.
+					curve[i] = Math.Min(max, Math.Max(min, curve[i] + Score.CS7EngineAlpha + delta)) - Score.CS7EngineAlpha;
+				} else {
+					double value = curve[i] == Definition.FORCEDPARAM_DONTOVERWRITE && baseCurve != null && i < baseCurve.Length ? baseCurve[i] : curve[i];
+					if (value != Definition.FORCEDPARAM_DONTOVERWRITE && value != -1e10) {
+						curve[i] = Math.Min(max, Math.Max(min, value + delta));
+					}
+				}
+			}
+			minParameterIndex = begin;
+			maxParameterIndex = end;
+			CommitParameterStroke();
 		}
 
 		/// <summary>
