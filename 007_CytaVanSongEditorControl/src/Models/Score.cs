@@ -6,8 +6,6 @@ using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Windows;
 using CytaVan.SongEditorControl.Memento;
-using CytaVan.SongEditorControl.Service;
-using CytaVan.SongEditorControl.ViewModels;
 using CytaVan.ToolBarControl;
 
 namespace CytaVan.SongEditorControl.Models
@@ -65,7 +63,7 @@ namespace CytaVan.SongEditorControl.Models
         internal string TrackName { get; set; }
         internal bool IsMute { get; set; }
 
-        internal static Dictionary<string, object> VoicesTable = new Dictionary<string, object>();
+        internal static Dictionary<string, dynamic> VoicesTable = new Dictionary<string, object>();
         private SongEditorControl songEditorControl;
         private Type tssingerCallbackDelegate;
         private Type tssingerCallbackDelegateIpInt;
@@ -75,8 +73,8 @@ namespace CytaVan.SongEditorControl.Models
         private Type tssingerCallbackDelegateIpInt8;
         private static Type tssingerTSVoicesCLI;
         private static Type tssingerTSSyllableSeparatorCLI;
-        private static object tsSyllableSeparatorCLI;
-        internal object singer;
+        private static dynamic tsSyllableSeparatorCLI;
+        internal dynamic singer;
         private object synthesizedCallback;
         private object endCallback;
         private object sequenceSynthesizedCallback;
@@ -353,7 +351,7 @@ namespace CytaVan.SongEditorControl.Models
         /// Row 0 holds the phoneme symbols for the first language and row 1 those for the second,
         /// in the same order as Languages.
         /// </summary>
-        private static readonly string[][] PhoneticCmu = new string[][]
+        internal static readonly string[][] PhoneticCmu = new string[][]
         {
             new string[] {"N", "a", "b", "by", "ch", "cl", "d", "dy", "e", "f", "g", "gy", "h", "hy", "i", "j", "k", "ky", "m", "my", "n", "ny", "o", "p", "py", "r", "ry", "s", "sh", "t", "ts", "ty", "u", "v", "w", "y", "z"},
             new string[] {"aa", "ae", "ah", "ax", "ao", "aw", "axr", "ay", "eh", "ey", "ih", "iy", "jjh", "ll", "mm", "nn", "ow", "oy", "uh", "uw", "zz", "b", "ch", "d", "dd", "dh",

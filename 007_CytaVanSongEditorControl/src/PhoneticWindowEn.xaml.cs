@@ -6,7 +6,7 @@ namespace CytaVan.SongEditorControl
   using System.Windows.Input;
 using CytaVan.SongEditorControl.Utilities;
 
-  public partial class PhoneticWindow : Window
+  public partial class PhoneticWindowEn : Window
   {
     /// <summary>
     /// Defaults to no-op delegates so events raised before the constructor assigns the real
@@ -15,9 +15,14 @@ using CytaVan.SongEditorControl.Utilities;
     internal Action<string> MouseLeftButtonDownCallback = d => { };
     internal Action ClosedCallback = () => { };
 
-    public PhoneticWindow(Window owner, double x, double y, Action<string> mouseLeftButtonDownCallback, Action closedCallback)
+    public PhoneticWindowEn(Window owner, double x, double y, Action<string> mouseLeftButtonDownCallback, Action closedCallback)
     {
       InitializeComponent();
+      // One button per English phoneme symbol; the style's Click handler sends its text.
+      foreach (var symbol in Models.Score.PhoneticCmu[SongEditorControl.Language.English])
+      {
+        phoneticPanel.Children.Add(new Button { Content = symbol, MinWidth = 32, Margin = new Thickness(1) });
+      }
       Owner = owner;
       Move(x, y);
       MouseLeftButtonDownCallback = mouseLeftButtonDownCallback;
