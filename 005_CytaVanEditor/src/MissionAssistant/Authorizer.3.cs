@@ -24,7 +24,7 @@ namespace CytaVan.Editor.MissionAssistant
         private static void ActivateKeyProduct()
         {
             // 基幹製品ライセンスを取得する。
-            ProductLicense license = Licenses.SingleOrDefault(among => among.PackageCode == v3.PackageCode);
+            ProductLicense license = Licenses.SingleOrDefault(among => among.PackageCode == spPackageCode);
             if (license == null || LicenseSummary.TrialState == TrialState.InUse)
             {
                 return;
@@ -75,9 +75,9 @@ namespace CytaVan.Editor.MissionAssistant
                             case TrialState.InUse:
                                 {
                                     // 体験評価の場合：必要なライセンス情報を作成、有効化
-                                    ProductData productData = registeredProducts.Value.SingleOrDefault(among => among.PackageCode == v3.PackageCode);
+                                    ProductData productData = registeredProducts.Value.SingleOrDefault(among => among.PackageCode == spPackageCode);
                                     ObjectHolder.ProductLibrary.AddFeature(productData.Feature);
-                                    foreach (ProductLicense dummy in productData.RelativePackageCodes.Select(code => CreateLicense(code)))
+                                    foreach (ProductLicense dummy in productData.RelativePackageCodes.Select(code => Licenses.SingleOrDefault(item => item.PackageCode == code)))
                                     {
                                         dummy.IsAuthorized = true;
                                         dummy.AssociatedLicense = license;
@@ -90,7 +90,7 @@ namespace CytaVan.Editor.MissionAssistant
                                     // サブパッケージが期限切れでもカバーできるサブパッケージが取得できればそちらをベースに戻る（パッケージ化に見せかける）
                                     if (LicenseSummary.SubTrialSettings.Any(item => item.PackageCode == CytaVan.Editor.ServiceReference.PackageCode.Vocal))
                                     {
-                                        本体体験版評価時に公式音源使用不可状態を遅延通知();
+                                        本体体験版評価時に公式音源使用不可状態を遅延通知(0);
                                         return;
                                     }
 
@@ -103,7 +103,7 @@ namespace CytaVan.Editor.MissionAssistant
                                     TrialExpiredDialog dialog = new TrialExpiredDialog()
                                     {
                                         Owner = App.Current.MainWindow,
-                                        DataContext = new BuyViewModel<ICommand>(showPurchasePageCommand.Value)
+                                        DataContext = new ViewModel<ICommand>(showPurchasePageCommand.Value)
                                     };
                                     if (dialog.ShowDialog().Value == false)
                                     {
@@ -220,7 +220,7 @@ namespace CytaVan.Editor.MissionAssistant
 					ObjectHolder.ProductLibrary.AddFeature(response.ReleasedFeature);
                     LicenseSummary.ResetFeature(response.ReleasedFeature);
 
-					foreach (ProductLicense dummy in response.SubProductCodes.Select(code => CreateLicense(code)))
+					foreach (ProductLicense dummy in response.SubProductCodes.Select(code => Licenses.SingleOrDefault(item => item.PackageCode == code)))
 					{
 						dummy.IsAuthorized = true;
 						dummy.AssociatedLicense = license;
