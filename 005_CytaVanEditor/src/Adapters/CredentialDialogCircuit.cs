@@ -84,8 +84,9 @@ namespace CytaVan.Editor.Adapters
 
         public ICommand SubmitCommand
         {
-            // The action does nothing; the command exists only so the dialog's submit button is
-            // enabled when the name is not blank and the password is non-null and not empty.
+            // Run by the dialog's OK button through DialogResultBridge, which closes the dialog
+            // with true; the caller then takes UserName, Password and RequiresDataSaving from this
+            // circuit. It runs only when the name is not blank and the password is not empty.
             get { return this.submitCommand ?? (this.submitCommand = DelegateCommand.Create(() => { }, () => !string.IsNullOrWhiteSpace(this.UserName) && this.Password != null && this.Password.Length > 0)); }
         }
         private ICommand submitCommand;
