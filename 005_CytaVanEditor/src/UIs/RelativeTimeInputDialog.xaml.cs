@@ -13,5 +13,15 @@ namespace CytaVan.Editor.UIs
         {
             InitializeComponent();
         }
+
+        /// <summary>
+        /// Runs before DialogResultBridge's handler (it is hooked up first, in InitializeComponent):
+        /// the text is pushed to Input here, because a press of Enter leaves the focus in the box and
+        /// its binding would otherwise not update before SubmitCommand reads Input.
+        /// </summary>
+        private void okButton_Click(object sender, RoutedEventArgs e)
+        {
+            this.text.GetBindingExpression(TextBox.TextProperty)?.UpdateSource();
+        }
     }
 }

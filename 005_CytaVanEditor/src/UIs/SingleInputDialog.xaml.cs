@@ -34,5 +34,10 @@ namespace CytaVan.Editor.UIs
             this.textBox.SelectAll();
             Loaded -= SingleInputDialog_Loaded;
         }
+
+        private void okButton_Click(object sender, RoutedEventArgs e)
+        {
+            this.DialogResult = true;
+        }
     }
 }

@@ -12,7 +12,7 @@ namespace CytaVan.Editor.UIs.Fragments
     /// <summary>
     /// 「まとめて上書き確認ダイアログ」。親ウィンドウを必要とせずに表示できる。
     /// </summary>
-    internal sealed class まとめて上書き確認Dialog : Window
+    internal sealed partial class まとめて上書き確認Dialog : Window
     {
         /// <summary>
         /// Defaults to an empty string, not null.
@@ -41,6 +41,11 @@ namespace CytaVan.Editor.UIs.Fragments
             InformationIcon.Freeze();
             QuestionIcon = Imaging.CreateBitmapSourceFromHIcon(SystemIcons.Question.Handle, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
             QuestionIcon.Freeze();
+        }
+
+        public まとめて上書き確認Dialog()
+        {
+            InitializeComponent();
         }
 
         public string Text
