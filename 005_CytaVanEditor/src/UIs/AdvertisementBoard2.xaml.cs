@@ -44,5 +44,14 @@ namespace CytaVan.Editor.UIs
             this.image.SetBinding(FrameworkElement.CursorProperty, new Binding("CursorOnImage") { Source = this });
             this.checkBox.SetBinding(System.Windows.Controls.Primitives.ToggleButton.IsCheckedProperty, new Binding("GotItEnough") { Source = this });
         }
+
+        /// <summary>
+        /// Runs before the button's Close command, which reads GotItEnough; the board is shown
+        /// modeless, so it is closed here.
+        /// </summary>
+        private void okButton_Click(object sender, RoutedEventArgs e)
+        {
+            this.Close();
+        }
     }
 }

@@ -14,5 +14,13 @@ namespace CytaVan.Editor.UIs
             // showing it.
             InitializeComponent();
         }
+
+        /// <summary>
+        /// OK closes with true (the caller then ends); Cancel closes with false.
+        /// </summary>
+        private void okButton_Click(object sender, RoutedEventArgs e)
+        {
+            this.DialogResult = true;
+        }
     }
 }

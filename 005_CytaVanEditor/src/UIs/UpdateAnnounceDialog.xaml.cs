@@ -13,5 +13,13 @@ namespace CytaVan.Editor.UIs
       // browseButton is not the default or cancel button, so it acts only when clicked.
       InitializeComponent();
     }
+
+    /// <summary>
+    /// The dialog may be shown modeless, where IsCancel does not close it.
+    /// </summary>
+    private void okButton_Click(object sender, RoutedEventArgs e)
+    {
+      this.Close();
+    }
   }
 }

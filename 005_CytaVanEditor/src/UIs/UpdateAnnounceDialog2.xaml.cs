@@ -13,5 +13,13 @@ namespace CytaVan.Editor.UIs
       // updateButton and browseButton act only when clicked, while Enter goes to okButton.
       InitializeComponent();
     }
+
+    /// <summary>
+    /// The dialog may be shown modeless, where IsCancel does not close it.
+    /// </summary>
+    private void okButton_Click(object sender, RoutedEventArgs e)
+    {
+      this.Close();
+    }
   }
 }
