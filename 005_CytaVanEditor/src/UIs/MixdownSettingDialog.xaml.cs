@@ -10,10 +10,14 @@ namespace CytaVan.Editor.UIs {
 	/// </summary>
 	public partial class MixdownSettingDialog : Window {
 		/// <summary>
-		/// Only the generated layout is loaded; OK and Cancel are wired in markup alone.
+		/// Only the generated layout is loaded; OK closes with true, Cancel with false.
 		/// </summary>
 		public MixdownSettingDialog() {
 			InitializeComponent();
+		}
+
+		void okButton_Click(object sender, RoutedEventArgs e) {
+			this.DialogResult = true;
 		}
 	}
 }

@@ -10,8 +10,15 @@ namespace CytaVan.Editor.UIs
     {
         public TrackAddingDialog()
         {
-            // The XAML gives this dialog only an empty grid, so it has no named fields.
             InitializeComponent();
+        }
+
+        /// <summary>
+        /// The button's command adds the chosen kind of track; the dialog then closes with true.
+        /// </summary>
+        private void okButton_Click(object sender, RoutedEventArgs e)
+        {
+            this.DialogResult = true;
         }
     }
 }

@@ -11,12 +11,16 @@ namespace CytaVan.Editor.UIs
     public partial class WaveformsExportDialogForTalkTrack : Window
     {
         /// <summary>
-        /// Only loads the XAML-declared controls; the folder path, the two name patterns and the OK
-        /// and Cancel buttons get no handlers here.
+        /// Only loads the XAML-declared controls; OK closes with true, Cancel with false.
         /// </summary>
         public WaveformsExportDialogForTalkTrack()
         {
             InitializeComponent();
+        }
+
+        private void okButton_Click(object sender, RoutedEventArgs e)
+        {
+            this.DialogResult = true;
         }
     }
 }
