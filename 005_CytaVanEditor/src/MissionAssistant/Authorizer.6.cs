@@ -235,14 +235,87 @@ namespace CytaVan.Editor.MissionAssistant
 		}
 		public static IEnumerable<CytaVan.Editor.MissionAssistant.TrialState> EvaluateTrialUseOfProducts(IEnumerable<Guid> packageCodes, bool delayedNotice = false)
 		{
+			// With delayedNotice (startup) a warning waits until authorisation has finished, like the
+			// other notices in actionsAfterAuthorization.
+			Action<string> warn = message => {
+				if (delayedNotice) actionsAfterAuthorization[1] = () => Notice.ShowWarning(message);
+				else Notice.ShowWarning(message);
+			};
 			try
 			{
-										return null;
+				Guid[] codes = packageCodes.Distinct().ToArray();
+				if (!codes.Any())
+				{
+					return Enumerable.Empty<CytaVan.Editor.MissionAssistant.TrialState>();
+				}
+				if (!NetworkInterface.GetIsNetworkAvailable())
+				{
+					warn(Resources.Message_License_Warning_ProductTrial_NoNetworkConnection);
+					return null;
+				}
+				// A package tried before sends its trial key, so that the server goes on with that
+				// trial instead of starting another.
+				var context = new TrialLicensingContextEx
+				{
+					LicensingItems = codes.Select(code => new TrialLicensingItem
+					{
+						PackageCode = code,
+						LicenseKey = LicenseSummary.SubTrialSettings.SingleOrDefault(setting => setting.PackageCode == code)?.LicenseKey is string key && !string.IsNullOrEmpty(key) ? new Guid(key).ToByteArray() : null,
+					}).ToArray(),
+					NIPhysicalAddresses = GetNIAddresses().ToArray<string>(),
+					HDSerialNumbers = new string[] { HDPrimaryVolumeSerialNo },
+					SoundDeviceIds = GetSoundDeviceIds().ToArray<string>(),
+					ClientVersion = Assembly.GetExecutingAssembly().GetName().Version.ToString(),
+				};
+				context = serviceClient.Value.QueryTrialLicenseEx(context);
+				var states = new List<CytaVan.Editor.MissionAssistant.TrialState>();
+				foreach (TrialLicensingItem item in context.LicensingItems)
+				{
+					// The server's states map as in EvaluateTrialUse: registered or authorised is in
+					// use, expired or carried over is expired, anything else is not in use.
+					CytaVan.Editor.MissionAssistant.TrialState state;
+					switch (item.State)
+					{
+						case CytaVan.Editor.ServiceReference.TrialState.Registered:
+						case CytaVan.Editor.ServiceReference.TrialState.Authorized:
+							state = CytaVan.Editor.MissionAssistant.TrialState.InUse;
+							break;
+						case CytaVan.Editor.ServiceReference.TrialState.Expired:
+						case CytaVan.Editor.ServiceReference.TrialState.CarriedOver:
+							state = CytaVan.Editor.MissionAssistant.TrialState.Expired;
+							break;
+						default:
+							state = CytaVan.Editor.MissionAssistant.TrialState.NotUse;
+							break;
+					}
+					LicenseSummary.TrialSetting setting = LicenseSummary.SubTrialSettings.SingleOrDefault(among => among.PackageCode == item.PackageCode);
+					if (setting != null)
+					{
+						setting.State = state;
+						if (!item.LicenseKey.IsNullOrEmpty()) setting.LicenseKey = new Guid(item.LicenseKey).ToString("D");
+					}
+					else if (state != CytaVan.Editor.MissionAssistant.TrialState.NotUse && !item.LicenseKey.IsNullOrEmpty())
+					{
+						LicenseSummary.AddTrialSetting(item.PackageCode, new Guid(item.LicenseKey), state);
+					}
+					// A product activated by its own key keeps its licence; the trial only decides
+					// for the others.
+					ProductLicense license = Licenses.SingleOrDefault(among => among.PackageCode == item.PackageCode);
+					if (license != null && !license.IsActivated)
+					{
+						license.IsAuthorized = state == CytaVan.Editor.MissionAssistant.TrialState.InUse;
+						license.TrialDaysOfRemainder = state == CytaVan.Editor.MissionAssistant.TrialState.InUse ? (item.ExpirationDateTime - DateTime.Today).Days : (int?)null;
+					}
+					Logger.WriteLog(System.Diagnostics.TraceEventType.Information, string.Format("製品体験版 - {0} {1}\r\n期限：{2:yyyy/MM/dd}", item.PackageCode, item.State, item.ExpirationDateTime));
+					states.Add(state);
+				}
+				LicenseSummary.Save();
+				return states;
 			}
 			catch (Exception exception)
 			{
 				Logger.WriteErrorLog(exception);
-				Notice.ShowWarning(Resources.Message_License_Error_ProductTrial_Authorization);
+				warn(Resources.Message_License_Error_ProductTrial_Authorization);
 				return null;
 			}
 		}

@@ -75,8 +75,8 @@ namespace CytaVan.Editor.MissionAssistant
                                         {
                                             // This is true only if at least one evaluated package
                                             // ends up InUse. A null result from the evaluation
-                                            // counts as false, and its error notices are
-                                            // suppressed.
+                                            // counts as false; its warning is shown at once
+                                            // (delayedNotice: false).
                                             return EvaluateTrialUseOfProducts(oneSources.Select((item) => item.ProductCode), delayedNotice: false)?.Any((state) => state == TrialState.InUse) ?? false;
                                         }
                                         else

@@ -70,7 +70,7 @@ namespace CytaVan.Editor.MissionAssistant
 					}
 					while (true) { // 認証
 						if (password == null) { // まだ一度も認証情報をもらっていなければ、もらう
-							var ccd = new CredentialDialogCircuit(); // モーダレスにしない
+							var ccd = new CredentialDialogCircuit(serviceUri); // モーダレスにしない
 							// If the user cancels the dialog, the application exits instead of
 							// going on without a proxy login.
 							var isSuccessed = new CredentialDialog { Title = Resources.Dialog_Themeless_Title, WindowStartupLocation = WindowStartupLocation.CenterScreen, ShowInTaskbar = true, DataContext = ccd }.ShowDialog();

@@ -17,12 +17,13 @@ namespace CytaVan.Editor.ServiceReference {
     }
 
     /// <summary>
-    /// Per-version availability of a package (GetProductAppendices); a Version of null stands for
-    /// every version.
+    /// Per-version availability of a package (GetProductAppendices), a Version of null standing for
+    /// every version, and whether the package may be used free of charge.
     /// </summary>
     [DataContract(Name="ProductAppendix", Namespace="http://schemas.datacontract.org/2004/07/ProductLicense")]
     internal class ProductAppendix : IExtensibleDataObject {
         public ExtensionDataObject ExtensionData { get; set; }
+        [DataMember] internal bool AllowsFreeUse { get; set; }
         [DataMember] internal ProductAvailability[] AvailabilitiesByVersion { get; set; }
         [DataMember] internal Guid PackageCode { get; set; }
     }

@@ -1,4 +1,4 @@
-namespace CytaVan.Editor.Adapters
+namespace CytaVan.Editor
 {
     /// <summary>
     /// A view's DataContext that carries one value, e.g. the purchase-page command shown by
