@@ -76,12 +76,12 @@ namespace CytaVan.Editor.Data
 				Sensor = new AlterationSensor(this);
 
 				var glossaryElement = element.Element("UserGlossary");
-				// Without a UserGlossary element, UserGlossary stays null here, unlike in the
-				// parameterless constructor; ChineseUserGlossary is never set on this path.
-				if (glossaryElement != null)
-				{
-					UserGlossary = new UserGlossary(glossaryElement.ElementOf("DirectDefinition").Value.Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries));
-				}
+				// Without a UserGlossary element, the glossary holds the user's stored words alone.
+				// XML reads line breaks back as "\n", so both forms separate the lines.
+				UserGlossary = glossaryElement != null
+					? new UserGlossary(glossaryElement.ElementOf("DirectDefinition").Value.Split(new[] { Environment.NewLine, "\n" }, StringSplitOptions.RemoveEmptyEntries))
+					: new UserGlossary();
+				ChineseUserGlossary = new UserGlossaryForChinese();
 
 				PhraseClipCatalogue = new PhraseClipCatalogue();
 			}
@@ -92,11 +92,14 @@ namespace CytaVan.Editor.Data
 		}
 
 		/// <summary>
-		/// Only Id and the scenes are written; the glossaries and the clip catalogue are not saved.
+		/// Id, the scenes and the Japanese user glossary's words are written; the Chinese glossary and
+		/// the clip catalogue live in their own files.
 		/// </summary>
 		public XElement ToXElement() => new XElement("Sequence",
 				new XAttribute("Id", Id),
-				Scenes.Select(item => item.ToXElement()).ToArray()
+				Scenes.Select(item => item.ToXElement()).ToArray(),
+				new XElement("UserGlossary",
+					new XElement("DirectDefinition", String.Join(Environment.NewLine, UserGlossary.Phrases.Select(item => item.ToString_20160511版()))))
 			);
 	}
 }

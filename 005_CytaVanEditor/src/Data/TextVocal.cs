@@ -276,7 +276,8 @@ namespace CytaVan.Editor.Data
 
                     var path = Path.Combine(directory, "Personality.xml");
                     // trial counts 2, 1, 0; the failure that takes it below zero rethrows.
-                    for (var trial = 2; ; )
+                    var trial = 2;
+                    for (; ; )
                     {
                         try
                         {

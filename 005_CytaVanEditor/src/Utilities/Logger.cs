@@ -66,7 +66,7 @@ namespace CytaVan.Editor.Utilities
         /// <summary>
         /// エラーの内容をログに記録します。
         /// </summary>
-        public static void WriteErrorLog(Exception exception, string remark)
+        public static void WriteErrorLog(this Exception exception, string remark)
         {
             // The layout is: remark, blank line, collected messages, newline, "[Stack Trace]",
             // newline, stack trace. A null or empty remark drops the first part, and a null
@@ -81,7 +81,7 @@ namespace CytaVan.Editor.Utilities
         /// <summary>
         /// エラーの内容をログに記録します。
         /// </summary>
-        public static void WriteErrorLog(Exception exception)
+        public static void WriteErrorLog(this Exception exception)
         {
             WriteErrorLog(exception, null);
         }
