@@ -1,0 +1,324 @@
+using System;
+using System.Collections;
+using System.ComponentModel;
+using System.IO;
+using System.Linq;
+using System.Windows;
+using System.Windows.Data;
+
+using CytaVan.Audio;
+using CytaVan.Editor.Data;
+using CytaVan.Editor.MissionAssistant;
+
+namespace CytaVan.Editor.Adapters
+{
+    /// <summary>
+    /// トラック（ユニットのグループ）一つ分を示します。
+    /// </summary>
+    public class UnitGroupCircuit : ViewModelBase
+    {
+        /// <summary>
+        /// The point of the last context menu opened on a track lane; menu commands that add a
+        /// unit there read its X as the location.
+        /// </summary>
+        public static Point LastContextMenuPosition { get; set; }
+
+        private readonly SceneCircuit parent;
+        private bool isSelected;
+        private bool isValid = true;
+        private string frozenSoundPath;
+
+        public UnitGroup Data { get; private set; }
+
+        public Guid Id => this.Data.Id;
+
+        public UnitCategory Category => this.Data.Category;
+
+        public string Name
+        {
+            get { return this.Data.Name; }
+            set
+            {
+                if (this.Data.Name != value)
+                {
+                    this.Data.Name = value; this.NotifyPropertyChanged(nameof(this.Name));
+                }
+            }
+        }
+
+        /// <summary>
+        /// The name the song editor gives the loaded score; it becomes the track's name.
+        /// </summary>
+        public string InnerName
+        {
+            get { return this.Name; }
+            set { this.Name = value; }
+        }
+
+        public string CastId
+        {
+            get { return this.Data.CastId; }
+            set
+            {
+                if (this.Data.CastId != value)
+                {
+                    this.Data.CastId = value;
+                    // A song track's voice is its song unit's voice, changed through the unit.
+                    if (this.Category == UnitCategory.SingerSong)
+                    {
+                        this.OwnUnits.OfType<SingerSongCircuit>().ForEach(item => item.CastId = value);
+                    }
+                    this.NotifyCastChanged();
+                    this.UnfreezeForcibly();
+                }
+            }
+        }
+
+        public double Volume
+        {
+            get { return this.Data.Volume; }
+            set
+            {
+                if (this.Data.Volume != value)
+                {
+                    this.Data.Volume = value; this.NotifyPropertyChanged(nameof(this.Volume), nameof(this.ActualVolume));
+                }
+            }
+        }
+
+        public double Pan
+        {
+            get { return this.Data.Pan; }
+            set
+            {
+                if (this.Data.Pan != value)
+                {
+                    this.Data.Pan = value; this.NotifyPropertyChanged(nameof(this.Pan), nameof(this.ActualPan));
+                }
+            }
+        }
+
+        /// <summary>
+        /// The level in dB the track sounds at: its own volume on top of the master volume.
+        /// </summary>
+        public double ActualVolume => this.Volume + this.parent.AudioControl.MasterVolume;
+
+        public double ActualPan => this.Pan;
+
+        public bool IsMuted
+        {
+            get { return this.Data.IsMuted; }
+            set
+            {
+                if (this.Data.IsMuted != value)
+                {
+                    this.Data.IsMuted = value; this.NotifyPropertyChanged(nameof(this.IsMuted), nameof(this.IsMutedOrSilent));
+                }
+            }
+        }
+
+        /// <summary>
+        /// Solo mutes every other track of the scene; clearing it unmutes them all.
+        /// </summary>
+        public bool IsSolo
+        {
+            get { return this.Data.IsSolo; }
+            set
+            {
+                if (this.Data.IsSolo == value) return;
+
+                this.Data.IsSolo = value; this.NotifyPropertyChanged(nameof(this.IsSolo));
+                if (value)
+                {
+                    foreach (var other in this.parent.UnitGroups.Where(item => item != this))
+                    {
+                        other.IsSolo = false;
+                        other.IsMuted = true;
+                    }
+                    this.IsMuted = false;
+                }
+                else if (!this.parent.UnitGroups.Any(item => item.IsSolo))
+                {
+                    this.parent.UnitGroups.ForEach(item => item.IsMuted = false);
+                }
+            }
+        }
+
+        /// <summary>
+        /// True when the track gives no sound: muted, or holding no valid unit.
+        /// </summary>
+        public bool IsMutedOrSilent => this.IsMuted || !this.HasValidUnits;
+
+        public bool IsSelected
+        {
+            get { return this.isSelected; }
+            set
+            {
+                if (this.isSelected != value)
+                {
+                    this.isSelected = value; this.NotifyPropertyChanged(nameof(this.IsSelected));
+                    if (value)
+                    {
+                        this.parent.SelectedGroup = this;
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// False while the track's voice is not available (a song track whose cast was not
+        /// accepted); its units then read as invalid.
+        /// </summary>
+        public bool IsValid
+        {
+            get { return this.isValid; }
+            set
+            {
+                if (this.isValid != value)
+                {
+                    this.isValid = value; this.NotifyPropertyChanged(nameof(this.IsValid));
+                }
+            }
+        }
+
+        public double Height
+        {
+            get { return this.Data.Height; }
+            set
+            {
+                if (this.Data.Height != value)
+                {
+                    this.Data.Height = value; this.NotifyPropertyChanged(nameof(this.Height));
+                }
+            }
+        }
+
+        /// <summary>
+        /// The units of this track, as a view over the scene's units.
+        /// </summary>
+        public ICollectionView Units { get; private set; }
+
+        public bool HasValidUnits => this.OwnUnits.Any(item => item.IsValid);
+
+        /// <summary>
+        /// The end of the last unit of the track; null when it has no timed unit.
+        /// </summary>
+        public TimeSpan? Duration => this.OwnUnits.OfType<TimedUnitCircuit>().Where(item => item.StartTime.HasValue).MaximumElement(item => item.StartTime + item.Duration, null);
+
+        /// <summary>
+        /// Where a unit appended to the track goes: after its last unit, at the alignment interval.
+        /// </summary>
+        public TimeSpan ExpectedNextLocation => this.Duration.HasValue ? this.Duration.Value + ObjectHolder.RuntimeSettings.Track.AutoAlignmentInterval : TimeSpan.Zero;
+
+        public bool IsFrozen => this.frozenSoundPath != null;
+
+        public Performance Performance { get; private set; }
+
+        public UnitGroupCircuit(SceneCircuit parent, UnitGroup data)
+        {
+            if (parent == null || data == null)
+                throw new ArgumentException();
+
+            this.parent = parent;
+            this.Data = data;
+            this.Performance = new Redrawing();
+            this.Units = new ListCollectionView((IList)parent.Units) { Filter = item => (item as UnitCircuit).GroupId == this.Id };
+        }
+
+        private System.Collections.Generic.IEnumerable<UnitCircuit> OwnUnits => this.parent.Units.Where(item => item.GroupId == this.Id);
+
+        public void Perform(object direction = null)
+        {
+            this.Performance.Cue(direction);
+        }
+
+        public void UpdateUnitList()
+        {
+            this.Units.Refresh();
+            this.NotifyPropertyChanged(nameof(this.Units), nameof(this.HasValidUnits), nameof(this.IsMutedOrSilent));
+        }
+
+        public void NotifyCastChanged()
+        {
+            this.NotifyPropertyChanged(nameof(this.CastId));
+            this.OwnUnits.OfType<TextVocalCircuit>().ForEach(item => item.NotifyCastChanged());
+        }
+
+        // フリーズ
+
+        /// <summary>
+        /// Renders the track once into a work file; from then on playback and mixdown take that
+        /// sound instead of its units.
+        /// </summary>
+        public void Freeze()
+        {
+            if (this.IsFrozen) return;
+
+            var path = Path.Combine(App.Current.GenericWorkAreaPath, this.Id.ToString("N") + ".wav");
+            using (var player = new SoundPlayer())
+            {
+                foreach (var unit in this.OwnUnits.OfType<TimedUnitCircuit>().Where(item => item.IsValid))
+                {
+                    unit.Schedule(player, TimeSpan.Zero, null);
+                }
+                player.SaveSchedule(path);
+            }
+            this.frozenSoundPath = path;
+            this.NotifyPropertyChanged(nameof(this.IsFrozen));
+        }
+
+        public void UnfreezeForcibly()
+        {
+            if (!this.IsFrozen) return;
+
+            this.EndPlaying();
+            try { File.Delete(this.frozenSoundPath); } catch (IOException) { }
+            this.frozenSoundPath = null;
+            this.NotifyPropertyChanged(nameof(this.IsFrozen));
+        }
+
+        /// <summary>
+        /// Unfreezes the frozen tracks of the current scene that match; true when one was.
+        /// </summary>
+        public static bool UnfreezeAllOf(Func<UnitGroupCircuit, bool> predicate, bool redraws)
+        {
+            var targets = App.Current.MainWindowCircuit.CurrentScene.UnitGroups.Where(item => item.IsFrozen && predicate(item)).ToArray();
+            foreach (var target in targets)
+            {
+                target.UnfreezeForcibly();
+                if (redraws) target.Perform();
+            }
+            return targets.Any();
+        }
+
+        private SoundBuffer frozenSound;
+
+        /// <summary>
+        /// Schedules the frozen sound from startLine, up to deadEnd when one is given.
+        /// </summary>
+        public void ScheduleForPlaying(SoundPlayer player, TimeSpan startLine = default(TimeSpan), TimeSpan? deadEnd = null)
+        {
+            if (!this.IsFrozen) return;
+
+            var end = deadEnd ?? this.Duration ?? TimeSpan.Zero;
+            if (end <= startLine) return;
+
+            this.EndPlaying();
+            this.frozenSound = new SoundBuffer(48000u, 2u) { VolumeLevel = (float)this.ActualVolume, VolumeBalance = (float)this.ActualPan };
+            this.frozenSound.StoreFile(this.frozenSoundPath, startLine, end - startLine);
+            player.Schedule(new GeneralDescription(TimeSpan.Zero, end - startLine, this.frozenSound));
+        }
+
+        /// <summary>
+        /// Releases the sound scheduled by ScheduleForPlaying.
+        /// </summary>
+        public void EndPlaying()
+        {
+            if (this.frozenSound != null)
+            {
+                this.frozenSound.Dispose();
+                this.frozenSound = null;
+            }
+        }
+    }
+}
