@@ -151,7 +151,7 @@ namespace CytaVan.Editor.MissionAssistant
             if (string.Compare(Path.GetDirectoryName(sourcePath), UserFolderPath, true) == 0) {
                 setting = Settings.FirstOrDefault(item => string.Compare(item.ImagePath, sourcePath, true) == 0);
                 if (setting == null) {
-                    setting = new PortraitImageSetting(sourcePath, null, false);
+                    setting = new PortraitImageSetting(sourcePath, (SimpleSetting)null, false);
                     Settings.Add(setting);
                 }
             }
@@ -161,7 +161,7 @@ namespace CytaVan.Editor.MissionAssistant
                 // agrees. If the user declines, null is returned.
                 if (!File.Exists(destination) || Notice.ShowQuestion(Properties.Resources.Message_Confirm_Overwrite_ImageFile, Path.GetFileName(sourcePath)) == MessageBoxResult.Yes) {
                     File.Copy(sourcePath, destination, true);
-                    setting = new PortraitImageSetting(destination, null, false);
+                    setting = new PortraitImageSetting(destination, (SimpleSetting)null, false);
                     // An existing entry for the same destination is replaced in place, which keeps
                     // list order and avoids duplicates.
                     var index = Settings.IndexOf(item => string.Compare(item.ImagePath, destination, true) == 0);

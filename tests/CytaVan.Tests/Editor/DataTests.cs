@@ -2,6 +2,10 @@ using System;
 using System.Collections;
 using System.Linq;
 using System.Reflection;
+using System.Security.Cryptography;
+using System.Text;
+using CytaVan.Editor.Data;
+using CytaVan.Editor.Utilities;
 using Xunit;
 
 namespace CytaVan.Tests.Editor
@@ -30,6 +34,33 @@ namespace CytaVan.Tests.Editor
             var found = helperType.GetMethod("Find").MakeGenericMethod(loadingType).Invoke(parsed, null);
             Assert.Equal(@"C:\work\song.ccs", path(found));
             Assert.Single(switches(parsed).Cast<object>());
+        }
+
+        /// <summary>
+        /// A Chinese glossary line as UserGlossaryForChinese writes it (ToString) and reads it back keeps the word, its
+        /// pinyin and priority; a line of another form gives no word.
+        /// </summary>
+        [Fact]
+        public void ChineseGlossaryLineKeepsItsWord()
+        {
+            var phrase = new UserPhraseForChinese { Word = "语音合成", Reading = "yu3 yin1 he2 cheng2", Priority = 7 };
+            var read = new UserPhraseForChinese(phrase.ToString());
+            Assert.Equal(new object[] { "语音合成", "yu3 yin1 he2 cheng2", 7 }, new object[] { read.Word, read.Reading, read.Priority });
+            Assert.Null(new UserPhraseForChinese("语音合成,yu3").Word);
+        }
+
+        /// <summary>Cipher (credentials, licence dates): what it encrypts with a key it decrypts with that key only.</summary>
+        [Fact]
+        public void CipherDecryptsWithTheSameKeyOnly()
+        {
+            var plain = Encoding.Unicode.GetBytes("user@example.invalid");
+            var key = new byte[] { 1, 2, 3, 4 };
+            var sealedBytes = Cipher.Encrypt(plain, key);
+            Assert.NotEqual(plain, sealedBytes.Skip(16).Take(plain.Length));
+            Assert.Equal(plain, Cipher.Decrypt(sealedBytes, key));
+            Assert.Equal(plain, Cipher.Decrypt(Cipher.Encrypt(plain, "VOL-1234"), "VOL-1234"));
+            var other = Record.Exception(() => Cipher.Decrypt(sealedBytes, new byte[] { 4, 3, 2, 1 }));
+            Assert.True(other is CryptographicException || !plain.SequenceEqual(Cipher.Decrypt(sealedBytes, new byte[] { 4, 3, 2, 1 })));
         }
     }
 }
