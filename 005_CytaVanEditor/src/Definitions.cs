@@ -1,7 +1,7 @@
 using System.Xml.Linq;
 
 namespace CytaVan.Editor {
-  public static class Definitions {
+  public static partial class Definitions {
     /// <summary>
     /// Sentinel compared by reference, so it stays distinct from null.
     /// </summary>

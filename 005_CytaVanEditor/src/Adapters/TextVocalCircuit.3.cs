@@ -462,7 +462,7 @@ namespace CytaVan.Editor.Adapters
 
             // Trims the length at deadEnd. Example: a 3 s clip at 5 s with deadEnd at 7 s keeps 3
             // - (8 - 7) = 2 s.
-            var duration = deadEnd.HasValue && deadEnd < StartTime + Duration ? Duration.Value - ((StartTime + Duration) - deadEnd.Value) : Duration.Value;
+            var duration = deadEnd.HasValue && deadEnd < StartTime + Duration ? Duration.Value - ((StartTime + Duration).Value - deadEnd.Value) : Duration.Value;
             var ordealTimeForVocalization = startLine - StartTime.Value;
             var appendedLatency = TimeSpan.Zero;
 

@@ -170,7 +170,7 @@ namespace CytaVan.Editor.Adapters
                                 // With no saved accent data the analysis is recomputed from the
                                 // text; otherwise the user's accent edits are restored.
                                 if (string.IsNullOrEmpty(accentPath))
-                                    this.Data.UpdateTSAnalyzedData();
+                                    this.Data.UpdateTSAnalyzedData(this.AnalyzeWordwise(item));
                                 else
                                 {
                                     this.Data.RestoreTSAnalyzedData(accentPath, true, out var _);

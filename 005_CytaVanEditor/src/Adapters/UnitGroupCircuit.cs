@@ -203,7 +203,7 @@ namespace CytaVan.Editor.Adapters
         /// <summary>
         /// The end of the last unit of the track; null when it has no timed unit.
         /// </summary>
-        public TimeSpan? Duration => this.OwnUnits.OfType<TimedUnitCircuit>().Where(item => item.StartTime.HasValue).MaximumElement(item => item.StartTime + item.Duration, null);
+        public TimeSpan? Duration => this.OwnUnits.OfType<TimedUnitCircuit>().Max(item => item.EndTime);
 
         /// <summary>
         /// Where a unit appended to the track goes: after its last unit, at the alignment interval.

@@ -20,6 +20,15 @@ namespace CytaVan.Editor.MissionAssistant
 			});
 		}
 
+		/// <summary>
+		/// Forgets a product made by Create and destroys it, so ReloadAll no longer reaches it.
+		/// </summary>
+		static public void Release(object product)
+		{
+			products.Remove(product);
+			((dynamic)product).Destroy();
+		}
+
 		static public dynamic Create()
 		{
 			try {
