@@ -322,3 +322,73 @@ namespace CytaVan.Editor.Adapters
         }
     }
 }
+namespace CytaVan.Editor.Adapters
+{
+    using CytaVan.Editor.MissionAssistant;
+
+    /// <summary>
+    /// ルート情報配線回路。
+    /// </summary>
+    public sealed partial class MainWindowCircuit : ViewModelBase
+    {
+        private enum ViewMode
+        {
+            Normal,
+            OverMaximized,
+            PortraitOnly,
+        }
+
+        public sealed class HorizontalTransportPlacementPatternCircuit : ToggledMenuItemCircuit
+        {
+            public HorizontalAlignment Value
+            {
+                get;
+                private set;
+            }
+
+            public HorizontalTransportPlacementPatternCircuit(Func<IEnumerable<ToggledMenuItemCircuit>> ownerSupplier,
+                string title, string gestureLabel, HorizontalAlignment value) : base(ownerSupplier, title, gestureLabel)
+            {
+                Value = value;
+                App.Current.Dispatcher.BeginInvoke(new Action(() => IsSelectedCore = App.Current.MainWindowCircuit.HorizontalTransportLocation == value));
+            }
+
+            protected override void OnSelected() => App.Current.MainWindowCircuit.HorizontalTransportLocation = Value;
+        }
+
+        public sealed class VerticalTransportPlacementPatternCircuit : ToggledMenuItemCircuit
+        {
+            public VerticalAlignment Value
+            {
+                get;
+                private set;
+            }
+
+            public VerticalTransportPlacementPatternCircuit(Func<IEnumerable<ToggledMenuItemCircuit>> ownerSupplier,
+                string title, string gestureLabel, VerticalAlignment value) : base(ownerSupplier, title, gestureLabel)
+            {
+                Value = value;
+                App.Current.Dispatcher.BeginInvoke(new Action(() => IsSelectedCore = App.Current.MainWindowCircuit.VerticalTransportLocation == value));
+            }
+
+            protected override void OnSelected() => App.Current.MainWindowCircuit.VerticalTransportLocation = Value;
+        }
+
+        public sealed class TimeBasePatternCircuit : ToggledMenuItemCircuit
+        {
+            public TimeBase Value
+            {
+                get;
+                private set;
+            }
+
+            public TimeBasePatternCircuit(Func<IEnumerable<ToggledMenuItemCircuit>> ownerSupplier, string title,
+                string gestureLabel, TimeBase value) : base(ownerSupplier, title, gestureLabel)
+            {
+                Value = value;
+            }
+
+            protected override void OnSelected() => App.Current.MainWindowCircuit.CurrentScene.TimeBase = Value;
+        }
+    }
+}
