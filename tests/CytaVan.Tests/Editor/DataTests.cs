@@ -4,7 +4,10 @@ using System.Linq;
 using System.Reflection;
 using System.Security.Cryptography;
 using System.Text;
+using System.Xml.Linq;
+using CytaVan.Editor;
 using CytaVan.Editor.Data;
+using CytaVan.Editor.MissionAssistant;
 using CytaVan.Editor.Utilities;
 using Xunit;
 
@@ -61,6 +64,34 @@ namespace CytaVan.Tests.Editor
             Assert.Equal(plain, Cipher.Decrypt(Cipher.Encrypt(plain, "VOL-1234"), "VOL-1234"));
             var other = Record.Exception(() => Cipher.Decrypt(sealedBytes, new byte[] { 4, 3, 2, 1 }));
             Assert.True(other is CryptographicException || !plain.SequenceEqual(Cipher.Decrypt(sealedBytes, new byte[] { 4, 3, 2, 1 })));
+        }
+
+        /// <summary>
+        /// Pieces of RuntimeSettings.xml written and read back keep their values: a custom proxy, the output device and
+        /// volume (the default device is written as "default"), the track timing and starting tracks; a missing
+        /// MainWindowSetting element gives the defaults and is written under its own name.
+        /// </summary>
+        [Fact]
+        public void RuntimeSettingPiecesRoundTrip()
+        {
+            var network = new NetworkSetting(new NetworkSetting { WebProxyMethod = WebProxyMethod.Custom, WebProxyAddress = new Uri("http://proxy.invalid:8080/"), BypassProxyOnLocal = true }.ToXElement());
+            Assert.Equal(new object[] { WebProxyMethod.Custom, "http://proxy.invalid:8080/", true }, new object[] { network.WebProxyMethod, network.WebProxyAddress.ToString(), network.BypassProxyOnLocal });
+
+            var audioElement = new AudioSetting { CurrentDevice = string.Empty, MasterVolume = -6 }.ToXElement();
+            Assert.Equal(AudioSetting.DefaultDeviceIndicator, audioElement.Element("CurrentDevice").Value);
+            var audio = new AudioSetting(audioElement);
+            Assert.Equal(new object[] { string.Empty, -6d }, new object[] { audio.CurrentDevice, audio.MasterVolume });
+
+            var track = new TrackSetting { AutoAlignmentInterval = TimeSpan.FromSeconds(1.25), AllowsInterruptForAudio = true };
+            track.InitialTracks.Add(new TrackDefinition(UnitCategory.SingerSong, "SONG-1", "Lead") { IsSelected = true });
+            var read = new TrackSetting(track.ToXElement());
+            Assert.Equal(new object[] { 1.25, true, false }, new object[] { read.AutoAlignmentInterval.TotalSeconds, read.AllowsInterruptForAudio, read.AppliesIntervalToOutputFile });
+            var definition = Assert.Single(read.InitialTracks);
+            Assert.Equal(new object[] { UnitCategory.SingerSong, "SONG-1", "Lead", true }, new object[] { definition.Category, definition.CastId, definition.Name, definition.IsSelected });
+
+            var window = new MainWindowSetting(new XElement("RuntimeSettings").ElementOf("MainWindowSetting"));
+            Assert.Equal(string.Empty, window.Owner);
+            Assert.Equal("MainWindowSetting", window.ToXElement().Name.LocalName);
         }
     }
 }
