@@ -1,0 +1,214 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Linq;
+using System.Windows.Data;
+using CytaVan.Editor.Data;
+using CytaVan.Editor.MissionAssistant;
+using CytaVan.Editor.Utilities;
+
+namespace CytaVan.Editor.Adapters
+{
+	/// <summary>
+	/// The talk editor: the list of the lines of the selected talk track (or of every talk track),
+	/// the selected and focused line, and cut, copy, paste, insert, remove and target-all of lines.
+	/// </summary>
+	public sealed class TalkEditorCircuit : ViewModelBase
+	{
+		/// <summary>Lines copied or cut, kept across scenes like a clipboard.</summary>
+		private static TextVocalCircuit[] copiedUnits = new TextVocalCircuit[0];
+
+		private UnitCircuit selectedUnit;
+		private UnitCircuit focusedUnit;
+		private bool navigatesOnPlayback = true;
+		private bool showsOtherGroupItems;
+
+		public SceneCircuit Parent { get; private set; }
+
+		/// <summary>The lines the list shows.</summary>
+		public ICollectionView UnitList { get; private set; }
+
+		public UnitCircuit SelectedUnit
+		{
+			get { return selectedUnit; }
+			set
+			{
+				if (selectedUnit == value) return;
+				selectedUnit = value;
+				NotifyPropertyChanged(nameof(SelectedUnit));
+			}
+		}
+
+		/// <summary>The line the playback cursor is in.</summary>
+		public UnitCircuit FocusedUnit
+		{
+			get { return focusedUnit; }
+			set
+			{
+				if (focusedUnit == value) return;
+				focusedUnit = value;
+				NotifyFocusChanged();
+			}
+		}
+
+		/// <summary>Whether the list follows the playback cursor.</summary>
+		public bool NavigatesOnPlayback
+		{
+			get { return navigatesOnPlayback; }
+			set
+			{
+				if (navigatesOnPlayback == value) return;
+				navigatesOnPlayback = value;
+				NotifyPropertyChanged(nameof(NavigatesOnPlayback));
+			}
+		}
+
+		/// <summary>Whether the list shows the lines of the other talk tracks too.</summary>
+		public bool ShowsOtherGroupItems
+		{
+			get { return showsOtherGroupItems; }
+			set
+			{
+				if (showsOtherGroupItems == value) return;
+				showsOtherGroupItems = value;
+				NotifyPropertyChanged(nameof(ShowsOtherGroupItems));
+				RefreshList();
+			}
+		}
+
+		public double AttributeEditorRatio { get; private set; }
+
+		public double PhonemeGraphRatio { get; private set; }
+
+		public PhonemeGraphPlacementPattern PhonemeGraphPlacementPattern { get; private set; }
+
+		internal TalkEditorCircuit(SceneCircuit parent)
+		{
+			Parent = parent;
+			UnitList = new ListCollectionView(parent.Units)
+			{
+				Filter = item => item is TextVocalCircuit unit && (ShowsOtherGroupItems ? unit.Category == UnitCategory.TextVocal : unit.IsInSelectedGroup)
+			};
+			UnitList.SortDescriptions.Add(new SortDescription(nameof(TextVocalCircuit.PseudoStartTime), ListSortDirection.Ascending));
+			UnitList.SortDescriptions.Add(new SortDescription(nameof(UnitCircuit.CreationIndex), ListSortDirection.Ascending));
+			parent.PropertyChanged += (sender, e) =>
+			{
+				if (e.PropertyName == nameof(SceneCircuit.SelectedGroup)) RefreshList();
+			};
+		}
+
+		public void RefreshList()
+		{
+			UnitList.Refresh();
+			NotifyPropertyChanged(nameof(UnitList));
+		}
+
+		public void NotifyFocusChanged()
+		{
+			NotifyPropertyChanged(nameof(FocusedUnit));
+		}
+
+		/// <summary>Sets how the talk editor's panes share the height.</summary>
+		public void Resetペイン縦方向描画配分(double attributeEditorRatio, double phonemeGraphRatio, PhonemeGraphPlacementPattern placementPattern)
+		{
+			AttributeEditorRatio = attributeEditorRatio;
+			PhonemeGraphRatio = phonemeGraphRatio;
+			PhonemeGraphPlacementPattern = placementPattern;
+			NotifyPropertyChanged(nameof(AttributeEditorRatio), nameof(PhonemeGraphRatio), nameof(PhonemeGraphPlacementPattern));
+		}
+
+		/// <summary>The lines the edit commands act on: the targeted ones of the list, else the selected one.</summary>
+		private TextVocalCircuit[] Targets
+		{
+			get
+			{
+				var targets = VisibleUnits.Where(item => item.IsTargeted).ToArray();
+				if (!targets.Any() && SelectedUnit is TextVocalCircuit selected) targets = new[] { selected };
+				return targets;
+			}
+		}
+
+		private IEnumerable<TextVocalCircuit> VisibleUnits => UnitList.Cast<TextVocalCircuit>();
+
+		// 追加・削除
+
+		/// <summary>Adds the lines to the scene; <paramref name="progress"/> is called after each.</summary>
+		public void AddUnits(IEnumerable<TextVocalCircuit> units, Action progress = null)
+		{
+			foreach (var unit in units)
+			{
+				if (!Parent.Units.Contains(unit)) Parent.Units.Add(unit);
+				progress?.Invoke();
+			}
+			units.Select(item => item.Group).Where(item => item != null).Distinct().ForEach(item => item.UpdateUnitList());
+			RefreshList();
+		}
+
+		public void RemoveUnits(IEnumerable<TextVocalCircuit> units)
+		{
+			var groups = units.Select(item => item.Group).Where(item => item != null).Distinct().ToArray();
+			units.ToArray().ForEach(item => Parent.Units.Remove(item));
+			groups.ForEach(item => { item.UpdateUnitList(); Parent.TextVocal要素が無かったら補充(item.Id); });
+			RefreshList();
+		}
+
+		/// <summary>Removes the targeted lines (the selected one when none is) as one undo step.</summary>
+		public void RemoveUnits()
+		{
+			var targets = Targets.Where(item => item.IsValidOnList).ToArray();
+			if (!targets.Any()) return;
+			ObjectHolder.UndoBuffer.Record(values => RemoveUnits(values), values => AddUnits(values), targets);
+			RemoveUnits(targets);
+		}
+
+		public void TargetAllUnits()
+		{
+			VisibleUnits.ForEach(item => item.IsTargeted = true);
+		}
+
+		// クリップボード
+
+		public void CopyUnits()
+		{
+			var targets = Targets.Where(item => item.IsValidOnList).OrderBy(item => item.StartTime).ToArray();
+			if (!targets.Any()) return;
+			copiedUnits = targets.Select(item => item.Duplicate()).ToArray();
+			System.Windows.Clipboard.SetText(string.Join(Environment.NewLine, targets.Select(item => item.Text)));
+		}
+
+		public void CutUnits()
+		{
+			CopyUnits();
+			RemoveUnits();
+		}
+
+		/// <summary>Pastes copies of the copied lines after the selected line (at the end of the track without one), moving the lines after them back.</summary>
+		public void PasteUnits()
+		{
+			if (!copiedUnits.Any()) return;
+			var group = (SelectedUnit?.Group ?? Parent.SelectedGroup);
+			if (group == null || group.Category != UnitCategory.TextVocal) return;
+			var pasted = copiedUnits.Select(item => item.Duplicate()).ToArray();
+			var location = (SelectedUnit as TimedUnitCircuit)?.EndTime + Parent.AutoAlignmentIntervalOf(UnitCategory.TextVocal) ?? group.ExpectedNextLocation;
+			var origin = pasted.First().StartTime ?? TimeSpan.Zero;
+			foreach (var unit in pasted)
+			{
+				unit.GroupId = group.Id;
+				unit.StartTime = location + ((unit.StartTime ?? origin) - origin);
+			}
+			using (ObjectHolder.UndoBuffer.DeclareRecordingSection())
+			{
+				ObjectHolder.UndoBuffer.Record(values => AddUnits(values), values => RemoveUnits(values), pasted);
+				AddUnits(pasted);
+				Parent.RelocateUnits(pasted, group.Id, location, forcedRearrangement: true, forcesDestinationTime: true);
+			}
+		}
+
+		/// <summary>Inserts an empty line above the selected line.</summary>
+		public void InsertUnits()
+		{
+			var unit = Parent.AddTextVocal(SelectedUnit as TextVocalCircuit, false, null, null);
+			if (unit != null) SelectedUnit = unit;
+		}
+	}
+}
