@@ -122,6 +122,11 @@ namespace CytaVan.Editor.Adapters
             }
         }
 
+        /// <summary>
+        /// What the job the indicator shows works on (e.g. the lines of a text to import).
+        /// </summary>
+        public object Attachment { get; set; }
+
         // インジケータの挙動を操作する規定のメソッドです。
         public void Begin(string initialMessage, bool isEndless = true, double upperLimit = 100.0, double incrementCount = 1.0)
         {

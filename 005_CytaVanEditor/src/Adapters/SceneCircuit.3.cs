@@ -197,7 +197,7 @@ namespace CytaVan.Editor.Adapters
 				// clip.
 				ObjectHolder.UndoBuffer.Record(delegate
 				{
-					Collection<TimedUnitCircuit> selectedUnits = new Collection<TimedUnitCircuit>(SelectedGroup);
+					Collection<TimedUnitCircuit> selectedUnits = new Collection<TimedUnitCircuit>(Units.OfType<TimedUnitCircuit>().Where(item => item.IsSelected).ToList());
 					foreach (TimedUnitCircuit item in selectedUnits)
 					{
 						item.IsSelected = false;
@@ -205,7 +205,7 @@ namespace CytaVan.Editor.Adapters
 					baseUnit.IsSelected = true;
 				}, delegate
 				{
-					Collection<TimedUnitCircuit> selectedUnits = new Collection<TimedUnitCircuit>(SelectedGroup);
+					Collection<TimedUnitCircuit> selectedUnits = new Collection<TimedUnitCircuit>(Units.OfType<TimedUnitCircuit>().Where(item => item.IsSelected).ToList());
 					foreach (TimedUnitCircuit item in selectedUnits)
 					{
 						item.IsSelected = false;

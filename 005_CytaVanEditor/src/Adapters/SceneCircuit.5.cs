@@ -163,7 +163,7 @@ namespace CytaVan.Editor.Adapters {
                             // selection is not a text-vocal group, or any unit is on layer 0. It
                             // goes directly after the selected group, or at the end when none is
                             // selected.
-                            if (baseGroup == null || baseGroup.Category != UnitCategory.TextVocal || Units.Any(x => x.Layer == 0)) {
+                            if (baseGroup == null || baseGroup.Category != UnitCategory.TextVocal || Units.Any(x => x.GroupId == baseGroup.Id && x.IsValid)) {
                                 UnitGroupCircuit newGroup = new UnitGroupCircuit(this, new UnitGroup(UnitCategory.TextVocal)) { Height = 96d * GroupListHeightRate, IsMuted = (CurrentSoloGroup != null) };
                                 int index = (baseGroup == null) ? UnitGroups.Count : UnitGroups.IndexOf(baseGroup) + 1;
                                 // The undo step also clears solo on the removed group.
@@ -261,7 +261,7 @@ namespace CytaVan.Editor.Adapters {
             #region statements
 
             int count = 0;
-            var tracks = data.Tracks.Select(item => {
+            var tracks = data.SelectedTracks.Select(item => {
                 // The Index field comes from a counter that advances as the query is enumerated,
                 // and ToArray runs it once. The extension is forced to .wav, compared
                 // case-insensitively. Length is the sample count at 48000 Hz: a 2.5 s song gives
@@ -329,11 +329,7 @@ namespace CytaVan.Editor.Adapters {
                             // 一時ファイルの破棄
                             //
                             for (Int32 i = 0x00000000; i < CoreConstants.MIXTURTRACK_TRACK_COUNT; ++i) {
-                                // The lambda captures the loop variable i, which is shared across
-                                // iterations.
-                                App.Current.IndependentProperties.Notice(() => {
-                                    File.Delete(inputPaths[i]);
-                                });
+                                File.Delete(inputPaths[i]);
                             }
 
                             return result; 

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Text;
 using System.Threading;
 using CytaVan.Audio;
+using CytaVan.Editor.Data;
 using CytaVan.Editor.MissionAssistant;
 using CytaVan.Editor.Properties;
 using CytaVan.Editor.UIs;
@@ -17,22 +18,17 @@ namespace CytaVan.Editor.Adapters
 	{
 		private void Execute_ExportTrackWaveList()
 		{
-			var data = new TrackExportDialogCircuit();
-			var dialog = new TrackExportDialog(data);
+			var data = new TrackExportDialogCircuit(Resources.MainMenu_File_Export_WaveformOfSong, "$トラック名$.wav", UnitGroups, item => item.Category == UnitCategory.SingerSong, inquiresForOutputLAB: true);
+			var dialog = new TrackExportDialog { Owner = App.Current.MainWindow, DataContext = data };
 			if (dialog.ShowDialog() is not true)
 				return;
 
 			// 0.設定情報準備
-			var tracks = new[]
-			{
-				new { Index = (Int32)ObjectHolder.SongEditor.GetTrackIndex(data.Track1Id), Id = data.Track1Id, OutputPath = data.Track1OutputPath, SamplesInDuration = data.Track1AtLeastDurationInSample },
-				new { Index = (Int32)ObjectHolder.SongEditor.GetTrackIndex(data.Track2Id), Id = data.Track2Id, OutputPath = data.Track2OutputPath, SamplesInDuration = data.Track2AtLeastDurationInSample },
-				new { Index = (Int32)ObjectHolder.SongEditor.GetTrackIndex(data.Track3Id), Id = data.Track3Id, OutputPath = data.Track3OutputPath, SamplesInDuration = data.Track3AtLeastDurationInSample },
-				new { Index = (Int32)ObjectHolder.SongEditor.GetTrackIndex(data.Track4Id), Id = data.Track4Id, OutputPath = data.Track4OutputPath, SamplesInDuration = data.Track4AtLeastDurationInSample },
-			}
-			.Where(item => item.Id != Guid.Empty)
-			.ToArray();
-			var busyIndicator = App.Current.IndependentProperties.BusyIndicator;
+			// Each selected song track, with the length of its song in 48 kHz samples.
+			var tracks = data.SelectedTracks
+				.Select(item => new { Index = (Int32)ObjectHolder.SongEditor.GetTrackIndex(item.Id), Id = item.Id, OutputPath = item.OutputPath, SamplesInDuration = (Int32)(48000 * ObjectHolder.SongEditor.GetSongLength(item.Id).TotalSeconds) })
+				.ToArray();
+			var busyIndicator = App.Current.MainWindowCircuit.BusyIndicator;
 
 			// 1.音声生成・保存
 			new Func<Int32>(() =>
@@ -134,8 +130,9 @@ namespace CytaVan.Editor.Adapters
 				)
 				.AsEnumerable<TimedUnitCircuit>()
 				.Concat(
-					UnitGroups
+					Units.OfType<TimedUnitCircuit>()
 						.Where(item =>
+										item is not TextVocalCircuit &&
 										item.IsValid &&
 										item.GroupId == baseUnit.GroupId &&
 										item.StartTime is not null
@@ -157,7 +154,7 @@ namespace CytaVan.Editor.Adapters
 			// How far the shortened start would pass the base unit's end; only a positive value
 			// with a non-empty base unit shifts anything.
 			var affectionImpact = (baseUnit.StartTime.Value + quantity) - baseUnit.EndTime.Value;
-			if (affectionImpact.MoreThan(TimeSpan.Zero) &&
+			if (affectionImpact > TimeSpan.Zero &&
 					baseUnit.EndTime > baseUnit.StartTime)
 			{
 				SelectedGroup = baseUnit.Group;
@@ -174,15 +171,21 @@ namespace CytaVan.Editor.Adapters
 		private void Execute_ExportMixDown()
 		{
 			// 0.設定情報準備
-			var outputPath = new FileNameAssistant(ObjectHolder.GetProjectFullName())
-				.SetExtension(BgmSaveControl.Extension)
-				.GetFullName();
-			var result = Notice.Show("ミックスダウン", "ミックスダウンを開始する前に、作成したWaveファイルのパスを変更しておくことをお勧めします。", Notice.Buttons.OkCancel);
-			if (result == Notice.ResultCode.Cancel)
+			// The WAV is named after the project (MixDown_<project>.wav) in the export folder.
+			var projectPath = App.Current.MainWindowCircuit.ProjectFilePath;
+			var dialog = new Microsoft.Win32.SaveFileDialog
+			{
+				Title = Resources.MainMenu_File_Export_MixedWaveform,
+				InitialDirectory = ObjectHolder.RuntimeSettings.Ambient.GetReliableExportFolder(),
+				Filter = Resources.Dialog_FileFilter_WaveFile,
+				FileName = $"MixDown_{(string.IsNullOrEmpty(projectPath) ? Resources.Fragment_Untitled : Path.GetFileNameWithoutExtension(projectPath))}.wav"
+			};
+			if (!dialog.ShowDialog(App.Current.MainWindow).GetValueOrDefault())
 				return;
 
-			outputPath = Notice.ShowSaveFileDialog("ミックスダウンWaveを保存", outputPath, "ミックスダウンWaveファイル|*.wav", $"MixDown_{Path.GetFileNameWithoutExtension(ObjectHolder.GetOpenedProjectNameOrDefault())}.wav");
-			var busyIndicator = App.Current.IndependentProperties.BusyIndicator;
+			var outputPath = dialog.FileName;
+			ObjectHolder.RuntimeSettings.Ambient.ExportFolderPath = Path.GetDirectoryName(outputPath);
+			var busyIndicator = App.Current.MainWindowCircuit.BusyIndicator;
 
 			// 1.ミックスダウン・保存
 			new Action(() =>
@@ -202,13 +205,13 @@ namespace CytaVan.Editor.Adapters
 					.ToArray();
 				var frozenGroups = UnitGroups
 					.Where(item => item.IsFrozen && !item.IsMutedOrSilent);
-				busyIndicator.Begin(Resources.Message_Information_CreatingFile, count: validUnits.Count() + frozenGroups.Count());
+				busyIndicator.Begin(Resources.Message_Information_CreatingFile, false, validUnits.Count() + frozenGroups.Count());
 
 				// 1-01.フリーズしていないユニットを収録
 				foreach (var unit in validUnits.Cast<IPlaybackDescription>())
 				{
 					if (unit is OuterAudioCircuit)
-						(unit as OuterAudioCircuit).Schedule(player);
+						(unit as OuterAudioCircuit).Schedule(player, TimeSpan.Zero, null, null);
 					else
 					{
 						// The sound source is cleared before scheduling.

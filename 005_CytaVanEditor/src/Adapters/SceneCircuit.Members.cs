@@ -60,7 +60,12 @@ namespace CytaVan.Editor.Adapters
 			}
 		}
 
-		public Guid? SelectedGroupId => selectedGroup?.Id;
+		/// <summary>The Id of the selected track (Guid.Empty while none is); setting it selects the track of that Id.</summary>
+		public Guid SelectedGroupId
+		{
+			get { return selectedGroup?.Id ?? Guid.Empty; }
+			set { SelectedGroup = GroupOf(value); }
+		}
 
 		/// <summary>The track that soloes, null when none does.</summary>
 		public UnitGroupCircuit CurrentSoloGroup => UnitGroups.FirstOrDefault(item => item.IsSolo);

@@ -6,6 +6,7 @@ using System.Windows.Data;
 using CytaVan.Editor.Data;
 using CytaVan.Editor.MissionAssistant;
 using CytaVan.Editor.Utilities;
+using CytaVan.TalkAnalyzeControl.Models;
 
 namespace CytaVan.Editor.Adapters
 {
@@ -22,6 +23,7 @@ namespace CytaVan.Editor.Adapters
 		private UnitCircuit focusedUnit;
 		private bool navigatesOnPlayback = true;
 		private bool showsOtherGroupItems;
+		private GuideMode phonemeGuideMode = GuideMode.Phoneme;
 
 		public SceneCircuit Parent { get; private set; }
 
@@ -81,6 +83,18 @@ namespace CytaVan.Editor.Adapters
 		public double PhonemeGraphRatio { get; private set; }
 
 		public PhonemeGraphPlacementPattern PhonemeGraphPlacementPattern { get; private set; }
+
+		/// <summary>What the phoneme graph shows as its guide (set from the View menu; the graph binds to it).</summary>
+		public GuideMode PhonemeGuideMode
+		{
+			get { return phonemeGuideMode; }
+			set
+			{
+				if (phonemeGuideMode == value) return;
+				phonemeGuideMode = value;
+				NotifyPropertyChanged(nameof(PhonemeGuideMode));
+			}
+		}
 
 		internal TalkEditorCircuit(SceneCircuit parent)
 		{

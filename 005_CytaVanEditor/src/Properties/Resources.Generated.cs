@@ -1106,5 +1106,17 @@ namespace CytaVan.Editor.Properties {
                 return ResourceManager.GetString("PreferenceDialog_Ambient_InitialTracks_Title", resourceCulture);
             }
         }
+
+        public static string Message_Information_ExportText {
+            get {
+                return ResourceManager.GetString("Message_Information_ExportText", resourceCulture);
+            }
+        }
+        
+        public static string Message_Export_AtLeastOneToBeFailed {
+            get {
+                return ResourceManager.GetString("Message_Export_AtLeastOneToBeFailed", resourceCulture);
+            }
+        }
     }
 }

@@ -216,7 +216,7 @@ namespace CytaVan.Editor.Utilities
 		/// </summary>
 		/// <param name="value">チェックする文字列が返されている、<see cref="String"/>クラスのインスタンス。空の文字列または<see langword="null"/>が渡された場合は<see langword="true"/>。</param>
 		/// <returns>発音可能な文字だけで構成されていれば<see langword="true"/>そうでなければ<see langword="false"/>。</returns>
-		public static bool IsPronounceable( string value )
+		public static bool IsPronounceable( this string value )
 		{
 			var validContentPattern = @"\w" + @"\p{IsHiragana}" + @"\p{IsKatakana}" + @"\p{IsCJKUnifiedIdeographs}";
 			var anomalousContentPattern = @"-_\p{IsCJKSymbolsandPunctuation}ー＿・ヽヾゝゞ゜゛仝" + @"\p{IsCyrillic}";
@@ -232,7 +232,7 @@ namespace CytaVan.Editor.Utilities
 		/// <param name="exception">メッセージを収集する例外。</param>
 		/// <param name="separatesInnerExceptions">内部例外のメッセージを分けて描画する場合はtrue。</param>
 		/// <returns>例外のメッセージ。</returns>
-		public static string CollectExceptionMessages( Exception exception, bool separatesInnerExceptions = true )
+		public static string CollectExceptionMessages( this Exception exception, bool separatesInnerExceptions = true )
 		{
 			var result = new StringBuilder();
 			result.AppendFormat( "{0}{1}", exception.Message, Environment.NewLine );

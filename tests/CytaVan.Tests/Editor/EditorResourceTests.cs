@@ -39,7 +39,7 @@ namespace CytaVan.Tests.Editor
                 .SelectMany(f => Regex.Matches(File.ReadAllText(f), "Resources\\.(\\w+)").Cast<Match>()).Select(m => m.Groups[1].Value)
                 .Where(k => k != "ResourceManager" && k != "Culture" && !properties.Contains(k) && !k.StartsWith("Tools")).Distinct().ToArray();
 
-            Assert.Equal(1223, declared.Length);
+            Assert.Equal(1225, declared.Length);
             foreach (var key in declared.Concat(read))
             {
                 Assert.True(manager.GetObject(key) != null, key);
