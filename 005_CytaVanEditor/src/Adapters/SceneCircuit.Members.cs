@@ -307,10 +307,22 @@ namespace CytaVan.Editor.Adapters
 				var units = CreateTextVocalsFromSentence(text, castId, startTime, group, false);
 				if (!units.Any()) return;
 				units.ForEach(item => item.GroupId = group.Id);
+				if (appliesAutoAlignment)
+				{
+					// The units of the track from the start time on move back so that they begin one
+					// interval after the new lines.
+					var following = Units.OfType<TimedUnitCircuit>().Where(item => item.GroupId == group.Id && item.IsValid && item.StartTime >= startTime).OrderBy(item => item.StartTime).ToArray();
+					var end = (units.Last().EndTime ?? startTime) + AutoAlignmentIntervalOf(UnitCategory.TextVocal);
+					if (following.Any() && following.First().StartTime < end)
+					{
+						var shift = end - following.First().StartTime.Value;
+						ObjectHolder.UndoBuffer.Record(() => following.ForEach(item => item.StartTime += shift), () => following.ForEach(item => item.StartTime -= shift));
+						following.ForEach(item => item.StartTime += shift);
+						ExtendDuration(following.Last().EndTime ?? end);
+					}
+				}
 				ObjectHolder.UndoBuffer.Record(values => TalkEditor.AddUnits(values), values => TalkEditor.RemoveUnits(values), units);
 				TalkEditor.AddUnits(units);
-				if (appliesAutoAlignment)
-					RelocateUnits(units, group.Id, startTime, forcedRearrangement: true, forcesDestinationTime: true);
 				SelectedGroup = group;
 				group.NotifyCastChanged();
 				ExtendDuration(units.Last().EndTime ?? startTime);
@@ -329,7 +341,7 @@ namespace CytaVan.Editor.Adapters
 			foreach (var line in (sentence ?? string.Empty).Split(new[] { "\r\n", "\n", "\r" }, StringSplitOptions.RemoveEmptyEntries).Where(item => item.IsPronounceable()))
 			{
 				var unit = new TextVocalCircuit(this, new TextVocal(castId) { GroupId = group?.Id, StartTime = location });
-				unit.Text = line;
+				unit.InnerText = line;
 				result.Add(unit);
 				location = (unit.EndTime ?? location) + AutoAlignmentIntervalOf(UnitCategory.TextVocal);
 			}
