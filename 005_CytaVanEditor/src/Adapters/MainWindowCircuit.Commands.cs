@@ -6,6 +6,7 @@ using CytaVan.Editor.Utilities;
 using System;
 using System.IO;
 using System.Linq;
+using System.Net.NetworkInformation;
 using System.Windows;
 using System.Windows.Input;
 
@@ -84,5 +85,175 @@ namespace CytaVan.Editor.Adapters
         public ICommand CheckNewVersionCommand { get; private set; }
         public ICommand ManualCommand { get; private set; }
         public ICommand OfficialWebSiteCommand { get; private set; }
+
+        private void InitializeCommands()
+        {
+            // ファイル
+            this.NewProjectCommand = DelegateCommand.Create(() =>
+            {
+                if (!this.SaveIfModified()) return;
+                this.CurrentScene.AudioControl.Stop();
+                ObjectHolder.UndoBuffer.Clear();
+                this.Sequence.Reset();
+                this.CurrentScene = this.Sequence.Scenes.First();
+                this.ProjectFilePath = null;
+            });
+            this.OpenProjectCommand = DelegateCommand.Create(() => this.AskAndOpenProject(ObjectHolder.RuntimeSettings.Ambient.GetReliableImportFolder()));
+            this.OpenBackupProjectCommand = DelegateCommand.Create(() => this.AskAndOpenProject(BackupPath));
+            this.OpenRecentFileCommand = DelegateCommand.Create<string>(path =>
+            {
+                if (this.SaveIfModified()) this.OpenProject(path, true);
+            }, path => !string.IsNullOrEmpty(path));
+            this.SaveProjectCommand = DelegateCommand.Create(() => this.SaveProject(false));
+            this.SaveProjectAsCommand = DelegateCommand.Create(() => this.SaveProject(true));
+            this.ImportMusicXMLCommand = DelegateCommand.Create(() =>
+            {
+                var path = AskFileToOpen(Resources.Dialog_Import_MusicXML_Title, Resources.Dialog_FileFilter_MusicXMLFile, ObjectHolder.RuntimeSettings.Ambient.GetReliableImportFolder());
+                if (path == null) return;
+                ObjectHolder.RuntimeSettings.Ambient.ImportFolderPath = Path.GetDirectoryName(path);
+                this.CurrentScene.ImportMusicXml(path, this.CurrentScene.SelectedGroup);
+            });
+            this.ImportSettingsCommand = DelegateCommand.Create(() =>
+            {
+                var path = AskFileToOpen(Resources.SettingImportDialog_ReferenceFileDialog_Title, Resources.Dialog_FileFilter_SettingsArchiveFile, ObjectHolder.RuntimeSettings.Ambient.GetReliableImportFolder());
+                if (path == null) return;
+                var analysisResult = AppSettingArchiveHelper.AnalyzeArchive(path);
+                if (analysisResult == null)
+                {
+                    Notice.ShowWarning(Resources.Message_Warning_FileIsNotSettingArchive);
+                    return;
+                }
+                // 取り込みは再起動を伴うので、編集中の内容を先に保存してもらう
+                if (!this.SaveIfModified()) return;
+                ShowDialog(new ApplicationSettingImportDialog(), new ApplicationSettingExportDialogCircuit(analysisResult));
+            });
+            this.ExportSettingsCommand = DelegateCommand.Create(() => ShowDialog(new ApplicationSettingExportDialog(), new ApplicationSettingExportDialogCircuit()));
+            this.QuitCommand = DelegateCommand.Create(() => App.Current.MainWindow.Close());
+
+            // 編集
+            this.UndoCommand = DelegateCommand.Create(() => ObjectHolder.UndoBuffer.Undo(), () => ObjectHolder.UndoBuffer.CanUndo);
+            this.RedoCommand = DelegateCommand.Create(() => ObjectHolder.UndoBuffer.Redo(), () => ObjectHolder.UndoBuffer.CanRedo);
+            this.CutCommand = DelegateCommand.Create(this.EditorialCut);
+            this.CopyCommand = DelegateCommand.Create(this.EditorialCopy);
+            this.PasteCommand = DelegateCommand.Create(this.EditorialPaste);
+            this.InsertCommand = DelegateCommand.Create(this.EditorialInsert);
+            this.DeleteCommand = DelegateCommand.Create(this.EditorialDelete);
+            this.SelectAllCommand = DelegateCommand.Create(this.EditorialSelectAll);
+            this.BeginEditCommand = DelegateCommand.Create(this.BeginEdit);
+            this.BeginEditNextUnitCommand = DelegateCommand.Create(this.BeginEditNextUnit);
+            this.BeginEditPreviousUnitCommand = DelegateCommand.Create(this.BeginEditPreviousUnit);
+
+            // トーク
+            this.RegisterWordCommand = DelegateCommand.Create(() => this.Sequence.UserGlossary.AddCommand.Execute(null));
+            this.UserDictionaryCommand = DelegateCommand.Create(() => ShowDialog(new UserGlossaryDialog(), this.Sequence.UserGlossary));
+            this.PhraseClipsCommand = DelegateCommand.Create(() =>
+            {
+                this.Sequence.PhraseClipCatalogue.Mode = PhraseClipCatalogueMode.Picking;
+                ShowDialog(new PhraseClipCatalogueDialog(), this.Sequence.PhraseClipCatalogue);
+            });
+
+            // ソング: ツールは道具バーのボタンを、調整モードは道具バーの分析モードを切り替える
+            this.ArrowToolSwitchCommand = DelegateCommand.Create(() => ObjectHolder.ToolBar.IsArrowButtonChecked = true);
+            this.BulkSelectionToolSwitchCommand = DelegateCommand.Create(() => ObjectHolder.ToolBar.IsBulkSelectionButtonChecked = true);
+            this.PenToolSwitchCommand = DelegateCommand.Create(() => ObjectHolder.ToolBar.IsPenButtonChecked = true);
+            this.LineToolSwitchCommand = DelegateCommand.Create(() => ObjectHolder.ToolBar.IsLineButtonChecked = true);
+            this.EraserToolSwitchCommand = DelegateCommand.Create(() => ObjectHolder.ToolBar.IsEraserButtonChecked = true);
+            this.ScoreEditSwitchCommand = DelegateCommand.Create(() => ObjectHolder.ToolBar.AnalyzeMode = 0);
+            this.PitchAdjustmentSwitchCommand = DelegateCommand.Create(() => ObjectHolder.ToolBar.AnalyzeMode = 1);
+            this.VolumeAdjustmentSwitchCommand = DelegateCommand.Create(() => ObjectHolder.ToolBar.AnalyzeMode = 2);
+            this.VibratoAmpAdjustmentSwitchCommand = DelegateCommand.Create(() => ObjectHolder.ToolBar.AnalyzeMode = 3);
+            this.VibratoCycleAdjustmentSwitchCommand = DelegateCommand.Create(() => ObjectHolder.ToolBar.AnalyzeMode = 4);
+            this.TimingAdjustmentSwitchCommand = DelegateCommand.Create(() => ObjectHolder.ToolBar.AnalyzeMode = 5);
+            this.AlphaAdjustmentSwitchCommand = DelegateCommand.Create(() => ObjectHolder.ToolBar.AnalyzeMode = 6);
+            this.AddMeasureCommand = DelegateCommand.Create(() => ExecuteOnSongEditor(SongEditorControl.SongEditorControl.ExtendMeasureCommand));
+            this.InsertMeasuresCommand = DelegateCommand.Create(() => ExecuteOnSongEditor(SongEditorControl.SongEditorControl.InsertMeasureCommand));
+            this.DeleteMeasuresCommand = DelegateCommand.Create(() => ExecuteOnSongEditor(SongEditorControl.SongEditorControl.DeleteMeasureCommand));
+
+            // 再生
+            this.PlayOrPauseCommand = DelegateCommand.Create(() => this.CurrentScene.AudioControl.HybridPauseCommand.Execute(null));
+            this.StopCommand = DelegateCommand.Create(() => this.CurrentScene.AudioControl.Stop());
+            this.MoveToBeginningCommand = DelegateCommand.Create(() => this.CurrentScene.AudioControl.Rewind());
+
+            // 表示
+            this.ViewDefaultCommand = DelegateCommand.Create(() => this.ChangeViewMode(ViewMode.Normal));
+            this.ViewPortraitCommand = DelegateCommand.Create(() => this.ChangeViewMode(ViewMode.PortraitOnly));
+            this.ViewWidenCommand = DelegateCommand.Create(() => this.ChangeViewMode(ViewMode.OverMaximized));
+
+            // ツール
+            this.PreferenceCommand = DelegateCommand.Create(() => ShowDialog(new ApplicationSettingDialog(), new ApplicationSettingDialogCircuit()));
+
+            // ヘルプ
+            this.VersionCommand = DelegateCommand.Create(() => ShowDialog(new VersionDialog(), new VersionDialogCircuit()));
+            this.ActivateLicenseCommand = DelegateCommand.Create(() =>
+            {
+                if (!NetworkInterface.GetIsNetworkAvailable())
+                {
+                    Notice.ShowInformation(Resources.Message_Information_RuntimeActivation_NotConnectedToNetwork);
+                    return;
+                }
+                ShowDialog(new ProductKeyDialogForRuntime(), new RuntimeAuthorizationCircuit());
+            });
+            this.ProductKeysCommand = DelegateCommand.Create(() => ShowDialog(new LicenseListDialog(), new LicenseListDialogCircuit()));
+            this.PurchaseCommand = Authorizer.GetShowPurchasePageCommand();
+            this.CheckNewVersionCommand = DelegateCommand.Create(() =>
+            {
+                if (!NetworkInterface.GetIsNetworkAvailable())
+                {
+                    Notice.ShowInformation(Resources.Message_Information_CheckUpdate_NotConnectedToNetwork);
+                    return;
+                }
+                var announcement = new UpdateAnnounceCircuit2();
+                switch (announcement.CheckNewer())
+                {
+                    case VersionCheckResult.NewerWasFound:
+                        announcement.ShowDialog(true);
+                        break;
+                    case VersionCheckResult.TheLatest:
+                        Notice.ShowInformation(Resources.Message_Information_LatestVersion);
+                        break;
+                    default:
+                        Notice.ShowWarning(Resources.Message_Warning_UpdateCheckFailed);
+                        break;
+                }
+            });
+            this.ManualCommand = DelegateCommand.Create(() => Authorizer.GetWebToCommand().Execute(Settings.Default.OnlineHelpURL));
+            this.OfficialWebSiteCommand = DelegateCommand.Create(() => Authorizer.GetWebToCommand().Execute(Settings.Default.OfficialSiteURL));
+        }
+
+        private void AskAndOpenProject(string initialDirectory)
+        {
+            if (!this.SaveIfModified()) return;
+            var path = AskFileToOpen(Resources.Dialog_OpenProject_Title, Resources.Dialog_FileFilter_CCSProjectFile, initialDirectory);
+            if (path != null) this.OpenProject(path, true);
+        }
+
+        /// <summary>
+        /// Normal is the framed window; the two others drop the frame and fill the screen, the
+        /// widened one over the task bar (topmost).
+        /// </summary>
+        private void ChangeViewMode(ViewMode value)
+        {
+            this.viewMode = value;
+            this.WindowState = value == ViewMode.Normal ? WindowState.Normal : WindowState.Maximized;
+            this.NotifyPropertyChanged(nameof(WindowStyle), nameof(Topmost));
+        }
+
+        private static void ExecuteOnSongEditor(RoutedCommand command)
+        {
+            command.Execute(null, ObjectHolder.SongEditor as IInputElement);
+        }
+
+        private static string AskFileToOpen(string title, string filter, string initialDirectory)
+        {
+            var dialog = new Microsoft.Win32.OpenFileDialog { Title = title, Filter = filter, InitialDirectory = initialDirectory, CheckFileExists = true };
+            return (dialog.ShowDialog(App.Current.MainWindow) ?? false) ? dialog.FileName : null;
+        }
+
+        private static bool? ShowDialog(Window dialog, object dataContext)
+        {
+            dialog.Owner = App.Current.MainWindow;
+            dialog.DataContext = dataContext;
+            return dialog.ShowDialog();
+        }
     }
 }

@@ -4,6 +4,7 @@ using CytaVan.Editor.Properties;
 using CytaVan.Editor.Utilities;
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using System.Windows;
@@ -146,18 +147,203 @@ namespace CytaVan.Editor.Adapters
         /// Server time of the last licence check; the runtime recheck runs when
         /// <see cref="licenseValidityPeriod"/> has passed since.
         /// </summary>
-        private DateTime? lastLicenseCheck;
+        private DateTime lastLicenseCheck;
 
         private DispatcherTimer licenseCheckTimer;
 
         private CommandLineTransmission commandLineTransmission;
 
         /// <summary>
+        /// Authorisation comes first: when it fails the program ends (ForceShutdownException, which
+        /// App.OnStartup turns into a quiet shutdown) before any project or window exists.
+        /// </summary>
+        public MainWindowCircuit()
+        {
+            try
+            {
+                Authorizer.Authorize();
+            }
+            catch (AssertionException exception)
+            {
+                Logger.WriteErrorLog(exception, "ライセンス認証失敗により起動中止");
+                Notice.ShowWarning("{0}", exception.Message);
+                throw new ForceShutdownException(exception.Message, exception);
+            }
+
+            this.BusyIndicator = new BusyIndicatorCircuit();
+            this.Sequence = new SequenceCircuit();
+            this.CurrentScene = this.Sequence.Scenes.First();
+            this.InitializeCommands();
+
+            // 前回の起動マークが残っていれば、前回は正しく終了しなかった
+            var crashed = this.StartsAfterCrash();
+            this.起動マーキング();
+
+            // A fatal error leaves the project in the emergency slot for the next start.
+            AppDomain.CurrentDomain.UnhandledException += (sender, e) => this.SaveForEmergency();
+
+            UpdateAnnounceCircuit2.ClearWreck();
+
+            // The rest needs the main window (its handle for the command-line receiver, its
+            // Closing event), which App shows right after this constructor.
+            App.Current.Dispatcher.BeginInvoke(DispatcherPriority.Loaded, new Action(() =>
+            {
+                var window = App.Current.MainWindow;
+                window.Closing += this.MainWindow_Closing;
+
+                this.commandLineTransmission = new CommandLineTransmission(window);
+                this.commandLineTransmission.Received += switches => this.ApplyCommandLine(switches.Source);
+
+                this.RestoreOnStart(crashed);
+                this.ApplyCommandLine(Environment.CommandLine);
+
+                TalkingServiceHost.Instance.Start();
+
+                this.CheckForUpdatesOnStart();
+                this.StartLicenseRecheck();
+            }));
+        }
+
+        /// <summary>
+        /// True when the marker of an earlier start is still there (that run did not end through
+        /// the main window) or the earlier run ended by <see cref="Abort"/>.
+        /// </summary>
+        private bool StartsAfterCrash()
+        {
+            return this.まだ起動マーキングしてないのに既に起動マークがあるぞ() || Settings.Default.SuddenDeath;
+        }
+
+        /// <summary>
+        /// After a crash the project of the emergency slot is offered; otherwise, when the
+        /// previous state is to be resumed, the last edited file or the unnamed project of the
+        /// anonymous slot is opened. Both slots are read once.
+        /// </summary>
+        private void RestoreOnStart(bool crashed)
+        {
+            if (crashed && File.Exists(EmergencySavePath))
+            {
+                if (Notice.ShowQuestion(Resources.Message_Confirm_RestoreFromBackup) == MessageBoxResult.Yes)
+                    this.OpenProject(EmergencySavePath, false);
+                DeleteQuietly(EmergencySavePath);
+            }
+            else if (ObjectHolder.RuntimeSettings.Ambient.ResumesPreviousState)
+            {
+                var lastEditedFile = ObjectHolder.RuntimeSettings.Ambient.LastEditedFile;
+                if (!string.IsNullOrEmpty(lastEditedFile) && File.Exists(lastEditedFile))
+                    this.OpenProject(lastEditedFile, true);
+                else if (File.Exists(AnonymouslySavePath))
+                    this.OpenProject(AnonymouslySavePath, false);
+            }
+            DeleteQuietly(AnonymouslySavePath);
+
+            Settings.Default.SuddenDeath = false;
+            Settings.Default.Save();
+        }
+
+        /// <summary>
+        /// /load:path (CommandLineHelper's LoadingSwitch), from this start's command line or one
+        /// forwarded by a second start: a project is opened, any other file is imported as a
+        /// MusicXML score into the selected track.
+        /// </summary>
+        private void ApplyCommandLine(string commandLine)
+        {
+            var loading = new CommandLineHelper(commandLine).Find<LoadingSwitch>();
+            if (loading == null || !File.Exists(loading.FilePath)) return;
+
+            if (string.Compare(Path.GetExtension(loading.FilePath), ProjectFileExtension, true) == 0)
+            {
+                if (this.SaveIfModified()) this.OpenProject(loading.FilePath, true);
+            }
+            else
+            {
+                App.Current.IndependentProperties.IsConductorImportOfSong = true;
+                this.CurrentScene.ImportMusicXml(loading.FilePath, this.CurrentScene.SelectedGroup);
+            }
+        }
+
+        /// <summary>
+        /// UpdateAnnounceCircuit tells whether this version may still be used: a revoked one shows
+        /// the newer version and ends. The announcement of UpdateAnnounceCircuit2 (with its
+        /// updater) follows when the setting asks for a check on start.
+        /// </summary>
+        private void CheckForUpdatesOnStart()
+        {
+            var announcement = new UpdateAnnounceCircuit();
+            announcement.CheckNewerVersion(App.PackageModel);
+            if (!announcement.ThisVersionIsAvailable)
+            {
+                announcement.ShowDialog(true);
+                this.aborting = true;
+                App.Current.Shutdown();
+                return;
+            }
+
+            if (ObjectHolder.RuntimeSettings.Ambient.CheckForUpdatesOnStartUp)
+            {
+                var announcement2 = new UpdateAnnounceCircuit2();
+                if (announcement2.CheckNewer() == VersionCheckResult.NewerWasFound)
+                    announcement2.ShowDialog(false);
+            }
+        }
+
+        /// <summary>
+        /// A trial start is checked again with the licence server once per
+        /// <see cref="licenseValidityPeriod"/>, counted in server time, while the program runs.
+        /// </summary>
+        private void StartLicenseRecheck()
+        {
+            if (!(this.TrialDaysOfRemainder >= 0) || !LicensingServiceIsAvailable.Value) return;
+
+            this.lastLicenseCheck = this.GetDateTimeOnServer() ?? DateTime.Now;
+            this.licenseCheckTimer = new DispatcherTimer(TimeSpan.FromHours(1), DispatcherPriority.Background, (sender, e) => this.RecheckLicense(), App.Current.Dispatcher);
+        }
+
+        /// <summary>
+        /// Ends the program (after offering to save) when the trial is no longer in use, has
+        /// passed its expiration date, or cannot be confirmed by the server.
+        /// </summary>
+        private void RecheckLicense()
+        {
+            var now = this.GetDateTimeOnServer();
+            if (now.HasValue && now.Value - this.lastLicenseCheck < licenseValidityPeriod) return;
+            this.lastLicenseCheck = now ?? DateTime.Now;
+
+            TrialState state;
+            try
+            {
+                state = Authorizer.CheckTrialUseAtRuntime();
+            }
+            catch (Exception exception)
+            {
+                Logger.WriteErrorLog(exception, "体験版の定期確認時");
+                state = TrialState.NotUse;
+            }
+
+            if (state == TrialState.InUse && now.HasValue && !(now.Value > this.TrialExpirationDate)) return;
+
+            this.licenseCheckTimer.Stop();
+            Notice.ShowWarning(Resources.Message_License_AppTrial_AlreadyExpired);
+            this.SaveIfModified();
+            this.aborting = true;
+            App.Current.Shutdown();
+        }
+
+        /// <summary>
         /// Ends the current work after a hung audio preparation: the project is saved to the
         /// emergency slot, the next start is told so (Settings.SuddenDeath), and the program quits.
+        /// Called from timer threads too, so the work goes to the dispatcher.
         /// </summary>
         public void Abort()
         {
+            App.Current.Dispatcher.BeginInvoke(new Action(() =>
+            {
+                if (this.aborting) return;
+                this.aborting = true;
+                this.SaveForEmergency();
+                Settings.Default.SuddenDeath = true;
+                Settings.Default.Save();
+                App.Current.Shutdown();
+            }));
         }
 
         /// <summary>
@@ -166,7 +352,17 @@ namespace CytaVan.Editor.Adapters
         /// </summary>
         public bool SaveIfModified()
         {
-            return true;
+            if (!this.HasModified) return true;
+
+            switch (Notice.ShowQuestionOrCancellation(Resources.Message_Confirm_SaveProject))
+            {
+                case MessageBoxResult.Yes:
+                    return this.SaveProject(false);
+                case MessageBoxResult.No:
+                    return true;
+                default:
+                    return false;
+            }
         }
 
         /// <summary>
@@ -177,5 +373,179 @@ namespace CytaVan.Editor.Adapters
         {
             this.NotifyPropertyChanged("ColumnWidths");
         }
+
+        private bool HasModified => this.Sequence.HasModified
+            || ObjectHolder.SongEditorHasModifiedAboutEmpty()
+            || this.Sequence.Scenes.SelectMany(scene => scene.UnitGroups).Any(group => group.Category == UnitCategory.SingerSong && ObjectHolder.SongEditorHasModifiedOf(group.Id));
+
+        /// <summary>
+        /// The window's Closing: a cancelled save keeps it open. Closing for good clears the start
+        /// marker, keeps an unnamed project for the next start when the previous state is resumed,
+        /// stops the talk service and saves the runtime settings. ClosingCompleted tells either way.
+        /// </summary>
+        private void MainWindow_Closing(object sender, CancelEventArgs e)
+        {
+            var canceled = false;
+            if (!this.aborting)
+            {
+                if (ObjectHolder.RuntimeSettings.Ambient.ResumesPreviousState && string.IsNullOrEmpty(this.ProjectFilePath) && this.HasModified)
+                    WriteProjectQuietly(this.Sequence.Data, AnonymouslySavePath);
+                else
+                    canceled = !this.SaveIfModified();
+            }
+            e.Cancel = canceled;
+
+            if (!canceled)
+            {
+                this.CurrentScene.AudioControl.Stop();
+                this.licenseCheckTimer?.Stop();
+                this.commandLineTransmission?.Dispose();
+                TalkingServiceHost.Instance.Dispose();
+                this.起動マーク消去();
+                ObjectHolder.RuntimeSettings.Ambient.LastEditedFile = this.ProjectFilePath;
+                ObjectHolder.RuntimeSettings.Save();
+            }
+
+            this.ClosingCompleted(canceled);
+        }
+
+        /// <summary>
+        /// Writes a modified project to the emergency slot; a failure is only logged.
+        /// </summary>
+        private void SaveForEmergency()
+        {
+            if (this.Sequence != null && this.HasModified)
+                WriteProjectQuietly(this.Sequence.Data, EmergencySavePath);
+        }
+
+        /// <summary>
+        /// Opens a project file. A file from an autosave slot is opened as an unnamed project
+        /// (<paramref name="keepsName"/> false), so saving it asks for a name.
+        /// </summary>
+        private bool OpenProject(string path, bool keepsName)
+        {
+            Sequence data;
+            try
+            {
+                data = ReadProject(path);
+            }
+            catch (Exception exception)
+            {
+                Logger.WriteErrorLog(exception, "プロジェクト読み込み時");
+                Notice.ShowWarning(Resources.Message_Error_OpenFile);
+                return false;
+            }
+
+            this.CurrentScene.AudioControl.Stop();
+            ObjectHolder.UndoBuffer.Clear();
+            this.Sequence.Reset(data);
+            this.CurrentScene = this.Sequence.Scenes.First();
+            this.ProjectFilePath = keepsName ? path : null;
+            if (keepsName)
+            {
+                this.Sequence.CommitSensing();
+                this.AddRecentFile(path);
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Saves under the project's name, or under a name asked for when it has none or
+        /// <paramref name="asNewName"/> is set. The file being overwritten goes to the backup
+        /// folder first (File ▸ Open backup reads it).
+        /// </summary>
+        private bool SaveProject(bool asNewName)
+        {
+            var path = this.ProjectFilePath;
+            if (asNewName || string.IsNullOrEmpty(path))
+            {
+                var dialog = new Microsoft.Win32.SaveFileDialog
+                {
+                    Title = Resources.Dialog_SaveProject_Title,
+                    Filter = Resources.Dialog_FileFilter_CCSProjectFile,
+                    InitialDirectory = string.IsNullOrEmpty(path) ? ObjectHolder.RuntimeSettings.Ambient.GetReliableExportFolder() : Path.GetDirectoryName(path),
+                    FileName = string.IsNullOrEmpty(path) ? Resources.Dialog_Generic_DefaultName_Project : Path.GetFileName(path),
+                    DefaultExt = ProjectFileExtension,
+                    OverwritePrompt = true,
+                };
+                if (!(dialog.ShowDialog() ?? false)) return false;
+                path = dialog.FileName;
+            }
+
+            try
+            {
+                if (File.Exists(path))
+                {
+                    Directory.CreateDirectory(BackupPath);
+                    File.Copy(path, Path.Combine(BackupPath, Path.GetFileName(path)), true);
+                }
+                WriteProject(this.Sequence.Data, path);
+            }
+            catch (Exception exception)
+            {
+                Logger.WriteErrorLog(exception, "プロジェクト保存時");
+                Notice.ShowWarning(Resources.Message_Error_Save);
+                return false;
+            }
+
+            this.ProjectFilePath = path;
+            this.Sequence.CommitSensing();
+            ObjectHolder.SongEditorCommitSensing();
+            this.AddRecentFile(path);
+            return true;
+        }
+
+        /// <summary>
+        /// Puts the file first in the recent list (RuntimeSettings' LoadedFiles), at most
+        /// Settings.MaxRecentFileHistory entries.
+        /// </summary>
+        private void AddRecentFile(string path)
+        {
+            var ambient = ObjectHolder.RuntimeSettings.Ambient;
+            ambient.LoadedFiles = new[] { path }
+                .Concat(ambient.LoadedFiles.Where(item => string.Compare(item, path, true) != 0))
+                .Take(Settings.Default.MaxRecentFileHistory)
+                .ToArray();
+            this.NotifyPropertyChanged(nameof(RecentFiles));
+        }
+
+        private const string ProjectFileExtension = ".ccs";
+
+        private static Sequence ReadProject(string path) => new Sequence(XElement.Load(path));
+
+        private static void WriteProject(Sequence data, string path)
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            data.ToXElement().Save(path);
+        }
+
+        private static void WriteProjectQuietly(Sequence data, string path)
+        {
+            try
+            {
+                WriteProject(data, path);
+            }
+            catch (Exception exception)
+            {
+                Logger.WriteErrorLog(exception, "自動保存時");
+            }
+        }
+
+        private static void DeleteQuietly(string path)
+        {
+            try
+            {
+                if (File.Exists(path)) File.Delete(path);
+            }
+            catch (Exception exception)
+            {
+                Logger.WriteErrorLog(exception);
+            }
+        }
+
+        /// <summary>
+        /// Set when the program ends without asking (Abort, a revoked version, an ended trial).
+        /// </summary>
+        private bool aborting;
     }
 }

@@ -164,11 +164,18 @@ namespace CytaVan.Editor.MissionAssistant
             get { return switches.Select(item => item.Name); }
         }
 
+        /// <summary>
+        /// The command line the switches were read from (CommandLineHelper reads its /name:value
+        /// form from it).
+        /// </summary>
+        public string Source { get; private set; }
+
         public CommandLineSwitches(string commandLine = null)
         {
             // A null or blank argument falls back to this process's own command line, so an empty
             // string received from another process is read as the local switches.
-            switches = Analyze(string.IsNullOrWhiteSpace(commandLine) ? Environment.CommandLine : commandLine);
+            Source = string.IsNullOrWhiteSpace(commandLine) ? Environment.CommandLine : commandLine;
+            switches = Analyze(Source);
         }
 
         public bool Contains(string name)
