@@ -228,6 +228,9 @@ namespace CytaVan.Editor {
             Logger.WriteErrorLog( exception, "アプリケーション起動時にエラーが発生したが、処理は続行" );
           }
         }
+      } catch( ForceShutdownException ) {
+        // The licence check ended startup and has told the user why (MainWindowCircuit).
+        this.Shutdown();
       } catch( Exception exception ) {
         // Any startup failure is reported and shuts this instance down.
         this.ProcessOnError( exception, "アプリケーション起動時、メインコンテキスト上にてエラー発生", CytaVan.Editor.Properties.Resources.Message_Error_StartUp, true );

@@ -123,7 +123,7 @@ namespace CytaVan.Editor.MissionAssistant
 		}
 
 		public static Lazy<Version> FirstVersion { get; private set; }
-		public static RuntimeSettings RuntimeSettings { get; private set; }
+		public static RuntimeSettings RuntimeSettings { get; internal set; }
 		internal static VocalLauncher VocalLauncher { get; private set; }
 		internal static ProductLibrary ProductLibrary { get; private set; }
 		public static PortraitImageServer PortraitImageServer { get; private set; }
