@@ -724,7 +724,7 @@ namespace CytaVan.Editor.Utilities
 		/// </summary>
 		/// <param name="value">変換する文字列。</param>
 		/// <returns><paramref name="value"/>を変換した<see cref="System.TimeSpan"/>。変換に失敗したときは<see langword="null"/>。</returns>
-		public static TimeSpan? SecondsBasedStringToTimeSpan( string value )
+		public static TimeSpan? SecondsBasedStringToTimeSpan( this string value )
 		{
 			if( string.IsNullOrWhiteSpace( value ) ) {
 				return null;
@@ -797,7 +797,7 @@ namespace CytaVan.Editor.Utilities
 		/// <param name="value">変換する文字列。小節:拍:刻 の形式で指定し、拍と刻は省略することができます。また記号は全角を使用できます。
 		/// たとえば 5 と指定すると、5小節0拍0刻になります。10:3.63 と指定すると、10小節3拍63刻になります。</param>
 		/// <returns>小節を示す設定値。変換に失敗したときは <see langword="null" />。</returns>
-		public static MissionAssistant.Measure? StringToMeasure( string value )
+		public static MissionAssistant.Measure? StringToMeasure( this string value )
 		{
 			if( string.IsNullOrWhiteSpace( value ) ) {
 				return null;
