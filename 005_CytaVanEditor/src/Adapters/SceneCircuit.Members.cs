@@ -80,7 +80,9 @@ namespace CytaVan.Editor.Adapters
 				if (playbackTime == value) return;
 				playbackTime = value;
 				NotifyPropertyChanged(nameof(PlaybackTime));
-				TextVocalの再生時ハイライトをアシストします.SceneCircuitのPlaybackTimeの更新とともに(this, value);
+				// While playing, the line under the cursor is highlighted.
+				if (AudioControl != null && AudioControl.IsPlaying)
+					TextVocalの再生時ハイライトをアシストします.SceneCircuitのPlaybackTimeの更新とともに(this, value);
 			}
 		}
 
