@@ -216,7 +216,7 @@ namespace CytaVan.Editor.Utilities
 		/// </summary>
 		/// <param name="value">チェックする文字列が返されている、<see cref="String"/>クラスのインスタンス。空の文字列または<see langword="null"/>が渡された場合は<see langword="true"/>。</param>
 		/// <returns>発音可能な文字だけで構成されていれば<see langword="true"/>そうでなければ<see langword="false"/>。</returns>
-		public static bool IsPronounceable( string value )
+		public static bool IsPronounceable( this string value )
 		{
 			var validContentPattern = @"\w" + @"\p{IsHiragana}" + @"\p{IsKatakana}" + @"\p{IsCJKUnifiedIdeographs}";
 			var anomalousContentPattern = @"-_\p{IsCJKSymbolsandPunctuation}ー＿・ヽヾゝゞ゜゛仝" + @"\p{IsCyrillic}";
@@ -232,7 +232,7 @@ namespace CytaVan.Editor.Utilities
 		/// <param name="exception">メッセージを収集する例外。</param>
 		/// <param name="separatesInnerExceptions">内部例外のメッセージを分けて描画する場合はtrue。</param>
 		/// <returns>例外のメッセージ。</returns>
-		public static string CollectExceptionMessages( Exception exception, bool separatesInnerExceptions = true )
+		public static string CollectExceptionMessages( this Exception exception, bool separatesInnerExceptions = true )
 		{
 			var result = new StringBuilder();
 			result.AppendFormat( "{0}{1}", exception.Message, Environment.NewLine );
@@ -724,7 +724,7 @@ namespace CytaVan.Editor.Utilities
 		/// </summary>
 		/// <param name="value">変換する文字列。</param>
 		/// <returns><paramref name="value"/>を変換した<see cref="System.TimeSpan"/>。変換に失敗したときは<see langword="null"/>。</returns>
-		public static TimeSpan? SecondsBasedStringToTimeSpan( string value )
+		public static TimeSpan? SecondsBasedStringToTimeSpan( this string value )
 		{
 			if( string.IsNullOrWhiteSpace( value ) ) {
 				return null;
@@ -797,7 +797,7 @@ namespace CytaVan.Editor.Utilities
 		/// <param name="value">変換する文字列。小節:拍:刻 の形式で指定し、拍と刻は省略することができます。また記号は全角を使用できます。
 		/// たとえば 5 と指定すると、5小節0拍0刻になります。10:3.63 と指定すると、10小節3拍63刻になります。</param>
 		/// <returns>小節を示す設定値。変換に失敗したときは <see langword="null" />。</returns>
-		public static MissionAssistant.Measure? StringToMeasure( string value )
+		public static MissionAssistant.Measure? StringToMeasure( this string value )
 		{
 			if( string.IsNullOrWhiteSpace( value ) ) {
 				return null;
