@@ -25,7 +25,7 @@ namespace CytaVan.Editor.Utilities
             }
         }
 
-        public static byte[] Encrypt(byte[] source, string key) => Encrypt(source, Encoding.Unicode.GetBytes(key ?? string.Empty));
+        public static byte[] Encrypt(this byte[] source, string key) => Encrypt(source, Encoding.Unicode.GetBytes(key ?? string.Empty));
 
         /// <exception cref="CryptographicException">The data was not encrypted with this key, or is damaged.</exception>
         public static byte[] Decrypt(byte[] source, byte[] key)
@@ -44,7 +44,7 @@ namespace CytaVan.Editor.Utilities
             }
         }
 
-        public static byte[] Decrypt(byte[] source, string key) => Decrypt(source, Encoding.Unicode.GetBytes(key ?? string.Empty));
+        public static byte[] Decrypt(this byte[] source, string key) => Decrypt(source, Encoding.Unicode.GetBytes(key ?? string.Empty));
 
         private static Aes Create(byte[] key)
         {
