@@ -40,7 +40,7 @@ namespace CytaVan.Editor.Adapters
                 if (this.isEnabled != value)
                 {
                     this.isEnabled = value;
-                    this.NotifyPropertyChanged(() => this.IsEnabled);
+                    this.NotifyPropertyChanged(nameof(this.IsEnabled));
 
                     // IsEnabled が変更されたら、対象チェック項目となるように
                     this.IsTargeted = value;
@@ -57,7 +57,7 @@ namespace CytaVan.Editor.Adapters
                 if (this.isTargeted != value)
                 {
                     this.isTargeted = value;
-                    this.NotifyPropertyChanged(() => this.IsTargeted);
+                    this.NotifyPropertyChanged(nameof(this.IsTargeted));
                 }
             }
         }
@@ -71,7 +71,7 @@ namespace CytaVan.Editor.Adapters
                 if (this.importingMethod != value)
                 {
                     this.importingMethod = value;
-                    this.NotifyPropertyChanged(() => this.ImportingMethod);
+                    this.NotifyPropertyChanged(nameof(this.ImportingMethod));
                 }
             }
         }
@@ -315,7 +315,7 @@ namespace CytaVan.Editor.Adapters
                 if (this.noticeText != value)
                 {
                     this.noticeText = value;
-                    this.NotifyPropertyChanged(() => this.NoticeText);
+                    this.NotifyPropertyChanged(nameof(this.NoticeText));
                 }
             }
         }
@@ -363,7 +363,7 @@ namespace CytaVan.Editor.Adapters
                     // filter reads those patterns; FilteringResultIsEmpty is raised afterwards so
                     // it sees the refreshed count.
                     this.ClipsView.Refresh();
-                    this.NotifyPropertyChanged(() => this.FilterString, () => this.FilteringResultIsEmpty);
+                    this.NotifyPropertyChanged(nameof(this.FilterString), nameof(this.FilteringResultIsEmpty));
                 }
             }
         }
