@@ -32,7 +32,7 @@ namespace CytaVan.Editor.Adapters
 			}
 			.Where(item => item.Id != Guid.Empty)
 			.ToArray();
-			var busyIndicator = App.Current.IndependentProperties.BusyIndicator;
+			var busyIndicator = App.Current.MainWindowCircuit.BusyIndicator;
 
 			// 1.音声生成・保存
 			new Func<Int32>(() =>
@@ -182,7 +182,7 @@ namespace CytaVan.Editor.Adapters
 				return;
 
 			outputPath = Notice.ShowSaveFileDialog("ミックスダウンWaveを保存", outputPath, "ミックスダウンWaveファイル|*.wav", $"MixDown_{Path.GetFileNameWithoutExtension(ObjectHolder.GetOpenedProjectNameOrDefault())}.wav");
-			var busyIndicator = App.Current.IndependentProperties.BusyIndicator;
+			var busyIndicator = App.Current.MainWindowCircuit.BusyIndicator;
 
 			// 1.ミックスダウン・保存
 			new Action(() =>

@@ -151,6 +151,24 @@ namespace CytaVan.Editor.MissionAssistant
 		}
 
 		public static CytaVan.ToolBarControl.ToolBarControl ToolBar { get; set; }
+
+		/// <summary>
+		/// The open project's file, or for an unnamed project the default project name in the
+		/// export folder.
+		/// </summary>
+		public static string GetProjectFullName()
+		{
+			return App.Current.MainWindowCircuit.ProjectFilePath
+				?? System.IO.Path.Combine(RuntimeSettings.Ambient.GetReliableExportFolder(), Editor.Properties.Resources.Dialog_Generic_DefaultName_Project);
+		}
+
+		/// <summary>
+		/// The open project's file name, or the default project name for an unnamed project.
+		/// </summary>
+		public static string GetOpenedProjectNameOrDefault()
+		{
+			return System.IO.Path.GetFileName(GetProjectFullName());
+		}
 	}
 
 	public sealed class SongEditorActionHolder : ICancelableAction
