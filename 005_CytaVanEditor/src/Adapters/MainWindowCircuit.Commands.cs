@@ -27,6 +27,9 @@ namespace CytaVan.Editor.Adapters
         public ICommand ImportMusicXMLCommand { get; private set; }
         public ICommand ImportSettingsCommand { get; private set; }
         public ICommand ExportSettingsCommand { get; private set; }
+        public ICommand ExportMixedWaveformCommand { get; private set; }
+        public ICommand ExportWaveformOfSongCommand { get; private set; }
+        public ICommand ExportTextCommand { get; private set; }
         public ICommand QuitCommand { get; private set; }
 
         // 編集
@@ -128,6 +131,9 @@ namespace CytaVan.Editor.Adapters
                 ShowDialog(new ApplicationSettingImportDialog(), new ApplicationSettingExportDialogCircuit(analysisResult));
             });
             this.ExportSettingsCommand = DelegateCommand.Create(() => ShowDialog(new ApplicationSettingExportDialog(), new ApplicationSettingExportDialogCircuit()));
+            this.ExportMixedWaveformCommand = DelegateCommand.Create(() => this.CurrentScene.Execute_ExportMixDown());
+            this.ExportWaveformOfSongCommand = DelegateCommand.Create(() => this.CurrentScene.Execute_ExportTrackWaveList());
+            this.ExportTextCommand = DelegateCommand.Create(() => this.CurrentScene.コンテキストメニューからExportTextVocalsAsText());
             this.QuitCommand = DelegateCommand.Create(() => App.Current.MainWindow.Close());
 
             // 編集

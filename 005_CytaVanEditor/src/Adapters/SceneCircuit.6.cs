@@ -15,7 +15,7 @@ namespace CytaVan.Editor.Adapters
 {
 	public sealed partial class SceneCircuit : ViewModelBase
 	{
-		private void Execute_ExportTrackWaveList()
+		internal void Execute_ExportTrackWaveList()
 		{
 			var data = new TrackExportDialogCircuit();
 			var dialog = new TrackExportDialog(data);
@@ -171,7 +171,7 @@ namespace CytaVan.Editor.Adapters
 			}
 		}
 
-		private void Execute_ExportMixDown()
+		internal void Execute_ExportMixDown()
 		{
 			// 0.設定情報準備
 			var outputPath = new FileNameAssistant(ObjectHolder.GetProjectFullName())
