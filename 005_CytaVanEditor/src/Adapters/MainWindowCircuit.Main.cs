@@ -36,6 +36,9 @@ namespace CytaVan.Editor.Adapters
                 {
                     this.currentScene = value;
                     this.NotifyPropertyChanged(nameof(CurrentScene));
+                    // A new scene's talk editor takes the chosen phoneme-graph placement.
+                    var placement = phonemeGraphPlacementPatterns.FirstOrDefault(item => item.IsSelected);
+                    if (placement != null) this.ApplyPhonemeGraphPlacementPattern(placement);
                 }
             }
         }
@@ -121,9 +124,10 @@ namespace CytaVan.Editor.Adapters
         public WindowStyle WindowStyle => this.viewMode == ViewMode.Normal ? WindowStyle.SingleBorderWindow : WindowStyle.None;
         public bool Topmost => this.viewMode == ViewMode.OverMaximized;
 
-        public bool ShowsAttributeEditor => ObjectHolder.RuntimeSettings.TalkEditor.PhonemeGraphPlacementPattern != PhonemeGraphPlacementPattern.FillRight;
-        public bool ShowsPhonemeGraph => ObjectHolder.RuntimeSettings.TalkEditor.PhonemeGraphPlacementPattern != PhonemeGraphPlacementPattern.Hidden;
-        public bool ShowsOuterPhonemeGraph => ObjectHolder.RuntimeSettings.TalkEditor.PhonemeGraphPlacementPattern == PhonemeGraphPlacementPattern.FillBottom;
+        // 音素グラフの配置: 右側の枠は配分の比率で、下側の枠は配置パターンで決まる (Hidden と FillBottom は同じ比率)
+        public bool ShowsAttributeEditor => this.CurrentScene.TalkEditor.AttributeEditorRatio > 0;
+        public bool ShowsPhonemeGraph => this.CurrentScene.TalkEditor.PhonemeGraphRatio > 0;
+        public bool ShowsOuterPhonemeGraph => this.CurrentScene.TalkEditor.PhonemeGraphPlacementPattern == PhonemeGraphPlacementPattern.FillBottom;
 
         public IEnumerable<PhonemeGraphPlacementPatternCircuit> PhonemeGraphPlacementPatterns => phonemeGraphPlacementPatterns;
         public IEnumerable<PhonemeGraphViewPatternCircuit> PhonemeGraphViewPatterns => phonemeGraphViewPatterns;
@@ -194,6 +198,7 @@ namespace CytaVan.Editor.Adapters
                 this.commandLineTransmission = new CommandLineTransmission(window);
                 this.commandLineTransmission.Received += switches => this.ApplyCommandLine(switches.Source);
 
+                this.ResetSelectionState_PhonemeGraphPlacementPattern();
                 this.RestoreOnStart(crashed);
                 this.ApplyCommandLine(Environment.CommandLine);
 
@@ -403,6 +408,7 @@ namespace CytaVan.Editor.Adapters
                 TalkingServiceHost.Instance.Dispose();
                 this.起動マーク消去();
                 ObjectHolder.RuntimeSettings.Ambient.LastEditedFile = this.ProjectFilePath;
+                ObjectHolder.RuntimeSettings.TalkEditor.PhonemeGraphPlacementPattern = this.CurrentScene.TalkEditor.PhonemeGraphPlacementPattern;
                 ObjectHolder.RuntimeSettings.Save();
             }
 
