@@ -50,7 +50,7 @@ namespace CytaVan.Editor {
       get { return Application.Current.Windows.Cast<Window>().SingleOrDefault( window => window.IsActive ); }
     }
 
-    public MainWindowCircuit MainWindowCircuit { get; private set; }
+    public MainWindowCircuit MainWindowCircuit { get; internal set; }
     public IndependentPropertyWarehouse IndependentProperties { get; private set; }
 
     Guid MissionAssistant.IProductData.PackageCode {

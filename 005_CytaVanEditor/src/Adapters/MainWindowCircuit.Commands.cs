@@ -100,6 +100,7 @@ namespace CytaVan.Editor.Adapters
                 this.Sequence.Reset();
                 this.CurrentScene = this.Sequence.Scenes.First();
                 this.ProjectFilePath = null;
+                this.holdsRestoredProject = false;
             });
             this.OpenProjectCommand = DelegateCommand.Create(() => this.AskAndOpenProject(ObjectHolder.RuntimeSettings.Ambient.GetReliableImportFolder()));
             this.OpenBackupProjectCommand = DelegateCommand.Create(() => this.AskAndOpenProject(BackupPath));

@@ -163,6 +163,8 @@ namespace CytaVan.Editor.Adapters
         /// </summary>
         public MainWindowCircuit()
         {
+            // Authorizer writes the trial state into App.Current.MainWindowCircuit while it runs.
+            App.Current.MainWindowCircuit = this;
             try
             {
                 Authorizer.Authorize();
@@ -379,7 +381,7 @@ namespace CytaVan.Editor.Adapters
             this.NotifyPropertyChanged("ColumnWidths");
         }
 
-        private bool HasModified => this.Sequence.HasModified
+        private bool HasModified => this.Sequence.HasModified || this.holdsRestoredProject
             || ObjectHolder.SongEditorHasModifiedAboutEmpty()
             || this.Sequence.Scenes.SelectMany(scene => scene.UnitGroups).Any(group => group.Category == UnitCategory.SingerSong && ObjectHolder.SongEditorHasModifiedOf(group.Id));
 
@@ -447,6 +449,8 @@ namespace CytaVan.Editor.Adapters
             this.Sequence.Reset(data);
             this.CurrentScene = this.Sequence.Scenes.First();
             this.ProjectFilePath = keepsName ? path : null;
+            // A project restored from a slot counts as unsaved until it is saved.
+            this.holdsRestoredProject = !keepsName;
             if (keepsName)
             {
                 this.Sequence.CommitSensing();
@@ -495,6 +499,7 @@ namespace CytaVan.Editor.Adapters
             }
 
             this.ProjectFilePath = path;
+            this.holdsRestoredProject = false;
             this.Sequence.CommitSensing();
             ObjectHolder.SongEditorCommitSensing();
             this.AddRecentFile(path);
@@ -553,5 +558,7 @@ namespace CytaVan.Editor.Adapters
         /// Set when the program ends without asking (Abort, a revoked version, an ended trial).
         /// </summary>
         private bool aborting;
+
+        private bool holdsRestoredProject;
     }
 }

@@ -301,6 +301,8 @@ namespace CytaVan.Editor.Adapters
         {
             try
             {
+                // The backup folder may not exist yet on a first start.
+                System.IO.Directory.CreateDirectory(BackupPath);
                 // An existing marker may be read-only or hidden from an earlier run. Its
                 // attributes are cleared first so that File.Create can overwrite it.
                 if (System.IO.File.Exists(blackCertificateFilePath))
