@@ -23,13 +23,10 @@ namespace CytaVan.Editor.Adapters
 	{
 		public SongEditorCircuit SongEditor { get; private set; }
 
-		// File ▸ Import / Export and Talk ▸ Input sentence, over the scene's own jobs
+		// File ▸ Import audio, File ▸ Export track and Talk ▸ Input sentence, over the scene's own jobs (the main window's menu has the other exports)
 		public ICommand ImportAudioCommand { get; private set; }
 		public ICommand InputSentenceCommand { get; private set; }
-		public ICommand ExportMixedWaveformCommand { get; private set; }
-		public ICommand ExportWaveformOfSongCommand { get; private set; }
 		public ICommand ExportTrackCommand { get; private set; }
-		public ICommand ExportTextCommand { get; private set; }
 
 		/// <summary>
 		/// Builds the scene over <paramref name="data"/>; without data a new scene is made with the
@@ -93,10 +90,7 @@ namespace CytaVan.Editor.Adapters
 			});
 			ImportAudioCommand = DelegateCommand.Create(ImportAudio);
 			InputSentenceCommand = DelegateCommand.Create(InputSentence);
-			ExportMixedWaveformCommand = DelegateCommand.Create(Execute_ExportMixDown);
-			ExportWaveformOfSongCommand = DelegateCommand.Create(Execute_ExportTrackWaveList, () => UnitGroups.Any(item => item.Category == UnitCategory.SingerSong));
 			ExportTrackCommand = DelegateCommand.Create(Execute_ExportTrack, () => UnitGroups.Any(item => item.Category == UnitCategory.SingerSong));
-			ExportTextCommand = DelegateCommand.Create(コンテキストメニューからExportTextVocalsAsText, () => SelectedGroup != null && SelectedGroup.Category == UnitCategory.TextVocal);
 		}
 
 		private UnitCircuit CreateUnitCircuit(Unit data)
