@@ -43,6 +43,7 @@ namespace CytaVan.Editor.Adapters
 			TalkEditor = new TalkEditorCircuit(this);
 			AudioControl = new AudioControlCircuit(this, Data.AudioControl);
 			SongEditor = new SongEditorCircuit(this);
+			SongEditor.SetPreservedState(Data);
 
 			if (isNew)
 			{
@@ -108,6 +109,7 @@ namespace CytaVan.Editor.Adapters
 		public void Clear()
 		{
 			AudioControl.Close();
+			SongEditor.Dispose();
 			unitSynchronizer.Dispose();
 			groupSynchronizer.Dispose();
 			Units.ForEach(item => item.Destroy());
