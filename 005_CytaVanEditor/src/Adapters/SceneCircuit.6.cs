@@ -16,7 +16,7 @@ namespace CytaVan.Editor.Adapters
 {
 	public sealed partial class SceneCircuit : ViewModelBase
 	{
-		private void Execute_ExportTrackWaveList()
+		internal void Execute_ExportTrackWaveList()
 		{
 			var data = new TrackExportDialogCircuit(Resources.MainMenu_File_Export_WaveformOfSong, "$トラック名$.wav", UnitGroups, item => item.Category == UnitCategory.SingerSong, inquiresForOutputLAB: true);
 			var dialog = new TrackExportDialog { Owner = App.Current.MainWindow, DataContext = data };
@@ -168,7 +168,7 @@ namespace CytaVan.Editor.Adapters
 			}
 		}
 
-		private void Execute_ExportMixDown()
+		internal void Execute_ExportMixDown()
 		{
 			// 0.設定情報準備
 			// The WAV is named after the project (MixDown_<project>.wav) in the export folder.
