@@ -60,7 +60,12 @@ namespace CytaVan.Editor.Adapters
 			}
 		}
 
-		public Guid? SelectedGroupId => selectedGroup?.Id;
+		/// <summary>The Id of the selected track (Guid.Empty while none is); setting it selects the track of that Id.</summary>
+		public Guid SelectedGroupId
+		{
+			get { return selectedGroup?.Id ?? Guid.Empty; }
+			set { SelectedGroup = GroupOf(value); }
+		}
 
 		/// <summary>The track that soloes, null when none does.</summary>
 		public UnitGroupCircuit CurrentSoloGroup => UnitGroups.FirstOrDefault(item => item.IsSolo);
@@ -75,7 +80,9 @@ namespace CytaVan.Editor.Adapters
 				if (playbackTime == value) return;
 				playbackTime = value;
 				NotifyPropertyChanged(nameof(PlaybackTime));
-				TextVocalの再生時ハイライトをアシストします.SceneCircuitのPlaybackTimeの更新とともに(this, value);
+				// While playing, the line under the cursor is highlighted.
+				if (AudioControl != null && AudioControl.IsPlaying)
+					TextVocalの再生時ハイライトをアシストします.SceneCircuitのPlaybackTimeの更新とともに(this, value);
 			}
 		}
 
@@ -302,10 +309,22 @@ namespace CytaVan.Editor.Adapters
 				var units = CreateTextVocalsFromSentence(text, castId, startTime, group, false);
 				if (!units.Any()) return;
 				units.ForEach(item => item.GroupId = group.Id);
+				if (appliesAutoAlignment)
+				{
+					// The units of the track from the start time on move back so that they begin one
+					// interval after the new lines.
+					var following = Units.OfType<TimedUnitCircuit>().Where(item => item.GroupId == group.Id && item.IsValid && item.StartTime >= startTime).OrderBy(item => item.StartTime).ToArray();
+					var end = (units.Last().EndTime ?? startTime) + AutoAlignmentIntervalOf(UnitCategory.TextVocal);
+					if (following.Any() && following.First().StartTime < end)
+					{
+						var shift = end - following.First().StartTime.Value;
+						ObjectHolder.UndoBuffer.Record(() => following.ForEach(item => item.StartTime += shift), () => following.ForEach(item => item.StartTime -= shift));
+						following.ForEach(item => item.StartTime += shift);
+						ExtendDuration(following.Last().EndTime ?? end);
+					}
+				}
 				ObjectHolder.UndoBuffer.Record(values => TalkEditor.AddUnits(values), values => TalkEditor.RemoveUnits(values), units);
 				TalkEditor.AddUnits(units);
-				if (appliesAutoAlignment)
-					RelocateUnits(units, group.Id, startTime, forcedRearrangement: true, forcesDestinationTime: true);
 				SelectedGroup = group;
 				group.NotifyCastChanged();
 				ExtendDuration(units.Last().EndTime ?? startTime);
@@ -324,7 +343,7 @@ namespace CytaVan.Editor.Adapters
 			foreach (var line in (sentence ?? string.Empty).Split(new[] { "\r\n", "\n", "\r" }, StringSplitOptions.RemoveEmptyEntries).Where(item => item.IsPronounceable()))
 			{
 				var unit = new TextVocalCircuit(this, new TextVocal(castId) { GroupId = group?.Id, StartTime = location });
-				unit.Text = line;
+				unit.InnerText = line;
 				result.Add(unit);
 				location = (unit.EndTime ?? location) + AutoAlignmentIntervalOf(UnitCategory.TextVocal);
 			}
