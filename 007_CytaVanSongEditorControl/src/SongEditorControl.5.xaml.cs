@@ -444,6 +444,86 @@ namespace CytaVan.SongEditorControl
             return false;
         }
 
+        /// <summary>
+        /// Position of the track among the tracks the control holds, in the order they were
+        /// created; the same index ExportTrack(int, ...) takes. -1 for an unknown id.
+        /// </summary>
+        public int GetTrackIndex(Guid trackId)
+        {
+            return this.ScoreDictionary.Keys.ToList().IndexOf(trackId);
+        }
+
+        public Score GetTrack(Guid trackId)
+        {
+            return this.GetSong(trackId);
+        }
+
+        /// <summary>
+        /// Writes the whole track as a 48 kHz 16-bit mono WAV file and waits until it is written.
+        /// The callbacks, when given, also receive each synthesized chunk and the outcome;
+        /// exportCount is raised by one for a written file.
+        /// </summary>
+        public bool ExportTrack(Guid trackId, string fileName, Action<double[]> synthesizedCallback, Action<bool> endCallback, ref int exportCount)
+        {
+            var score = this.GetSong(trackId);
+            if (score == null || !ExportScore(score, fileName, synthesizedCallback, endCallback))
+            {
+                return false;
+            }
+            exportCount++;
+            return true;
+        }
+
+        /// <summary>
+        /// ExportTrack for the track at an index of GetTrackIndex; trackCount is 1 for a written
+        /// file, else 0.
+        /// </summary>
+        public bool ExportTrack(int trackIndex, string fileName, Action<double[]> synthesizedCallback, Action<bool> endCallback, out int trackCount)
+        {
+            trackCount = 0;
+            var score = this.ScoreDictionary.Values.ElementAtOrDefault(trackIndex);
+            if (score == null || !ExportScore(score, fileName, synthesizedCallback, endCallback))
+            {
+                return false;
+            }
+            trackCount = 1;
+            return true;
+        }
+
+        private static bool ExportScore(Score score, string fileName, Action<double[]> synthesizedCallback, Action<bool> endCallback)
+        {
+            var succeeded = false;
+            using (var signal = new System.Threading.ManualResetEventSlim())
+            using (var writer = new System.IO.BinaryWriter(System.IO.File.Open(fileName, System.IO.FileMode.Create, System.IO.FileAccess.Write, System.IO.FileShare.Read)))
+            {
+                // The header is written again with the data length once every sample is in.
+                writer.Write(new RIFFHeaderAssistant(1, 16, 48000U, 0U).ToBytes());
+                uint length = 0;
+                if (!score.GetSequence(0, 0, data =>
+                    {
+                        foreach (var value in data)
+                        {
+                            writer.Write((short)value);
+                        }
+                        length += (uint)data.Length * 2;
+                        synthesizedCallback?.Invoke(data);
+                    }, isSucceeded =>
+                    {
+                        succeeded = isSucceeded;
+                        signal.Set();
+                    }))
+                {
+                    endCallback?.Invoke(false);
+                    return false;
+                }
+                signal.Wait();
+                writer.Seek(0, System.IO.SeekOrigin.Begin);
+                writer.Write(new RIFFHeaderAssistant(1, 16, 48000U, length).ToBytes());
+            }
+            endCallback?.Invoke(succeeded);
+            return succeeded;
+        }
+
         public Midi MidiTrackDialog(Window owner, string fileName, int maxTracks)
         {
             var midi = new Midi(fileName);

@@ -100,7 +100,7 @@ namespace CytaVan.Editor.Adapters
 							// A new track is added only when neither the base track nor the track
 							// right after it is an empty song track; the song track count must
 							// stay below the category limit.
-							if (UnitGroups.Count(item => item.Category == UnitCategory.SingerSong) >= maxGroupCountMap[UnitCategory.SingerSong])
+							if (UnitGroups.Count(item => item.Category == UnitCategory.SingerSong) >= ObjectHolder.MaxGroupCountMap[UnitCategory.SingerSong])
 							{
 								Notice.ShowInformation(Resources.Message_Warning_ExceededTrackCount_AddTrack, Resources.Fragment_SongTrack);// ここが走ることは稀。
 								return;
@@ -131,6 +131,9 @@ namespace CytaVan.Editor.Adapters
 					else
 						nameBeforeRecycling = destinationGroup.Name;
 
+					// The control makes a track's score when it is first switched to; LoadFromXml
+					// finds none for a track never shown.
+					ObjectHolder.SongEditor.ChangeSong(destinationGroup.Id);
 					ObjectHolder.SongEditor.AnalyzeMode = 0;
 					string innerName = ObjectHolder.SongEditor.LoadFromXml(destinationGroup.Id, sourcePath);
 

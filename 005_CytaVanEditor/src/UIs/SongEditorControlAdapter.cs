@@ -85,7 +85,7 @@ namespace CytaVan.Editor.UIs
                 }
                 if (UnitGroupCircuit.UnfreezeAllOf(item => item.Category == UnitCategory.SingerSong, true))
                 {
-                    Notice.ShowInformation(Resources.Message_Information_UnfrozeAllSongTracks);
+                    Notice.ShowInformation(Properties.Resources.Message_Information_UnfrozeAllSongTracks);
                 }
             };
 
@@ -129,7 +129,7 @@ namespace CytaVan.Editor.UIs
         public static void ReduceVerticalView() => core.Value.NoteHeight = Math.Max(core.Value.NoteHeight - 1 * 2, 4);
         public static void MagnifyVerticalView() => core.Value.NoteHeight = Math.Min(core.Value.NoteHeight + 1 * 2, 42);
 
-        public static object Core => core.Value;
+        public static FrameworkElement Core => core.Value;
 
         public static bool HasModifiedOf(Guid id)
         {

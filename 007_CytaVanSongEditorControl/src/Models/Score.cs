@@ -105,6 +105,13 @@ namespace CytaVan.SongEditorControl.Models
         public static List<ScoreTempo> TempoList;
         public static List<ScoreBeat> BeatList;
         internal ScoreNote FirstNote { get; set; }
+        /// <summary>
+        /// Sample (at 48 kHz) where the first note starts; a track without notes starts at its end.
+        /// </summary>
+        public int StartingPoint
+        {
+            get { return (int)(48.0 * GetTime(FirstNote != null ? FirstNote.Clock : TotalLength)); }
+        }
         internal ScoreNote LastNote { get; set; }
         internal int LastNoteClock { get; set; }
         internal ScoreNote CurrentSelectedNote;

@@ -46,5 +46,36 @@ namespace CytaVan.Tests.Song
                 Assert.All(Names("GetMethod"), name => Assert.Single(methods, name));
             }
         }
+
+        /// <summary>
+        /// The editor also calls the shared control instance late-bound (ObjectHolder.SongEditor and
+        /// the dynamic cores); a missing name fails only when that call runs.
+        /// </summary>
+        [Fact]
+        public void EveryMemberTheEditorCallsLateBoundIsPublicOnTheControl()
+        {
+            var src = Path.Combine(ControlResourceTests.RepoRoot, "005_CytaVanEditor", "src");
+            string[] Calls(string file, string pattern) => Regex.Matches(File.ReadAllText(Path.Combine(src, file)), pattern).Cast<Match>().Select(m => m.Groups[1].Value).ToArray();
+            var names = Directory.GetFiles(src, "*.cs", SearchOption.AllDirectories)
+                .SelectMany(f => Regex.Matches(File.ReadAllText(f), @"ObjectHolder\.SongEditor\.(\w+)").Cast<Match>().Select(m => m.Groups[1].Value))
+                .Concat(Calls(Path.Combine("UIs", "SongEditorControlAdapter.cs"), @"core\.Value\.(\w+)"))
+                .Concat(Calls(Path.Combine("MissionAssistant", "Helper.cs"), @"\bcore\.(\w+)"))
+                .Concat(Calls(Path.Combine("Adapters", "SongEditorCircuit.cs"), @"\beditor\.(\w+)"))
+                .Distinct().ToArray();
+
+            using (var pe = new PEReader(File.OpenRead(Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "CytaVan.SongEditorControl.dll"))))
+            {
+                var md = pe.GetMetadataReader();
+                TypeDefinition Type(string ns, string name) => md.TypeDefinitions.Select(md.GetTypeDefinition).Single(t => md.GetString(t.Namespace) == ns && md.GetString(t.Name) == name);
+                bool PublicInstance(MethodDefinitionHandle h) => (md.GetMethodDefinition(h).Attributes & (MethodAttributes.MemberAccessMask | MethodAttributes.Static)) == MethodAttributes.Public;
+                string[] Members(TypeDefinition t) => t.GetMethods().Where(PublicInstance).Select(h => md.GetString(md.GetMethodDefinition(h).Name))
+                    .Concat(t.GetProperties().Select(md.GetPropertyDefinition).Where(p => PublicInstance(p.GetAccessors().Getter)).Select(p => md.GetString(p.Name))).ToArray();
+
+                Assert.Contains("ExportTrack", names);
+                Assert.Empty(names.Except(Members(Type("CytaVan.SongEditorControl", "SongEditorControl"))));
+                // The export reads the start of the track GetTrack hands back.
+                Assert.Contains("StartingPoint", Members(Type("CytaVan.SongEditorControl.Models", "Score")));
+            }
+        }
     }
 }

@@ -1,0 +1,245 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows;
+using System.Xml.Linq;
+using CytaVan.Editor.Data;
+using CytaVan.Editor.MissionAssistant;
+using CytaVan.Editor.Properties;
+using CytaVan.Editor.Utilities;
+
+namespace CytaVan.Editor.Adapters
+{
+	/// <summary>ソングトラックの取り込み（MusicXML、MIDI）と書き出し、その取り消しとやり直し。</summary>
+	public sealed partial class SceneCircuit : ViewModelBase
+	{
+		private SongEditorCircuit songEditor;
+
+		/// <summary>
+		/// The song editor's view state; made on first use, with the song editor settings saved in
+		/// the scene applied at the next song track selection.
+		/// </summary>
+		public SongEditorCircuit SongEditor
+		{
+			get
+			{
+				if (songEditor == null)
+				{
+					songEditor = new SongEditorCircuit(this);
+					songEditor.SetPreservedState(Data);
+				}
+				return songEditor;
+			}
+		}
+
+		/// <summary>MIDIファイルの選んだトラックを、新しいソングトラックとして取り込みます。</summary>
+		/// <param name="baseGroup">新しいトラックを、このトラックの直後に挿入します。null なら末尾に追加します。</param>
+		public void ImportMidi(string sourcePath, UnitGroupCircuit baseGroup)
+		{
+			try
+			{
+				// The track dialog lets the user check at most as many tracks as can still be added.
+				var capacity = ObjectHolder.MaxGroupCountMap[UnitCategory.SingerSong] - UnitGroups.Count(item => item.Category == UnitCategory.SingerSong);
+				if (capacity <= 0)
+				{
+					Notice.ShowInformation(Resources.Message_Warning_ImportMidiSequence_ExceededTrackCount);
+					return;
+				}
+				var midi = ObjectHolder.SongEditor.MidiTrackDialog(App.Current.MainWindow, sourcePath, capacity);
+				if (midi == null)
+					return;
+
+				var pathForUndo = this.SaveStatesForGroupwiseUndo(UnitGroups.Where(item => item.Category == UnitCategory.SingerSong).Select(item => item.Data), Units.Where(item => item.Category == UnitCategory.SingerSong).Select(item => item.Data), "BeforeImportMidi");
+				var insertionPoint = baseGroup == null ? UnitGroups.Count : UnitGroups.IndexOf(baseGroup) + 1;
+				var castId = baseGroup != null && baseGroup.Category == UnitCategory.SingerSong ? baseGroup.CastId : null;
+
+				var groups = new List<UnitGroupCircuit>();
+				foreach (var track in midi.Tracks)
+				{
+					if (!track.IsChecked)
+						continue;
+					var group = new UnitGroupCircuit(this, new CytaVan.Editor.Data.UnitGroup(UnitCategory.SingerSong, (string)track.Title, castId)) { Height = 96 * GroupListHeightRate };
+					UnitGroups.Insert(insertionPoint + groups.Count, group);
+					Units.Add(new SingerSongCircuit(this) { GroupId = group.Id, StartTime = TimeSpan.Zero, Duration = TimeSpan.FromSeconds(2) });
+					// The control makes a track's score when it is first switched to.
+					ObjectHolder.SongEditor.ChangeSong(group.Id);
+					groups.Add(group);
+				}
+
+				ObjectHolder.SongEditor.AnalyzeMode = 0;
+				if (!ObjectHolder.SongEditor.LoadFromMidi(groups.Select(item => item.Id).ToArray(), midi))
+					Notice.ShowWarning(Resources.Message_Error_ImportMidi);
+
+				foreach (var group in groups)
+				{
+					var unit = Units.OfType<SingerSongCircuit>().First(item => item.GroupId == group.Id);
+					unit.Duration = ObjectHolder.SongEditor.GetSongLength(group.Id);
+					this.ExtendDuration(unit.Duration ?? TimeSpan.Zero);
+					group.Perform();
+				}
+				if (groups.Any())
+					Application.Current.Dispatcher.BeginInvoke(new Action(() => SelectedGroup = groups[0]));
+
+				using (ObjectHolder.UndoBuffer.DeclareRecordingSection())
+				{
+					ObjectHolder.UndoBuffer.Record(new SongEditorActionHolder(null));
+					var ids = groups.Select(item => item.Id).ToArray();
+					var pathForRedo = this.SaveStatesForGroupwiseUndo(groups.Select(item => item.Data), Units.Where(item => item.GroupId.HasValue && ids.Contains(item.GroupId.Value)).Select(item => item.Data), "ImportMidi");
+					ObjectHolder.UndoBuffer.Record(
+						_ => RestoreSongTracks(pathForRedo, insertionPoint),
+						addedIds => UndoSongTracks(addedIds, pathForUndo, Resources.Message_Error_UndoImportingMidi),
+						ids);
+				}
+			}
+			catch (Exception exception)
+			{
+				Logger.WriteErrorLog(exception);
+				Notice.ShowWarning(Resources.Message_Error_ImportMidi);
+			}
+		}
+
+		/// <summary>ソングトラックを MusicXML に書き出します。</summary>
+		public void ExportSongAsMusicXml(UnitGroupCircuit group)
+		{
+			if (group == null || group.Category != UnitCategory.SingerSong)
+				return;
+			var dialog = new Microsoft.Win32.SaveFileDialog
+			{
+				Title = Resources.Dialog_Export_MusicXML_Title,
+				InitialDirectory = ObjectHolder.RuntimeSettings.Ambient.GetReliableExportFolder(),
+				Filter = Resources.Dialog_FileFilter_MusicXMLFile,
+				FileName = group.Name
+			};
+			if (!dialog.ShowDialog(App.Current.MainWindow).GetValueOrDefault())
+				return;
+			ObjectHolder.RuntimeSettings.Ambient.ExportFolderPath = Path.GetDirectoryName(dialog.FileName);
+			try
+			{
+				if (!ObjectHolder.SongEditor.SaveToMusicXML(group.Id, dialog.FileName))
+					throw new IOException(dialog.FileName);
+				if (ObjectHolder.RuntimeSettings.Ambient.NotifiesTaskCompletion)
+					完了メッセージ.Showエクスポート完了(string.Format("{0}\r\n\r\n{1}", Resources.Message_Export_MusicXML_File, dialog.FileName), dialog.FileName);
+			}
+			catch (Exception exception)
+			{
+				Logger.WriteErrorLog(exception);
+				Notice.ShowWarning(Resources.Message_Error_ExportMusicXml);
+			}
+		}
+
+		/// <summary>ソングトラックを一つの MIDI ファイルに書き出します。</summary>
+		/// <param name="group">このトラックだけを書き出します。null ならすべてのソングトラックを、並び順に書き出します。</param>
+		public void ExportSongAsMidi(UnitGroupCircuit group)
+		{
+			var groups = group != null ? new[] { group } : UnitGroups.ToArray();
+			var ids = groups.Where(item => item.Category == UnitCategory.SingerSong).Select(item => item.Id).ToArray();
+			if (!ids.Any())
+				return;
+			var dialog = new Microsoft.Win32.SaveFileDialog
+			{
+				Title = Resources.Dialog_Export_Midi_Title,
+				InitialDirectory = ObjectHolder.RuntimeSettings.Ambient.GetReliableExportFolder(),
+				Filter = Resources.Dialog_FileFilter_MidiFile,
+				FileName = group != null ? group.Name : string.Empty
+			};
+			if (!dialog.ShowDialog(App.Current.MainWindow).GetValueOrDefault())
+				return;
+			ObjectHolder.RuntimeSettings.Ambient.ExportFolderPath = Path.GetDirectoryName(dialog.FileName);
+			try
+			{
+				if (!ObjectHolder.SongEditor.SaveToMidi(ids, dialog.FileName))
+					throw new IOException(dialog.FileName);
+				if (ObjectHolder.RuntimeSettings.Ambient.NotifiesTaskCompletion)
+					完了メッセージ.Showエクスポート完了(string.Format("{0}\r\n\r\n{1}", Resources.Message_Export_Midi, dialog.FileName), dialog.FileName);
+			}
+			catch (Exception exception)
+			{
+				Logger.WriteErrorLog(exception);
+				Notice.ShowWarning(Resources.Message_Error_OutputFile);
+			}
+		}
+
+		/// <summary>トラックとユニットを（ソングはその楽譜ごと）一時ファイルに保存し、そのパスを返します。</summary>
+		private string SaveStatesForGroupwiseUndo(IEnumerable<CytaVan.Editor.Data.UnitGroup> groups, IEnumerable<Unit> units, string label)
+		{
+			var path = Path.Combine(Path.GetTempPath(), string.Format("CytaVan\\Work\\{0}_{1:N}.xml", label, Guid.NewGuid()));
+			Directory.CreateDirectory(Path.GetDirectoryName(path));
+			new XElement("States",
+				new XElement("UnitGroups", groups.Select(item => item.ToXElement())),
+				new XElement("Units", units.Select(item => item.ToXElement()))).Save(path);
+			return path;
+		}
+
+		private void Undo_ImportMusicXml(Guid id, string nameBeforeRecycling, string pathForUndo)
+		{
+			// A reused track keeps its place and gets its name back; a track the import added is
+			// removed.
+			var group = GroupOf(id);
+			if (group != null && nameBeforeRecycling != null)
+				group.Name = nameBeforeRecycling;
+			UndoSongTracks(nameBeforeRecycling == null ? new[] { id } : new Guid[0], pathForUndo, Resources.Message_Error_UndoImportingMusicXml);
+		}
+
+		private void Redo_ImportMusicXml(int insertionPoint, string pathForRedo)
+		{
+			RestoreSongTracks(pathForRedo, insertionPoint);
+		}
+
+		/// <summary>取り込みで加えたトラックを除き、保存しておいたソングトラックの楽譜を戻します。</summary>
+		private void UndoSongTracks(Guid[] addedIds, string pathForUndo, string errorMessage)
+		{
+			try
+			{
+				foreach (var group in UnitGroups.Where(item => addedIds.Contains(item.Id)).ToArray())
+				{
+					Units.Where(item => item.GroupId == group.Id).ToArray().ForEach(item => Units.Remove(item));
+					UnitGroups.Remove(group);
+					ObjectHolder.SongEditor.RemoveSong(group.Id);
+				}
+				RestoreSongTracks(pathForUndo, UnitGroups.Count);
+			}
+			catch (Exception exception)
+			{
+				Logger.WriteErrorLog(exception);
+				Notice.ShowWarning(errorMessage);
+			}
+		}
+
+		/// <summary>
+		/// 保存したソングトラックを戻します。あるトラックは楽譜を差し替え、ないトラックは insertionPoint から挿入して、
+		/// ユニットをその保存内容から読み込みます。
+		/// </summary>
+		private void RestoreSongTracks(string path, int insertionPoint)
+		{
+			var states = XElement.Load(path);
+			var units = states.ElementOf("Units").Elements().ToArray();
+			foreach (var groupElement in states.ElementOf("UnitGroups").Elements())
+			{
+				var data = new CytaVan.Editor.Data.UnitGroup(groupElement);
+				var unitElements = units.Where(item => item.AttributeOf("Group") == data.Id.ToString());
+				var group = GroupOf(data.Id);
+				if (group == null)
+				{
+					group = new UnitGroupCircuit(this, data);
+					UnitGroups.Insert(Math.Min(insertionPoint++, UnitGroups.Count), group);
+					// The score must exist before the unit loads its song into it.
+					ObjectHolder.SongEditor.ChangeSong(data.Id);
+					unitElements.ForEach(item => Units.Add(new SingerSongCircuit(this, new SingerSong(item))));
+				}
+				else
+				{
+					group.Name = data.Name;
+					foreach (var unitElement in unitElements.Where(item => item.ElementOf("Song") != null))
+					{
+						ObjectHolder.SongEditor.SetSongXml(data.Id, unitElement.ElementOf("Song"), false);
+						var unit = Units.OfType<SingerSongCircuit>().FirstOrDefault(item => item.GroupId == data.Id);
+						if (unit != null)
+							unit.Duration = ObjectHolder.SongEditor.GetSongLength(data.Id);
+					}
+				}
+				group.Perform();
+			}
+		}
+	}
+}
