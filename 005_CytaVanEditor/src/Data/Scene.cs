@@ -2,6 +2,7 @@ using System;
 using System.Collections.ObjectModel;
 using System.Globalization;
 using System.Linq;
+using System.Windows;
 using System.Xml.Linq;
 using CytaVan.Editor.Utilities;
 using CytaVan.ToolBarControl;
@@ -37,6 +38,17 @@ namespace CytaVan.Editor.Data
 
 		public AnalyzeFlags SongEditorDetailReferenceState { get; set; }
 		public AnalyzeFlags SongEditorDetailReferenceOldState { get; set; }
+
+		/// <summary>
+		/// 1 小節の幅とノートの高さ（ソングエディタの既定値 80, 14 から）
+		/// </summary>
+		public double SongEditorHorizontalScale { get; set; } = 80d;
+		public double SongEditorVerticalScale { get; set; } = 14d;
+
+		/// <summary>
+		/// 左右に並ぶ枠の幅（[1] が右の枠）
+		/// </summary>
+		public GridLength[] SongEditorHorizontalPartitioningWidths { get; } = { new GridLength(1d, GridUnitType.Star), new GridLength(64d) };
 
 		#endregion
 
@@ -100,6 +112,10 @@ namespace CytaVan.Editor.Data
 			AnalyzeFlags flags;
 			SongEditorDetailReferenceState = Enum.TryParse(songEditor.AttributeOf("DetailReference"), out flags) ? flags : AnalyzeFlags.None;
 			SongEditorDetailReferenceOldState = Enum.TryParse(songEditor.AttributeOf("DetailReferenceOld"), out flags) ? flags : AnalyzeFlags.None;
+			double scale;
+			if (double.TryParse(songEditor.AttributeOf("HorizontalScale"), NumberStyles.Float, CultureInfo.InvariantCulture, out scale)) { SongEditorHorizontalScale = scale; }
+			if (double.TryParse(songEditor.AttributeOf("VerticalScale"), NumberStyles.Float, CultureInfo.InvariantCulture, out scale)) { SongEditorVerticalScale = scale; }
+			if (double.TryParse(songEditor.AttributeOf("RightPaneWidth"), NumberStyles.Float, CultureInfo.InvariantCulture, out scale)) { SongEditorHorizontalPartitioningWidths[1] = new GridLength(scale); }
 
 			// Built after the content, so loading is not seen as a change.
 			Sensor = new AlterationSensor(this);
@@ -114,7 +130,10 @@ namespace CytaVan.Editor.Data
 					new XAttribute("Mode", SongEditorModeSetting),
 					new XAttribute("Tool", SongEditorToolSetting),
 					new XAttribute("DetailReference", SongEditorDetailReferenceState),
-					new XAttribute("DetailReferenceOld", SongEditorDetailReferenceOldState))
+					new XAttribute("DetailReferenceOld", SongEditorDetailReferenceOldState),
+					new XAttribute("HorizontalScale", SongEditorHorizontalScale.ToString("R", CultureInfo.InvariantCulture)),
+					new XAttribute("VerticalScale", SongEditorVerticalScale.ToString("R", CultureInfo.InvariantCulture)),
+					new XAttribute("RightPaneWidth", SongEditorHorizontalPartitioningWidths[1].Value.ToString("R", CultureInfo.InvariantCulture)))
 			);
 
 		private static Unit CreateUnit(XElement element)
