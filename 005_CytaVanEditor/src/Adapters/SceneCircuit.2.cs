@@ -131,6 +131,9 @@ namespace CytaVan.Editor.Adapters
 					else
 						nameBeforeRecycling = destinationGroup.Name;
 
+					// The control makes a track's score when it is first switched to; LoadFromXml
+					// finds none for a track never shown.
+					ObjectHolder.SongEditor.ChangeSong(destinationGroup.Id);
 					ObjectHolder.SongEditor.AnalyzeMode = 0;
 					string innerName = ObjectHolder.SongEditor.LoadFromXml(destinationGroup.Id, sourcePath);
 
