@@ -72,12 +72,12 @@ namespace CytaVan.Tests.Audio
                 var calls = 0;
                 var done = new ManualResetEventSlim();
                 var clock = Stopwatch.StartNew();
-                player.PlaySamples(new double[4800], -6f, 0.5f, (subject, progress, whole) => { Interlocked.Increment(ref calls); done.Set(); });
+                player.PlaySamples(new double[24000], -6f, 0.5f, (subject, progress, whole) => { Interlocked.Increment(ref calls); done.Set(); });
                 Assert.True(player.IsInSinglePlayback);
                 player.ContinueToPlaySamples(new double[4800]);
-                Assert.True(done.Wait(TimeSpan.FromSeconds(5)));
+                Assert.True(done.Wait(TimeSpan.FromSeconds(30)));
                 // Called at the end of both parts, and not again.
-                Assert.True(clock.Elapsed >= TimeSpan.FromMilliseconds(180));
+                Assert.True(clock.Elapsed >= TimeSpan.FromMilliseconds(580));
                 Thread.Sleep(100);
                 player.Stop();
                 Assert.Equal(1, calls);
