@@ -107,6 +107,7 @@ namespace CytaVan.Editor.Adapters
             // ProgressValueAsRate divides by UpperLimit with no guard, so an UpperLimit of 0
             // yields infinity or NaN. Example: progress 25 of a limit of 100 gives 0.25.
             get { return this.progressValue / this.UpperLimit; }
+            set { this.ProgressValue = value * this.UpperLimit; }
         }
         public double IncrementCount
         {

@@ -723,7 +723,7 @@ namespace CytaVan.Editor.Adapters
         public string CastId { get; private set;}
         
         public GroupCastSetterCircuit(Func<IEnumerable<ToggledMenuItemCircuit>> ownerSupplier, string title, string castId)
-            : base(ownerSupplier, title)
+            : base(ownerSupplier, title, string.Empty)
         {
             this.CastId = castId;
         }

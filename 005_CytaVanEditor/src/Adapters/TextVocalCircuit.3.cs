@@ -259,7 +259,7 @@ namespace CytaVan.Editor.Adapters
                                 }
 
                                 // Progress as a fraction of the expected sample count.
-                                bmsy.IfNotNull(board => board.Rate = passedSamples / totalSamples);
+                                bmsy.IfNotNull(board => board.ProgressValueAsRate = passedSamples / totalSamples);
                                 break;
                             case VocalizerCallbackSubject.Phrase:
 

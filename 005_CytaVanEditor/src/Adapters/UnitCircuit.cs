@@ -24,6 +24,16 @@ namespace CytaVan.Editor.Adapters
                 propertyNames.ForEach(propertyName => this.PropertyChanged(this, new PropertyChangedEventArgs(propertyName)));
             }
         }
+
+        /// <summary>
+        /// Notifies the properties the expressions read (() => this.IsEnabled gives "IsEnabled").
+        /// </summary>
+        public void NotifyPropertyChanged(params System.Linq.Expressions.Expression<Func<object>>[] properties)
+        {
+            // A value-type property arrives boxed, inside a Convert node.
+            this.NotifyPropertyChanged(properties.Select(property => property.Body is System.Linq.Expressions.UnaryExpression boxing ? boxing.Operand : property.Body)
+                .Select(body => ((System.Linq.Expressions.MemberExpression)body).Member.Name).ToArray());
+        }
     }
 
     public abstract class UnitCircuit : ViewModelBase
