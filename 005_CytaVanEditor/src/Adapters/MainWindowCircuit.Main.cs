@@ -374,11 +374,12 @@ namespace CytaVan.Editor.Adapters
 
         /// <summary>
         /// Phoneme durations of the line being rendered were written into its column widths
-        /// (TextVocalCircuit.ColumnWidths, from the vocalizer's thread); views re-read them.
+        /// (TextVocalCircuit.ColumnWidths, from the vocalizer's thread); the talk editor's line
+        /// re-reads them.
         /// </summary>
         public void NotifyColumnWidthChanged()
         {
-            this.NotifyPropertyChanged("ColumnWidths");
+            (this.CurrentScene.TalkEditor.SelectedUnit as TextVocalCircuit)?.NotifyPropertyChanged(nameof(TextVocalCircuit.ColumnWidths));
         }
 
         private bool HasModified => this.Sequence.HasModified || this.holdsRestoredProject
