@@ -311,9 +311,12 @@ namespace CytaVan.Editor.Adapters
         /// </summary>
         private void RecheckLicense()
         {
-            var now = this.GetDateTimeOnServer();
-            if (now.HasValue && now.Value - this.lastLicenseCheck < licenseValidityPeriod) return;
-            this.lastLicenseCheck = now ?? DateTime.Now;
+            // The server's clock when it answers, so a changed local clock neither hastens nor
+            // delays the check; the local one otherwise.
+            var serverNow = this.GetDateTimeOnServer();
+            var now = serverNow ?? DateTime.Now;
+            if (now - this.lastLicenseCheck < licenseValidityPeriod) return;
+            this.lastLicenseCheck = now;
 
             TrialState state;
             try
@@ -326,7 +329,7 @@ namespace CytaVan.Editor.Adapters
                 state = TrialState.NotUse;
             }
 
-            if (state == TrialState.InUse && now.HasValue && !(now.Value > this.TrialExpirationDate)) return;
+            if (state == TrialState.InUse && serverNow.HasValue && !(serverNow.Value > this.TrialExpirationDate)) return;
 
             this.licenseCheckTimer.Stop();
             Notice.ShowWarning(Resources.Message_License_AppTrial_AlreadyExpired);
