@@ -1,7 +1,4 @@
-using System;
 using System.ComponentModel;
-using System.Linq;
-using System.Linq.Expressions;
 
 namespace CytaVan.Editor.Adapters
 {
@@ -18,14 +15,6 @@ namespace CytaVan.Editor.Adapters
                 // Raises one event per name, in the order given.
                 propertyNames.ForEach(propertyName => this.PropertyChanged(this, new PropertyChangedEventArgs(propertyName)));
             }
-        }
-
-        /// <summary>
-        /// Names the properties by expressions, as () => this.Name; one event each, in order.
-        /// </summary>
-        public void NotifyPropertyChanged(params Expression<Func<object>>[] properties)
-        {
-            this.NotifyPropertyChanged(properties.Select(property => ((MemberExpression)(property.Body is UnaryExpression unary ? unary.Operand : property.Body)).Member.Name).ToArray());
         }
     }
 }
