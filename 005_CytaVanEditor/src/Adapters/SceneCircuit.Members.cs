@@ -384,18 +384,6 @@ namespace CytaVan.Editor.Adapters
 			NotifyPropertyChanged(nameof(AddableTracks));
 		}
 
-		/// <summary>Reads again the lines whose text holds the word (after the user dictionary changed).</summary>
-		public void RevaluateReadingOf(string word) => RevaluateReadingOf(new[] { word });
-
-		public void RevaluateReadingOf(IEnumerable<string> words)
-		{
-			var targets = words.Where(item => !string.IsNullOrEmpty(item)).ToArray();
-			Units.OfType<TextVocalCircuit>()
-				.Where(item => item.IsValid && targets.Any(word => item.Text != null && item.Text.Contains(word)))
-				.ToArray()
-				.ForEach(item => item.RebuildPhonemes());
-		}
-
 		/// <summary>Shows the portrait of the selected track's cast again once a product was authorised.</summary>
 		public void UpdatePortraitImage(Guid? packageCode)
 		{
