@@ -46,6 +46,8 @@ namespace CytaVan.Editor.Adapters
 			TalkEditor = new TalkEditorCircuit(this);
 			AudioControl = new AudioControlCircuit(this, Data.AudioControl);
 			SongEditor = new SongEditorCircuit(this);
+			// The song editor's tool and mode saved with the scene apply at the next song track selection.
+			SongEditor.SetPreservedState(Data);
 
 			if (isNew)
 			{
@@ -386,7 +388,7 @@ namespace CytaVan.Editor.Adapters
 					existing.InnerName = data.Name;
 					continue;
 				}
-				UnitGroups.Insert(Math.Min(insertionPoint, UnitGroups.Count), new UnitGroupCircuit(this, data) { Height = data.Height });
+				UnitGroups.Insert(Math.Min(insertionPoint++, UnitGroups.Count), new UnitGroupCircuit(this, data) { Height = data.Height });
 			}
 			foreach (var element in states.ElementOf("Units").Elements())
 			{

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows;
-using System.Xml.Linq;
 using CytaVan.Editor.Data;
 using CytaVan.Editor.MissionAssistant;
 using CytaVan.Editor.Properties;
@@ -11,28 +10,9 @@ using CytaVan.Editor.Utilities;
 
 namespace CytaVan.Editor.Adapters
 {
-	/// <summary>ソングトラックの取り込み（MusicXML、MIDI）と書き出し、その取り消しとやり直し。</summary>
+	/// <summary>ソングトラックの MIDI 取り込み（とその取り消し）、MIDI と MusicXML への書き出し。</summary>
 	public sealed partial class SceneCircuit : ViewModelBase
 	{
-		private SongEditorCircuit songEditor;
-
-		/// <summary>
-		/// The song editor's view state; made on first use, with the song editor settings saved in
-		/// the scene applied at the next song track selection.
-		/// </summary>
-		public SongEditorCircuit SongEditor
-		{
-			get
-			{
-				if (songEditor == null)
-				{
-					songEditor = new SongEditorCircuit(this);
-					songEditor.SetPreservedState(Data);
-				}
-				return songEditor;
-			}
-		}
-
 		/// <summary>MIDIファイルの選んだトラックを、新しいソングトラックとして取り込みます。</summary>
 		/// <param name="baseGroup">新しいトラックを、このトラックの直後に挿入します。null なら末尾に追加します。</param>
 		public void ImportMidi(string sourcePath, UnitGroupCircuit baseGroup)
@@ -87,8 +67,8 @@ namespace CytaVan.Editor.Adapters
 					var ids = groups.Select(item => item.Id).ToArray();
 					var pathForRedo = this.SaveStatesForGroupwiseUndo(groups.Select(item => item.Data), Units.Where(item => item.GroupId.HasValue && ids.Contains(item.GroupId.Value)).Select(item => item.Data), "ImportMidi");
 					ObjectHolder.UndoBuffer.Record(
-						_ => RestoreSongTracks(pathForRedo, insertionPoint),
-						addedIds => UndoSongTracks(addedIds, pathForUndo, Resources.Message_Error_UndoImportingMidi),
+						_ => RestoreStatesForGroupwiseUndo(pathForRedo, insertionPoint),
+						addedIds => Undo_ImportMidi(addedIds, pathForUndo),
 						ids);
 				}
 			}
@@ -160,86 +140,15 @@ namespace CytaVan.Editor.Adapters
 			}
 		}
 
-		/// <summary>トラックとユニットを（ソングはその楽譜ごと）一時ファイルに保存し、そのパスを返します。</summary>
-		private string SaveStatesForGroupwiseUndo(IEnumerable<CytaVan.Editor.Data.UnitGroup> groups, IEnumerable<Unit> units, string label)
+		/// <summary>取り込みを取り消します。加えたトラックを除き、ソングトラックとユニットを取り込み前に戻します。</summary>
+		private void Undo_ImportMidi(Guid[] addedIds, string pathForUndo)
 		{
-			var path = Path.Combine(Path.GetTempPath(), string.Format("CytaVan\\Work\\{0}_{1:N}.xml", label, Guid.NewGuid()));
-			Directory.CreateDirectory(Path.GetDirectoryName(path));
-			new XElement("States",
-				new XElement("UnitGroups", groups.Select(item => item.ToXElement())),
-				new XElement("Units", units.Select(item => item.ToXElement()))).Save(path);
-			return path;
-		}
-
-		private void Undo_ImportMusicXml(Guid id, string nameBeforeRecycling, string pathForUndo)
-		{
-			// A reused track keeps its place and gets its name back; a track the import added is
-			// removed.
-			var group = GroupOf(id);
-			if (group != null && nameBeforeRecycling != null)
-				group.Name = nameBeforeRecycling;
-			UndoSongTracks(nameBeforeRecycling == null ? new[] { id } : new Guid[0], pathForUndo, Resources.Message_Error_UndoImportingMusicXml);
-		}
-
-		private void Redo_ImportMusicXml(int insertionPoint, string pathForRedo)
-		{
-			RestoreSongTracks(pathForRedo, insertionPoint);
-		}
-
-		/// <summary>取り込みで加えたトラックを除き、保存しておいたソングトラックの楽譜を戻します。</summary>
-		private void UndoSongTracks(Guid[] addedIds, string pathForUndo, string errorMessage)
-		{
-			try
+			foreach (var group in UnitGroups.Where(item => addedIds.Contains(item.Id)).ToArray())
 			{
-				foreach (var group in UnitGroups.Where(item => addedIds.Contains(item.Id)).ToArray())
-				{
-					Units.Where(item => item.GroupId == group.Id).ToArray().ForEach(item => Units.Remove(item));
-					UnitGroups.Remove(group);
-					ObjectHolder.SongEditor.RemoveSong(group.Id);
-				}
-				RestoreSongTracks(pathForUndo, UnitGroups.Count);
+				Units.Where(item => item.GroupId == group.Id).ToArray().ForEach(item => Units.Remove(item));
+				UnitGroups.Remove(group);
 			}
-			catch (Exception exception)
-			{
-				Logger.WriteErrorLog(exception);
-				Notice.ShowWarning(errorMessage);
-			}
-		}
-
-		/// <summary>
-		/// 保存したソングトラックを戻します。あるトラックは楽譜を差し替え、ないトラックは insertionPoint から挿入して、
-		/// ユニットをその保存内容から読み込みます。
-		/// </summary>
-		private void RestoreSongTracks(string path, int insertionPoint)
-		{
-			var states = XElement.Load(path);
-			var units = states.ElementOf("Units").Elements().ToArray();
-			foreach (var groupElement in states.ElementOf("UnitGroups").Elements())
-			{
-				var data = new CytaVan.Editor.Data.UnitGroup(groupElement);
-				var unitElements = units.Where(item => item.AttributeOf("Group") == data.Id.ToString());
-				var group = GroupOf(data.Id);
-				if (group == null)
-				{
-					group = new UnitGroupCircuit(this, data);
-					UnitGroups.Insert(Math.Min(insertionPoint++, UnitGroups.Count), group);
-					// The score must exist before the unit loads its song into it.
-					ObjectHolder.SongEditor.ChangeSong(data.Id);
-					unitElements.ForEach(item => Units.Add(new SingerSongCircuit(this, new SingerSong(item))));
-				}
-				else
-				{
-					group.Name = data.Name;
-					foreach (var unitElement in unitElements.Where(item => item.ElementOf("Song") != null))
-					{
-						ObjectHolder.SongEditor.SetSongXml(data.Id, unitElement.ElementOf("Song"), false);
-						var unit = Units.OfType<SingerSongCircuit>().FirstOrDefault(item => item.GroupId == data.Id);
-						if (unit != null)
-							unit.Duration = ObjectHolder.SongEditor.GetSongLength(data.Id);
-					}
-				}
-				group.Perform();
-			}
+			RestoreStatesForGroupwiseUndo(pathForUndo, UnitGroups.Count);
 		}
 	}
 }

@@ -156,6 +156,12 @@ namespace CytaVan.Editor.Adapters
         {
             IPlaybackDescription playbackDescription = this;
             playbackDescription.Volume = 1.0;
+            // The control holds a score only for a track it has been switched to; a song read in
+            // with its track needs one before its notes are loaded into it.
+            if (this.GroupId.HasValue)
+            {
+                ObjectHolder.SongEditor.ChangeSong(this.GroupId.Value);
+            }
         }
 
         public void BounceAsName()
