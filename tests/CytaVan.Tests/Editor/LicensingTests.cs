@@ -1,6 +1,8 @@
 using System;
 using System.Reflection;
 using System.ServiceModel;
+using CytaVan.Editor.Adapters;
+using CytaVan.Editor.UIs.Boosters;
 using Xunit;
 
 namespace CytaVan.Tests.Editor
@@ -26,6 +28,27 @@ namespace CytaVan.Tests.Editor
             var client = Activator.CreateInstance(clientType, binding, new EndpointAddress("https://licensing.example/LicensingService.svc"));
             var error = Assert.Throws<TargetInvocationException>(() => clientType.GetMethod("ServiceIsAvailable").Invoke(client, null));
             Assert.IsAssignableFrom<CommunicationException>(error.InnerException);
+        }
+
+        /// <summary>
+        /// The startup key dialog (AuthorizationCircuit) lets OK through only with the mail address it requires and
+        /// either four complete key sections or trial use where the dialog offers it.
+        /// </summary>
+        [Fact]
+        public void KeyDialogSubmitsOnlyCompleteEntries()
+        {
+            var circuit = new AuthorizationCircuit { CanTrial = false, Sections = new[] { "AAAAA", "BBBBB", "CCCCC", "DDDDD" } };
+            Func<bool> canSubmit = () => circuit.SubmitCommand.CanExecute(new DialogResultSetterContext());
+
+            Assert.False(canSubmit());
+            circuit.MailAddress = "holder@mail.example";
+            Assert.True(canSubmit());
+            circuit.Sections = new[] { "AAAAA", "BBBBB", "CCCC", "DDDDD" };
+            Assert.False(canSubmit());
+            circuit.TrialUse = true;
+            Assert.False(canSubmit());
+            circuit.CanTrial = true;
+            Assert.True(canSubmit());
         }
     }
 }
