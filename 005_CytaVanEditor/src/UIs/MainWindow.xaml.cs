@@ -65,6 +65,8 @@ namespace CytaVan.Editor.UIs
         public MainWindow()
         {
             InitializeComponent();
+            // The song commands and the playback code reach the toolbar through ObjectHolder.
+            ObjectHolder.ToolBar = this.toolBar;
             // The helper holds this window, so the handle it reports always belongs to this
             // instance.
             this.helper = new Lazy<WindowInteropHelper>(() =>
