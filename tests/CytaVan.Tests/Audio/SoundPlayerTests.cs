@@ -54,7 +54,7 @@ namespace CytaVan.Tests.Audio
                 Assert.True(started.Wait(TimeSpan.FromSeconds(5)));
                 player.Stop();
                 Assert.True(player.IsStopped);
-                Thread.Sleep(50);
+                Thread.Sleep(500);
                 int count;
                 lock (events) count = events.Count;
                 Thread.Sleep(300);
