@@ -238,6 +238,8 @@ namespace CytaVan.Editor.Adapters
                     riffHeader.BitsLength += paddingLength;
                     writer.Write(riffHeader.ToBytes());
 
+                    // A stop of an earlier playback must not cancel this export.
+                    requestsStop = false;
                     GetVocalizer(true).BeginTextToSamples(BuildPhonemeCluster(), 0, 0, (subject, tag, appendix) =>
                     {
                         switch (subject)
@@ -299,6 +301,10 @@ namespace CytaVan.Editor.Adapters
                             case VocalizerCallbackSubject.Completed:
                                 // An Exit after a cancel leaves result false.
                                 if (!requestsStop) result = true;
+                                signal.Set();
+                                break;
+                            case VocalizerCallbackSubject.ErrorOccurred:
+                                // A failed or stopped synthesis ends the wait with result false.
                                 signal.Set();
                                 break;
                         }
