@@ -10,7 +10,7 @@ using Xunit;
 namespace CytaVan.Tests.Editor
 {
     /// <summary>
-    /// The editor's VocalLauncher (internal) with a vocalizer of the built CytaVan.Talk.dll. The
+    /// The editor's VocalLauncher (internal) with a vocalizer of the built CytaVan.Talk.dll, and WaveSoundCircuit. The
     /// coordinator and the talk line (TextVocalCircuit) are not reachable here: they wait out of the
     /// build for ObjectHolder and the SceneCircuit members, and the line needs PresentationFramework.
     /// </summary>
@@ -95,6 +95,24 @@ namespace CytaVan.Tests.Editor
             var next = Launch(Line);
             Call("GetSamples", vocalizer, vocalizer.CreatePhonemeCluster(Line), 0d, 0d);
             Assert.Equal(VocalizerCallbackSubject.Completed, next.Last());
+        }
+
+        /// <summary>
+        /// The track export's WaveSoundCircuit: interleaved 16-bit samples saved as a WAV that reads
+        /// back with its channels, rate and data.
+        /// </summary>
+        [Fact]
+        public void WaveSoundSavesInterleavedSamples()
+        {
+            var path = Path.Combine(folder, "mix.wav");
+            var wave = new global::CytaVan.Editor.Adapters.WaveSoundCircuit(path);
+            wave.Update(new short[] { 1, -1, 300, -300, short.MaxValue, short.MinValue }, 48000, 2);
+            wave.Save();
+
+            var header = new global::CytaVan.Audio.RIFFHeaderAssistant(path);
+            Assert.Equal(new object[] { (ushort)2, 48000u, 12u }, new object[] { header.Format.Channels, header.Format.SamplesPerSecond, header.BitsLength });
+            var bytes = File.ReadAllBytes(path).Skip((int)header.BitsOffset).ToArray();
+            Assert.Equal(new short[] { 1, -1, 300, -300, short.MaxValue, short.MinValue }, Enumerable.Range(0, 6).Select(i => BitConverter.ToInt16(bytes, i * 2)).ToArray());
         }
     }
 }
