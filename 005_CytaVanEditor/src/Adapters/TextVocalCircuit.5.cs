@@ -52,6 +52,7 @@ namespace CytaVan.Editor.Adapters
         private bool isPlaying;
         private bool isLooping;
         private bool? autoPlayback;
+        private int playbackSession;
         private string castName;
         private Personality feelings;
         private Feeling selectedFeeling = Feeling.Null;
@@ -351,8 +352,11 @@ namespace CytaVan.Editor.Adapters
             requestsStop = false;
             IsPlaying = true;
             Parent.CurrentlyPlayingTextVocal = this;
+            // The end of a playback replaced by a later one changes nothing.
+            var session = ++playbackSession;
             FeedbackHandler ended = (subject, progress, whole) => App.Current.Dispatcher.BeginInvoke(new Action(() =>
             {
+                if (session != playbackSession) return;
                 if (looping && !requestsStop && IsPlaying)
                 {
                     IsPlaying = false;
@@ -364,7 +368,7 @@ namespace CytaVan.Editor.Adapters
             }));
             vocalizer.BeginTextToSamples(BuildPhonemeCluster(), beginSeconds, endSeconds, (subject, tag, appendix) =>
             {
-                if (requestsStop) return;
+                if (requestsStop || session != playbackSession) return;
                 if (subject == VocalizerCallbackSubject.Synthesized)
                 {
                     if (!started) player.PlaySamples(appendix as double[], volume, pan, ended);
