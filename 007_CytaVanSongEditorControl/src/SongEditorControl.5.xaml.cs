@@ -475,14 +475,16 @@ namespace CytaVan.SongEditorControl
         }
 
         /// <summary>
-        /// ExportTrack for the track at an index of GetTrackIndex; trackCount is 1 for a written
-        /// file, else 0.
+        /// ExportTrack for the track at an index of GetTrackIndex, as one channel of a mixture: the
+        /// file is filled with silence to the length of the longest track, and an index with no
+        /// track gives silence alone. trackCount is 1 for a track written, else 0.
         /// </summary>
         public bool ExportTrack(int trackIndex, string fileName, Action<double[]> synthesizedCallback, Action<bool> endCallback, out int trackCount)
         {
             trackCount = 0;
+            var total = (int)(48.0 * Score.GetTime(this.ScoreDictionary.Values.Select(s => s.TotalLength).DefaultIfEmpty(0).Max()));
             var score = this.ScoreDictionary.Values.ElementAtOrDefault(trackIndex);
-            if (score == null || !ExportScore(score, fileName, synthesizedCallback, endCallback))
+            if (!ExportScore(score, fileName, synthesizedCallback, endCallback, total) || score == null)
             {
                 return false;
             }
@@ -490,22 +492,26 @@ namespace CytaVan.SongEditorControl
             return true;
         }
 
-        private static bool ExportScore(Score score, string fileName, Action<double[]> synthesizedCallback, Action<bool> endCallback)
+        /// <summary>
+        /// Writes the score (none: no samples) as a 48 kHz 16-bit mono WAV, filled with silence up
+        /// to sampleCount samples.
+        /// </summary>
+        private static bool ExportScore(Score score, string fileName, Action<double[]> synthesizedCallback, Action<bool> endCallback, int sampleCount = 0)
         {
-            var succeeded = false;
-            using (var signal = new System.Threading.ManualResetEventSlim())
+            var succeeded = score == null;
+            using (var signal = new System.Threading.ManualResetEventSlim(score == null))
             using (var writer = new System.IO.BinaryWriter(System.IO.File.Open(fileName, System.IO.FileMode.Create, System.IO.FileAccess.Write, System.IO.FileShare.Read)))
             {
                 // The header is written again with the data length once every sample is in.
                 writer.Write(new RIFFHeaderAssistant(1, 16, 48000U, 0U).ToBytes());
-                uint length = 0;
-                if (!score.GetSequence(0, 0, data =>
+                var written = 0;
+                if (score != null && !score.GetSequence(0, 0, data =>
                     {
                         foreach (var value in data)
                         {
                             writer.Write((short)value);
                         }
-                        length += (uint)data.Length * 2;
+                        written += data.Length;
                         synthesizedCallback?.Invoke(data);
                     }, isSucceeded =>
                     {
@@ -517,8 +523,12 @@ namespace CytaVan.SongEditorControl
                     return false;
                 }
                 signal.Wait();
+                for (; written < sampleCount; written++)
+                {
+                    writer.Write((short)0);
+                }
                 writer.Seek(0, System.IO.SeekOrigin.Begin);
-                writer.Write(new RIFFHeaderAssistant(1, 16, 48000U, length).ToBytes());
+                writer.Write(new RIFFHeaderAssistant(1, 16, 48000U, (uint)written * 2).ToBytes());
             }
             endCallback?.Invoke(succeeded);
             return succeeded;
