@@ -571,7 +571,7 @@ namespace CytaVan.Editor.UIs.Boosters
 
         private void AssociatedObject_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
-            var itemsView = AssociatedObject.Items;
+            var itemsView = (IEditableCollectionView)AssociatedObject.Items;
             if (itemsView.IsEditingItem)
             {
                 // 入力中の場合、入力した内容が入る前に新しいオブジェクトが入って処理しちゃうことがあるので
