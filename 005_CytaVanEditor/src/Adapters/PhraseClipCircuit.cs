@@ -139,7 +139,7 @@ namespace CytaVan.Editor.Adapters
 
         private ICommand submitCommand;
         public ICommand SubmitCommand
-            => submitCommand ?? (submitCommand = DelegateCommand.Create(() => Owner.Submit(this)));
+            => submitCommand ?? (submitCommand = DelegateCommand.Create(() => Owner.Submit(new[] { this })));
 
         private ICommand playbackCommand;
         public ICommand PlaybackCommand
