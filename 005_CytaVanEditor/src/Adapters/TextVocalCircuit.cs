@@ -148,14 +148,14 @@ namespace CytaVan.Editor.Adapters
                         // and are passed back to Restore; Restore therefore rebuilds the analysis
                         // from the saved accent data rather than re-analysing the old text from
                         // scratch.
-                        ObjectHolder.UndoBuffer.Record(Record: (item, _, _, @group, _, _, _) =>
+                        ObjectHolder.UndoBuffer.Record(action: (item, _, _, @group, _, _, _) =>
                             {
                                 this.Parent.SelectedGroup = @group;
                                 this.IsSelected = true;
 
                                 this.InnerText = value;
                                 NotifyPropertyChanged(nameof(Text), nameof(IsValid), nameof(IsPlayable));
-                            }, Restore: (item, startTime, duration, @group, phonemes, phonemeDescription, accentPath) =>
+                            }, cancellation: (item, startTime, duration, @group, phonemes, phonemeDescription, accentPath) =>
                             {
                                 this.Stop();
                                 this.Parent.SelectedGroup = @group;

@@ -214,6 +214,18 @@ namespace CytaVan.Editor.Adapters
 
         public Performance Performance { get; private set; }
 
+        /// <summary>
+        /// The track header's icon: the portrait the image map holds for the given cast, or for
+        /// the track's own cast when none is given.
+        /// </summary>
+        public PortraitImageSetting GroupIconSetting { get; private set; }
+
+        public void ResetGroupIconSetting(string castId)
+        {
+            this.GroupIconSetting = ObjectHolder.RuntimeSettings.Ambient.PortraitImageMap[this.Category, castId ?? this.CastId];
+            this.NotifyPropertyChanged(nameof(GroupIconSetting));
+        }
+
         public UnitGroupCircuit(SceneCircuit parent, UnitGroup data)
         {
             if (parent == null || data == null)

@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.Linq;
 using System.Windows.Input;
 using CytaVan.Editor.Data;
 using CytaVan.Editor.UIs.Boosters;
@@ -10,6 +11,15 @@ namespace CytaVan.Editor.Adapters
 	public sealed class UserPhraseCircuit : ViewModelBase, IDisposable
 	{
 		public const int MaxWordLength = 40;
+
+		/// <summary>
+		/// Morae of a kana reading: every kana but the small ァィゥェォャュョヮ, which join the one
+		/// before them (ッ, ン and ー are morae of their own).
+		/// </summary>
+		public static int CountMorasForReading(string reading)
+		{
+			return reading.Count(c => "ァィゥェォャュョヮぁぃぅぇぉゃゅょゎ".IndexOf(c) < 0 && !char.IsWhiteSpace(c));
+		}
 		
 		private UserPhraseCircuit principal;
 		
