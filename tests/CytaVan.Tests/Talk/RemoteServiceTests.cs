@@ -3,6 +3,7 @@ using Xunit;
 
 namespace CytaVan.Tests.Talk
 {
+    [Collection("TalkService")]
     public class RemoteServiceTests
     {
         [Fact]
