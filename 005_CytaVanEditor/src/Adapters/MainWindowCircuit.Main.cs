@@ -121,8 +121,9 @@ namespace CytaVan.Editor.Adapters
         public double Width { get { return this.width; } set { this.width = value; this.NotifyPropertyChanged(nameof(Width)); } }
         public double Height { get { return this.height; } set { this.height = value; this.NotifyPropertyChanged(nameof(Height)); } }
         public WindowState WindowState { get { return this.windowState; } set { this.windowState = value; this.NotifyPropertyChanged(nameof(WindowState)); } }
-        public WindowStyle WindowStyle => this.viewMode == ViewMode.Normal ? WindowStyle.SingleBorderWindow : WindowStyle.None;
-        public bool Topmost => this.viewMode == ViewMode.OverMaximized;
+        // MainWindowBehavior binds these two-way, which needs a setter; the view mode decides them, so a value from the window is answered with it.
+        public WindowStyle WindowStyle { get { return this.viewMode == ViewMode.Normal ? WindowStyle.SingleBorderWindow : WindowStyle.None; } set { this.NotifyPropertyChanged(nameof(WindowStyle)); } }
+        public bool Topmost { get { return this.viewMode == ViewMode.OverMaximized; } set { this.NotifyPropertyChanged(nameof(Topmost)); } }
 
         // 音素グラフの配置: 右側の枠は配分の比率で、下側の枠は配置パターンで決まる (Hidden と FillBottom は同じ比率)
         public bool ShowsAttributeEditor => this.CurrentScene.TalkEditor.AttributeEditorRatio > 0;
