@@ -63,7 +63,15 @@ namespace CytaVan.Editor.Adapters
             get
             {
                 return this.vocalSourceSettingCommand ?? (this.vocalSourceSettingCommand = DelegateCommand.Create<DataKind>(kind =>
-                    new VocalSourceSettingDialog { Owner = App.Current.ActiveWindow, DataContext = new VocalSourceSettingCircuit(kind) }.ShowDialog()));
+                {
+                    var circuit = new VocalSourceSettingCircuit(kind);
+                    new VocalSourceSettingDialog { Owner = App.Current.ActiveWindow, DataContext = circuit }.ShowDialog();
+                    // The dialog only closes; Submit writes the chosen versions into the runtime settings, and the copy this dialog submits takes them too.
+                    foreach (var id in circuit.Submit())
+                    {
+                        this.Settings.Ambient.VocalSourceSpecifications[kind][id] = ObjectHolder.RuntimeSettings.Ambient.VocalSourceSpecifications[kind][id];
+                    }
+                }));
             }
         }
 
