@@ -1,5 +1,7 @@
 using System;
 using System.Collections;
+using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using System.Reflection;
 using System.Security.Cryptography;
@@ -15,6 +17,10 @@ namespace CytaVan.Tests.Editor
 {
     /// <summary>
     /// The editor's data layer on Mono (no WPF).
+    /// Not runnable on Mono: UserGlossary and UserGlossaryForChinese (their encoding field reads ObjectHolder, whose ToolBar
+    /// field is a ToolBarControl: PresentationFramework; UserPhrase.Word calls Utility, whose regulatedColors field holds
+    /// System.Windows.Media.Color: PresentationCore); Sequence to and from XML (Scene.SongEditorHorizontalPartitioningWidths
+    /// is a GridLength[]: PresentationFramework; Sequence builds a UserGlossary).
     /// </summary>
     public class DataTests
     {
@@ -92,6 +98,79 @@ namespace CytaVan.Tests.Editor
             var window = new MainWindowSetting(new XElement("RuntimeSettings").ElementOf("MainWindowSetting"));
             Assert.Equal(string.Empty, window.Owner);
             Assert.Equal("MainWindowSetting", window.ToXElement().Name.LocalName);
+        }
+
+        /// <summary>
+        /// A .ccsa archive (MD5 of the rest, version, then kind/padding/size/deflate records) is analysed into one entry
+        /// per record whose offset and size find its payload. Export, import and apply can't run on Mono: ExportSettings
+        /// reaches AmbientSetting (HorizontalTransportLocation: System.Windows.HorizontalAlignment, PresentationFramework),
+        /// DeclareToImportSettings 完了メッセージ.Show (MessageBoxResult), ApplyImportedSettings ObjectHolder (its ToolBar
+        /// field: ToolBarControl, PresentationFramework), so the test writes the archive in that layout itself.
+        /// </summary>
+        [Fact]
+        public void ArchiveAnalysisFindsEachRecord()
+        {
+            var path = WriteArchive(Seal(Records(Tuple.Create((ushort)SettingDataKind.RuntimeSettings, "<RuntimeSettings />"), Tuple.Create((ushort)SettingDataKind.TalkDictionary, "語 [ゴ]"))));
+            var result = AppSettingArchiveHelper.AnalyzeArchive(path);
+            Assert.Equal(new[] { SettingDataKind.RuntimeSettings, SettingDataKind.TalkDictionary }, result.DataSummaries.Keys.OrderBy(kind => kind).ToArray());
+            var bytes = File.ReadAllBytes(path);
+            Func<DataSummary, string> payload = summary => new StreamReader(new DeflateStream(new MemoryStream(bytes, (int)summary.Offset, (int)summary.Size), CompressionMode.Decompress)).ReadToEnd();
+            Assert.Equal("<RuntimeSettings />", payload(result.DataSummaries[SettingDataKind.RuntimeSettings]));
+            Assert.Equal("語 [ゴ]", payload(result.DataSummaries[SettingDataKind.TalkDictionary]));
+        }
+
+        /// <summary>A damaged archive is refused (null): a changed byte, an unknown kind, a cut record header, a bare hash.</summary>
+        [Fact]
+        public void DamagedArchiveIsRefused()
+        {
+            var body = Records(Tuple.Create((ushort)SettingDataKind.PhraseClips, "<PhraseClips />"));
+            var changed = Seal(body);
+            changed[changed.Length - 5] ^= 0xFF;
+            Assert.Null(AppSettingArchiveHelper.AnalyzeArchive(WriteArchive(changed)));
+            Assert.Null(AppSettingArchiveHelper.AnalyzeArchive(WriteArchive(Seal(Records(Tuple.Create((ushort)0x0001, "x"))))));
+            Assert.Null(AppSettingArchiveHelper.AnalyzeArchive(WriteArchive(Seal(body.Concat(new byte[] { 0x00, 0x02, 0x00 }).ToArray()))));
+            Assert.Null(AppSettingArchiveHelper.AnalyzeArchive(WriteArchive(Seal(new byte[0]))));
+        }
+
+        private static byte[] Records(params Tuple<ushort, string>[] records)
+        {
+            using (var archive = new MemoryStream())
+            using (var writer = new BinaryWriter(archive))
+            {
+                writer.Write(0x01000000u);
+                foreach (var record in records)
+                {
+                    var packed = new MemoryStream();
+                    using (var deflate = new DeflateStream(packed, CompressionMode.Compress, true))
+                    {
+                        var text = Encoding.UTF8.GetBytes(record.Item2);
+                        deflate.Write(text, 0, text.Length);
+                    }
+                    var padding = (ushort)((4 - packed.Length % 4) % 4);
+                    writer.Write(record.Item1);
+                    writer.Write(padding);
+                    writer.Write((uint)packed.Length);
+                    writer.Write(packed.ToArray());
+                    writer.Write(new byte[padding]);
+                }
+                writer.Flush();
+                return archive.ToArray();
+            }
+        }
+
+        private static byte[] Seal(byte[] body)
+        {
+            using (var md5 = MD5.Create())
+            {
+                return md5.ComputeHash(body).Concat(body).ToArray();
+            }
+        }
+
+        private static string WriteArchive(byte[] bytes)
+        {
+            var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".ccsa");
+            File.WriteAllBytes(path, bytes);
+            return path;
         }
     }
 }
