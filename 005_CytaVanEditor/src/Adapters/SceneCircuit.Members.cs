@@ -94,7 +94,7 @@ namespace CytaVan.Editor.Adapters
 			{
 				if (duration == value) return;
 				duration = value;
-				NotifyPropertyChanged(nameof(Duration));
+				NotifyPropertyChanged(nameof(Duration), nameof(TimelineWidth));
 			}
 		}
 
@@ -165,7 +165,7 @@ namespace CytaVan.Editor.Adapters
 			{
 				if (lengthPerSecond == value || value <= 0) return;
 				lengthPerSecond = value;
-				NotifyPropertyChanged(nameof(LengthPerSecond));
+				NotifyPropertyChanged(nameof(LengthPerSecond), nameof(TimelineWidth));
 			}
 		}
 
@@ -177,7 +177,7 @@ namespace CytaVan.Editor.Adapters
 			{
 				if (scaleFactor == value || value <= 0) return;
 				scaleFactor = value;
-				NotifyPropertyChanged(nameof(ScaleFactor));
+				NotifyPropertyChanged(nameof(ScaleFactor), nameof(TimelineWidth));
 			}
 		}
 
@@ -203,6 +203,9 @@ namespace CytaVan.Editor.Adapters
 		public double PixelsToSeconds(double pixels) => pixels / (LengthPerSecond * ScaleFactor);
 
 		public double SecondsToPixels(double seconds) => seconds * LengthPerSecond * ScaleFactor;
+
+		/// <summary>The lanes' width: the timeline's length at the present scale.</summary>
+		public double TimelineWidth => SecondsToPixels(Duration.TotalSeconds);
 
 		public UnitGroupCircuit GroupOf(Guid? id) => id.HasValue ? UnitGroups.SingleOrDefault(item => item.Id == id) : null;
 

@@ -30,11 +30,11 @@ namespace CytaVan.Editor.UIs.Fragments.Timeline
 			= DependencyProperty.Register("AutoScrollingCommand", typeof(ICommand), typeof(Lane), new PropertyMetadata(null));
 
 		public static readonly DependencyProperty ScaleFactorProperty
-			= Ruler.ScaleFactorProperty.AddOwner(typeof(Lane), new FrameworkPropertyMetadata((o, e) => (o as Lane).ScaleChanged(o, new ScaleChangedEventArgs((double)e.OldValue, (double)e.NewValue))));
+			= Ruler.ScaleFactorProperty.AddOwner(typeof(Lane), new FrameworkPropertyMetadata((o, e) => { o.CoerceValue(AnchorLineProperty); (o as Lane).ScaleChanged(o, new ScaleChangedEventArgs((double)e.OldValue, (double)e.NewValue)); }));
 		public static readonly DependencyProperty LengthPerSecondProperty
 			= Ruler.LengthPerSecondProperty.AddOwner(typeof(Lane));
 		public static readonly DependencyProperty AnchorLineProperty
-			= DependencyProperty.Register("AnchorLine", typeof(double), typeof(Lane), new FrameworkPropertyMetadata(80D));
+			= DependencyProperty.Register("AnchorLine", typeof(double), typeof(Lane), new FrameworkPropertyMetadata(80D, null, (o, value) => (double)value * (o as Lane).ScaleFactor));
 		public static readonly DependencyProperty HorizontalOffsetProperty
 			= DependencyProperty.Register("HorizontalOffset", typeof(double), typeof(Lane), new FrameworkPropertyMetadata(0D));
 		public static readonly DependencyProperty ViewportWidthProperty
@@ -79,6 +79,7 @@ namespace CytaVan.Editor.UIs.Fragments.Timeline
 			get { return (double)GetValue(LengthPerSecondProperty); }
 			set { SetValue(LengthPerSecondProperty, value); }
 		}
+		/// <summary>Pixels a second on the lane: the bound length of a second times ScaleFactor, as on the ruler.</summary>
 		public double AnchorLine
 		{
 			get { return (double)GetValue(AnchorLineProperty); }
