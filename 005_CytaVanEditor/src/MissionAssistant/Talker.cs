@@ -178,7 +178,8 @@ namespace CytaVan.Editor.MissionAssistant
                     this.generatedSamples = new List<double>(bufferSize);
                     speakingState.IsSucceeded = this.vocalizer.BeginTextToSamples(TalkerEmbeddedDirective.ReplaceToTSMetaText(this.VocalizerSetting, text), 0.0, 0.0, delegate (VocalizerCallbackSubject subject, object _, object appendix)
                     {
-                        if (subject != VocalizerCallbackSubject.Completed)
+                        // An error ends the utterance as Completed does, so the waiter on the speaking state is released.
+                        if (subject != VocalizerCallbackSubject.Completed && subject != VocalizerCallbackSubject.ErrorOccurred)
                         {
                             if (subject == VocalizerCallbackSubject.Synthesized)
                             {
