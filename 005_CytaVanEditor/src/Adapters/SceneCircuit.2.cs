@@ -134,6 +134,7 @@ namespace CytaVan.Editor.Adapters
 					// The control makes a track's score when it is first switched to; LoadFromXml
 					// finds none for a track never shown.
 					ObjectHolder.SongEditor.ChangeSong(destinationGroup.Id);
+					if (destinationGroup.CastId != null) destinationGroup.Units.OfType<SingerSongCircuit>().ForEach(item => item.CastId = destinationGroup.CastId);
 					ObjectHolder.SongEditor.AnalyzeMode = 0;
 					string innerName = ObjectHolder.SongEditor.LoadFromXml(destinationGroup.Id, sourcePath);
 

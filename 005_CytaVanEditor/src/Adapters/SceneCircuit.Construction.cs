@@ -111,6 +111,7 @@ namespace CytaVan.Editor.Adapters
 		{
 			AudioControl.Close();
 			SongEditor.Dispose();
+			UnitGroups.Where(item => item.Category == UnitCategory.SingerSong).ForEach(item => ObjectHolder.SongEditor.RemoveSong(item.Id));
 			unitSynchronizer.Dispose();
 			groupSynchronizer.Dispose();
 			Units.ForEach(item => item.Destroy());
@@ -168,6 +169,10 @@ namespace CytaVan.Editor.Adapters
 					var unit = new SingerSongCircuit(this) { GroupId = group.Id, StartTime = TimeSpan.Zero, Duration = TimeSpan.FromSeconds(2) };
 					ObjectHolder.UndoBuffer.Record(() => Units.Add(unit), () => Units.Remove(unit));
 					Units.Add(unit);
+					// The control makes a track's score when it is first switched to; the mute and voice go into it.
+					ObjectHolder.SongEditor.ChangeSong(group.Id);
+					ObjectHolder.SongEditor.SetMute(group.Id, group.IsMuted);
+					if (castId != null) unit.CastId = castId;
 				}
 			}
 			SelectedGroup = group;

@@ -41,9 +41,11 @@ namespace CytaVan.Editor.Adapters
 						continue;
 					var group = new UnitGroupCircuit(this, new CytaVan.Editor.Data.UnitGroup(UnitCategory.SingerSong, (string)track.Title, castId)) { Height = 96 * GroupListHeightRate };
 					UnitGroups.Insert(insertionPoint + groups.Count, group);
-					Units.Add(new SingerSongCircuit(this) { GroupId = group.Id, StartTime = TimeSpan.Zero, Duration = TimeSpan.FromSeconds(2) });
+					var unit = new SingerSongCircuit(this) { GroupId = group.Id, StartTime = TimeSpan.Zero, Duration = TimeSpan.FromSeconds(2) };
+					Units.Add(unit);
 					// The control makes a track's score when it is first switched to.
 					ObjectHolder.SongEditor.ChangeSong(group.Id);
+					if (castId != null) unit.CastId = castId;
 					groups.Add(group);
 				}
 
@@ -128,6 +130,7 @@ namespace CytaVan.Editor.Adapters
 			ObjectHolder.RuntimeSettings.Ambient.ExportFolderPath = Path.GetDirectoryName(dialog.FileName);
 			try
 			{
+				groups.Where(item => ids.Contains(item.Id) && item.Name != null).ForEach(item => ObjectHolder.SongEditor.SetTrackName(item.Id, item.Name));
 				if (!ObjectHolder.SongEditor.SaveToMidi(ids, dialog.FileName))
 					throw new IOException(dialog.FileName);
 				if (ObjectHolder.RuntimeSettings.Ambient.NotifiesTaskCompletion)

@@ -161,6 +161,7 @@ namespace CytaVan.Editor.Adapters
             if (this.GroupId.HasValue)
             {
                 ObjectHolder.SongEditor.ChangeSong(this.GroupId.Value);
+                ObjectHolder.SongEditor.SetMute(this.GroupId.Value, base.Group?.IsMuted == true);
             }
         }
 

@@ -113,6 +113,7 @@ namespace CytaVan.Editor.Adapters
                 if (this.Data.IsMuted != value)
                 {
                     this.Data.IsMuted = value; this.NotifyPropertyChanged(nameof(this.IsMuted), nameof(this.IsMutedOrSilent));
+                    if (this.Category == UnitCategory.SingerSong) ObjectHolder.SongEditor.SetMute(this.Id, value);
                 }
             }
         }
