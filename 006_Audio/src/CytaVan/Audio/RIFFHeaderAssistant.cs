@@ -18,6 +18,22 @@ namespace CytaVan.Audio
         }
 
         /// <summary>
+        /// The bytes of samples from offset for duration (zero means to the end), both aligned to
+        /// whole frames: skip is counted from BitsOffset, length is what remains to read.
+        /// </summary>
+        internal void GetBitsWindow(TimeSpan offset, TimeSpan duration, out uint skip, out uint length)
+        {
+            skip = Math.Min(BitsLength, Module1.ComputeAlignedBytes(
+              offset.TotalSeconds, format_.AverageBytesPerSecond, format_.BlockAlign));
+            length = BitsLength - skip;
+            if (duration > TimeSpan.Zero)
+            {
+                length = Math.Min(length, Module1.ComputeAlignedBytes(
+                  duration.TotalSeconds, format_.AverageBytesPerSecond, format_.BlockAlign));
+            }
+        }
+
+        /// <summary>
         /// The 44-byte header of a PCM WAV file holding BitsLength bytes of samples.
         /// </summary>
         public byte[] ToBytes()

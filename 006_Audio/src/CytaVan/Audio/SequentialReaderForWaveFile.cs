@@ -22,14 +22,7 @@ namespace CytaVan.Audio
             bitsPerSample_ = format.BitsPerSample;
             channels_ = format.Channels;
 
-            var skip = Math.Min(header.BitsLength, Module1.ComputeAlignedBytes(
-              offset.TotalSeconds, format.AverageBytesPerSecond, format.BlockAlign));
-            availableBytes_ = header.BitsLength - skip;
-            if (duration > TimeSpan.Zero)
-            {
-                availableBytes_ = Math.Min(availableBytes_, Module1.ComputeAlignedBytes(
-                  duration.TotalSeconds, format.AverageBytesPerSecond, format.BlockAlign));
-            }
+            header.GetBitsWindow(offset, duration, out var skip, out availableBytes_);
             reader_ = new BinaryReader(File.Open(filePath, FileMode.Open, FileAccess.Read, FileShare.Read));
             reader_.BaseStream.Position = header.BitsOffset + skip;
             destination_ = destination;

@@ -19,14 +19,7 @@ namespace CytaVan.Audio
                 return;
             }
             var format = header.Format;
-            var skip = Math.Min(header.BitsLength, Module1.ComputeAlignedBytes(
-              offset.TotalSeconds, format.AverageBytesPerSecond, format.BlockAlign));
-            var length = header.BitsLength - skip;
-            if (duration > TimeSpan.Zero)
-            {
-                length = Math.Min(length, Module1.ComputeAlignedBytes(
-                  duration.TotalSeconds, format.AverageBytesPerSecond, format.BlockAlign));
-            }
+            header.GetBitsWindow(offset, duration, out var skip, out var length);
             using (var reader = new BinaryReader(File.Open(filePath, FileMode.Open, FileAccess.Read, FileShare.Read)))
             {
                 reader.BaseStream.Position = header.BitsOffset + skip;
