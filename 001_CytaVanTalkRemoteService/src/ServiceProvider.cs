@@ -236,13 +236,15 @@ namespace CytaVan.Talk.RemoteService
 
         /// <summary>
         /// Does nothing unless a proxy was obtained earlier through IsReady. Every failure is
-        /// swallowed.
+        /// swallowed. Every mode is taken as Default: the editor is asked to close and its user
+        /// may cancel.
         /// </summary>
         public void CloseHost(HostCloseMode mode)
         {
             if (service == null)
                 return;
 
+            mode = HostCloseMode.Default;
             try
             {
                 if (mode == HostCloseMode.Interrupt)
