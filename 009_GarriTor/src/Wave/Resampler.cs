@@ -70,12 +70,20 @@ namespace GarriTor.Wave
 					if (input.BitsPerSample == 16 && output.BitsPerSample == 16)
 					{
 						int sampleRate = output.SampleRate;
-						// Rates are reduced to hundredths, so 16000 to 8000 Hz gives an up factor
-						// of 80 and a down factor of 160; rates below 100 Hz yield zero.
-						this.upSample = sampleRate / 100;
-						this.downSample = input.SampleRate / 100;
+						// Both rates are divided by their greatest common divisor, so the ratio stays
+						// exact: 44100 to 48000 Hz gives an up factor of 160 and a down factor of 147,
+						// 22050 to 48000 Hz 320 and 147.
+						int divisor = sampleRate;
+						for (int rest = input.SampleRate; rest != 0; )
+						{
+							int next = divisor % rest;
+							divisor = rest;
+							rest = next;
+						}
+						this.upSample = sampleRate / divisor;
+						this.downSample = input.SampleRate / divisor;
 						// The triangular interpolation filter has 2·up−1 taps, so an up factor of
-						// 80 gives 159 taps.
+						// 160 gives 319 taps.
 						int tapCount = this.upSample * 2 - 1;
 						this.filterLength = tapCount;
 						float* taps = NativeMethods.ippsMalloc_32f(tapCount);
@@ -89,8 +97,8 @@ namespace GarriTor.Wave
 						// and steps down by 1/up.
 						NativeMethods.ippsVectorRamp_32f(this.pTaps + factor - 1, factor, 1f, (float)(-1.0 / (double)factor));
 						int interpolation = this.upSample;
-						// The delay line holds ceil(taps/up) samples, so 159 taps with an up
-						// factor of 80 gives 2.
+						// The delay line holds ceil(taps/up) samples, so 319 taps with an up
+						// factor of 160 gives 2.
 						int delayCount = (interpolation + this.filterLength - 1) / interpolation;
 						this.delayLength = delayCount;
 						short* delayLine = NativeMethods.ippsMalloc_16s(delayCount);

@@ -9,11 +9,11 @@ namespace CytaVan.Tests.Audio
     public class ResamplerTests
     {
         // Set up as audio import does (005 OuterAudioCircuit.ResampleTo48kHz).
-        private static Resampler From44k()
+        private static Resampler From(int sampleRate)
         {
             var resampler = new Resampler
             {
-                Input = new AudioConfig { SampleRate = 44100, BitsPerSample = 16, Channels = 1 },
+                Input = new AudioConfig { SampleRate = sampleRate, BitsPerSample = 16, Channels = 1 },
                 Output = new AudioConfig { SampleRate = 48000, BitsPerSample = 16, Channels = 1 }
             };
             Assert.True(resampler.Init());
@@ -25,15 +25,20 @@ namespace CytaVan.Tests.Audio
             return Enumerable.Range(0, count).SelectMany(i => BitConverter.GetBytes((short)sample(i))).ToArray();
         }
 
+        /// <summary>
+        /// One second of a ramp at 22,050 Hz (a rate whose ratio to 48,000 is not whole hundredths) gives one second
+        /// at 48 kHz that ends where the ramp ends, a sample behind for the delay line.
+        /// </summary>
         [Fact]
-        public void OneSecondAt44kBecomesOneSecondAt48k()
+        public void OneSecondAt22kEndsWhereItsRampEnds()
         {
-            const int n = 44100;
-            using (var resampler = From44k())
+            byte[] output;
+            using (var resampler = From(22050))
             {
-                var output = resampler.Resample(Pcm(n, i => 8000 * Math.Sin(i * 0.05)));
-                Assert.InRange(output.Length / 2, n * 480 / 441 - 1, n * 480 / 441 + 1);
+                output = resampler.Resample(Pcm(22050, i => i));
             }
+            Assert.Equal(48000, output.Length / 2);
+            Assert.InRange((int)BitConverter.ToInt16(output, output.Length - 2), 22048, 22050);
         }
 
         [Fact]
@@ -41,14 +46,14 @@ namespace CytaVan.Tests.Audio
         {
             var input = Pcm(5000, i => 12000 * Math.Sin(i * 0.3) + 3000 * Math.Cos(i * 1.7));
             byte[] whole;
-            using (var resampler = From44k())
+            using (var resampler = From(44100))
             {
                 whole = resampler.Resample(input);
             }
             var joined = new MemoryStream();
-            using (var resampler = From44k())
+            using (var resampler = From(44100))
             {
-                // Cut points off the 441-sample blocks, one of them mid-sample.
+                // Cut points off the 147-sample blocks, each mid-sample.
                 foreach (var (start, length) in new[] { (0, 1001), (1001, 3332), (4333, input.Length - 4333) })
                 {
                     var chunk = new byte[length];
@@ -64,13 +69,13 @@ namespace CytaVan.Tests.Audio
         public void LinearRampStaysLinear()
         {
             byte[] output;
-            using (var resampler = From44k())
+            using (var resampler = From(44100))
             {
                 output = resampler.Resample(Pcm(4410, i => 7 * i));
             }
             var samples = Enumerable.Range(0, output.Length / 2).Select(i => (int)BitConverter.ToInt16(output, i * 2)).ToArray();
             Assert.Equal(4800, samples.Length);
-            // After the first two (the zeroed delay line), each output step covers 441/480 of an input
+            // After the first two (the zeroed delay line), each output step covers 147/160 of an input
             // step: 6.43 per sample, give or take rounding.
             for (var i = 2; i < samples.Length; i++)
             {
