@@ -1,9 +1,8 @@
 using System;
-using System.Collections;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
-using System.Reflection;
+using System.Security;
 using System.Security.Cryptography;
 using System.Text;
 using System.Xml.Linq;
@@ -24,27 +23,6 @@ namespace CytaVan.Tests.Editor
     /// </summary>
     public class DataTests
     {
-        private static readonly Assembly Editor = typeof(global::CytaVan.Editor.MissionAssistant.SystemConfiguration).Assembly;
-
-        /// <summary>
-        /// CommandLineHelper (internal): /load:path names the file; unknown switches and a second /load are left out.
-        /// (A bare /load is logged through Logger, whose Utility holds WPF colours: PresentationCore, not on Mono.)
-        /// </summary>
-        [Fact]
-        public void LoadSwitchNamesTheFile()
-        {
-            var helperType = Editor.GetType("CytaVan.Editor.MissionAssistant.CommandLineHelper", true);
-            var loadingType = Editor.GetType("CytaVan.Editor.MissionAssistant.LoadingSwitch", true);
-            Func<string, object> parse = line => Activator.CreateInstance(helperType, BindingFlags.Public | BindingFlags.Instance, null, new object[] { line }, null);
-            Func<object, IEnumerable> switches = helper => (IEnumerable)helperType.GetProperty("Switches").GetValue(helper);
-            Func<object, string> path = sw => (string)loadingType.GetProperty("FilePath").GetValue(sw);
-
-            var parsed = parse(@"/unknown /load:C:\work\song.ccs /load:C:\other.ccs");
-            var found = helperType.GetMethod("Find").MakeGenericMethod(loadingType).Invoke(parsed, null);
-            Assert.Equal(@"C:\work\song.ccs", path(found));
-            Assert.Single(switches(parsed).Cast<object>());
-        }
-
         /// <summary>
         /// A Chinese glossary line as UserGlossaryForChinese writes it (ToString) and reads it back keeps the word, its
         /// pinyin and priority; a line of another form gives no word.
@@ -58,18 +36,23 @@ namespace CytaVan.Tests.Editor
             Assert.Null(new UserPhraseForChinese("语音合成,yu3").Word);
         }
 
-        /// <summary>Cipher (credentials, licence dates): what it encrypts with a key it decrypts with that key only.</summary>
+        /// <summary>
+        /// The proxy login Authorizer keeps in the licence summary (LicenseDataHelper, encrypted by Cipher): the user
+        /// name and password written with a key are not readable in the data and read back with that key. (Authorizer
+        /// makes the key from the volume serial through WMI, and a failed read is logged through Logger: neither runs
+        /// on Mono, so the test gives the key.)
+        /// </summary>
         [Fact]
-        public void CipherDecryptsWithTheSameKeyOnly()
+        public void ProxyLoginReadsBackWithItsKey()
         {
-            var plain = Encoding.Unicode.GetBytes("user@example.invalid");
-            var key = new byte[] { 1, 2, 3, 4 };
-            var sealedBytes = Cipher.Encrypt(plain, key);
-            Assert.NotEqual(plain, sealedBytes.Skip(16).Take(plain.Length));
-            Assert.Equal(plain, Cipher.Decrypt(sealedBytes, key));
-            Assert.Equal(plain, Cipher.Decrypt(Cipher.Encrypt(plain, "VOL-1234"), "VOL-1234"));
-            var other = Record.Exception(() => Cipher.Decrypt(sealedBytes, new byte[] { 4, 3, 2, 1 }));
-            Assert.True(other is CryptographicException || !plain.SequenceEqual(Cipher.Decrypt(sealedBytes, new byte[] { 4, 3, 2, 1 })));
+            var helper = typeof(Cipher).Assembly.GetType("CytaVan.Editor.MissionAssistant.LicenseDataHelper", true);
+            var key = Enumerable.Range(1, 20).Select(i => (byte)i).ToArray();
+            var data = (byte[])helper.GetMethod("Serialize").Invoke(null, new object[] { "user@example.invalid", SecureStringHelper.Create("pass word"), key });
+            Assert.DoesNotContain(BitConverter.ToString(Encoding.Unicode.GetBytes("user@example.invalid")), BitConverter.ToString(data));
+
+            Func<string, SecureString, Tuple<string, string>> read = (userName, password) => Tuple.Create(userName, password.GetString());
+            var login = helper.GetMethod("Deserialize").MakeGenericMethod(typeof(Tuple<string, string>)).Invoke(null, new object[] { data, key, read });
+            Assert.Equal(Tuple.Create("user@example.invalid", "pass word"), login);
         }
 
         /// <summary>

@@ -9,23 +9,25 @@ namespace CytaVan.Tests.Editor
 {
     /// <summary>
     /// Behind the licence gate, on Mono. The licence server is not rebuilt and its address never resolves here, so
-    /// every call of the licence client fails and Authorizer's checks refuse. (Authorizer, LicenseSummary and
-    /// ProductLicense are not in the build yet; on Mono their key comes from WMI, which Mono doesn't implement.)
+    /// every call of the licence client fails and Authorizer's checks refuse. (Authorizer's own calls can't run on Mono:
+    /// its machine key comes from WMI, which Mono doesn't implement, and it logs through Logger, whose Utility holds
+    /// WPF colours.)
     /// </summary>
     public class LicensingTests
     {
         private static readonly Assembly Editor = typeof(global::CytaVan.Editor.MissionAssistant.SystemConfiguration).Assembly;
 
         /// <summary>
-        /// The client Authorizer builds (same binding kind and address) fails its first call with a
+        /// A licence client on Authorizer's binding kind and its service address fails its first call with a
         /// CommunicationException, the error Authorizer.Authorize turns into a refusal or an offline start.
         /// </summary>
         [Fact]
         public void ServiceCallFailsWithoutServer()
         {
             var clientType = Editor.GetType("CytaVan.Editor.ServiceReference.LicensingServiceClient", true);
+            var serviceUri = (Uri)Editor.GetType("CytaVan.Editor.MissionAssistant.Authorizer", true).GetField("serviceUri", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
             var binding = new BasicHttpBinding(BasicHttpSecurityMode.Transport) { OpenTimeout = TimeSpan.FromSeconds(20), SendTimeout = TimeSpan.FromSeconds(20) };
-            var client = Activator.CreateInstance(clientType, binding, new EndpointAddress("https://licensing.example/LicensingService.svc"));
+            var client = Activator.CreateInstance(clientType, binding, new EndpointAddress(serviceUri));
             var error = Assert.Throws<TargetInvocationException>(() => clientType.GetMethod("ServiceIsAvailable").Invoke(client, null));
             Assert.IsAssignableFrom<CommunicationException>(error.InnerException);
         }

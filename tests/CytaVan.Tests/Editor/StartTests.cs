@@ -1,4 +1,6 @@
 using System;
+using System.Collections;
+using System.Linq;
 using System.Reflection;
 using Xunit;
 
@@ -15,7 +17,9 @@ namespace CytaVan.Tests.Editor
 
         /// <summary>
         /// A second start forwards its whole command line; the main window reads /load:path from
-        /// the received switches' source line, exe path and all.
+        /// the received switches' source line, exe path and all. An unknown switch and a second
+        /// /load are left out. (A bare /load is logged through Logger, whose Utility holds WPF
+        /// colours: PresentationCore, not on Mono.)
         /// </summary>
         [Fact]
         public void ForwardedCommandLineNamesTheFileToLoad()
@@ -25,11 +29,12 @@ namespace CytaVan.Tests.Editor
             var loadingType = Editor.GetType("CytaVan.Editor.MissionAssistant.LoadingSwitch", true);
             Func<Type, object, object> create = (type, argument) => Activator.CreateInstance(type, BindingFlags.Public | BindingFlags.Instance, null, new[] { argument }, null);
 
-            var received = create(switchesType, "\"C:\\Program Files\\CytaVan\\CytaVan Creative Studio.exe\" /load:C:\\work\\song.ccs");
+            var received = create(switchesType, "\"C:\\Program Files\\CytaVan\\CytaVan Creative Studio.exe\" /quiet /load:C:\\work\\song.ccs /load:C:\\other.ccs");
             var helper = create(helperType, switchesType.GetProperty("Source").GetValue(received));
             var loading = helperType.GetMethod("Find").MakeGenericMethod(loadingType).Invoke(helper, null);
 
             Assert.Equal(@"C:\work\song.ccs", loadingType.GetProperty("FilePath").GetValue(loading));
+            Assert.Single(((IEnumerable)helperType.GetProperty("Switches").GetValue(helper)).Cast<object>());
         }
     }
 }

@@ -11,8 +11,9 @@ namespace CytaVan.Tests.Editor
 {
     /// <summary>
     /// The editor's VocalLauncher (internal) with a vocalizer of the built CytaVan.Talk.dll, and WaveSoundCircuit. The
-    /// coordinator and the talk line (TextVocalCircuit) are not reachable here: they wait out of the
-    /// build for ObjectHolder and the SceneCircuit members, and the line needs PresentationFramework.
+    /// coordinator and the talk line (TextVocalCircuit) can't load on Mono: the coordinator finds its cast through
+    /// ObjectHolder (its ToolBar field is a ToolBarControl: PresentationFramework), and the line, like every unit
+    /// circuit, holds its SceneCircuit, whose WPF fields need PresentationCore.
     /// </summary>
     public class TalkTrackTests : IDisposable
     {

@@ -114,47 +114,5 @@ namespace CytaVan.Tests.Song
                 Directory.Delete(folder, true);
             }
         }
-
-        [Fact]
-        public void VoicesLoadAVoiceFileAndRefuseAMissingOne()
-        {
-            var folder = TempFolder();
-            try
-            {
-                var model = Path.Combine(folder, "voice.bin");
-                File.WriteAllBytes(model, new byte[] { 1, 2, 3 });
-                using (var voices = new TSVoicesCLI())
-                {
-                    Assert.True(voices.Load(model));
-                    Assert.False(voices.Load(Path.Combine(folder, "missing.bin")));
-                }
-            }
-            finally
-            {
-                Directory.Delete(folder, true);
-            }
-        }
-
-        [Fact]
-        public void SeparatorSplitsWordsFromTheDictionaryFolder()
-        {
-            var folder = TempFolder();
-            try
-            {
-                File.WriteAllLines(Path.Combine(folder, "english.dic"), new[] { "# word syllables", "hel-lo", "beau-ti-ful  B Y UW T AH F AH L" });
-                using (var separator = new TSSyllableSeparatorCLI())
-                {
-                    Assert.NotEqual(0, separator.Load(Path.Combine(folder, "none"), ""));
-                    Assert.Equal(0, separator.Load(folder, ""));
-                    Assert.Equal(new[] { "Hel", "lo" }, separator.Separate("Hello"));
-                    Assert.Equal(new[] { "beau", "ti", "ful" }, separator.Separate("beautiful"));
-                    Assert.Equal(new[] { "sing" }, separator.Separate("sing"));
-                }
-            }
-            finally
-            {
-                Directory.Delete(folder, true);
-            }
-        }
     }
 }

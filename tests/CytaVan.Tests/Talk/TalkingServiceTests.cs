@@ -46,6 +46,7 @@ namespace CytaVan.Tests.Talk
 
                 host.DisposeHost();
                 Assert.False(client.IsHostStarted());
+                Assert.Null(client.HostVersion());
             }
             finally
             {
