@@ -8,6 +8,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Runtime.InteropServices;
 using System.Text;
+using System.Text.RegularExpressions;
 using tsjapanesetalker;
 
 namespace csbase
@@ -87,9 +88,9 @@ namespace csbase
 			Detach(p);
 		}
 
-		/// <summary>Reads the dictionary and the user dictionary (UTF-8 lines "notation,reading[,nucleus]";
-		/// the user's entries win; null = none) and takes one component per voice file. A file that
-		/// does not exist is an IOError and leaves the engine unloaded.</summary>
+		/// <summary>Reads the dictionary and the user dictionary (UTF-8 lines; the user's entries win;
+		/// null = none) and takes one component per voice file. A file that does not exist is an
+		/// IOError and leaves the engine unloaded.</summary>
 		public static TSErrorCode TSJapaneseTalker_Load(TSJapaneseTalker* core, string dictionary, string userDictionary, string[] voices)
 		{
 			var talker = StateOf<Talker>(core);
@@ -109,15 +110,40 @@ namespace csbase
 				if (path == null) continue;
 				foreach (var line in File.ReadAllLines(path, Encoding.UTF8))
 				{
-					var fields = line.Split(',');
+					string notation, reading;
 					int nucleus;
-					if (line.StartsWith("#") || fields.Length < 2 || fields[0].Trim().Length == 0) continue;
-					talker.Words[fields[0].Trim()] = new KeyValuePair<string, int>(ToKatakana(fields[1].Trim()), fields.Length > 2 && int.TryParse(fields[2], out nucleus) ? nucleus : 0);
-					talker.LongestWord = Math.Max(talker.LongestWord, fields[0].Trim().Length);
+					if (!ReadEntry(line, out notation, out reading, out nucleus)) continue;
+					talker.Words[notation] = new KeyValuePair<string, int>(ToKatakana(reading), nucleus);
+					talker.LongestWord = Math.Max(talker.LongestWord, notation.Length);
 				}
 			}
 			talker.Components = new double[voices.Length];
 			return TSErrorCode.None;
+		}
+
+		/// <summary>The editor's user dictionary line (UserPhrase.ToString_20160511版: word [reading]
+		/// category,PRIORITY="n",ORIGINAL="word",READ="reading without ’",ACCENT="nucleus"), read
+		/// as the editor reads it back (UserPhrase.ConvertLine20160511版To初期版).</summary>
+		private static readonly Regex userPhrase = new Regex("^(?<word>.+) \\[(?<reading>.+)\\] (?<category>.+),PRIORITY=\".+\",ORIGINAL=\"(?<original>.+)\",READ=\"(?<pureReading>.+)\",ACCENT=\"(?<accentIndex>\\d+)\"");
+
+		/// <summary>One dictionary entry: a user dictionary line as the editor writes it, or the
+		/// system dictionary's "notation,reading[,nucleus]"; the nucleus counts morae from 1, 0 =
+		/// flat. '#' starts a comment line.</summary>
+		private static bool ReadEntry(string line, out string notation, out string reading, out int nucleus)
+		{
+			var match = userPhrase.Match(line);
+			if (match.Success)
+			{
+				notation = match.Groups["original"].Value;
+				reading = match.Groups["pureReading"].Value;
+				nucleus = int.Parse(match.Groups["accentIndex"].Value);
+				return true;
+			}
+			var fields = line.Split(',');
+			notation = fields[0].Trim();
+			reading = fields.Length > 1 ? fields[1].Trim() : string.Empty;
+			if (fields.Length < 3 || !int.TryParse(fields[2], out nucleus)) nucleus = 0;
+			return !line.StartsWith("#") && fields.Length >= 2 && notation.Length > 0;
 		}
 
 		public static void TSJapaneseTalker_Unload(TSJapaneseTalker* core)

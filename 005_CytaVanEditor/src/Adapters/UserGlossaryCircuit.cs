@@ -325,7 +325,7 @@ namespace CytaVan.Editor.Adapters
 		/// <summary>
 		/// Commits an entry from the edit dialog, switches the dialog to a fresh entry if the user
 		/// wants to keep registering, then saves, reloads voices and refreshes readings of that
-		/// word in the current scene.
+		/// word (and of the word a renamed entry had) in the current scene.
 		/// </summary>
 		public void Register( UserPhraseCircuit item )
 		{
@@ -334,6 +334,9 @@ namespace CytaVan.Editor.Adapters
 				CytaVan.Editor.Utilities.Notice2.ShowInformation( Properties.Resources.Message_Warning_RegisteredCountLimit );
 				return;
 			}
+
+			// An edit may rename a word: the lines that hold the former word are read again too.
+			string[] formerWords = Phrases.Select( a => a.Word ).ToArray();
 
 			// When FeedbackToPrincipal returns false, the item is added here. If an entry with the
 			// same Word already exists, it is overwritten through Snap instead, so duplicates are
@@ -362,7 +365,7 @@ namespace CytaVan.Editor.Adapters
 			// entry.
 			this.Data.Save();
 			CytaVan.Editor.MissionAssistant.VocalizerCoordinator.ReloadAll();
-		    App.Current.MainWindowCircuit.CurrentScene.RevaluateReadingOf( item.Word );
+			App.Current.MainWindowCircuit.CurrentScene.RevaluateReadingOf( formerWords.Except( Phrases.Select( a => a.Word ) ).Concat( new[] { item.Word } ) );
 		}
 
 		/// <summary>

@@ -36,12 +36,31 @@ namespace CytaVan.Tests.Talk
         }
 
         /// <summary>As the editor's VocalizerFactory does: by reflection from CytaVan.Talk.dll.</summary>
-        private IVocalizer CreateLoaded()
+        private IVocalizer CreateLoaded(string userDictionary = null)
         {
             var type = ControlResourceTests.LoadBeside("CytaVan.Talk").GetType("CytaVan.Talk.Vocalizer", true);
             var vocalizer = (IVocalizer)Activator.CreateInstance(type, true);
-            Assert.Equal(VocalizerResult.Success, vocalizer.Load(dictionary, null, voices, Language.Japanese));
+            Assert.Equal(VocalizerResult.Success, vocalizer.Load(dictionary, userDictionary, voices, Language.Japanese));
             return vocalizer;
+        }
+
+        /// <summary>
+        /// A word registered as the editor writes its user dictionary (UserPhrase.ToString_20160511版; UserGlossary.Save)
+        /// changes the phonemes of a line that uses it once the vocalizer reloads its files (VocalizerCoordinator.ReloadAll
+        /// after the save): the user's reading wins over the system dictionary's.
+        /// </summary>
+        [Fact]
+        public void ARegisteredWordChangesTheLineThatUsesItAfterReload()
+        {
+            var userDictionary = Path.Combine(folder, "user.dic");
+            File.WriteAllText(userDictionary, string.Empty);
+            var vocalizer = CreateLoaded(userDictionary);
+            Assert.Equal("sil ky o u h a pau i i t e N k i sil", string.Join(" ", vocalizer.CreatePhonemeCluster(Sentence).Select(p => p.Data)));
+
+            var phrase = new global::CytaVan.Editor.Data.UserPhrase("今日 [コンニチ] POS=\"名詞\",POS_GROUP1=\"固有名詞\",POS_GROUP2=\"一般\",POS_GROUP3=\"*\",CTYPE=\"*\",CFORM=\"*\",PRIORITY=\"3\",ORIGINAL=\"今日\",READ=\"コンニチ\",ACCENT=\"0\"");
+            File.WriteAllLines(userDictionary, new[] { phrase.ToString_20160511版() });
+            Assert.Equal(VocalizerResult.Success, vocalizer.Reload());
+            Assert.Equal("sil k o N n i ch i h a pau i i t e N k i sil", string.Join(" ", vocalizer.CreatePhonemeCluster(Sentence).Select(p => p.Data)));
         }
 
         [Fact]
