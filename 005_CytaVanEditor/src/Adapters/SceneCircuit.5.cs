@@ -144,9 +144,10 @@ namespace CytaVan.Editor.Adapters {
 
             });
 
-            // Runs after parsing. If parsing faulted, the error is logged and a warning is shown
+            // Runs after parsing, on the UI thread (the tracks, units and the busy overlay are
+            // bound there). If parsing faulted, the error is logged and a warning is shown
             // instead of adding anything.
-            importTask.ContinueWith(task => {
+            importTask.ContinueWith(task => App.Current.Dispatcher.Invoke(() => {
                 #region statements
                 
                 if (task.Exception == null) {
@@ -249,7 +250,7 @@ namespace CytaVan.Editor.Adapters {
                 App.Current.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.SystemIdle, new System.Action(() => GC.Collect()));
 
                 #endregion
-            });
+            }));
 
             #endregion
         }

@@ -23,8 +23,9 @@ namespace CytaVan.Editor.Adapters
 	{
 		public SongEditorCircuit SongEditor { get; private set; }
 
-		// File ▸ Import audio, File ▸ Export track and Talk ▸ Input sentence, over the scene's own jobs (the main window's menu has the other exports)
+		// File ▸ Import audio/text, File ▸ Export track and Talk ▸ Input sentence, over the scene's own jobs (the main window's menu has the other exports)
 		public ICommand ImportAudioCommand { get; private set; }
+		public ICommand ImportTextCommand { get; private set; }
 		public ICommand InputSentenceCommand { get; private set; }
 		public ICommand ExportTrackCommand { get; private set; }
 
@@ -91,6 +92,7 @@ namespace CytaVan.Editor.Adapters
 				Process.Start(PortraitImageServer.UserFolderPath);
 			});
 			ImportAudioCommand = DelegateCommand.Create(ImportAudio);
+			ImportTextCommand = DelegateCommand.Create(ImportText);
 			InputSentenceCommand = DelegateCommand.Create(InputSentence);
 			ExportTrackCommand = DelegateCommand.Create(Execute_ExportTrack, () => UnitGroups.Any(item => item.Category == UnitCategory.SingerSong));
 		}
@@ -334,12 +336,18 @@ namespace CytaVan.Editor.Adapters
 			return result.ToArray();
 		}
 
-		/// <summary>Asks for a text file and makes talk lines of its lines (see CreateAndAddVocalsByInputText).</summary>
+		/// <summary>Asks for a sentence (TextInputDialog) and adds its lines after the selected line (TextInputDialogCircuit.SubmitCommand).</summary>
 		private void InputSentence()
+		{
+			new TextInputDialog { Owner = App.Current.MainWindow, DataContext = new TextInputDialogCircuit(TalkEditor.SelectedUnit as TextVocalCircuit) }.ShowDialog();
+		}
+
+		/// <summary>Asks for a text file and makes talk lines of its lines (see CreateAndAddVocalsByInputText).</summary>
+		private void ImportText()
 		{
 			var dialog = new Microsoft.Win32.OpenFileDialog
 			{
-				Title = Resources.MainMenu_Talk_InputSentence,
+				Title = Resources.Dialog_Import_Text_Title,
 				Filter = Resources.Dialog_FileFilter_TextOrCSVFile
 			};
 			if (!dialog.ShowDialog(App.Current.MainWindow).GetValueOrDefault()) return;
