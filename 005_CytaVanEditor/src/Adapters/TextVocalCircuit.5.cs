@@ -1,12 +1,14 @@
 using CytaVan.Audio;
 using CytaVan.Editor.Data;
 using CytaVan.Editor.MissionAssistant;
+using CytaVan.Editor.UIs;
 using CytaVan.Editor.Utilities;
 using CytaVan.Talk.Primitives;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
+using System.Windows;
 using System.Windows.Input;
 using System.Xml.Linq;
 using Language = CytaVan.Editor.Language;
@@ -215,7 +217,8 @@ namespace CytaVan.Editor.Adapters
         }
 
         /// <summary>
-        /// The preset matching the attributes. Choosing one sets its values on the line.
+        /// The preset matching the attributes. Choosing one sets its values on the line; choosing
+        /// the add entry (Feeling.Marker) keeps the line's values as a new preset.
         /// </summary>
         public Feeling SelectedFeeling
         {
@@ -223,6 +226,13 @@ namespace CytaVan.Editor.Adapters
             set
             {
                 if (this.selectedFeeling == value) return;
+                if (value != null && value.IsMarker)
+                {
+                    // After the list has taken the choice: it shows the kept preset, or again the
+                    // former one when the name is not given.
+                    App.Current.Dispatcher.BeginInvoke(new Action(AddFeeling));
+                    return;
+                }
                 this.selectedFeeling = value ?? Feeling.Null;
                 NotifyPropertyChanged(nameof(SelectedFeeling), nameof(SelectedIndexOfFeeling));
                 if (this.selectedFeeling.Direction != null) ApplyFeeling(this.selectedFeeling.Direction);
@@ -245,13 +255,38 @@ namespace CytaVan.Editor.Adapters
             }
         }
 
+        /// <summary>
+        /// Asks a name (PresetNameDialog; an existing name is overwritten only when confirmed) and
+        /// saves the line's values under it among the presets of its cast.
+        /// </summary>
+        private void AddFeeling()
+        {
+            var feelings = Feelings;
+            var dialog = new PresetNameDialog(SelectedFeeling.Name ?? string.Empty, name =>
+                feelings.Any(item => !item.IsMarker && item.Name == name) && Notice.ShowQuestion(Properties.Resources.Message_Confirm_OverwritePreset, name) != MessageBoxResult.Yes);
+            if (dialog.ShowDialog() == true)
+            {
+                var feeling = feelings.AddFeeling(dialog.Text, Data.Volume, Data.Speed, Data.Tone, Data.Alpha, Data.LogF0Scale, Data.Components.Where(item => item.Group == CastId));
+                if (feelings.Save()) this.selectedFeeling = feeling;
+            }
+            NotifyPropertyChanged(nameof(SelectedFeeling), nameof(SelectedIndexOfFeeling));
+        }
+
         private void ApplyFeeling(StageDirection direction)
         {
             var values = new[] { direction.Volume, direction.Speed, direction.Tone, direction.Alpha, direction.LogF0Scale };
-            RegulatedAttributes.Zip(values, (lhs, rhs) => new { lhs, rhs }).ForEach(item => item.lhs.UpdateValue(item.rhs.Value, true));
-            PersonalAttributes.Values.Where(item => item.Group == CastId).ForEach(item =>
-                direction.Components.Where(component => component.Name == item.Name).ForEach(component => item.UpdateValue(component.Value, true)));
-            NotifyPropertyChanged(nameof(RegulatedAttributes), nameof(PersonalAttributes));
+            // The voice editor is told each value; the line reacts once, below.
+            graphIsBeingModified = true;
+            try
+            {
+                RegulatedAttributes.Zip(values, (lhs, rhs) => new { lhs, rhs }).ForEach(item => item.lhs.UpdateValue(item.rhs.Value, false));
+                PersonalAttributes.Values.Where(item => item.Group == CastId).ForEach(item =>
+                    direction.Components.Where(component => component.Name == item.Name).ForEach(component => item.UpdateValue(component.Value, false)));
+            }
+            finally
+            {
+                graphIsBeingModified = false;
+            }
             if (IsValid)
             {
                 RebuildPhonemes();
