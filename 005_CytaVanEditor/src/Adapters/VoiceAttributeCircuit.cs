@@ -1,5 +1,7 @@
 using System.Diagnostics;
+using System.Windows.Input;
 using CytaVan.Editor.Data;
+using CytaVan.Editor.MissionAssistant;
 
 namespace CytaVan.Editor.Adapters
 {
@@ -46,6 +48,19 @@ namespace CytaVan.Editor.Adapters
                 }
             }
         }
+
+        private ICommand editedCommand;
+
+        /// <summary>
+        /// From the attribute's knob (KnobControlAdaptation.EditedCommand) or adjuster
+        /// (ParameterAdjuster.DragCompletedCommand) when an edit ends, with the value before and
+        /// after it: the change becomes one undo step.
+        /// </summary>
+        public ICommand EditedCommand => this.editedCommand ?? (this.editedCommand = DelegateCommand.Create<double[]>(values =>
+        {
+            double before = values[0], after = values[1];
+            if (before != after) ObjectHolder.UndoBuffer.Record(() => this.Value = after, () => this.Value = before);
+        }));
 
         public VoiceAttributeCircuit(TextVocalCircuit owner, VoiceAttribute data)
         {

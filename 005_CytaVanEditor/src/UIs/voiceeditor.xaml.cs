@@ -10,7 +10,7 @@ namespace CytaVan.Editor.UIs
     {
         public VoiceEditor()
         {
-            // The XAML holds only an empty grid, so there are no named fields.
+            // The presets and attributes are edited through bindings to the selected line.
             InitializeComponent();
         }
     }
