@@ -107,6 +107,17 @@ namespace CytaVan.Editor.UIs.Fragments
             QuestionIcon.Freeze();
         }
 
+        /// <summary>
+        /// The theme style gives these three commands buttons; OverwriteAll and NotOverwriteAll are the check box
+        /// (AppliesToFollowings) OR-ed with Overwrite or NotOverwrite.
+        /// </summary>
+        public 上書き確認Dialog()
+        {
+            WindowStartupLocation = WindowStartupLocation.CenterOwner;
+            foreach (var command in new[] { OverwriteCommand, NotOverwriteCommand, CancelCommand })
+                CommandBindings.Add(new CommandBinding(command, command_Executed));
+        }
+
         protected override void OnSourceInitialized(EventArgs e)
         {
             base.OnSourceInitialized(e);

@@ -100,6 +100,13 @@ namespace CytaVan.Editor.UIs.Fragments
             ErrorIcon.Freeze();
         }
 
+        public エクスポート完了メッセージ専用Dialog()
+        {
+            WindowStartupLocation = WindowStartupLocation.CenterOwner;
+            foreach (var command in new[] { OKCommand, CancelCommand, YesCommand, NoCommand, OpenFolderCommand })
+                CommandBindings.Add(new CommandBinding(command, command_Executed));
+        }
+
         protected override void OnSourceInitialized(EventArgs e)
         {
             base.OnSourceInitialized(e);

@@ -46,6 +46,13 @@ namespace CytaVan.Editor.UIs.Fragments
             QuestionIcon.Freeze();
         }
 
+        public セリフクリップ登録確認Dialog()
+        {
+            WindowStartupLocation = WindowStartupLocation.CenterOwner;
+            foreach (var command in new[] { YesCommand, NoCommand, CancelCommand })
+                CommandBindings.Add(new CommandBinding(command, command_Executed));
+        }
+
         protected override void OnSourceInitialized(EventArgs e)
         {
             base.OnSourceInitialized(e);
