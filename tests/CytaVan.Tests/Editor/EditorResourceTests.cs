@@ -28,7 +28,9 @@ namespace CytaVan.Tests.Editor
         [Fact]
         public void EveryDesignerKeyResolves()
         {
-            var manager = new ResourceManager("CytaVan.Editor.Properties.Resources", Editor);
+            // Read as the neutral ResourceSet: a ResourceManager first reads the exe's assembly attributes, and Mono can't
+            // resolve WPF's ThemeInfo among them.
+            using var manager = new ResourceSet(Editor.GetManifestResourceStream("CytaVan.Editor.Properties.Resources.resources"));
             var src = Source;
             var designers = Directory.GetFiles(Path.Combine(src, "Properties"), "Resources*.cs").Select(File.ReadAllText).ToArray();
             var declared = designers.SelectMany(s => Regex.Matches(s, "ResourceManager\\.Get(?:String|Object)\\(\"(\\w+)\"").Cast<Match>())
