@@ -49,10 +49,10 @@ namespace CytaVan.Editor.Adapters {
 
                 TimeSpan id = TimeSpan.Zero;
 
-                // With no selected group, the first available talk voice is used, so that list
-                // must not be empty. Only text queued after a voice-name field switches to that
-                // voice.
-                String castId = baseGroup != null ? baseGroup.CastId : ObjectHolder.ProductLibrary.AvailableTalkVocalSources.First().Id;
+                // The selected talk track's cast; with no talk track selected, the first available
+                // talk voice is used, so that list must not be empty. Only text queued after a
+                // voice-name field switches to that voice.
+                String castId = (baseGroup?.Category == UnitCategory.TextVocal ? baseGroup.CastId : null) ?? ObjectHolder.ProductLibrary.AvailableTalkVocalSources.First().Id;
 
                 for (int i = 0; i < lines.Length; ++i) {
                     busyIndicator.Advance();

@@ -487,9 +487,9 @@ namespace CytaVan.Editor.Adapters
         {
             var data = new TextVocal();
 
-            // When inheriting, CastId is left null so the constructor fills it from the stored
-            // attributes. Otherwise the owner's cast is copied.
-            if (ObjectHolder.RuntimeSettings.TalkEditor.InheritsAttributesToAdditions)
+            // When inheriting and a cast was stored, CastId is left null so the constructor fills
+            // it from the stored attributes. Otherwise the owner's cast is copied.
+            if (ObjectHolder.RuntimeSettings.TalkEditor.InheritsAttributesToAdditions && VoiceAttributeStorage.CastId != null)
             {
                 data.CastId = null;
                 if (owner != null)

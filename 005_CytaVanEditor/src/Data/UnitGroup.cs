@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using System.Xml.Linq;
+using CytaVan.Editor.MissionAssistant;
 using CytaVan.Editor.Utilities;
 using Color = System.Windows.Media.Color;
 
@@ -29,7 +30,8 @@ namespace CytaVan.Editor.Data
 		#region CastId
 		string castId;
 		/// <summary>
-		/// The cast of a song track (the talk and audio tracks leave it null).
+		/// The cast of a song or talk track (a talk track's new lines take it); audio tracks leave
+		/// it null.
 		/// </summary>
 		[MonitoringChanges]
 		public string CastId
@@ -112,7 +114,8 @@ namespace CytaVan.Editor.Data
 			Id = Guid.NewGuid();
 			Category = category;
 			this.name = name ?? string.Empty;
-			this.castId = castId;
+			// A new talk track without a given cast takes the first available talk voice, as a new line does (TextVocal).
+			this.castId = castId ?? (category == UnitCategory.TextVocal ? ObjectHolder.ProductLibrary.InitialTalkVocalSource?.Id : null);
 			color = DefaultColorOf(category);
 		}
 
