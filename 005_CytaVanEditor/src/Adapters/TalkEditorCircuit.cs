@@ -101,10 +101,16 @@ namespace CytaVan.Editor.Adapters
 			Parent = parent;
 			UnitList = new ListCollectionView(parent.Units)
 			{
-				Filter = item => item is TextVocalCircuit unit && (ShowsOtherGroupItems ? unit.Category == UnitCategory.TextVocal : unit.IsInSelectedGroup)
+				Filter = item => item is TextVocalCircuit unit && (ShowsOtherGroupItems ? unit.Category == UnitCategory.TextVocal : unit.IsInSelectedGroup),
+				// By start time, then creation; the lines without a time (the blank ones to type
+				// into) come last, where the list's Enter and continual input go next.
+				CustomSort = Comparer<object>.Create((x, y) =>
+				{
+					TextVocalCircuit lhs = (TextVocalCircuit)x, rhs = (TextVocalCircuit)y;
+					var result = lhs.PseudoStartTime.HasValue == rhs.PseudoStartTime.HasValue ? Nullable.Compare(lhs.PseudoStartTime, rhs.PseudoStartTime) : lhs.PseudoStartTime.HasValue ? -1 : 1;
+					return result != 0 ? result : lhs.CreationIndex.CompareTo(rhs.CreationIndex);
+				})
 			};
-			UnitList.SortDescriptions.Add(new SortDescription(nameof(TextVocalCircuit.PseudoStartTime), ListSortDirection.Ascending));
-			UnitList.SortDescriptions.Add(new SortDescription(nameof(UnitCircuit.CreationIndex), ListSortDirection.Ascending));
 			parent.PropertyChanged += (sender, e) =>
 			{
 				if (e.PropertyName == nameof(SceneCircuit.SelectedGroup)) RefreshList();

@@ -327,6 +327,8 @@ namespace CytaVan.Editor.Adapters
 
                     this.Group.IfNotNull(group => group.UnfreezeForcibly());
                     this.Parent.BringIntoTimeline(this);
+                    // A filled blank line leaves its track without one to type into; a new one follows.
+                    this.Parent.TextVocal要素が無かったら補充(this.GroupId);
                 }
             }
         }

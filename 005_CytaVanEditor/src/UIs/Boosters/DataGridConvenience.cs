@@ -320,9 +320,8 @@ namespace CytaVan.Editor.UIs.Boosters
 
         private void AssociatedObject_BeginningEdit(object sender, DataGridBeginningEditEventArgs e)
         {
-            // The argument is true when the edited row is the last one. HookBeginEditCommand must
-            // be bound, because it is invoked without a null check.
-            HookBeginEditCommand.Execute(e.Row.GetIndex() == AssociatedObject.Items.Count - 1);
+            // The argument is true when the edited row is the last one. The hook is optional.
+            HookBeginEditCommand?.Execute(e.Row.GetIndex() == AssociatedObject.Items.Count - 1);
             RowContains(AssociatedObject.CurrentCell.Item).IsSelected = true;
         }
 
@@ -341,11 +340,6 @@ namespace CytaVan.Editor.UIs.Boosters
             // then can BeginEdit or CommitEdit act on the new state.
             Dispatcher.BeginInvoke(DispatcherPriority.Loaded, (Action)(() =>
             {
-                if (HookCellEditEndingCommand == null)
-                {
-                    return;
-                }
-
                 // The flag is set by the Enter handling in PreviewKeyDown. It is consumed once
                 // here to reopen editing on the newly selected row.
                 if (beginsEditingOnCellEditEnding)
@@ -388,7 +382,7 @@ namespace CytaVan.Editor.UIs.Boosters
 
         private void AssociatedObject_Sorting(object sender, DataGridSortingEventArgs e)
         {
-            HookSortingCommand.Execute(e);
+            HookSortingCommand?.Execute(e);
         }
 
         private void AssociatedObject_MouseDown(object sender, MouseButtonEventArgs e)
