@@ -38,6 +38,13 @@ namespace CytaVan.Editor.Adapters
 				if (selectedUnit == value) return;
 				selectedUnit = value;
 				NotifyPropertyChanged(nameof(SelectedUnit));
+				// The phoneme graph edits the accents of the chosen line from now on.
+				if (value is TextVocalCircuit unit)
+				{
+					ObjectHolder.TalkAnalyze.TaggedText = unit.GetPhonemeDescription();
+					ObjectHolder.TalkAnalyze.TaggedTextWrapper = unit.Data.TSAnalyzedDataEditor;
+					ObjectHolder.TalkAnalyze.Commit();
+				}
 			}
 		}
 

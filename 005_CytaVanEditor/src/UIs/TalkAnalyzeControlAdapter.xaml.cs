@@ -320,7 +320,9 @@ namespace CytaVan.Editor.UIs
 			{
 				Dispatcher.BeginInvoke(DispatcherPriority.DataBind, (Action)(() =>
 				{
-					PlayPhonemesCommand.Execute(e);
+					// The command takes (begin seconds, end seconds, auto-play flag).
+					var args = e as PlayEventArgs;
+					PlayPhonemesCommand.Execute(Tuple.Create(args.BeginSeconds, args.EndSeconds, args.IsAutoPlay));
 				}));
 			}
 		}
