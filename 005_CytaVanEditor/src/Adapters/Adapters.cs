@@ -620,8 +620,10 @@ namespace CytaVan.Editor.Adapters
 
                     case PhraseClipCatalogueMode.Alteration:
                         // Alteration uses only the first target; an empty sequence throws here,
-                        // since First has no default.
-                        this.Update(targets.First().Unit);
+                        // since First has no default. That clip takes the line being updated,
+                        // which is linked to it.
+                        ((IPhraseClipLinkage)this.UpdateTarget).ClipId = targets.First().Id;
+                        this.Update(this.UpdateTarget);
                         break;
                 }
 

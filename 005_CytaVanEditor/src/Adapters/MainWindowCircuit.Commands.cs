@@ -153,11 +153,7 @@ namespace CytaVan.Editor.Adapters
             // トーク
             this.RegisterWordCommand = DelegateCommand.Create(() => this.Sequence.UserGlossary.AddCommand.Execute(null));
             this.UserDictionaryCommand = DelegateCommand.Create(() => ShowDialog(new UserGlossaryDialog(), this.Sequence.UserGlossary));
-            this.PhraseClipsCommand = DelegateCommand.Create(() =>
-            {
-                this.Sequence.PhraseClipCatalogue.Mode = PhraseClipCatalogueMode.Picking;
-                ShowDialog(new PhraseClipCatalogueDialog(), this.Sequence.PhraseClipCatalogue);
-            });
+            this.PhraseClipsCommand = DelegateCommand.Create(() => this.CurrentScene.TalkEditor.InsertPhraseClips());
 
             // ソング: ツールは道具バーのボタンを、調整モードは道具バーの分析モードを切り替える
             this.ArrowToolSwitchCommand = DelegateCommand.Create(() => ObjectHolder.ToolBar.IsArrowButtonChecked = true);

@@ -2,9 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
+using System.Windows;
 using System.Windows.Data;
+using System.Windows.Input;
 using CytaVan.Editor.Data;
 using CytaVan.Editor.MissionAssistant;
+using CytaVan.Editor.UIs;
+using CytaVan.Editor.UIs.Fragments;
 using CytaVan.Editor.Utilities;
 using CytaVan.TalkAnalyzeControl.Models;
 
@@ -85,6 +89,12 @@ namespace CytaVan.Editor.Adapters
 			}
 		}
 
+		/// <summary>TalkEditor_Menu_InsertPhraseClip (<see cref="InsertPhraseClips()"/>).</summary>
+		public ICommand InsertPhraseClipCommand { get; private set; }
+
+		/// <summary>TalkEditor_Menu_RegisterPhraseClip (<see cref="RegisterPhraseClip"/>).</summary>
+		public ICommand RegisterPhraseClipCommand { get; private set; }
+
 		public double AttributeEditorRatio { get; private set; }
 
 		public double PhonemeGraphRatio { get; private set; }
@@ -118,6 +128,8 @@ namespace CytaVan.Editor.Adapters
 					return result != 0 ? result : lhs.CreationIndex.CompareTo(rhs.CreationIndex);
 				})
 			};
+			InsertPhraseClipCommand = DelegateCommand.Create(InsertPhraseClips);
+			RegisterPhraseClipCommand = DelegateCommand.Create(RegisterPhraseClip, () => SelectedUnit is TextVocalCircuit line && line.IsValid);
 			parent.PropertyChanged += (sender, e) =>
 			{
 				if (e.PropertyName == nameof(SceneCircuit.SelectedGroup)) RefreshList();
@@ -213,9 +225,14 @@ namespace CytaVan.Editor.Adapters
 		public void PasteUnits()
 		{
 			if (!copiedUnits.Any()) return;
+			InsertAfterSelection(copiedUnits.Select(item => item.Duplicate()).ToArray());
+		}
+
+		/// <summary>Places new lines after the selected line (at the end of the track without one), as one undo step, moving the lines after them back.</summary>
+		private void InsertAfterSelection(TextVocalCircuit[] pasted)
+		{
 			var group = (SelectedUnit?.Group ?? Parent.SelectedGroup);
 			if (group == null || group.Category != UnitCategory.TextVocal) return;
-			var pasted = copiedUnits.Select(item => item.Duplicate()).ToArray();
 			var location = (SelectedUnit as TimedUnitCircuit)?.EndTime + Parent.AutoAlignmentIntervalOf(UnitCategory.TextVocal) ?? group.ExpectedNextLocation;
 			var origin = pasted.First().StartTime ?? TimeSpan.Zero;
 			foreach (var unit in pasted)
@@ -236,6 +253,58 @@ namespace CytaVan.Editor.Adapters
 		{
 			var unit = Parent.AddTextVocal(SelectedUnit as TextVocalCircuit, false, null, null);
 			if (unit != null) SelectedUnit = unit;
+		}
+
+		// セリフクリップ
+
+		/// <summary>
+		/// Talk ▸ Phrase clips and TalkEditor_Menu_InsertPhraseClip: the clips picked in the
+		/// catalogue become lines after the selected line, end to end at the alignment interval,
+		/// each linked to its clip.
+		/// </summary>
+		public void InsertPhraseClips()
+		{
+			var catalogue = App.Current.MainWindowCircuit.Sequence.PhraseClipCatalogue;
+			catalogue.Mode = PhraseClipCatalogueMode.Picking;
+			if (new PhraseClipCatalogueDialog { Owner = App.Current.MainWindow, DataContext = catalogue }.ShowDialog() != true || catalogue.MarkedClips == null) return;
+			var location = TimeSpan.Zero;
+			var units = new List<TextVocalCircuit>();
+			foreach (var clip in catalogue.MarkedClips.Where(item => item.IsValid))
+			{
+				var data = new TextVocal(clip.Unit.ToXElement()) { StartTime = location };
+				((IPhraseClipLinkage)data).ClipId = clip.Id;
+				var unit = new TextVocalCircuit(Parent, data, false);
+				units.Add(unit);
+				location = (unit.EndTime ?? location) + Parent.AutoAlignmentIntervalOf(UnitCategory.TextVocal);
+			}
+			if (units.Any()) InsertAfterSelection(units.ToArray());
+		}
+
+		/// <summary>
+		/// TalkEditor_Menu_RegisterPhraseClip: registers the selected line as a phrase clip. When
+		/// clips of its cast and text exist, セリフクリップ登録確認Dialog asks first: Yes registers
+		/// another, No picks the clip the line updates (the catalogue in its Alteration mode),
+		/// Cancel does nothing.
+		/// </summary>
+		private void RegisterPhraseClip()
+		{
+			var line = SelectedUnit as TextVocalCircuit;
+			if (line == null || !line.IsValid) return;
+			var catalogue = App.Current.MainWindowCircuit.Sequence.PhraseClipCatalogue;
+			if (catalogue.CountOfClips(line.CastId, line.Text) > 0)
+			{
+				var confirmation = new セリフクリップ登録確認Dialog { Owner = App.Current.MainWindow };
+				confirmation.ShowDialog();
+				if (confirmation.Result == MessageBoxResult.Cancel) return;
+				if (confirmation.Result == MessageBoxResult.No)
+				{
+					catalogue.Mode = PhraseClipCatalogueMode.Alteration;
+					catalogue.UpdateTarget = line.Data;
+					new PhraseClipCatalogueDialog { Owner = App.Current.MainWindow, DataContext = catalogue }.ShowDialog();
+					return;
+				}
+			}
+			catalogue.Register(null, line.Data);
 		}
 	}
 }
