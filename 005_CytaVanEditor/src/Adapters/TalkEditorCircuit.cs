@@ -95,6 +95,9 @@ namespace CytaVan.Editor.Adapters
 		/// <summary>TalkEditor_Menu_RegisterPhraseClip (<see cref="RegisterPhraseClip"/>).</summary>
 		public ICommand RegisterPhraseClipCommand { get; private set; }
 
+		/// <summary>TalkEditor_Menu_ExportWaveform: the selected line as a WAV file (with LAB and text as the settings ask).</summary>
+		public ICommand ExportWaveformCommand { get; private set; }
+
 		public double AttributeEditorRatio { get; private set; }
 
 		public double PhonemeGraphRatio { get; private set; }
@@ -130,6 +133,7 @@ namespace CytaVan.Editor.Adapters
 			};
 			InsertPhraseClipCommand = DelegateCommand.Create(InsertPhraseClips);
 			RegisterPhraseClipCommand = DelegateCommand.Create(RegisterPhraseClip, () => SelectedUnit is TextVocalCircuit line && line.IsValid);
+			ExportWaveformCommand = DelegateCommand.Create(() => (SelectedUnit as IAudioRenderer).BounceAsName(), () => SelectedUnit is IAudioRenderer);
 			parent.PropertyChanged += (sender, e) =>
 			{
 				if (e.PropertyName == nameof(SceneCircuit.SelectedGroup)) RefreshList();
