@@ -31,18 +31,6 @@ namespace CytaVan.Editor.UIs.Fragments
             private set;
         }
 
-        /// <summary>
-        /// The buttons of the template carry YesCommand, NoCommand and CancelCommand; each sets
-        /// Result and closes the dialog.
-        /// </summary>
-        public セリフクリップ登録確認Dialog()
-        {
-            foreach (var command in new[] { YesCommand, NoCommand, CancelCommand })
-            {
-                this.CommandBindings.Add(new CommandBinding(command, command_Executed));
-            }
-        }
-
         static セリフクリップ登録確認Dialog()
         {
             DefaultStyleKeyProperty.OverrideMetadata(
