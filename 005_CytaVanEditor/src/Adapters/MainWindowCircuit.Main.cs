@@ -166,6 +166,11 @@ namespace CytaVan.Editor.Adapters
         {
             // Authorizer writes the trial state into App.Current.MainWindowCircuit while it runs.
             App.Current.MainWindowCircuit = this;
+            // No main window exists while Authorize runs: each licence dialog becomes App.MainWindow
+            // while it is open, and closing it must not end the program. Meanwhile only an explicit
+            // Shutdown (App.OnStartup, on ForceShutdownException or an error) ends it.
+            var shutdownMode = App.Current.ShutdownMode;
+            App.Current.ShutdownMode = ShutdownMode.OnExplicitShutdown;
             try
             {
                 Authorizer.Authorize();
@@ -175,6 +180,10 @@ namespace CytaVan.Editor.Adapters
                 Logger.WriteErrorLog(exception, "ライセンス認証失敗により起動中止");
                 Notice.ShowWarning("{0}", exception.Message);
                 throw new ForceShutdownException(exception.Message, exception);
+            }
+            finally
+            {
+                App.Current.ShutdownMode = shutdownMode;
             }
 
             this.BusyIndicator = new BusyIndicatorCircuit();

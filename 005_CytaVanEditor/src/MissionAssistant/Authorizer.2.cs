@@ -86,7 +86,7 @@ namespace CytaVan.Editor.MissionAssistant {
 									本体体験版評価時に公式音源使用不可状態を遅延通知(0);
 								} else if (問おうあなたがIAのテスターか(false) == false) {
 									new TrialExpiredDialog() {
-										Owner = App.Current.MainWindow,
+										Owner = DialogOwner,
 										DataContext = new ViewModel<ICommand>(showPurchasePageCommand.Value),
 									}.ShowDialog();
 								}
@@ -104,7 +104,7 @@ namespace CytaVan.Editor.MissionAssistant {
 								本体体験版評価時に公式音源使用不可状態を遅延通知(0);
 							} else if (問おうあなたがIAのテスターか(false) == false) {
 								new TrialExpiredDialog() {
-									Owner = App.Current.MainWindow,
+									Owner = DialogOwner,
 									DataContext = new ViewModel<ICommand>(showPurchasePageCommand.Value),
 								}.ShowDialog();
 							}

@@ -59,7 +59,7 @@ namespace CytaVan.Editor.MissionAssistant
 
                 if (new ProductKeyDialogEx()
                 {
-                    Owner = Application.Current.MainWindow,
+                    Owner = DialogOwner,
                     DataContext = target
                 }.ShowDialog() == true)
                 {
@@ -102,7 +102,7 @@ namespace CytaVan.Editor.MissionAssistant
 
                                     TrialExpiredDialog dialog = new TrialExpiredDialog()
                                     {
-                                        Owner = App.Current.MainWindow,
+                                        Owner = DialogOwner,
                                         DataContext = new ViewModel<ICommand>(showPurchasePageCommand.Value)
                                     };
                                     if (dialog.ShowDialog().Value == false)

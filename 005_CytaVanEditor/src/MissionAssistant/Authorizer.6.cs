@@ -152,7 +152,7 @@ namespace CytaVan.Editor.MissionAssistant
 									select CytaVan.Editor.MissionAssistant.Authorizer.Licenses.Single<ProductLicense>((ProductLicense license) => license.PackageCode == code).ProductName);
 									(new 一部機能認証済みでの体験版通知Dialog()
 									{
-										Owner = App.Current.MainWindow,
+										Owner = DialogOwner,
 										DataContext = new { node = string.Format(CytaVan.Editor.Properties.Resources.Message_License_Information_ProductTrial_Part_ValidityPeriod, trialLicensingContext.ExpirationDateTime.ToString("m", App.Current.Dispatcher.Thread.CurrentUICulture)), validList = strs, invalidList = strs1 }
 									}).ShowDialog();
 								}

@@ -64,7 +64,7 @@ namespace CytaVan.Editor.MissionAssistant
                                     };
                                     var dialog = new ProductKeyDialogForONE()
                                     {
-                                        Owner = App.Current.MainWindow,
+                                        Owner = DialogOwner,
                                         DataContext = circuit
                                     };
                                     // Cancelling or closing the dialog gives null or false, which
@@ -147,7 +147,7 @@ namespace CytaVan.Editor.MissionAssistant
                                     // product's data as its context.
                                     var dialog = new ProductKeyDialogForONE()
                                     {
-                                        Owner = App.Current.MainWindow,
+                                        Owner = DialogOwner,
                                         DataContext = circuit
                                     };
                                     if (dialog.ShowDialog().GetValueOrDefault())
@@ -198,7 +198,7 @@ namespace CytaVan.Editor.MissionAssistant
 
                 new UIs.音源の体験版通知Dialog()
                 {
-                    Owner = App.Current.MainWindow,
+                    Owner = DialogOwner,
                     DataContext = new { IsMainBodyTrial = false, Sources = models, HasSources = models.Any() }
                 }.ShowDialog();
             });

@@ -150,6 +150,13 @@ namespace CytaVan.Editor.MissionAssistant
 
 		private static bool wasQueriedAlready;
 
+		/// <summary>
+		/// The owner of the licence dialogs: the editor's main window once it exists. While Authorize
+		/// runs at start there is none, and the dialog made then becomes App.MainWindow itself, which
+		/// cannot own itself: it opens without an owner.
+		/// </summary>
+		private static Window DialogOwner => Application.Current.MainWindow as MainWindow;
+
 		#endregion
 
 		static Authorizer()
