@@ -103,7 +103,9 @@ namespace CytaVan.Editor.Adapters
                 this.holdsRestoredProject = false;
             });
             this.OpenProjectCommand = DelegateCommand.Create(() => this.AskAndOpenProject(ObjectHolder.RuntimeSettings.Ambient.GetReliableImportFolder()));
-            this.OpenBackupProjectCommand = DelegateCommand.Create(() => this.AskAndOpenProject(BackupPath));
+            // A backup is opened unnamed, like an autosave slot: Save asks for a name instead of
+            // writing over the backup itself.
+            this.OpenBackupProjectCommand = DelegateCommand.Create(() => this.AskAndOpenProject(BackupPath, false));
             this.OpenRecentFileCommand = DelegateCommand.Create<string>(path =>
             {
                 if (this.SaveIfModified()) this.OpenProject(path, true);
@@ -227,11 +229,11 @@ namespace CytaVan.Editor.Adapters
             this.OfficialWebSiteCommand = DelegateCommand.Create(() => Authorizer.GetWebToCommand().Execute(Settings.Default.OfficialSiteURL));
         }
 
-        private void AskAndOpenProject(string initialDirectory)
+        private void AskAndOpenProject(string initialDirectory, bool keepsName = true)
         {
             if (!this.SaveIfModified()) return;
             var path = AskFileToOpen(Resources.Dialog_OpenProject_Title, Resources.Dialog_FileFilter_CCSProjectFile, initialDirectory);
-            if (path != null) this.OpenProject(path, true);
+            if (path != null) this.OpenProject(path, keepsName);
         }
 
         /// <summary>
