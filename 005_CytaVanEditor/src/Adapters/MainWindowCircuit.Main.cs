@@ -367,6 +367,16 @@ namespace CytaVan.Editor.Adapters
         }
 
         /// <summary>
+        /// Ends the program for the updater, which waits for this process to end; saving was
+        /// offered before the update began (UpdateAnnounceCircuit2.UpdateCommand).
+        /// </summary>
+        public void QuitForUpdate()
+        {
+            this.aborting = true;
+            App.Current.Shutdown();
+        }
+
+        /// <summary>
         /// Asks whether to save a modified project and saves it. Returns false when the user
         /// cancels or the save fails, so the caller must not go on.
         /// </summary>

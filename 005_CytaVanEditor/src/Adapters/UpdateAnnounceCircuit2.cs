@@ -130,6 +130,8 @@ namespace CytaVan.Editor.Adapters {
                     Owner = Application.Current.MainWindow,
                     DataContext = this
                 };
+                // The updater waits for this process to end once it has answered Y (UpdateCommand).
+                this.dialog.Closed += (_, __) => { if (this.RequiresShutdown) App.Current.MainWindowCircuit.QuitForUpdate(); };
                 if (asModal) {
                     this.dialog.ShowDialog();
                 } else this.dialog.Show();
