@@ -367,8 +367,11 @@ namespace CytaVan.Editor.Adapters {
                 });
 
                 if(ObjectHolder.RuntimeSettings.Ambient.NotifiesTaskCompletion) {
-                    if(succeeded) { 完了メッセージ.Show(Properties.Resources.Message_Export_Track); }
-                    else { 失敗メッセージ.Show(Properties.Resources.Message_Export_AtLeastOneToBeFailed); }
+                    // The notice is a window: it is shown on the UI thread.
+                    App.Current.Dispatcher.Invoke(() => {
+                        if(succeeded) { 完了メッセージ.Show(Properties.Resources.Message_Export_Track); }
+                        else { 失敗メッセージ.Show(Properties.Resources.Message_Export_AtLeastOneToBeFailed); }
+                    });
                 }
                 
                 #endregion

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Threading;
+using System.Windows;
 using CytaVan.Audio;
 using CytaVan.Editor.Data;
 using CytaVan.Editor.MissionAssistant;
@@ -29,6 +30,8 @@ namespace CytaVan.Editor.Adapters
 				.Select(item => new { Index = (Int32)ObjectHolder.SongEditor.GetTrackIndex(item.Id), Id = item.Id, OutputPath = item.OutputPath, SamplesInDuration = (Int32)(48000 * ObjectHolder.SongEditor.GetSongLength(item.Id).TotalSeconds) })
 				.ToArray();
 			var busyIndicator = App.Current.MainWindowCircuit.BusyIndicator;
+			// Tracks the song editor could not render: reported when the export ends.
+			var failures = 0;
 
 			// 1.音声生成・保存
 			new Func<Int32>(() =>
@@ -43,7 +46,8 @@ namespace CytaVan.Editor.Adapters
 						// about again.
 						if (!overwriteResultCode.HasFlag(上書き確認Dialog.ResultCode.ApplyAll))
 						{
-							overwriteResultCode = 完了メッセージ.Show上書き確認(String.Format(Resources.Message_Confirm_Overwrite, track.OutputPath));
+							// The dialog is a window: it is asked on the UI thread.
+							overwriteResultCode = App.Current.Dispatcher.Invoke(() => 完了メッセージ.Show上書き確認(String.Format(Resources.Message_Confirm_Overwrite, track.OutputPath)));
 							if (overwriteResultCode.HasFlag(上書き確認Dialog.ResultCode.NotOverwrite))
 								continue;
 
@@ -59,8 +63,10 @@ namespace CytaVan.Editor.Adapters
 					}
 
 					// A fresh event per track; the song sequence callback signals completion so
-					// the loop waits before closing the writer and moving on.
+					// the loop waits before closing the writer and moving on. A track whose
+					// sequence does not start, or ends unsuccessfully, is removed and skipped.
 					using var signal = new ManualResetEventSlim();
+					var rendered = false;
 					using (var writer = new BinaryWriter(File.Open(track.OutputPath, FileMode.Create, FileAccess.Write, FileShare.Read)))
 					{
 						busyIndicator.Message = $"{Resources.Message_Information_CreatingFile}（{track.Index} / {tracks.Count()}）";
@@ -73,18 +79,27 @@ namespace CytaVan.Editor.Adapters
 						// 48000 samples give 96000 bytes.
 						var header = new RIFFHeaderAssistant(1, 16, 48000, (UInt32)(track.SamplesInDuration * 2));
 						writer.Write(header.ToBytes());
-						ObjectHolder.SongEditor.GetSongSequence(track.Id, new Action<Double[]>(values =>
+						if (ObjectHolder.SongEditor.GetSongSequence(track.Id, new Action<Double[]>(values =>
 						{
 							// Each sample is scaled and cast to Int16, two bytes per sample, to
 							// match the header's 16-bit format.
 							Array.ConvertAll(values, value => BitConverter.GetBytes((Int16)(value * volumeRate)))
 							.ForEach(item => writer.Write(item));
 							busyIndicator.Advance(values.Length);
-						}), new Action<Boolean>(isSucceeded => signal.Set()));
-
-						// Blocks until the completion callback fires, whether or not it succeeded,
-						// so the file is fully written before the using block closes it.
-						signal.Wait();
+						}), new Action<Boolean>(isSucceeded => { rendered = isSucceeded; signal.Set(); })))
+						{
+							// Blocks until the completion callback fires, whether or not it
+							// succeeded, so the file is fully written before the using block
+							// closes it.
+							signal.Wait();
+						}
+					}
+					if (!rendered)
+					{
+						Logger.WriteLog(System.Diagnostics.TraceEventType.Error, $"ソングトラックのWave出力失敗：{track.OutputPath}");
+						File.Delete(track.OutputPath);
+						failures++;
+						continue;
 					}
 					count++;
 				}
@@ -105,8 +120,11 @@ namespace CytaVan.Editor.Adapters
 				// 2.データ提供
 				if (task.Exception is null)
 				{
-					// The completion notice appears only if at least one file was written.
-					if (task.Result > 0 && ObjectHolder.RuntimeSettings.Ambient.NotifiesTaskCompletion)
+					// The completion notice appears only if at least one file was written and
+					// none failed.
+					if (failures > 0)
+						失敗メッセージ.Show(Resources.Message_Export_AtLeastOneToBeFailed);
+					else if (task.Result > 0 && ObjectHolder.RuntimeSettings.Ambient.NotifiesTaskCompletion)
 						完了メッセージ.Showエクスポート完了($"{Resources.Message_Export_WaveformOfSong}\r\n\r\n{data.OutputFolder}", data.OutputFolder);
 				}
 				else
@@ -173,6 +191,10 @@ namespace CytaVan.Editor.Adapters
 			// 0.設定情報準備
 			// The WAV is named after the project (MixDown_<project>.wav) in the export folder.
 			var projectPath = App.Current.MainWindowCircuit.ProjectFilePath;
+			var result = Notice.Show("ミックスダウン", "ミックスダウンを開始する前に、作成したWaveファイルのパスを変更しておくことをお勧めします。", MessageBoxButton.OKCancel);
+			if (result == MessageBoxResult.Cancel)
+				return;
+
 			var dialog = new Microsoft.Win32.SaveFileDialog
 			{
 				Title = Resources.MainMenu_File_Export_MixedWaveform,

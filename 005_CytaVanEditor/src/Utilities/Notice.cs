@@ -97,6 +97,17 @@ namespace CytaVan.Editor.Utilities
       return Show(string.Format(message, parameters), caption, MessageBoxButton.YesNoCancel, MessageBoxImage.Question);
     }
     /// <summary>
+    /// 表題とボタンを指定してメッセージを表示します（例：開始前の OK/キャンセル）。
+    /// </summary>
+    /// <param name="caption">ダイアログ ボックスの表題バーに表示するテキストです。</param>
+    /// <param name="message">表示したいメッセージを表す文字列です。</param>
+    /// <param name="button">表示するボタンです。</param>
+    /// <returns>押されたボタンを返します。</returns>
+    public static MessageBoxResult Show(string caption, string message, MessageBoxButton button)
+    {
+      return Show(message, caption, button, MessageBoxImage.Information);
+    }
+    /// <summary>
     /// DPI を考慮しつつメッセージボックスを表示します。
     /// </summary>
     private static MessageBoxResult Show(String message, String caption, MessageBoxButton button, MessageBoxImage icon)
