@@ -146,10 +146,9 @@ namespace CytaVan.Editor.Adapters
 						if (!string.IsNullOrWhiteSpace(innerName))
 							destinationGroup.InnerName = innerName;
 
-						// This assumes the destination track's current unit is a
-						// SingerSongCircuit, which holds for a newly added track because one song
-						// unit is added to it above.
-						var unitCircuit = destinationGroup.Units.CurrentItem as SingerSongCircuit;
+						// The track's song unit (a newly added track gets one above); the view's
+						// current item is not set for a unit added after the view was made.
+						var unitCircuit = destinationGroup.Units.OfType<SingerSongCircuit>().First();
 						unitCircuit.Duration = ObjectHolder.SongEditor.GetSongLength(destinationGroup.Id);
 
 						this.ExtendDuration(unitCircuit.Duration ?? TimeSpan.Zero);
