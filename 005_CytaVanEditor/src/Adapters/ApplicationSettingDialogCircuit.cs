@@ -64,13 +64,11 @@ namespace CytaVan.Editor.Adapters
             {
                 return this.vocalSourceSettingCommand ?? (this.vocalSourceSettingCommand = DelegateCommand.Create<DataKind>(kind =>
                 {
-                    var circuit = new VocalSourceSettingCircuit(kind);
+                    var circuit = new VocalSourceSettingCircuit(kind, this.Settings.Ambient.VocalSourceSpecifications[kind]);
                     new VocalSourceSettingDialog { Owner = App.Current.ActiveWindow, DataContext = circuit }.ShowDialog();
-                    // The dialog only closes; Submit writes the chosen versions into the runtime settings, and the copy this dialog submits takes them too.
-                    foreach (var id in circuit.Submit())
-                    {
-                        this.Settings.Ambient.VocalSourceSpecifications[kind][id] = ObjectHolder.RuntimeSettings.Ambient.VocalSourceSpecifications[kind][id];
-                    }
+                    // The dialog only closes; Submit writes the chosen versions into the copy this
+                    // dialog submits, so a cancelled Preferences leaves the runtime settings as they were.
+                    circuit.Submit();
                 }));
             }
         }
@@ -84,7 +82,12 @@ namespace CytaVan.Editor.Adapters
             get
             {
                 return this.portraitImageMappingCommand ?? (this.portraitImageMappingCommand = DelegateCommand.Create(() =>
-                    new PortraitImageMappingDialog { Owner = App.Current.ActiveWindow, DataContext = new PortraitImageMappingCircuit(this.Settings.Ambient.PortraitImageMap) }.ShowDialog()));
+                {
+                    // The mapping dialog edits its own duplicate; OK takes it into the copy.
+                    var circuit = new PortraitImageMappingCircuit(this.Settings.Ambient.PortraitImageMap);
+                    if (new PortraitImageMappingDialog { Owner = App.Current.ActiveWindow, DataContext = circuit }.ShowDialog().GetValueOrDefault())
+                        this.Settings.Ambient.PortraitImageMap.Snap(circuit.PortraitImageMap);
+                }));
             }
         }
 
@@ -96,6 +99,8 @@ namespace CytaVan.Editor.Adapters
                 return this.submitCommand ?? (this.submitCommand = DelegateCommand.Create<DialogResultSetterContext>(context =>
                 {
                     var displayLanguageChanged = !Equals(this.Settings.Ambient.DisplayLanguage, ObjectHolder.RuntimeSettings.Ambient.DisplayLanguage);
+                    // The pause lengths before the change: lines still on them take the new ones.
+                    var previousPauseDurationMap = ObjectHolder.RuntimeSettings.TalkEditor.PauseDurationMap.ToDictionary(item => item.Key, item => new Dictionary<string, double>(item.Value));
 
                     this.InitialTracks.Submit();
                     this.TalkingServiceDirections.Where(item => item.IsEnabled).ForEach(item => this.Settings.TalkingService.DirectionMap[item.CastId] = item.FeelingName);
@@ -104,6 +109,8 @@ namespace CytaVan.Editor.Adapters
                     ObjectHolder.RuntimeSettings = this.Settings;
                     // 言語別の設定は実行時設定に直接書き込まれる
                     this.LocalewiseSetting.Submit();
+                    if (this.LocalewiseSetting.PauseSettingsAreModified)
+                        App.Current.MainWindowCircuit.Sequence.Scenes.ForEach(scene => scene.ResetPausesInText(previousPauseDurationMap));
                     this.Settings.Save();
 
                     // 表示言語は次回の起動から

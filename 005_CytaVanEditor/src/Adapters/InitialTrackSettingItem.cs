@@ -217,9 +217,8 @@ namespace CytaVan.Editor.Adapters
         }
 
         /// <summary>
-        /// Replaces the cast list for a category and picks its first cast. Indexing [0] throws when
-        /// the category has no available voices. Other categories have no casts, so the selection
-        /// is null.
+        /// Replaces the cast list for a category and picks its first cast, none when the category
+        /// has no available voices. Other categories have no casts, so the selection is null.
         /// </summary>
         private void ResetCasts(UnitCategory category)
         {
@@ -228,14 +227,14 @@ namespace CytaVan.Editor.Adapters
                 case UnitCategory.TextVocal:
                     var talks = ObjectHolder.ProductLibrary.AvailableTalkVocalSourcesWithConsiderTrial.Select(item => new { item.Name, Value = item.Id }).ToArray();
                     this.Casts = talks;
-                    this.selectedCast = talks[0].Value;
+                    this.selectedCast = talks.FirstOrDefault()?.Value;
                     this.NotifyPropertyChanged("SelectedCast");
                     break;
                 
                 case UnitCategory.SingerSong:
                     var songs = ObjectHolder.ProductLibrary.AvailableSongVocalSourcesWithConsiderTrial.Select(item => new { item.Name, Value = item.Id }).ToArray();
                     this.Casts = songs;
-                    this.selectedCast = songs[0].Value;
+                    this.selectedCast = songs.FirstOrDefault()?.Value;
                     this.NotifyPropertyChanged("SelectedCast");
                     break;
 

@@ -11,14 +11,18 @@ namespace CytaVan.Editor.Adapters
 	public sealed class VocalSourceSettingCircuit : ViewModelBase
 	{
 		public ObservableCollection<VocalSourceSettingItem> VocalSourceSettings { get; private set; }
-		DataKind dataKind;
+		readonly Dictionary<string, string> specifications;
 		
-		public VocalSourceSettingCircuit(DataKind dataKind)
+		/// <summary>
+		/// The voices of one kind over the version choices given (those of the settings being
+		/// edited), which Submit writes back.
+		/// </summary>
+		public VocalSourceSettingCircuit(DataKind dataKind, Dictionary<string, string> specifications)
 		{
 			VocalSourceSettings = new ObservableCollection<VocalSourceSettingItem>(
-				ObjectHolder.ProductLibrary.GetAvailableVocalSources(dataKind).Select(item => new VocalSourceSettingItem(item)));
+				ObjectHolder.ProductLibrary.GetAvailableVocalSources(dataKind).Select(item => new VocalSourceSettingItem(item, specifications)));
 			
-			this.dataKind = dataKind;
+			this.specifications = specifications;
 		}
 		
 		/// <summary>
@@ -28,7 +32,7 @@ namespace CytaVan.Editor.Adapters
 		/// </summary>
 		public IEnumerable<string> Submit()
 		{
-			var source = ObjectHolder.RuntimeSettings.Ambient.VocalSourceSpecifications[dataKind];
+			var source = this.specifications;
 			var modifiedList = new List<string>();
 			
 			foreach (var item in this.VocalSourceSettings)
@@ -65,7 +69,7 @@ namespace CytaVan.Editor.Adapters
 			}
 		}
 		
-		public VocalSourceSettingItem(VocalizerSetting setting)
+		public VocalSourceSettingItem(VocalizerSetting setting, Dictionary<string, string> specifications)
 		{
 			this.Id = setting.Id;
 			this.Label = setting.Name;
@@ -78,10 +82,8 @@ namespace CytaVan.Editor.Adapters
 				setting.AvailableOtherVersions.Select(item => Tuple.Create(item, item)).Reverse()
 			}.SelectMany(item => item).ToArray();
 			
-			// Category must parse as a DataKind name or Enum.Parse throws; a source with no stored
-			// choice starts on the latest entry.
-			this.SelectedVersion = ObjectHolder.RuntimeSettings.Ambient.VocalSourceSpecifications[(DataKind)Enum.Parse(typeof(DataKind), setting.Category)]
-				.GetValueOrDefault(setting.Id, string.Empty);
+			// A source with no stored choice starts on the latest entry.
+			this.SelectedVersion = specifications.GetValueOrDefault(setting.Id, string.Empty);
 		}
 	}
 }
