@@ -181,5 +181,26 @@ namespace CytaVan.Editor.Adapters
                 initialEditorState = null;
             }
         }
+
+        /// <summary>
+        /// Keeps the song editor's current quantize, mode, tool and detail reference in the scene,
+        /// so a save stores them. Until ValidatePreservedState has applied the scene's own state,
+        /// the values read from it stand.
+        /// </summary>
+        public void PreserveState()
+        {
+            if (initialEditorState != null)
+                return;
+
+            dynamic editor = Editor.MissionAssistant.ObjectHolder.SongEditor;
+
+            Parent.Data.SongEditorQuantizeSetting = (int)editor.Quantize;
+            Parent.Data.SongEditorModeSetting     = (int)editor.AnalyzeMode;
+            // The tool index as ValidatePreservedState reads it: 0 arrow, 1 pen, 2 line, 3 eraser,
+            // 4 bulk selection.
+            Parent.Data.SongEditorToolSetting     = (bool)editor.IsPenButtonChecked ? 1 : (bool)editor.IsLineButtonChecked ? 2 : (bool)editor.IsEraserButtonChecked ? 3 : (bool)editor.IsBulkSelectionButtonChecked ? 4 : 0;
+            Parent.Data.SongEditorDetailReferenceState    = (AnalyzeFlags)editor.AnalyzeRefer;
+            Parent.Data.SongEditorDetailReferenceOldState = (AnalyzeFlags)editor.PrevAnalyzeRefer;
+        }
     }
 }

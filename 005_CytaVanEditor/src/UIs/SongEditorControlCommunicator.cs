@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 using System.Linq;
 using System.Windows;
 using System.Windows.Data;
@@ -34,7 +35,8 @@ namespace CytaVan.Editor.UIs
 		// Token: 0x0600005C RID: 92 RVA: 0x00002BAC File Offset: 0x00000DAC
 		private void SongEditorControlCommunicator_Loaded(object sender, RoutedEventArgs e)
 		{
-			// Every binding uses this element as its Source and the editor control as its target.
+			// Every binding has the editor control as its target and, but for the toolbar's below,
+			// this element as its Source.
 			// Most source properties below are plain CLR properties over the settings objects, and
 			// this class raises no change notification for them. The control reads their values
 			// when the binding is attached, and its own edits flow back through the setters. A
@@ -85,6 +87,26 @@ namespace CytaVan.Editor.UIs
 			// The undo depth lives under the Ambient settings group, not SongEditor. Any change
 			// here affects the whole application's operation record limit.
 			SongEditorControlAdapter.Core.SetBinding(CytaVan.SongEditorControl.SongEditorControl.UndoLevelsProperty, new Binding("UndoLevels") { Source = this, Mode = BindingMode.TwoWay });
+			// The toolbar's tools, edit mode and quantize are the song editor's own (the Song menu
+			// sets the toolbar); each change is kept in the current scene for saving.
+			var toolBar = ObjectHolder.ToolBar;
+			SongEditorControlAdapter.Core.SetBinding(CytaVan.SongEditorControl.SongEditorControl.IsArrowButtonCheckedProperty, new Binding("IsArrowButtonChecked") { Source = toolBar, Mode = BindingMode.TwoWay });
+			SongEditorControlAdapter.Core.SetBinding(CytaVan.SongEditorControl.SongEditorControl.IsPenButtonCheckedProperty, new Binding("IsPenButtonChecked") { Source = toolBar, Mode = BindingMode.TwoWay });
+			SongEditorControlAdapter.Core.SetBinding(CytaVan.SongEditorControl.SongEditorControl.IsLineButtonCheckedProperty, new Binding("IsLineButtonChecked") { Source = toolBar, Mode = BindingMode.TwoWay });
+			SongEditorControlAdapter.Core.SetBinding(CytaVan.SongEditorControl.SongEditorControl.IsEraserButtonCheckedProperty, new Binding("IsEraserButtonChecked") { Source = toolBar, Mode = BindingMode.TwoWay });
+			SongEditorControlAdapter.Core.SetBinding(CytaVan.SongEditorControl.SongEditorControl.IsBulkSelectionButtonCheckedProperty, new Binding("IsBulkSelectionButtonChecked") { Source = toolBar, Mode = BindingMode.TwoWay });
+			SongEditorControlAdapter.Core.SetBinding(CytaVan.SongEditorControl.SongEditorControl.AnalyzeModeProperty, new Binding("AnalyzeMode") { Source = toolBar, Mode = BindingMode.TwoWay });
+			SongEditorControlAdapter.Core.SetBinding(CytaVan.SongEditorControl.SongEditorControl.QuantizeProperty, new Binding("Quantize") { Source = toolBar, Mode = BindingMode.TwoWay });
+			foreach (var property in new[] {
+				CytaVan.SongEditorControl.SongEditorControl.IsArrowButtonCheckedProperty, CytaVan.SongEditorControl.SongEditorControl.IsPenButtonCheckedProperty,
+				CytaVan.SongEditorControl.SongEditorControl.IsLineButtonCheckedProperty, CytaVan.SongEditorControl.SongEditorControl.IsEraserButtonCheckedProperty,
+				CytaVan.SongEditorControl.SongEditorControl.IsBulkSelectionButtonCheckedProperty, CytaVan.SongEditorControl.SongEditorControl.AnalyzeModeProperty,
+				CytaVan.SongEditorControl.SongEditorControl.QuantizeProperty, CytaVan.SongEditorControl.SongEditorControl.AnalyzeReferProperty,
+				CytaVan.SongEditorControl.SongEditorControl.PrevAnalyzeReferProperty })
+			{
+				DependencyPropertyDescriptor.FromProperty(property, SongEditorControlAdapter.Core.GetType())
+					.AddValueChanged(SongEditorControlAdapter.Core, (source, args) => (this.DataContext as Adapters.SongEditorCircuit)?.PreserveState());
+			}
 			// TotalSecondsChanged is a static event on the control type. The handler captures this
 			// instance, so it runs for any control that raises the event, not only the bound one.
 			CytaVan.SongEditorControl.SongEditorControl.TotalSecondsChanged += delegate(object source, EventArgs args)

@@ -37,7 +37,7 @@ namespace CytaVan.Tests.Song
                     .Where(e => PublicStatic(e.GetAccessors().Adder)).Select(e => md.GetString(e.Name)).ToArray();
                 var methods = type.GetMethods().Where(PublicStatic).Select(h => md.GetString(md.GetMethodDefinition(h).Name)).ToArray();
 
-                Assert.Equal(49 + 22 + 1, Names("GetField").Length);
+                Assert.Equal(50 + 22 + 1, Names("GetField").Length);
                 Assert.Empty(Names("GetField").Except(fields));
                 Assert.Equal(9, Names("GetEvent").Length);
                 Assert.Empty(Names("GetEvent").Except(events));

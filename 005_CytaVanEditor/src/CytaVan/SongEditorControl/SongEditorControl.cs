@@ -109,6 +109,9 @@ namespace CytaVan.SongEditorControl {
 	public static readonly System.Windows.DependencyProperty IsQuantizeGridCheckedProperty;
 
 	// CytaVan.SongEditorControl.SongEditorControl
+	public static readonly System.Windows.DependencyProperty QuantizeProperty;
+
+	// CytaVan.SongEditorControl.SongEditorControl
 	public static readonly System.Windows.DependencyProperty IsLyricsSeparateProperty;
 
 	// CytaVan.SongEditorControl.SongEditorControl
@@ -707,6 +710,8 @@ namespace CytaVan.SongEditorControl {
 			SongEditorControl.IsBeatGridCheckedProperty = type.GetField("IsBeatGridCheckedProperty", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public)
 				.GetValue(null) as System.Windows.DependencyProperty;
 			SongEditorControl.IsQuantizeGridCheckedProperty = type.GetField("IsQuantizeGridCheckedProperty", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public)
+				.GetValue(null) as System.Windows.DependencyProperty;
+			SongEditorControl.QuantizeProperty = type.GetField("QuantizeProperty", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public)
 				.GetValue(null) as System.Windows.DependencyProperty;
 			SongEditorControl.IsLyricsSeparateProperty = type.GetField("IsLyricsSeparateProperty", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public)
 				.GetValue(null) as System.Windows.DependencyProperty;
