@@ -15,14 +15,14 @@ namespace CytaVan.Editor.Adapters
 	{
 		/// <summary>
 		/// Reapplies changed pause lengths to every text line that contains at least one pause
-		/// phoneme. The argument holds the pause durations from before the change, per language.
-		/// When interruption is allowed, the clips after each changed line are shifted by that
-		/// line's change in length.
+		/// phoneme (lines not analysed yet have none). The argument holds the pause durations from
+		/// before the change, per language. When interruption is allowed, the clips after each
+		/// changed line are shifted by that line's change in length.
 		/// </summary>
 		public void ResetPausesInText(Dictionary<Language, Dictionary<string, double>> 変更前のPauseDurationMapコピー)
 		{
 			IEnumerable<TextVocalCircuit> units = from item in Units.OfType<TextVocalCircuit>()
-				where item.BasePhonemes.Any((Phoneme phoneme) => phoneme.MeansPause)
+				where item.BasePhonemes != null && item.BasePhonemes.Any((Phoneme phoneme) => phoneme.MeansPause)
 				select item;
 			if (ObjectHolder.RuntimeSettings.TalkEditor.AllowsInterrupt)
 			{
