@@ -285,8 +285,10 @@ namespace CytaVan.Editor.Adapters {
                     // When the track's starting point is at or past its last sample, the track is
                     // exported directly. Only this path updates the success flag and the export
                     // count that is logged.
-                    if ((Int32)ObjectHolder.SongEditor.GetTrack(item.Id).StartingPoint >= (item.Length - 1)) {
-                        succeeded &= ObjectHolder.SongEditor.ExportTrack(item.Id, item.OutputPath, null, null, ref exportCount);
+                    // The song editor is a control: it is called on the UI thread, which its export
+                    // holds until the track is written.
+                    if (App.Current.Dispatcher.Invoke(() => (Int32)ObjectHolder.SongEditor.GetTrack(item.Id).StartingPoint) >= (item.Length - 1)) {
+                        succeeded &= App.Current.Dispatcher.Invoke(() => (Boolean)ObjectHolder.SongEditor.ExportTrack(item.Id, item.OutputPath, null, null, ref exportCount));
                     }
                     else {
                         // 
@@ -310,7 +312,7 @@ namespace CytaVan.Editor.Adapters {
                                 inputPaths[i] = Path.GetTempFileName();
                                 // Each channel is written to a temporary file and read back as
                                 // 16-bit samples.
-                                ObjectHolder.SongEditor.ExportTrack(i, inputPaths[i], null, null, out trackCount);
+                                App.Current.Dispatcher.Invoke(() => ObjectHolder.SongEditor.ExportTrack(i, inputPaths[i], null, null, out trackCount));
                                 buffer[i] = MediaSuiteCore.LoadBinaryData(inputPaths[i]);
                             }
 

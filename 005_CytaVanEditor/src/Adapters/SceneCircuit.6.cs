@@ -79,14 +79,15 @@ namespace CytaVan.Editor.Adapters
 						// 48000 samples give 96000 bytes.
 						var header = new RIFFHeaderAssistant(1, 16, 48000, (UInt32)(track.SamplesInDuration * 2));
 						writer.Write(header.ToBytes());
-						if (ObjectHolder.SongEditor.GetSongSequence(track.Id, new Action<Double[]>(values =>
+						// The song editor is a control: its sequence is started on the UI thread.
+						if (App.Current.Dispatcher.Invoke(() => (Boolean)ObjectHolder.SongEditor.GetSongSequence(track.Id, new Action<Double[]>(values =>
 						{
 							// Each sample is scaled and cast to Int16, two bytes per sample, to
 							// match the header's 16-bit format.
 							Array.ConvertAll(values, value => BitConverter.GetBytes((Int16)(value * volumeRate)))
 							.ForEach(item => writer.Write(item));
 							busyIndicator.Advance(values.Length);
-						}), new Action<Boolean>(isSucceeded => { rendered = isSucceeded; signal.Set(); })))
+						}), new Action<Boolean>(isSucceeded => { rendered = isSucceeded; signal.Set(); }))))
 						{
 							// Blocks until the completion callback fires, whether or not it
 							// succeeded, so the file is fully written before the using block
@@ -108,7 +109,7 @@ namespace CytaVan.Editor.Adapters
 				{
 					// Label files are written for every chosen track, including those skipped or
 					// not reached after a cancel.
-					tracks.ForEach(track => ObjectHolder.SongEditor.SaveSongLab(track.Id, Path.ChangeExtension(track.OutputPath, "lab")));
+					App.Current.Dispatcher.Invoke(() => tracks.ForEach(track => ObjectHolder.SongEditor.SaveSongLab(track.Id, Path.ChangeExtension(track.OutputPath, "lab"))));
 				}
 
 				return count;
