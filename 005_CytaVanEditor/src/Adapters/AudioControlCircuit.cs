@@ -172,6 +172,11 @@ namespace CytaVan.Editor.Adapters
             SongEditorControl.SongEditorControl.soundPlayer = SoundPlayer;
             SongEditorControl.SongEditorControl.Edited += SongEditorControl_Edited;
             SongEditorControl.SongEditorControl.NoteTested += SongEditorControl_NoteTested;
+            // The toolbar's transport buttons (static events of the editor's one toolbar): play,
+            // stop (HybridPause: stops, then goes back in stages) and back to the beginning.
+            ToolBarControl.ToolBarControl.PlayButtonDown += ToolBar_PlayButtonDown;
+            ToolBarControl.ToolBarControl.StopButtonDown += ToolBar_StopButtonDown;
+            ToolBarControl.ToolBarControl.HeadButtonDown += ToolBar_HeadButtonDown;
         }
 
         public void Close()
@@ -192,6 +197,9 @@ namespace CytaVan.Editor.Adapters
             SongEditorControl.SongEditorControl.soundPlayer = null;
             SongEditorControl.SongEditorControl.Edited -= SongEditorControl_Edited;
             SongEditorControl.SongEditorControl.NoteTested -= SongEditorControl_NoteTested;
+            ToolBarControl.ToolBarControl.PlayButtonDown -= ToolBar_PlayButtonDown;
+            ToolBarControl.ToolBarControl.StopButtonDown -= ToolBar_StopButtonDown;
+            ToolBarControl.ToolBarControl.HeadButtonDown -= ToolBar_HeadButtonDown;
             Parent.PropertyChanged -= Parent_PropertyChanged;
             Parent = null;
             Data = null;
@@ -329,6 +337,12 @@ namespace CytaVan.Editor.Adapters
         {
             Stop();
         }
+
+        private void ToolBar_PlayButtonDown(object sender, EventArgs e) => PlayCommand.Execute(null);
+
+        private void ToolBar_StopButtonDown(object sender, EventArgs e) => HybridPauseCommand.Execute(null);
+
+        private void ToolBar_HeadButtonDown(object sender, EventArgs e) => RewindCommand.Execute(null);
 
         /// <summary>
         /// 再生を開始する

@@ -173,7 +173,7 @@ namespace CytaVan.Editor.Adapters
             this.DeleteMeasuresCommand = DelegateCommand.Create(() => ExecuteOnSongEditor(SongEditorControl.SongEditorControl.DeleteMeasureCommand));
 
             // 再生
-            this.PlayOrPauseCommand = DelegateCommand.Create(() => this.CurrentScene.AudioControl.HybridPauseCommand.Execute(null));
+            this.PlayOrPauseCommand = DelegateCommand.Create(() => (this.CurrentScene.AudioControl.IsPlaying ? this.CurrentScene.AudioControl.PauseCommand : this.CurrentScene.AudioControl.PlayCommand).Execute(null));
             this.StopCommand = DelegateCommand.Create(() => this.CurrentScene.AudioControl.Stop());
             this.MoveToBeginningCommand = DelegateCommand.Create(() => this.CurrentScene.AudioControl.Rewind());
 
