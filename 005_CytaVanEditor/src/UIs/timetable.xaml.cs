@@ -1,8 +1,12 @@
+using CytaVan.Editor.Adapters;
 using CytaVan.Editor.UIs.Fragments;
+using CytaVan.Editor.UIs.Fragments.Timeline;
+using System.ComponentModel;
 using System.Drawing.Text;
 using System.Runtime.Remoting.Messaging;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Documents;
 
 namespace CytaVan.Editor.UIs
 {
@@ -11,6 +15,11 @@ namespace CytaVan.Editor.UIs
     /// </summary>
     public partial class Timetable : FocusScope
     {
+        /// <summary>The playback position over the lanes (made once the lanes are loaded).</summary>
+        private IndicationCursor indicationCursor;
+
+        private SceneCircuit scene;
+
         /// <summary>
         /// InitializeComponent must run before the trackViewer, laneViewer, ruler and marker fields
         /// are used, because it assigns them.
@@ -18,6 +27,46 @@ namespace CytaVan.Editor.UIs
         public Timetable()
         {
             InitializeComponent();
+            Loaded += Timetable_Loaded;
+            DataContextChanged += (sender, e) => Observe(e.NewValue as SceneCircuit);
+            laneViewer.ScrollChanged += (sender, e) => LocateIndicationCursor();
+        }
+
+        private void Timetable_Loaded(object sender, RoutedEventArgs e)
+        {
+            if (indicationCursor != null) return;
+            indicationCursor = new IndicationCursor(laneViewer, laneViewer) { IsHitTestVisible = false };
+            AdornerLayer.GetAdornerLayer(laneViewer)?.Add(indicationCursor);
+            LocateIndicationCursor();
+        }
+
+        private void Observe(SceneCircuit value)
+        {
+            if (scene != null) scene.PropertyChanged -= Scene_PropertyChanged;
+            scene = value;
+            if (scene != null) scene.PropertyChanged += Scene_PropertyChanged;
+            LocateIndicationCursor();
+        }
+
+        private void Scene_PropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            if (e.PropertyName == nameof(SceneCircuit.PlaybackTime) || e.PropertyName == nameof(SceneCircuit.ScaleFactor) || e.PropertyName == nameof(SceneCircuit.LengthPerSecond))
+                LocateIndicationCursor();
+        }
+
+        /// <summary>
+        /// Puts the cursor at the scene's playback time (hidden while it is out of view); while the
+        /// scene plays with Transport ▸ Auto scrolling on, the lanes scroll to keep it in view.
+        /// </summary>
+        private void LocateIndicationCursor()
+        {
+            if (indicationCursor == null || scene == null) return;
+            var location = scene.SecondsToPixels(scene.PlaybackTime.TotalSeconds);
+            if (scene.IsFollowingIndicationCursor && (location < laneViewer.HorizontalOffset || location > laneViewer.HorizontalOffset + laneViewer.ViewportWidth))
+                laneViewer.ScrollToHorizontalOffset(location);
+            location -= laneViewer.HorizontalOffset;
+            indicationCursor.LocationX = location;
+            indicationCursor.Visibility = location < 0 || location > laneViewer.ViewportWidth ? Visibility.Hidden : Visibility.Visible;
         }
     }
 }
