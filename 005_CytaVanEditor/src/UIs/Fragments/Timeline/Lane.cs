@@ -180,6 +180,18 @@ namespace CytaVan.Editor.UIs.Fragments.Timeline
 			if (source == null) { return; }
 			capturedElement = ContainerFromElement(source) as FrameworkElement;
 			if (capturedElement == null) { return; }
+			// The pressed unit is selected and targeted (delete and drag take the targeted units):
+			// alone on a plain press on an untargeted unit, added to them with Ctrl. SetCurrentValue
+			// keeps the container style's bindings to the unit.
+			if (capturedElement is LaneWalker walker)
+			{
+				if (Keyboard.Modifiers != ModifierKeys.Control && !walker.IsTargeted)
+				{
+					foreach (var item in Items) { (ItemContainerGenerator.ContainerFromItem(item) as LaneWalker)?.SetCurrentValue(LaneWalker.IsTargetedProperty, false); }
+				}
+				walker.SetCurrentValue(LaneWalker.IsTargetedProperty, true);
+				walker.SetCurrentValue(IsSelectedProperty, true);
+			}
 			capturingLane = this;
 			// The clip's top-left corner in lane coordinates. The difference from the press point
 			// is the grab offset kept during the drag.
