@@ -96,7 +96,8 @@ namespace CytaVan.Editor.Adapters
                     if (Utility.CanOpenFile(value))
                     {
                         this.Data.FilePath = value;
-                        NotifyPropertyChanged("FilePath");
+                        this.waveform = null;
+                        NotifyPropertyChanged("FilePath", "Waveform");
                         // Duration is taken from the original file; the converted copy keeps the
                         // same length because only the rate changes.
                         Duration = SoundPlayer.GetDurationOfFile(value);
@@ -114,6 +115,17 @@ namespace CytaVan.Editor.Adapters
         /// 歌声音源ファイル名を取得します。
         /// </summary>
         public string FileName { get { return Path.GetFileName(this.FilePath); } }
+
+        private System.Windows.Media.Imaging.BitmapSource waveform;
+
+        /// <summary>
+        /// The file's waveform, as the unit shows it on its lane (stretched to the unit's width);
+        /// drawn by WaveformRenderer when first shown.
+        /// </summary>
+        public System.Windows.Media.Imaging.BitmapSource Waveform
+        {
+            get { return this.waveform ?? (this.waveform = WaveformRenderer.WaveFileToWaveImage(this.FilePath, new System.Windows.Size(1024, 64), new System.Windows.Media.Pen(System.Windows.Media.Brushes.SteelBlue, 1))); }
+        }
 
         /// <summary>
         /// 歌声音源ファイルへのアクセス可能なパスを取得します。

@@ -5,10 +5,12 @@ using System.IO;
 using System.Linq;
 using System.Windows;
 using System.Windows.Data;
+using System.Windows.Input;
 
 using CytaVan.Audio;
 using CytaVan.Editor.Data;
 using CytaVan.Editor.MissionAssistant;
+using CytaVan.Editor.UIs.Fragments.Timeline;
 
 namespace CytaVan.Editor.Adapters
 {
@@ -227,6 +229,20 @@ namespace CytaVan.Editor.Adapters
             this.NotifyPropertyChanged(nameof(GroupIconSetting));
         }
 
+        // The commands of the track's lane (Lane)
+
+        /// <summary>Units dragged onto the lane move to this track, the grabbed one to the drop point.</summary>
+        public ICommand ReceivedWalkerCommand { get; private set; }
+
+        /// <summary>Units dropped on units of their own lane (the lane asked first) move to a new track below.</summary>
+        public ICommand WalkersCollidedCommand { get; private set; }
+
+        /// <summary>A song unit is not dragged: a song keeps its place.</summary>
+        public ICommand QueryDragCommand { get; private set; }
+
+        /// <summary>WAV files dropped on the lane are imported from the drop point (on this track when it is an audio track).</summary>
+        public ICommand DropFilesCommand { get; private set; }
+
         public UnitGroupCircuit(SceneCircuit parent, UnitGroup data)
         {
             if (parent == null || data == null)
@@ -236,6 +252,36 @@ namespace CytaVan.Editor.Adapters
             this.Data = data;
             this.Performance = new Redrawing();
             this.Units = new ListCollectionView((IList)parent.Units) { Filter = item => (item as UnitCircuit).GroupId == this.Id };
+
+            this.ReceivedWalkerCommand = DelegateCommand.Create<ReceivedWalkerCommandParameter>(parameter => this.Receive(this, parameter));
+            this.WalkersCollidedCommand = DelegateCommand.Create<ReceivedWalkerCommandParameter>(parameter =>
+            {
+                using (ObjectHolder.UndoBuffer.DeclareRecordingSection())
+                {
+                    var group = this.parent.AddGroup(this.Category, this.parent.UnitGroups.IndexOf(this) + 1);
+                    if (group != null) this.Receive(group, parameter);
+                }
+            });
+            this.QueryDragCommand = DelegateCommand.Create<GeneralQuery>(query => query.Result = query.Material is SingerSongCircuit);
+            this.DropFilesCommand = DelegateCommand.Create<object[]>(parameter =>
+            {
+                var filePaths = (parameter[0] as string[] ?? new string[0]).Where(item => string.Equals(Path.GetExtension(item), ".wav", StringComparison.OrdinalIgnoreCase)).ToArray();
+                if (filePaths.Any()) this.parent.ImportAudio(filePaths, this, TimeSpan.FromSeconds(this.parent.PixelsToSeconds(((Point)parameter[1]).X)));
+            });
+        }
+
+        /// <summary>
+        /// Moves the dragged units to <paramref name="group"/> (a track of their kind only): the
+        /// grabbed one starts at the drop point (seconds), the others keep their distance to it.
+        /// </summary>
+        private void Receive(UnitGroupCircuit group, ReceivedWalkerCommandParameter parameter)
+        {
+            var units = parameter.WalkerData.OfType<TimedUnitCircuit>().ToArray();
+            if (!units.Any() || units.Any(item => item.Category != group.Category)) return;
+            var destination = TimeSpan.FromSeconds(parameter.Location) - (units[parameter.BaseWalkerIndex].StartTime.Value - units.First().StartTime.Value);
+            // A frozen track's sound no longer matches once its units move.
+            units.Select(item => item.Group).Distinct().ToArray().ForEach(item => item?.UnfreezeForcibly());
+            this.parent.RelocateUnits(units, group.Id, destination, false);
         }
 
         private System.Collections.Generic.IEnumerable<UnitCircuit> OwnUnits => this.parent.Units.Where(item => item.GroupId == this.Id);

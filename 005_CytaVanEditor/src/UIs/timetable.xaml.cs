@@ -7,6 +7,7 @@ using System.Runtime.Remoting.Messaging;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
+using System.Windows.Input;
 
 namespace CytaVan.Editor.UIs
 {
@@ -21,12 +22,25 @@ namespace CytaVan.Editor.UIs
         private SceneCircuit scene;
 
         /// <summary>
+        /// Run by a lane on every frame while units are dragged: the lanes scroll while the pointer
+        /// is near or past their left or right edge, faster the further out it is.
+        /// </summary>
+        public ICommand AutoScrollingCommand { get; private set; }
+
+        /// <summary>
         /// InitializeComponent must run before the trackViewer, laneViewer, ruler and marker fields
         /// are used, because it assigns them.
         /// </summary>
         public Timetable()
         {
             InitializeComponent();
+            AutoScrollingCommand = DelegateCommand.Create(() =>
+            {
+                const double edge = 24D;
+                var x = Mouse.GetPosition(laneViewer).X;
+                if (x < edge) laneViewer.ScrollToHorizontalOffset(laneViewer.HorizontalOffset - (edge - x) / 2);
+                else if (x > laneViewer.ViewportWidth - edge) laneViewer.ScrollToHorizontalOffset(laneViewer.HorizontalOffset + (x - laneViewer.ViewportWidth + edge) / 2);
+            });
             Loaded += Timetable_Loaded;
             DataContextChanged += (sender, e) => Observe(e.NewValue as SceneCircuit);
             laneViewer.ScrollChanged += (sender, e) => LocateIndicationCursor();
