@@ -52,6 +52,26 @@ namespace CytaVan.Tests.Editor
             Assert.NotEmpty((byte[])manager.GetObject("_header"));
         }
 
+        /// <summary>
+        /// A file dialog throws on a filter that is not "text|pattern" pairs: each filter the code hands a dialog
+        /// (File ▸ Import ▸ Audio's WAV filter among them) has its patterns.
+        /// </summary>
+        [Fact]
+        public void EveryFileDialogFilterHasPatterns()
+        {
+            using var manager = new ResourceSet(Editor.GetManifestResourceStream("CytaVan.Editor.Properties.Resources.resources"));
+            var used = Directory.GetFiles(Source, "*.cs", SearchOption.AllDirectories)
+                .Where(f => !f.Contains(Path.DirectorySeparatorChar + "Properties" + Path.DirectorySeparatorChar))
+                .SelectMany(f => Regex.Matches(File.ReadAllText(f), "Resources\\.(Dialog_FileFilter_\\w+)").Cast<Match>()).Select(m => m.Groups[1].Value).Distinct().ToArray();
+
+            Assert.Contains("Dialog_FileFilter_WaveFile", used);
+            foreach (var key in used)
+            {
+                var parts = manager.GetString(key).Split('|');
+                Assert.True(parts.Length % 2 == 0 && parts.Where((part, index) => index % 2 == 1).All(part => part.Length > 0), key);
+            }
+        }
+
         /// <summary>Each image and portrait tag the code loads from the exe (pack URIs, ToImageSource names, the splash).</summary>
         [Fact]
         public void EveryImageTheCodeNamesIsEmbedded()
