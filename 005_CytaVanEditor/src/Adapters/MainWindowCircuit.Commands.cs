@@ -71,6 +71,9 @@ namespace CytaVan.Editor.Adapters
         public ICommand PlayOrPauseCommand { get; private set; }
         public ICommand StopCommand { get; private set; }
         public ICommand MoveToBeginningCommand { get; private set; }
+        public ICommand MoveToStartMarkerCommand { get; private set; }
+        public ICommand MoveToEndMarkerCommand { get; private set; }
+        public ICommand MoveToSpecifiedPositionCommand { get; private set; }
 
         // 表示
         public ICommand ViewDefaultCommand { get; private set; }
@@ -178,6 +181,14 @@ namespace CytaVan.Editor.Adapters
             this.PlayOrPauseCommand = DelegateCommand.Create(() => this.CurrentScene.AudioControl.HybridPauseCommand.Execute(null));
             this.StopCommand = DelegateCommand.Create(() => this.CurrentScene.AudioControl.Stop());
             this.MoveToBeginningCommand = DelegateCommand.Create(() => this.CurrentScene.AudioControl.Rewind());
+            this.MoveToStartMarkerCommand = DelegateCommand.Create(() => this.CurrentScene.PlaybackTime = this.CurrentScene.RepeatPoint, () => this.CurrentScene.SpecifiesRepeatPoint);
+            this.MoveToEndMarkerCommand = DelegateCommand.Create(() => this.CurrentScene.PlaybackTime = this.CurrentScene.DeadEnd, () => this.CurrentScene.SpecifiesDeadEnd);
+            // 位置入力ダイアログ: 時間軸は場面のもの、上限は場面の長さ、小節の初期値は道具バーの小節表示
+            this.MoveToSpecifiedPositionCommand = DelegateCommand.Create(() =>
+            {
+                var circuit = new LocationInputDialogCircuit(this.CurrentScene.TimeBase, this.CurrentScene.Duration, this.CurrentScene.PlaybackTime, new Measure(ObjectHolder.ToolBar.Bars));
+                if (ShowDialog(new LocationInputDialog(), circuit) == true) this.CurrentScene.PlaybackTime = circuit.Time;
+            });
 
             // 表示
             this.ViewDefaultCommand = DelegateCommand.Create(() => this.ChangeViewMode(ViewMode.Normal));
@@ -185,7 +196,12 @@ namespace CytaVan.Editor.Adapters
             this.ViewWidenCommand = DelegateCommand.Create(() => this.ChangeViewMode(ViewMode.OverMaximized));
 
             // ツール
-            this.PreferenceCommand = DelegateCommand.Create(() => ShowDialog(new ApplicationSettingDialog(), new ApplicationSettingDialogCircuit()));
+            this.PreferenceCommand = DelegateCommand.Create(() =>
+            {
+                ShowDialog(new ApplicationSettingDialog(), new ApplicationSettingDialogCircuit());
+                // OK puts new settings in place; the Transport menu's check reads them again
+                this.NotifyPropertyChanged(nameof(ReturnsToBeginningOnStopped));
+            });
 
             // ヘルプ
             this.VersionCommand = DelegateCommand.Create(() => ShowDialog(new VersionDialog(), new VersionDialogCircuit()));

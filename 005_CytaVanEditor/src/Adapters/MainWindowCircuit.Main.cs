@@ -114,6 +114,17 @@ namespace CytaVan.Editor.Adapters
             }
         }
 
+        /// <summary>Transport ▸ Return to beginning on stopped: the setting AudioControlCircuit reads when playback stops.</summary>
+        public bool ReturnsToBeginningOnStopped
+        {
+            get { return ObjectHolder.RuntimeSettings.Ambient.ForciblyReturnsToBeginning; }
+            set
+            {
+                ObjectHolder.RuntimeSettings.Ambient.ForciblyReturnsToBeginning = value;
+                this.NotifyPropertyChanged(nameof(ReturnsToBeginningOnStopped));
+            }
+        }
+
         // 表示モードと、MainWindowBehavior が双方向に結ぶウインドウの配置
 
         public double Left { get { return this.left; } set { this.left = value; this.NotifyPropertyChanged(nameof(Left)); } }
