@@ -24,6 +24,7 @@ namespace CytaVan.Editor.Adapters
             if (!this.IsActive)
             {
                 this.IsActive = true;
+                this.NotifyPropertyChanged(nameof(IsActive));
 
                 this.OnActivated();
             }
@@ -33,6 +34,7 @@ namespace CytaVan.Editor.Adapters
             if (this.IsActive)
             {
                 this.IsActive = false;
+                this.NotifyPropertyChanged(nameof(IsActive));
 
                 this.OnDeactivated();
             }

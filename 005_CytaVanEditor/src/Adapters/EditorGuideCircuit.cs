@@ -5,5 +5,12 @@ namespace CytaVan.Editor.Adapters
     /// </summary>
     public sealed class EditorGuideCircuit : EditorBase
     {
+        /// <summary>
+        /// Active from the start: no track, so no editor, is selected yet.
+        /// </summary>
+        public EditorGuideCircuit()
+        {
+            this.Activate();
+        }
     }
 }

@@ -42,6 +42,9 @@ namespace CytaVan.Editor.Adapters
 
 		public TalkEditorCircuit TalkEditor { get; private set; }
 
+		/// <summary>The guide in the editor area, active while the selected track has neither the talk nor the song editor (none, or an audio track).</summary>
+		public EditorGuideCircuit EditorGuide { get; } = new EditorGuideCircuit();
+
 		public AudioControlCircuit AudioControl { get; private set; }
 
 		public UnitGroupCircuit SelectedGroup
@@ -57,6 +60,7 @@ namespace CytaVan.Editor.Adapters
 				Units.ForEach(item => item.NotifySelectedGroupChanged());
 				NotifyPropertyChanged(nameof(SelectedGroup), nameof(SelectedGroupId));
 				if (value != null) ChangePortraitToTypicalImage(value.Category, value.CastId);
+				if (value?.Category == UnitCategory.TextVocal || value?.Category == UnitCategory.SingerSong) EditorGuide.Deactivate(); else EditorGuide.Activate();
 			}
 		}
 

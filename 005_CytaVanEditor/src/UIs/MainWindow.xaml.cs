@@ -64,6 +64,9 @@ namespace CytaVan.Editor.UIs
         /// </summary>
         public MainWindow()
         {
+            // The grid's behaviour reads Application.MainWindow while the XAML is built; a licence or
+            // proxy dialog shown before this window would otherwise still be it.
+            Application.Current.MainWindow = this;
             InitializeComponent();
             // The song commands and the playback code reach the toolbar through ObjectHolder.
             ObjectHolder.ToolBar = this.toolBar;
