@@ -110,31 +110,26 @@ namespace CytaVan.Editor.Adapters
 			}
 		}
 
-		/// <summary>ソングトラックを一つの MIDI ファイルに書き出します。</summary>
-		/// <param name="group">このトラックだけを書き出します。null ならすべてのソングトラックを、並び順に書き出します。</param>
+		/// <summary>ソングトラックを一つの MIDI ファイルに書き出します。トラックと書き出し先は TracksAndFileDecisionDialog で選びます。</summary>
+		/// <param name="group">このトラックだけを候補にします。null ならすべてのソングトラックを候補にし、並び順に書き出します。</param>
 		public void ExportSongAsMidi(UnitGroupCircuit group)
 		{
 			var groups = group != null ? new[] { group } : UnitGroups.ToArray();
-			var ids = groups.Where(item => item.Category == UnitCategory.SingerSong).Select(item => item.Id).ToArray();
-			if (!ids.Any())
+			if (!groups.Any(item => item.Category == UnitCategory.SingerSong))
 				return;
-			var dialog = new Microsoft.Win32.SaveFileDialog
-			{
-				Title = Resources.Dialog_Export_Midi_Title,
-				InitialDirectory = ObjectHolder.RuntimeSettings.Ambient.GetReliableExportFolder(),
-				Filter = Resources.Dialog_FileFilter_MidiFile,
-				FileName = group != null ? group.Name : string.Empty
-			};
-			if (!dialog.ShowDialog(App.Current.MainWindow).GetValueOrDefault())
+			// Only song tracks can be chosen; the selected one starts checked. Its submit keeps the folder and adds the extension.
+			var circuit = new TracksAndFileDecisionDialogCircuit(Resources.Dialog_Export_Midi_Title, Resources.Dialog_FileFilter_MidiFile, (group ?? SelectedGroup)?.Name ?? Resources.Fragment_Untitled, "mid", groups, item => item.Category == UnitCategory.SingerSong);
+			if (new UIs.TracksAndFileDecisionDialog { Owner = App.Current.MainWindow, DataContext = circuit }.ShowDialog() != true)
 				return;
-			ObjectHolder.RuntimeSettings.Ambient.ExportFolderPath = Path.GetDirectoryName(dialog.FileName);
+			var ids = circuit.SelectedTracks.Select(item => item.Id).ToArray();
+			var path = circuit.OutputPath;
 			try
 			{
 				groups.Where(item => ids.Contains(item.Id) && item.Name != null).ForEach(item => ObjectHolder.SongEditor.SetTrackName(item.Id, item.Name));
-				if (!ObjectHolder.SongEditor.SaveToMidi(ids, dialog.FileName))
-					throw new IOException(dialog.FileName);
+				if (!ObjectHolder.SongEditor.SaveToMidi(ids, path))
+					throw new IOException(path);
 				if (ObjectHolder.RuntimeSettings.Ambient.NotifiesTaskCompletion)
-					完了メッセージ.Showエクスポート完了(string.Format("{0}\r\n\r\n{1}", Resources.Message_Export_Midi, dialog.FileName), dialog.FileName);
+					完了メッセージ.Showエクスポート完了(string.Format("{0}\r\n\r\n{1}", Resources.Message_Export_Midi, path), path);
 			}
 			catch (Exception exception)
 			{
