@@ -37,8 +37,11 @@ namespace CytaVan.Editor.Adapters
 		{
 			var isNew = data == null;
 			Data = data ?? new Scene();
+			// A track's unit list is a view over Units, and a unit finds its track among UnitGroups:
+			// the tracks come first over an empty Units, then the units.
+			Units = new ObservableCollection<UnitCircuit>();
 			UnitGroups = new ObservableCollection<UnitGroupCircuit>(Data.UnitGroups.Select(item => new UnitGroupCircuit(this, item)));
-			Units = new ObservableCollection<UnitCircuit>(Data.Units.Select(CreateUnitCircuit));
+			foreach (var item in Data.Units) Units.Add(CreateUnitCircuit(item));
 			groupSynchronizer = ObservableCollectionSynchronizer.Create(Data.UnitGroups, UnitGroups, item => new UnitGroupCircuit(this, item), item => item.Data);
 			unitSynchronizer = ObservableCollectionSynchronizer.Create(Data.Units, Units, CreateUnitCircuit, item => item.Data);
 			TalkEditor = new TalkEditorCircuit(this);
