@@ -66,9 +66,9 @@ namespace CytaVan.Editor.Adapters
 			ExtendDuration(ContentDuration);
 			if (SelectedGroup == null) SelectedGroup = UnitGroups.FirstOrDefault();
 
-			AddGroupCommand = DelegateCommand.Create<UnitCategory>(category => AddGroup(category, UnitGroups.Count));
-			AddGroupToAboveCommand = DelegateCommand.Create<UnitGroupCircuit>(group => AddGroupBeside(group, false));
-			AddGroupToBelowCommand = DelegateCommand.Create<UnitGroupCircuit>(group => AddGroupBeside(group, true));
+			AddGroupCommand = DelegateCommand.Create<UnitCategory>(category => AddGroup(category, UnitGroups.Count), IsAddable);
+			AddGroupToAboveCommand = DelegateCommand.Create<UnitGroupCircuit>(group => AddGroupBeside(group, false), group => IsAddable((group ?? SelectedGroup)?.Category ?? UnitCategory.TextVocal));
+			AddGroupToBelowCommand = DelegateCommand.Create<UnitGroupCircuit>(group => AddGroupBeside(group, true), group => IsAddable((group ?? SelectedGroup)?.Category ?? UnitCategory.TextVocal));
 			QueryAddableTracksCommand = DelegateCommand.Create(() => AddableTracks = EnumerateAddableTracks().ToArray());
 			ShowAddableTrackListCommand = DelegateCommand.Create(() =>
 			{
@@ -136,6 +136,21 @@ namespace CytaVan.Editor.Adapters
 		}
 
 		// トラック操作
+
+		/// <summary>
+		/// Whether the licence lets a track of <paramref name="category"/> be added: a talk or song
+		/// track needs that editor's feature (ProductLibrary.TalkIsAvailable/SongIsAvailable), as
+		/// EnumerateAddableTracks offers them.
+		/// </summary>
+		private static bool IsAddable(UnitCategory category)
+		{
+			switch (category)
+			{
+				case UnitCategory.TextVocal: return ObjectHolder.ProductLibrary.TalkIsAvailable;
+				case UnitCategory.SingerSong: return ObjectHolder.ProductLibrary.SongIsAvailable;
+				default: return true;
+			}
+		}
 
 		private IEnumerable<AddTrackDataList> EnumerateAddableTracks()
 		{
