@@ -59,6 +59,7 @@ namespace CytaVan.Editor.Adapters
 				{
 					var group = new UnitGroupCircuit(this, new UnitGroup(definition.Category, string.IsNullOrEmpty(definition.Name) ? null : definition.Name, definition.CastId)) { Height = 96d * GroupListHeightRate };
 					UnitGroups.Add(group);
+					if (group.Category == UnitCategory.SingerSong) AddSongUnit(group);
 					if (definition.IsSelected) SelectedGroup = group;
 				}
 			}
@@ -186,18 +187,28 @@ namespace CytaVan.Editor.Adapters
 				if (category == UnitCategory.TextVocal) TextVocal要素が無かったら補充(group.Id);
 				if (category == UnitCategory.SingerSong)
 				{
-					var unit = new SingerSongCircuit(this) { GroupId = group.Id, StartTime = TimeSpan.Zero, Duration = TimeSpan.FromSeconds(2) };
+					var unit = AddSongUnit(group);
 					ObjectHolder.UndoBuffer.Record(() => Units.Add(unit), () => Units.Remove(unit));
-					Units.Add(unit);
-					// The control makes a track's score when it is first switched to; the mute and voice go into it.
-					ObjectHolder.SongEditor.ChangeSong(group.Id);
-					ObjectHolder.SongEditor.SetMute(group.Id, group.IsMuted);
-					if (castId != null) unit.CastId = castId;
 				}
 			}
 			SelectedGroup = group;
 			AddableTrackListIsOpened = false;
 			return group;
+		}
+
+		/// <summary>
+		/// Adds a song track's one unit, from the start of the timeline. The control makes the
+		/// track's score when it is first switched to; the mute and the track's voice (when that
+		/// cast is available) go into it.
+		/// </summary>
+		private SingerSongCircuit AddSongUnit(UnitGroupCircuit group)
+		{
+			var unit = new SingerSongCircuit(this) { GroupId = group.Id, StartTime = TimeSpan.Zero, Duration = TimeSpan.FromSeconds(2) };
+			Units.Add(unit);
+			ObjectHolder.SongEditor.ChangeSong(group.Id);
+			ObjectHolder.SongEditor.SetMute(group.Id, group.IsMuted);
+			if (group.CastId != null && ObjectHolder.ProductLibrary.GetAvailableSongVocalSource(group.CastId) != null) unit.CastId = group.CastId;
+			return unit;
 		}
 
 		private void MoveGroup(UnitGroupCircuit group, int offset)
@@ -234,11 +245,30 @@ namespace CytaVan.Editor.Adapters
 			ExtendDuration(units.Last().EndTime ?? TimeSpan.Zero);
 		}
 
-		/// <summary>Removes every unit of the track (a talk track keeps one empty line).</summary>
+		/// <summary>
+		/// Removes every unit of the track (a talk track keeps one empty line); a song track keeps
+		/// its unit and its score is emptied (undone from the score as it was).
+		/// </summary>
 		private void ClearGroupContents(UnitGroupCircuit group)
 		{
 			if (group == null) return;
 			group.UnfreezeForcibly();
+			if (group.Category == UnitCategory.SingerSong)
+			{
+				XElement song = ObjectHolder.SongEditor.GetSongXml(group.Id);
+				Action clear = () =>
+				{
+					ObjectHolder.SongEditor.ClearSong(group.Id);
+					UpdateSongDurations();
+				};
+				ObjectHolder.UndoBuffer.Record(clear, () =>
+				{
+					if (song != null && ObjectHolder.SongEditor.SetSongXml(group.Id, song, false) < 0) Notice.ShowError(Resources.Message_Error_ClearSong_Undo);
+					UpdateSongDurations();
+				});
+				clear();
+				return;
+			}
 			using (ObjectHolder.UndoBuffer.DeclareRecordingSection())
 			{
 				RemoveUnits(Units.Where(item => item.GroupId == group.Id).ToArray());
