@@ -71,11 +71,7 @@ namespace CytaVan.Editor.Adapters
 			AddGroupToAboveCommand = DelegateCommand.Create<UnitGroupCircuit>(group => AddGroupBeside(group, false), group => IsAddable((group ?? SelectedGroup)?.Category ?? UnitCategory.TextVocal));
 			AddGroupToBelowCommand = DelegateCommand.Create<UnitGroupCircuit>(group => AddGroupBeside(group, true), group => IsAddable((group ?? SelectedGroup)?.Category ?? UnitCategory.TextVocal));
 			QueryAddableTracksCommand = DelegateCommand.Create(() => AddableTracks = EnumerateAddableTracks().ToArray());
-			ShowAddableTrackListCommand = DelegateCommand.Create(() =>
-			{
-				AddableTracks = EnumerateAddableTracks().ToArray();
-				AddableTrackListIsOpened = true;
-			});
+			ShowAddableTrackListCommand = DelegateCommand.Create(ShowAddableTrackList);
 			RearrangeGroupContentsCommand = DelegateCommand.Create<UnitGroupCircuit>(group => RearrangeGroupContents(group ?? SelectedGroup));
 			ClearGroupContentsCommand = DelegateCommand.Create<UnitGroupCircuit>(group => ClearGroupContents(group ?? SelectedGroup));
 			MoveGroupUpCommand = DelegateCommand.Create<UnitGroupCircuit>(group => MoveGroup(group ?? SelectedGroup, -1));
@@ -161,6 +157,20 @@ namespace CytaVan.Editor.Adapters
 				foreach (var cast in ObjectHolder.ProductLibrary.AvailableSongVocalSourcesWithConsiderTrial)
 					yield return new AddTrackDataList(UnitCategory.SingerSong, cast.Id, cast.Name);
 			yield return new AddTrackDataList(UnitCategory.OuterAudio, null, Resources.Fragment_AudioTrack);
+		}
+
+		/// <summary>
+		/// Track ▸ Add ▸ Track list: TrackAddingDialog lists the tracks that can be added
+		/// (QueryAddableTracksCommand); the chosen one is added at the end with its cast.
+		/// </summary>
+		private void ShowAddableTrackList()
+		{
+			AddableTracks = EnumerateAddableTracks().ToArray();
+			AddableTrackListIsOpened = true;
+			var dialog = new TrackAddingDialog { Owner = App.Current.MainWindow, DataContext = this };
+			var chosen = dialog.ShowDialog().GetValueOrDefault() ? dialog.SelectedTrack : null;
+			AddableTrackListIsOpened = false;
+			if (chosen != null) AddGroup(chosen.Category, UnitGroups.Count, chosen.CastId);
 		}
 
 		private void AddGroupBeside(UnitGroupCircuit baseGroup, bool below)

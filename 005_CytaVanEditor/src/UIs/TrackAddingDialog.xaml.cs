@@ -14,11 +14,16 @@ namespace CytaVan.Editor.UIs
         }
 
         /// <summary>
-        /// The button's command adds the chosen kind of track; the dialog then closes with true.
+        /// The chosen entry of the list: the kind of track and its cast.
+        /// </summary>
+        public Adapters.AddTrackDataList SelectedTrack => this.trackList.SelectedItem as Adapters.AddTrackDataList;
+
+        /// <summary>
+        /// Closes with true when an entry is chosen; the opener adds that track.
         /// </summary>
         private void okButton_Click(object sender, RoutedEventArgs e)
         {
-            this.DialogResult = true;
+            if (this.SelectedTrack != null) this.DialogResult = true;
         }
     }
 }
