@@ -97,6 +97,29 @@ namespace CytaVan.Editor.Adapters
 			ExportTrackCommand = DelegateCommand.Create(Execute_ExportTrack, () => UnitGroups.Any(item => item.Category == UnitCategory.SingerSong));
 		}
 
+		private GroupCastSetterCircuit[] groupCastSetters;
+		private UnitGroupCircuit groupCastSettersOwner;
+
+		/// <summary>
+		/// Track ▸ Cast: a checkable item for each cast the selected track can take
+		/// (GroupCastSetterCircuit puts it on the selected track), made anew for another selected
+		/// track; none for an audio track.
+		/// </summary>
+		public IEnumerable<GroupCastSetterCircuit> GroupCastSetters
+		{
+			get
+			{
+				if (groupCastSetters == null || groupCastSettersOwner != SelectedGroup)
+				{
+					GroupCastSetterCircuit[] setters = null;
+					setters = (SelectedGroup?.AvailableCasts ?? new VocalizerSetting[0]).Select(item => new GroupCastSetterCircuit(() => setters, item.Name, item.Id)).ToArray();
+					groupCastSetters = setters;
+					groupCastSettersOwner = SelectedGroup;
+				}
+				return groupCastSetters;
+			}
+		}
+
 		private UnitCircuit CreateUnitCircuit(Unit data)
 		{
 			switch (data.Category)

@@ -5,10 +5,13 @@ using System.IO;
 using System.Linq;
 using System.Windows;
 using System.Windows.Data;
+using System.Windows.Input;
 
 using CytaVan.Audio;
 using CytaVan.Editor.Data;
 using CytaVan.Editor.MissionAssistant;
+using CytaVan.Editor.Properties;
+using CytaVan.Editor.Utilities;
 
 namespace CytaVan.Editor.Adapters
 {
@@ -55,12 +58,17 @@ namespace CytaVan.Editor.Adapters
             set { this.Name = value; }
         }
 
+        /// <summary>
+        /// The track's cast, chosen in the track header's cast list or Track ▸ Cast: a song track's
+        /// unit sings with it, and a talk track's lines (the new ones too) speak with it.
+        /// </summary>
         public string CastId
         {
             get { return this.Data.CastId; }
             set
             {
-                if (this.Data.CastId != value)
+                // A list that loses its choice hands back null; a track keeps its cast then.
+                if (this.Data.CastId != value && value != null)
                 {
                     this.Data.CastId = value;
                     // A song track's voice is its song unit's voice, changed through the unit.
@@ -68,9 +76,46 @@ namespace CytaVan.Editor.Adapters
                     {
                         this.OwnUnits.OfType<SingerSongCircuit>().ForEach(item => item.CastId = value);
                     }
+                    if (this.Category == UnitCategory.TextVocal)
+                    {
+                        this.OwnUnits.OfType<TextVocalCircuit>().ToArray().ForEach(item => item.CastId = value);
+                    }
                     this.NotifyCastChanged();
                     this.UnfreezeForcibly();
                 }
+            }
+        }
+
+        /// <summary>
+        /// The casts the track can take: talk or song voices by its kind, as the lists of new tracks
+        /// give them (trial casts considered); none for an audio track.
+        /// </summary>
+        public VocalizerSetting[] AvailableCasts
+        {
+            get
+            {
+                switch (this.Category)
+                {
+                    case UnitCategory.TextVocal: return ObjectHolder.ProductLibrary.AvailableTalkVocalSourcesWithConsiderTrial.ToArray();
+                    case UnitCategory.SingerSong: return ObjectHolder.ProductLibrary.AvailableSongVocalSourcesWithConsiderTrial.ToArray();
+                    default: return new VocalizerSetting[0];
+                }
+            }
+        }
+
+        /// <summary>
+        /// The track header's cast button: the name of the cast the track's talk lines speak with
+        /// (TrackHeader_CastButton_CastName_Multiple when they speak with several), else of the
+        /// track's own cast; null while it has none.
+        /// </summary>
+        public string CastName
+        {
+            get
+            {
+                var castIds = this.OwnUnits.OfType<TextVocalCircuit>().Where(item => item.IsValid).Select(item => item.CastId).Distinct().ToArray();
+                if (castIds.Length > 1) return Resources.TrackHeader_CastButton_CastName_Multiple;
+                var castId = castIds.FirstOrDefault() ?? this.CastId;
+                return this.AvailableCasts.FirstOrDefault(item => item.Id == castId)?.Name;
             }
         }
 
@@ -162,6 +207,8 @@ namespace CytaVan.Editor.Adapters
                     {
                         this.parent.SelectedGroup = this;
                     }
+                    // Track ▸ Cast lists the casts of the selected track.
+                    this.parent.NotifyPropertyChanged(nameof(SceneCircuit.GroupCastSetters));
                 }
             }
         }
@@ -253,8 +300,9 @@ namespace CytaVan.Editor.Adapters
 
         public void NotifyCastChanged()
         {
-            this.NotifyPropertyChanged(nameof(this.CastId));
+            this.NotifyPropertyChanged(nameof(this.CastId), nameof(this.CastName));
             this.OwnUnits.OfType<TextVocalCircuit>().ForEach(item => item.NotifyCastChanged());
+            if (this.IsSelected) this.parent.GroupCastSetters.ForEach(item => item.Refresh());
         }
 
         // フリーズ
