@@ -30,6 +30,7 @@ namespace CytaVan.Editor.Adapters
         private bool isSelected;
         private bool isValid = true;
         private string frozenSoundPath;
+        private ICommand freezeCommand;
 
         public UnitGroup Data { get; private set; }
 
@@ -306,6 +307,39 @@ namespace CytaVan.Editor.Adapters
         }
 
         // フリーズ
+
+        /// <summary>
+        /// Track ▸ Freeze and the track header's freeze button: a track is frozen after
+        /// Message_Confirm_FreezeTrack (an empty one can't be), a frozen one unfrozen after
+        /// Message_Confirm_UnfreezeTrack. A song track isn't frozen: its units give no sound of their
+        /// own (the song editor plays them), so its frozen sound would be silence.
+        /// </summary>
+        public ICommand FreezeCommand => this.freezeCommand ?? (this.freezeCommand = DelegateCommand.Create(() =>
+        {
+            if (this.IsFrozen)
+            {
+                if (Notice.ShowQuestion(Resources.Message_Confirm_UnfreezeTrack) == MessageBoxResult.Yes) this.UnfreezeForcibly();
+            }
+            else if (!this.HasValidUnits)
+            {
+                Notice.ShowInformation(Resources.Message_Information_CanNotFreezeEmptyTrack);
+            }
+            else if (Notice.ShowQuestion(Resources.Message_Confirm_FreezeTrack) == MessageBoxResult.Yes)
+            {
+                this.parent.AudioControl.Stop();
+                try
+                {
+                    this.Freeze();
+                }
+                catch (Exception exception)
+                {
+                    Logger.WriteErrorLog(exception);
+                    Notice.ShowError(Resources.Message_Error_FreezeTrack);
+                }
+            }
+            // The header's toggle button shows the track's state again when it was not changed.
+            this.NotifyPropertyChanged(nameof(this.IsFrozen));
+        }, () => this.Category != UnitCategory.SingerSong));
 
         /// <summary>
         /// Renders the track once into a work file; from then on playback and mixdown take that
