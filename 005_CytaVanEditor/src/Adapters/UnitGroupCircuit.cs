@@ -31,6 +31,8 @@ namespace CytaVan.Editor.Adapters
         private bool isValid = true;
         private string frozenSoundPath;
         private ICommand freezeCommand;
+        private ICommand volumeEditedCommand;
+        private ICommand panEditedCommand;
 
         public UnitGroup Data { get; private set; }
 
@@ -305,6 +307,25 @@ namespace CytaVan.Editor.Adapters
             this.OwnUnits.OfType<TextVocalCircuit>().ForEach(item => item.NotifyCastChanged());
             if (this.IsSelected) this.parent.GroupCastSetters.ForEach(item => item.Refresh());
         }
+
+        /// <summary>
+        /// From the track header's volume knob (KnobControlAdaptation.EditedCommand) when an edit
+        /// ends, with the value before and after it: the change becomes one undo step.
+        /// </summary>
+        public ICommand VolumeEditedCommand => this.volumeEditedCommand ?? (this.volumeEditedCommand = DelegateCommand.Create<double[]>(values =>
+        {
+            double before = values[0], after = values[1];
+            if (before != after) ObjectHolder.UndoBuffer.Record(() => this.Volume = after, () => this.Volume = before);
+        }));
+
+        /// <summary>
+        /// From the track header's pan knob, as <see cref="VolumeEditedCommand"/>.
+        /// </summary>
+        public ICommand PanEditedCommand => this.panEditedCommand ?? (this.panEditedCommand = DelegateCommand.Create<double[]>(values =>
+        {
+            double before = values[0], after = values[1];
+            if (before != after) ObjectHolder.UndoBuffer.Record(() => this.Pan = after, () => this.Pan = before);
+        }));
 
         // フリーズ
 

@@ -52,9 +52,8 @@ namespace CytaVan.Editor.Adapters
         private ICommand editedCommand;
 
         /// <summary>
-        /// From the attribute's knob (KnobControlAdaptation.EditedCommand) or adjuster
-        /// (ParameterAdjuster.DragCompletedCommand) when an edit ends, with the value before and
-        /// after it: the change becomes one undo step.
+        /// From the attribute's adjuster (ParameterAdjuster.DragCompletedCommand) when an edit ends,
+        /// with the value before and after it: the change becomes one undo step.
         /// </summary>
         public ICommand EditedCommand => this.editedCommand ?? (this.editedCommand = DelegateCommand.Create<double[]>(values =>
         {

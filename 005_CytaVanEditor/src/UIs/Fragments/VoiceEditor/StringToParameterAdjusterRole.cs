@@ -4,8 +4,9 @@ using System.Windows.Data;
 namespace CytaVan.Editor.UIs.Fragments.VoiceEditor
 {
   /// <summary>
-  /// Maps a style or attribute key string to the role of the adjuster that edits it. It is one-way
-  /// only.
+  /// Maps a style or attribute key string, or a regulated attribute's type (Volume, Speed, Tone,
+  /// Alpha, LogF0Scale: the role's own names), to the role of the adjuster that edits it. It is
+  /// one-way only.
   /// </summary>
   [ValueConversion(typeof(string), typeof(ParameterAdjusterRole))]
   public sealed class StringToParameterAdjusterRole : IValueConverter
@@ -14,7 +15,7 @@ namespace CytaVan.Editor.UIs.Fragments.VoiceEditor
 
     public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
     {
-      string toCompare = value as string;
+      string toCompare = value?.ToString();
       ParameterAdjusterRole role;
 
       // An exact enum member name, such as A_Fine, is taken as is. Only strings that aren't member
