@@ -36,6 +36,12 @@ namespace CytaVan.Editor.Adapters
 
         public UnitGroup Data { get; private set; }
 
+        /// <summary>
+        /// The scene of the track (the track header's context menu reaches the scene's track
+        /// commands through it).
+        /// </summary>
+        public SceneCircuit Parent => this.parent;
+
         public Guid Id => this.Data.Id;
 
         public UnitCategory Category => this.Data.Category;
