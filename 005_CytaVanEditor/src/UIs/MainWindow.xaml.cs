@@ -9,6 +9,7 @@ using System;
 using System.IO;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Input;
 using System.Windows.Interop;
 
 namespace CytaVan.Editor.UIs
@@ -58,6 +59,17 @@ namespace CytaVan.Editor.UIs
             // caches that exception for later reads.
             get { return windowIcon.Value; }
         }
+
+        /// <summary>
+        /// The key of a menu item without a command of its own (Window.InputBindings): a checkable
+        /// item is checked or unchecked as a click does, its binding carrying the change; an item
+        /// of a toggle list (ToggledMenuItemCircuit) is selected.
+        /// </summary>
+        public static ICommand ToggleMenuItemCommand { get; } = DelegateCommand.Create<object>(target =>
+        {
+            if (target is MenuItem item) item.SetCurrentValue(MenuItem.IsCheckedProperty, !item.IsChecked);
+            else if (target is Adapters.ToggledMenuItemCircuit circuit) circuit.IsSelected = true;
+        }, target => (target as MenuItem)?.IsEnabled ?? target is Adapters.ToggledMenuItemCircuit);
 
         /// <summary>
         /// <see cref="MainWindow"/> クラスの新しいインスタンスを初期化します。
