@@ -37,8 +37,11 @@ namespace CytaVan.Editor.Adapters
 		{
 			var isNew = data == null;
 			Data = data ?? new Scene();
+			// A track's unit list is a view over Units, and a unit finds its track among UnitGroups:
+			// the tracks come first over an empty Units, then the units.
+			Units = new ObservableCollection<UnitCircuit>();
 			UnitGroups = new ObservableCollection<UnitGroupCircuit>(Data.UnitGroups.Select(item => new UnitGroupCircuit(this, item)));
-			Units = new ObservableCollection<UnitCircuit>(Data.Units.Select(CreateUnitCircuit));
+			foreach (var item in Data.Units) Units.Add(CreateUnitCircuit(item));
 			groupSynchronizer = ObservableCollectionSynchronizer.Create(Data.UnitGroups, UnitGroups, item => new UnitGroupCircuit(this, item), item => item.Data);
 			unitSynchronizer = ObservableCollectionSynchronizer.Create(Data.Units, Units, CreateUnitCircuit, item => item.Data);
 			TalkEditor = new TalkEditorCircuit(this);
@@ -56,6 +59,7 @@ namespace CytaVan.Editor.Adapters
 				{
 					var group = new UnitGroupCircuit(this, new UnitGroup(definition.Category, string.IsNullOrEmpty(definition.Name) ? null : definition.Name, definition.CastId)) { Height = 96d * GroupListHeightRate };
 					UnitGroups.Add(group);
+					if (group.Category == UnitCategory.SingerSong) AddSongUnit(group);
 					if (definition.IsSelected) SelectedGroup = group;
 				}
 			}
@@ -63,15 +67,11 @@ namespace CytaVan.Editor.Adapters
 			ExtendDuration(ContentDuration);
 			if (SelectedGroup == null) SelectedGroup = UnitGroups.FirstOrDefault();
 
-			AddGroupCommand = DelegateCommand.Create<UnitCategory>(category => AddGroup(category, UnitGroups.Count));
-			AddGroupToAboveCommand = DelegateCommand.Create<UnitGroupCircuit>(group => AddGroupBeside(group, false));
-			AddGroupToBelowCommand = DelegateCommand.Create<UnitGroupCircuit>(group => AddGroupBeside(group, true));
+			AddGroupCommand = DelegateCommand.Create<UnitCategory>(category => AddGroup(category, UnitGroups.Count), IsAddable);
+			AddGroupToAboveCommand = DelegateCommand.Create<UnitGroupCircuit>(group => AddGroupBeside(group, false), group => IsAddable((group ?? SelectedGroup)?.Category ?? UnitCategory.TextVocal));
+			AddGroupToBelowCommand = DelegateCommand.Create<UnitGroupCircuit>(group => AddGroupBeside(group, true), group => IsAddable((group ?? SelectedGroup)?.Category ?? UnitCategory.TextVocal));
 			QueryAddableTracksCommand = DelegateCommand.Create(() => AddableTracks = EnumerateAddableTracks().ToArray());
-			ShowAddableTrackListCommand = DelegateCommand.Create(() =>
-			{
-				AddableTracks = EnumerateAddableTracks().ToArray();
-				AddableTrackListIsOpened = true;
-			});
+			ShowAddableTrackListCommand = DelegateCommand.Create(ShowAddableTrackList);
 			RearrangeGroupContentsCommand = DelegateCommand.Create<UnitGroupCircuit>(group => RearrangeGroupContents(group ?? SelectedGroup));
 			ClearGroupContentsCommand = DelegateCommand.Create<UnitGroupCircuit>(group => ClearGroupContents(group ?? SelectedGroup));
 			MoveGroupUpCommand = DelegateCommand.Create<UnitGroupCircuit>(group => MoveGroup(group ?? SelectedGroup, -1));
@@ -95,6 +95,29 @@ namespace CytaVan.Editor.Adapters
 			ImportTextCommand = DelegateCommand.Create(ImportText);
 			InputSentenceCommand = DelegateCommand.Create(InputSentence);
 			ExportTrackCommand = DelegateCommand.Create(Execute_ExportTrack, () => UnitGroups.Any(item => item.Category == UnitCategory.SingerSong));
+		}
+
+		private GroupCastSetterCircuit[] groupCastSetters;
+		private UnitGroupCircuit groupCastSettersOwner;
+
+		/// <summary>
+		/// Track ▸ Cast: a checkable item for each cast the selected track can take
+		/// (GroupCastSetterCircuit puts it on the selected track), made anew for another selected
+		/// track; none for an audio track.
+		/// </summary>
+		public IEnumerable<GroupCastSetterCircuit> GroupCastSetters
+		{
+			get
+			{
+				if (groupCastSetters == null || groupCastSettersOwner != SelectedGroup)
+				{
+					GroupCastSetterCircuit[] setters = null;
+					setters = (SelectedGroup?.AvailableCasts ?? new VocalizerSetting[0]).Select(item => new GroupCastSetterCircuit(() => setters, item.Name, item.Id)).ToArray();
+					groupCastSetters = setters;
+					groupCastSettersOwner = SelectedGroup;
+				}
+				return groupCastSetters;
+			}
 		}
 
 		private UnitCircuit CreateUnitCircuit(Unit data)
@@ -134,6 +157,21 @@ namespace CytaVan.Editor.Adapters
 
 		// トラック操作
 
+		/// <summary>
+		/// Whether the licence lets a track of <paramref name="category"/> be added: a talk or song
+		/// track needs that editor's feature (ProductLibrary.TalkIsAvailable/SongIsAvailable), as
+		/// EnumerateAddableTracks offers them.
+		/// </summary>
+		private static bool IsAddable(UnitCategory category)
+		{
+			switch (category)
+			{
+				case UnitCategory.TextVocal: return ObjectHolder.ProductLibrary.TalkIsAvailable;
+				case UnitCategory.SingerSong: return ObjectHolder.ProductLibrary.SongIsAvailable;
+				default: return true;
+			}
+		}
+
 		private IEnumerable<AddTrackDataList> EnumerateAddableTracks()
 		{
 			if (ObjectHolder.ProductLibrary.TalkIsAvailable)
@@ -142,6 +180,20 @@ namespace CytaVan.Editor.Adapters
 				foreach (var cast in ObjectHolder.ProductLibrary.AvailableSongVocalSourcesWithConsiderTrial)
 					yield return new AddTrackDataList(UnitCategory.SingerSong, cast.Id, cast.Name);
 			yield return new AddTrackDataList(UnitCategory.OuterAudio, null, Resources.Fragment_AudioTrack);
+		}
+
+		/// <summary>
+		/// Track ▸ Add ▸ Track list: TrackAddingDialog lists the tracks that can be added
+		/// (QueryAddableTracksCommand); the chosen one is added at the end with its cast.
+		/// </summary>
+		private void ShowAddableTrackList()
+		{
+			AddableTracks = EnumerateAddableTracks().ToArray();
+			AddableTrackListIsOpened = true;
+			var dialog = new TrackAddingDialog { Owner = App.Current.MainWindow, DataContext = this };
+			var chosen = dialog.ShowDialog().GetValueOrDefault() ? dialog.SelectedTrack : null;
+			AddableTrackListIsOpened = false;
+			if (chosen != null) AddGroup(chosen.Category, UnitGroups.Count, chosen.CastId);
 		}
 
 		private void AddGroupBeside(UnitGroupCircuit baseGroup, bool below)
@@ -168,18 +220,28 @@ namespace CytaVan.Editor.Adapters
 				if (category == UnitCategory.TextVocal) TextVocal要素が無かったら補充(group.Id);
 				if (category == UnitCategory.SingerSong)
 				{
-					var unit = new SingerSongCircuit(this) { GroupId = group.Id, StartTime = TimeSpan.Zero, Duration = TimeSpan.FromSeconds(2) };
+					var unit = AddSongUnit(group);
 					ObjectHolder.UndoBuffer.Record(() => Units.Add(unit), () => Units.Remove(unit));
-					Units.Add(unit);
-					// The control makes a track's score when it is first switched to; the mute and voice go into it.
-					ObjectHolder.SongEditor.ChangeSong(group.Id);
-					ObjectHolder.SongEditor.SetMute(group.Id, group.IsMuted);
-					if (castId != null) unit.CastId = castId;
 				}
 			}
 			SelectedGroup = group;
 			AddableTrackListIsOpened = false;
 			return group;
+		}
+
+		/// <summary>
+		/// Adds a song track's one unit, from the start of the timeline. The control makes the
+		/// track's score when it is first switched to; the mute and the track's voice (when that
+		/// cast is available) go into it.
+		/// </summary>
+		private SingerSongCircuit AddSongUnit(UnitGroupCircuit group)
+		{
+			var unit = new SingerSongCircuit(this) { GroupId = group.Id, StartTime = TimeSpan.Zero, Duration = TimeSpan.FromSeconds(2) };
+			Units.Add(unit);
+			ObjectHolder.SongEditor.ChangeSong(group.Id);
+			ObjectHolder.SongEditor.SetMute(group.Id, group.IsMuted);
+			if (group.CastId != null && ObjectHolder.ProductLibrary.GetAvailableSongVocalSource(group.CastId) != null) unit.CastId = group.CastId;
+			return unit;
 		}
 
 		private void MoveGroup(UnitGroupCircuit group, int offset)
@@ -216,11 +278,30 @@ namespace CytaVan.Editor.Adapters
 			ExtendDuration(units.Last().EndTime ?? TimeSpan.Zero);
 		}
 
-		/// <summary>Removes every unit of the track (a talk track keeps one empty line).</summary>
+		/// <summary>
+		/// Removes every unit of the track (a talk track keeps one empty line); a song track keeps
+		/// its unit and its score is emptied (undone from the score as it was).
+		/// </summary>
 		private void ClearGroupContents(UnitGroupCircuit group)
 		{
 			if (group == null) return;
 			group.UnfreezeForcibly();
+			if (group.Category == UnitCategory.SingerSong)
+			{
+				XElement song = ObjectHolder.SongEditor.GetSongXml(group.Id);
+				Action clear = () =>
+				{
+					ObjectHolder.SongEditor.ClearSong(group.Id);
+					UpdateSongDurations();
+				};
+				ObjectHolder.UndoBuffer.Record(clear, () =>
+				{
+					if (song != null && ObjectHolder.SongEditor.SetSongXml(group.Id, song, false) < 0) Notice.ShowError(Resources.Message_Error_ClearSong_Undo);
+					UpdateSongDurations();
+				});
+				clear();
+				return;
+			}
 			using (ObjectHolder.UndoBuffer.DeclareRecordingSection())
 			{
 				RemoveUnits(Units.Where(item => item.GroupId == group.Id).ToArray());

@@ -10,7 +10,9 @@ using System.Windows.Input;
 using CytaVan.Audio;
 using CytaVan.Editor.Data;
 using CytaVan.Editor.MissionAssistant;
+using CytaVan.Editor.Properties;
 using CytaVan.Editor.UIs.Fragments.Timeline;
+using CytaVan.Editor.Utilities;
 
 namespace CytaVan.Editor.Adapters
 {
@@ -29,8 +31,17 @@ namespace CytaVan.Editor.Adapters
         private bool isSelected;
         private bool isValid = true;
         private string frozenSoundPath;
+        private ICommand freezeCommand;
+        private ICommand volumeEditedCommand;
+        private ICommand panEditedCommand;
 
         public UnitGroup Data { get; private set; }
+
+        /// <summary>
+        /// The scene of the track (the track header's context menu reaches the scene's track
+        /// commands through it).
+        /// </summary>
+        public SceneCircuit Parent => this.parent;
 
         public Guid Id => this.Data.Id;
 
@@ -57,12 +68,17 @@ namespace CytaVan.Editor.Adapters
             set { this.Name = value; }
         }
 
+        /// <summary>
+        /// The track's cast, chosen in the track header's cast list or Track ▸ Cast: a song track's
+        /// unit sings with it, and a talk track's lines (the new ones too) speak with it.
+        /// </summary>
         public string CastId
         {
             get { return this.Data.CastId; }
             set
             {
-                if (this.Data.CastId != value)
+                // A list that loses its choice hands back null; a track keeps its cast then.
+                if (this.Data.CastId != value && value != null)
                 {
                     this.Data.CastId = value;
                     // A song track's voice is its song unit's voice, changed through the unit.
@@ -70,9 +86,46 @@ namespace CytaVan.Editor.Adapters
                     {
                         this.OwnUnits.OfType<SingerSongCircuit>().ForEach(item => item.CastId = value);
                     }
+                    if (this.Category == UnitCategory.TextVocal)
+                    {
+                        this.OwnUnits.OfType<TextVocalCircuit>().ToArray().ForEach(item => item.CastId = value);
+                    }
                     this.NotifyCastChanged();
                     this.UnfreezeForcibly();
                 }
+            }
+        }
+
+        /// <summary>
+        /// The casts the track can take: talk or song voices by its kind, as the lists of new tracks
+        /// give them (trial casts considered); none for an audio track.
+        /// </summary>
+        public VocalizerSetting[] AvailableCasts
+        {
+            get
+            {
+                switch (this.Category)
+                {
+                    case UnitCategory.TextVocal: return ObjectHolder.ProductLibrary.AvailableTalkVocalSourcesWithConsiderTrial.ToArray();
+                    case UnitCategory.SingerSong: return ObjectHolder.ProductLibrary.AvailableSongVocalSourcesWithConsiderTrial.ToArray();
+                    default: return new VocalizerSetting[0];
+                }
+            }
+        }
+
+        /// <summary>
+        /// The track header's cast button: the name of the cast the track's talk lines speak with
+        /// (TrackHeader_CastButton_CastName_Multiple when they speak with several), else of the
+        /// track's own cast; null while it has none.
+        /// </summary>
+        public string CastName
+        {
+            get
+            {
+                var castIds = this.OwnUnits.OfType<TextVocalCircuit>().Where(item => item.IsValid).Select(item => item.CastId).Distinct().ToArray();
+                if (castIds.Length > 1) return Resources.TrackHeader_CastButton_CastName_Multiple;
+                var castId = castIds.FirstOrDefault() ?? this.CastId;
+                return this.AvailableCasts.FirstOrDefault(item => item.Id == castId)?.Name;
             }
         }
 
@@ -164,6 +217,8 @@ namespace CytaVan.Editor.Adapters
                     {
                         this.parent.SelectedGroup = this;
                     }
+                    // Track ▸ Cast lists the casts of the selected track.
+                    this.parent.NotifyPropertyChanged(nameof(SceneCircuit.GroupCastSetters));
                 }
             }
         }
@@ -299,11 +354,64 @@ namespace CytaVan.Editor.Adapters
 
         public void NotifyCastChanged()
         {
-            this.NotifyPropertyChanged(nameof(this.CastId));
+            this.NotifyPropertyChanged(nameof(this.CastId), nameof(this.CastName));
             this.OwnUnits.OfType<TextVocalCircuit>().ForEach(item => item.NotifyCastChanged());
+            if (this.IsSelected) this.parent.GroupCastSetters.ForEach(item => item.Refresh());
         }
 
+        /// <summary>
+        /// From the track header's volume knob (KnobControlAdaptation.EditedCommand) when an edit
+        /// ends, with the value before and after it: the change becomes one undo step.
+        /// </summary>
+        public ICommand VolumeEditedCommand => this.volumeEditedCommand ?? (this.volumeEditedCommand = DelegateCommand.Create<double[]>(values =>
+        {
+            double before = values[0], after = values[1];
+            if (before != after) ObjectHolder.UndoBuffer.Record(() => this.Volume = after, () => this.Volume = before);
+        }));
+
+        /// <summary>
+        /// From the track header's pan knob, as <see cref="VolumeEditedCommand"/>.
+        /// </summary>
+        public ICommand PanEditedCommand => this.panEditedCommand ?? (this.panEditedCommand = DelegateCommand.Create<double[]>(values =>
+        {
+            double before = values[0], after = values[1];
+            if (before != after) ObjectHolder.UndoBuffer.Record(() => this.Pan = after, () => this.Pan = before);
+        }));
+
         // フリーズ
+
+        /// <summary>
+        /// Track ▸ Freeze and the track header's freeze button: a track is frozen after
+        /// Message_Confirm_FreezeTrack (an empty one can't be), a frozen one unfrozen after
+        /// Message_Confirm_UnfreezeTrack. A song track isn't frozen: its units give no sound of their
+        /// own (the song editor plays them), so its frozen sound would be silence.
+        /// </summary>
+        public ICommand FreezeCommand => this.freezeCommand ?? (this.freezeCommand = DelegateCommand.Create(() =>
+        {
+            if (this.IsFrozen)
+            {
+                if (Notice.ShowQuestion(Resources.Message_Confirm_UnfreezeTrack) == MessageBoxResult.Yes) this.UnfreezeForcibly();
+            }
+            else if (!this.HasValidUnits)
+            {
+                Notice.ShowInformation(Resources.Message_Information_CanNotFreezeEmptyTrack);
+            }
+            else if (Notice.ShowQuestion(Resources.Message_Confirm_FreezeTrack) == MessageBoxResult.Yes)
+            {
+                this.parent.AudioControl.Stop();
+                try
+                {
+                    this.Freeze();
+                }
+                catch (Exception exception)
+                {
+                    Logger.WriteErrorLog(exception);
+                    Notice.ShowError(Resources.Message_Error_FreezeTrack);
+                }
+            }
+            // The header's toggle button shows the track's state again when it was not changed.
+            this.NotifyPropertyChanged(nameof(this.IsFrozen));
+        }, () => this.Category != UnitCategory.SingerSong));
 
         /// <summary>
         /// Renders the track once into a work file; from then on playback and mixdown take that
