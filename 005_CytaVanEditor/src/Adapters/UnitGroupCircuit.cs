@@ -461,7 +461,8 @@ namespace CytaVan.Editor.Adapters
         private SoundBuffer frozenSound;
 
         /// <summary>
-        /// Schedules the frozen sound from startLine, up to deadEnd when one is given.
+        /// Schedules the frozen sound from startLine, up to deadEnd when one is given. The units
+        /// were rendered with the track's volume and pan (Freeze), so the sound plays as it is.
         /// </summary>
         public void ScheduleForPlaying(SoundPlayer player, TimeSpan startLine = default(TimeSpan), TimeSpan? deadEnd = null)
         {
@@ -471,7 +472,7 @@ namespace CytaVan.Editor.Adapters
             if (end <= startLine) return;
 
             this.EndPlaying();
-            this.frozenSound = new SoundBuffer(48000u, 2u) { VolumeLevel = (float)this.ActualVolume, VolumeBalance = (float)this.ActualPan };
+            this.frozenSound = new SoundBuffer(48000u, 2u);
             this.frozenSound.StoreFile(this.frozenSoundPath, startLine, end - startLine);
             player.Schedule(new GeneralDescription(TimeSpan.Zero, end - startLine, this.frozenSound));
         }
