@@ -29,6 +29,7 @@ namespace CytaVan.Editor.Adapters
 		private TimeBase timeBase;
 		private double lengthPerSecond = 100d;
 		private double scaleFactor = 1d;
+		private double groupListHeightRate = 1d;
 		private readonly IHolder unitSynchronizer;
 		private readonly IHolder groupSynchronizer;
 
@@ -181,8 +182,21 @@ namespace CytaVan.Editor.Adapters
 			}
 		}
 
-		/// <summary>A track's height is its stored height times this rate.</summary>
-		public double GroupListHeightRate => 1d;
+		/// <summary>
+		/// The timeline's vertical zoom (the lanes' vertical slider, タイムライン縦ズーム用ScaleRateConverter):
+		/// every track is 96 pixels times this rate high, the new ones too.
+		/// </summary>
+		public double GroupListHeightRate
+		{
+			get { return groupListHeightRate; }
+			set
+			{
+				if (groupListHeightRate == value || value <= 0) return;
+				groupListHeightRate = value;
+				UnitGroups.ForEach(item => item.Height = 96d * value);
+				NotifyPropertyChanged(nameof(GroupListHeightRate));
+			}
+		}
 
 		public bool ShowsCharacterVisual => ObjectHolder.RuntimeSettings.Ambient.ShowsCharacterVisual;
 

@@ -43,7 +43,11 @@ namespace CytaVan.Editor.UIs
             });
             Loaded += Timetable_Loaded;
             DataContextChanged += (sender, e) => Observe(e.NewValue as SceneCircuit);
-            laneViewer.ScrollChanged += (sender, e) => LocateIndicationCursor();
+            laneViewer.ScrollChanged += (sender, e) =>
+            {
+                trackViewer.ScrollToVerticalOffset(laneViewer.VerticalOffset);
+                LocateIndicationCursor();
+            };
         }
 
         private void Timetable_Loaded(object sender, RoutedEventArgs e)
