@@ -243,6 +243,12 @@ namespace CytaVan.Editor.Adapters
         /// <summary>WAV files dropped on the lane are imported from the drop point (on this track when it is an audio track).</summary>
         public ICommand DropFilesCommand { get; private set; }
 
+        /// <summary>
+        /// The lane menu's Input sentence (and Enter on the menu) on a talk track: TextInputDialog2 adds the
+        /// lines to this track from the menu's point (LastContextMenuPosition); null on other tracks.
+        /// </summary>
+        public ICommand InputSentenceCommand { get; private set; }
+
         public UnitGroupCircuit(SceneCircuit parent, UnitGroup data)
         {
             if (parent == null || data == null)
@@ -268,6 +274,8 @@ namespace CytaVan.Editor.Adapters
                 var filePaths = (parameter[0] as string[] ?? new string[0]).Where(item => string.Equals(Path.GetExtension(item), ".wav", StringComparison.OrdinalIgnoreCase)).ToArray();
                 if (filePaths.Any()) this.parent.ImportAudio(filePaths, this, TimeSpan.FromSeconds(this.parent.PixelsToSeconds(((Point)parameter[1]).X)));
             });
+            if (data.Category == UnitCategory.TextVocal)
+                this.InputSentenceCommand = DelegateCommand.Create(() => new UIs.TextInputDialog2 { Owner = App.Current.MainWindow, DataContext = new TextInputDialog2Circuit(this) }.ShowDialog());
         }
 
         /// <summary>

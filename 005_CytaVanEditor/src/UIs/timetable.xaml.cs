@@ -48,6 +48,8 @@ namespace CytaVan.Editor.UIs
                 trackViewer.ScrollToVerticalOffset(laneViewer.VerticalOffset);
                 LocateIndicationCursor();
             };
+            // Where a lane's menu opened on the timeline: Input sentence (TextInputDialog2Circuit) starts its lines there.
+            lanes.ContextMenuOpening += (sender, e) => UnitGroupCircuit.LastContextMenuPosition = Mouse.GetPosition(lanes);
         }
 
         private void Timetable_Loaded(object sender, RoutedEventArgs e)
