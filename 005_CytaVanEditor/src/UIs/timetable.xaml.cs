@@ -43,7 +43,13 @@ namespace CytaVan.Editor.UIs
             });
             Loaded += Timetable_Loaded;
             DataContextChanged += (sender, e) => Observe(e.NewValue as SceneCircuit);
-            laneViewer.ScrollChanged += (sender, e) => LocateIndicationCursor();
+            laneViewer.ScrollChanged += (sender, e) =>
+            {
+                trackViewer.ScrollToVerticalOffset(laneViewer.VerticalOffset);
+                LocateIndicationCursor();
+            };
+            // Where a lane's menu opened on the timeline: Input sentence (TextInputDialog2Circuit) starts its lines there.
+            lanes.ContextMenuOpening += (sender, e) => UnitGroupCircuit.LastContextMenuPosition = Mouse.GetPosition(lanes);
         }
 
         private void Timetable_Loaded(object sender, RoutedEventArgs e)
