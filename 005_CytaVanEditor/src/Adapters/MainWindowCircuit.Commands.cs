@@ -249,14 +249,14 @@ namespace CytaVan.Editor.Adapters
         }
 
         /// <summary>
-        /// Normal is the framed window; the two others drop the frame and fill the screen, the
-        /// widened one over the task bar (topmost).
+        /// Normal is the framed window; the two others drop the frame: the widened one fills the
+        /// screen over the task bar (topmost), the portrait-only one keeps its place and size.
         /// </summary>
         private void ChangeViewMode(ViewMode value)
         {
             this.viewMode = value;
-            this.WindowState = value == ViewMode.Normal ? WindowState.Normal : WindowState.Maximized;
-            this.NotifyPropertyChanged(nameof(WindowStyle), nameof(Topmost));
+            this.WindowState = value == ViewMode.OverMaximized ? WindowState.Maximized : WindowState.Normal;
+            this.NotifyPropertyChanged(nameof(WindowStyle), nameof(Topmost), nameof(IsPortraitOnly));
         }
 
         private static void ExecuteOnSongEditor(RoutedCommand command)

@@ -135,6 +135,8 @@ namespace CytaVan.Editor.Adapters
         // MainWindowBehavior binds these two-way, which needs a setter; the view mode decides them, so a value from the window is answered with it.
         public WindowStyle WindowStyle { get { return this.viewMode == ViewMode.Normal ? WindowStyle.SingleBorderWindow : WindowStyle.None; } set { this.NotifyPropertyChanged(nameof(WindowStyle)); } }
         public bool Topmost { get { return this.viewMode == ViewMode.OverMaximized; } set { this.NotifyPropertyChanged(nameof(Topmost)); } }
+        /// <summary>View ▸ Portrait: the window shows the portrait alone, without frame, and is moved by dragging it anywhere.</summary>
+        public bool IsPortraitOnly => this.viewMode == ViewMode.PortraitOnly;
 
         // 音素グラフの配置: 右側の枠は配分の比率で、下側の枠は配置パターンで決まる (Hidden と FillBottom は同じ比率)
         public bool ShowsAttributeEditor => this.CurrentScene.TalkEditor.AttributeEditorRatio > 0;
