@@ -199,8 +199,10 @@ namespace CytaVan.Editor.Adapters
             this.PreferenceCommand = DelegateCommand.Create(() =>
             {
                 ShowDialog(new ApplicationSettingDialog(), new ApplicationSettingDialogCircuit());
-                // OK puts new settings in place; the Transport menu's check reads them again
+                // OK puts new settings in place; the Transport menu's check and the portrait pane read them again
                 this.NotifyPropertyChanged(nameof(ReturnsToBeginningOnStopped));
+                this.CurrentScene.UpdatePortraitImage(null);
+                this.CurrentScene.NotifyPropertyChanged(nameof(SceneCircuit.ShowsCharacterVisual), nameof(SceneCircuit.UpsideRightWidth));
             });
 
             // ヘルプ

@@ -66,6 +66,9 @@ namespace CytaVan.Editor.Adapters
 			UnitGroups.Where(item => item.Category == UnitCategory.TextVocal).ToArray().ForEach(item => TextVocal要素が無かったら補充(item.Id));
 			ExtendDuration(ContentDuration);
 			if (SelectedGroup == null) SelectedGroup = UnitGroups.FirstOrDefault();
+			// The portrait chosen last (ModifyPortraitImageSetting keeps it in the settings) while the selection chose none.
+			if (portraitImageSetting == null && !string.IsNullOrWhiteSpace(ObjectHolder.RuntimeSettings.Ambient.PortraitImage))
+				portraitImageSetting = ObjectHolder.PortraitImageServer.FirstOrDefault(item => item.PreservableImagePath == ObjectHolder.RuntimeSettings.Ambient.PortraitImage);
 
 			AddGroupCommand = DelegateCommand.Create<UnitCategory>(category => AddGroup(category, UnitGroups.Count), IsAddable);
 			AddGroupToAboveCommand = DelegateCommand.Create<UnitGroupCircuit>(group => AddGroupBeside(group, false), group => IsAddable((group ?? SelectedGroup)?.Category ?? UnitCategory.TextVocal));
