@@ -199,8 +199,10 @@ namespace CytaVan.Editor.Adapters
             this.PreferenceCommand = DelegateCommand.Create(() =>
             {
                 ShowDialog(new ApplicationSettingDialog(), new ApplicationSettingDialogCircuit());
-                // OK puts new settings in place; the Transport menu's check reads them again
+                // OK puts new settings in place; the Transport menu's check and the portrait pane read them again
                 this.NotifyPropertyChanged(nameof(ReturnsToBeginningOnStopped));
+                this.CurrentScene.UpdatePortraitImage(null);
+                this.CurrentScene.NotifyPropertyChanged(nameof(SceneCircuit.ShowsCharacterVisual), nameof(SceneCircuit.UpsideRightWidth));
             });
 
             // ヘルプ
@@ -249,14 +251,14 @@ namespace CytaVan.Editor.Adapters
         }
 
         /// <summary>
-        /// Normal is the framed window; the two others drop the frame and fill the screen, the
-        /// widened one over the task bar (topmost).
+        /// Normal is the framed window; the two others drop the frame: the widened one fills the
+        /// screen over the task bar (topmost), the portrait-only one keeps its place and size.
         /// </summary>
         private void ChangeViewMode(ViewMode value)
         {
             this.viewMode = value;
-            this.WindowState = value == ViewMode.Normal ? WindowState.Normal : WindowState.Maximized;
-            this.NotifyPropertyChanged(nameof(WindowStyle), nameof(Topmost));
+            this.WindowState = value == ViewMode.OverMaximized ? WindowState.Maximized : WindowState.Normal;
+            this.NotifyPropertyChanged(nameof(WindowStyle), nameof(Topmost), nameof(IsPortraitOnly));
         }
 
         private static void ExecuteOnSongEditor(RoutedCommand command)
