@@ -74,6 +74,14 @@ namespace CytaVan.Editor.Adapters
         public ICommand MoveToStartMarkerCommand { get; private set; }
         public ICommand MoveToEndMarkerCommand { get; private set; }
         public ICommand MoveToSpecifiedPositionCommand { get; private set; }
+        public ICommand MoveToSelectedItemCommand { get; private set; }
+
+        /// <summary>
+        /// Transport ▸ Move to selected item's item: on a talk track the line the talk editor has chosen, on
+        /// another track the unit chosen on its lane.
+        /// </summary>
+        private TimedUnitCircuit SelectedItem => (this.CurrentScene?.SelectedGroup?.Category == UnitCategory.TextVocal
+            ? this.CurrentScene.TalkEditor.SelectedUnit : this.CurrentScene?.Units.FirstOrDefault(item => item.IsInSelectedGroup && item.IsSelected)) as TimedUnitCircuit;
 
         // 表示
         public ICommand ViewDefaultCommand { get; private set; }
@@ -189,6 +197,7 @@ namespace CytaVan.Editor.Adapters
                 var circuit = new LocationInputDialogCircuit(this.CurrentScene.TimeBase, this.CurrentScene.Duration, this.CurrentScene.PlaybackTime, new Measure(ObjectHolder.ToolBar.Bars));
                 if (ShowDialog(new LocationInputDialog(), circuit) == true) this.CurrentScene.PlaybackTime = circuit.Time;
             });
+            this.MoveToSelectedItemCommand = DelegateCommand.Create(() => this.CurrentScene.PlaybackTime = this.SelectedItem.StartTime.Value, () => this.SelectedItem?.StartTime != null);
 
             // 表示
             this.ViewDefaultCommand = DelegateCommand.Create(() => this.ChangeViewMode(ViewMode.Normal));

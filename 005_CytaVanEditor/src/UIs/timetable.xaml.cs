@@ -28,6 +28,12 @@ namespace CytaVan.Editor.UIs
         public ICommand AutoScrollingCommand { get; private set; }
 
         /// <summary>
+        /// Transport ▸ Scroll to cursor position: the lanes scroll to the playback cursor, which then stands at
+        /// their left edge as auto scrolling puts it.
+        /// </summary>
+        public ICommand ScrollToCursorPositionCommand { get; private set; }
+
+        /// <summary>
         /// InitializeComponent must run before the trackViewer, laneViewer, ruler and marker fields
         /// are used, because it assigns them.
         /// </summary>
@@ -41,6 +47,7 @@ namespace CytaVan.Editor.UIs
                 if (x < edge) laneViewer.ScrollToHorizontalOffset(laneViewer.HorizontalOffset - (edge - x) / 2);
                 else if (x > laneViewer.ViewportWidth - edge) laneViewer.ScrollToHorizontalOffset(laneViewer.HorizontalOffset + (x - laneViewer.ViewportWidth + edge) / 2);
             });
+            ScrollToCursorPositionCommand = DelegateCommand.Create(() => laneViewer.ScrollToHorizontalOffset(scene.SecondsToPixels(scene.PlaybackTime.TotalSeconds)), () => scene != null);
             Loaded += Timetable_Loaded;
             DataContextChanged += (sender, e) => Observe(e.NewValue as SceneCircuit);
             laneViewer.ScrollChanged += (sender, e) =>
