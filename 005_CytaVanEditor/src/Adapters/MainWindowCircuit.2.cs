@@ -386,6 +386,8 @@ namespace CytaVan.Editor.Adapters
                 string gestureLabel, TimeBase value) : base(ownerSupplier, title, gestureLabel)
             {
                 Value = value;
+                // A scene counts time until another base is chosen.
+                IsSelectedCore = value == TimeBase.Time;
             }
 
             protected override void OnSelected() => App.Current.MainWindowCircuit.CurrentScene.TimeBase = Value;

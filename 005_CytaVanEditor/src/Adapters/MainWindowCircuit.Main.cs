@@ -39,6 +39,9 @@ namespace CytaVan.Editor.Adapters
                     // A new scene's talk editor takes the chosen phoneme-graph placement.
                     var placement = phonemeGraphPlacementPatterns.FirstOrDefault(item => item.IsSelected);
                     if (placement != null) this.ApplyPhonemeGraphPlacementPattern(placement);
+                    // A new scene counts in the chosen time base, which the Time base lists show checked.
+                    var timeBase = timeBasePatterns.FirstOrDefault(item => item.IsSelected);
+                    if (timeBase != null && value != null) value.TimeBase = timeBase.Value;
                 }
             }
         }

@@ -117,6 +117,8 @@ namespace CytaVan.Editor.UIs.Fragments.Timeline
 		protected override void OnRender(DrawingContext drawingContext)
 		{
 			base.OnRender(drawingContext);
+			// The whole ruler takes the clicks and its menu, not only its ticks.
+			drawingContext.DrawRectangle(Brushes.Transparent, null, new Rect(RenderSize));
 			var pixelsPerSecond = PixelsPerSecond;
 			if (pixelsPerSecond <= 0 || ActualWidth <= 0) return;
 
