@@ -122,7 +122,7 @@ namespace CytaVan.Editor.UIs.Fragments
                     e.Handled = true;
                 }
             }
-            else if (e.Key == Key.Escape)
+            else if (!IsReadOnly && (e.Key == Key.Escape))
             {
                 Text = textBeforeEditing;
 
