@@ -17,8 +17,9 @@ namespace CytaVan.Editor.UIs.Fragments
         {
             base.OnClick();
             // Clicking always leaves the item checked, so a second click does not clear it, just
-            // as with a radio button.
-            this.IsChecked = true;
+            // as with a radio button. Set as the current value: a local value would override an
+            // IsChecked binding set by a style, and the item would stay checked once another is chosen.
+            this.SetCurrentValue(IsCheckedProperty, true);
         }
     }
 }
