@@ -82,6 +82,9 @@ namespace CytaVan.Editor.UIs
             InitializeComponent();
             // The song commands and the playback code reach the toolbar through ObjectHolder.
             ObjectHolder.ToolBar = this.toolBar;
+            // A drag of the portrait's splitter gives the portrait column a width of its own in place of its binding to the
+            // scene's UpsideRightWidth; once the pane is left out, the column is bound again, or it would stay as an empty strip.
+            this.portraitSplitter.IsVisibleChanged += (sender, e) => { if (!this.portraitSplitter.IsVisible) this.portraitColumn.SetBinding(ColumnDefinition.WidthProperty, "CurrentScene.UpsideRightWidth"); };
             // The helper holds this window, so the handle it reports always belongs to this
             // instance.
             this.helper = new Lazy<WindowInteropHelper>(() =>
