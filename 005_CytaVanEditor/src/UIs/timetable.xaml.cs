@@ -55,6 +55,8 @@ namespace CytaVan.Editor.UIs
                 trackViewer.ScrollToVerticalOffset(laneViewer.VerticalOffset);
                 LocateIndicationCursor();
             };
+            // The wheel over the track headers scrolls the lanes too, which the headers follow (alone they left their lanes).
+            trackViewer.PreviewMouseWheel += (sender, e) => laneViewer.RaiseEvent(new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta) { RoutedEvent = MouseWheelEvent });
             // Where a lane's menu opened on the timeline: Input sentence (TextInputDialog2Circuit) starts its lines there.
             lanes.ContextMenuOpening += (sender, e) => UnitGroupCircuit.LastContextMenuPosition = Mouse.GetPosition(lanes);
         }
