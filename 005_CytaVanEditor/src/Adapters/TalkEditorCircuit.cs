@@ -142,7 +142,9 @@ namespace CytaVan.Editor.Adapters
 
 		public void RefreshList()
 		{
-			UnitList.Refresh();
+			// The view refuses a refresh while the list edits a row (Enter on the last row adds a
+			// line then); a line added meanwhile reaches it through the collection all the same.
+			if (!((IEditableCollectionView)UnitList).IsEditingItem) UnitList.Refresh();
 			NotifyPropertyChanged(nameof(UnitList));
 		}
 
