@@ -74,10 +74,11 @@ namespace CytaVan.Editor.UIs.Fragments
             this.Dispatcher.BeginInvoke(DispatcherPriority.Background, new Action(() =>
             {
                 // Containers exist only after the drop-down has been laid out, which is why this
-                // is deferred. Max throws on an empty list, and a missing container gives null.
+                // is deferred. An empty list (no line chosen, a cast without presets) or no
+                // container yet leaves the width as it was.
                 MaxItemWidth = Enumerable.Range(0, this.Items.Count)
                     .Select(index => this.ItemContainerGenerator.ContainerFromIndex(index) as FrameworkElement)
-                    .Max(item => item.ActualWidth);
+                    .Max(item => item?.ActualWidth) ?? MaxItemWidth;
             }));
         }
     }
