@@ -15,5 +15,14 @@ namespace CytaVan.Editor.UIs
 		{
 			InitializeComponent();
 		}
+
+		/// <summary>
+		/// Runs before DialogResultBridge's handler: Enter presses OK with the focus left in the
+		/// start time box, whose binding updates only on focus loss, so its text is pushed first.
+		/// </summary>
+		private void okButton_Click(object sender, RoutedEventArgs e)
+		{
+			if (this.startTime.IsKeyboardFocused) this.startTime.GetBindingExpression(TextBox.TextProperty)?.UpdateSource();
+		}
 	}
 }
