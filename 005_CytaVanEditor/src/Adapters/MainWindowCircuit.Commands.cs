@@ -208,8 +208,8 @@ namespace CytaVan.Editor.Adapters
             this.PreferenceCommand = DelegateCommand.Create(() =>
             {
                 ShowDialog(new ApplicationSettingDialog(), new ApplicationSettingDialogCircuit());
-                // OK puts new settings in place; the Transport menu's check and the portrait pane read them again
-                this.NotifyPropertyChanged(nameof(ReturnsToBeginningOnStopped));
+                // OK puts new settings in place; the Transport and Talk menus' checks and the portrait pane read them again
+                this.NotifyPropertyChanged(nameof(ReturnsToBeginningOnStopped), nameof(ContinualInput));
                 this.CurrentScene.UpdatePortraitImage(null);
                 this.CurrentScene.NotifyPropertyChanged(nameof(SceneCircuit.ShowsCharacterVisual), nameof(SceneCircuit.UpsideRightWidth));
             });

@@ -128,6 +128,17 @@ namespace CytaVan.Editor.Adapters
             }
         }
 
+        /// <summary>Talk ▸ Input continuously: the setting the talk list's Enter handling (DataGridConvenience) reads.</summary>
+        public bool ContinualInput
+        {
+            get { return ObjectHolder.RuntimeSettings.TalkEditor.ContinualInput; }
+            set
+            {
+                ObjectHolder.RuntimeSettings.TalkEditor.ContinualInput = value;
+                this.NotifyPropertyChanged(nameof(ContinualInput));
+            }
+        }
+
         // 表示モードと、MainWindowBehavior が双方向に結ぶウインドウの配置
 
         public double Left { get { return this.left; } set { this.left = value; this.NotifyPropertyChanged(nameof(Left)); } }
