@@ -123,7 +123,10 @@ namespace CytaVan.Editor.MissionAssistant
 		}
 
 		public static Lazy<Version> FirstVersion { get; private set; }
-		public static RuntimeSettings RuntimeSettings { get; internal set; }
+		private static RuntimeSettings runtimeSettings;
+		/// <summary>Replaced when Preferences closes with OK; views bind it as a static property path, told by RuntimeSettingsChanged.</summary>
+		public static RuntimeSettings RuntimeSettings { get { return runtimeSettings; } internal set { runtimeSettings = value; RuntimeSettingsChanged(null, EventArgs.Empty); } }
+		public static event EventHandler RuntimeSettingsChanged = delegate { };
 		internal static VocalLauncher VocalLauncher { get; private set; }
 		internal static ProductLibrary ProductLibrary { get; private set; }
 		public static PortraitImageServer PortraitImageServer { get; private set; }
