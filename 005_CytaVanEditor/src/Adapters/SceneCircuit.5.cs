@@ -370,11 +370,8 @@ namespace CytaVan.Editor.Adapters {
                 });
 
                 if(ObjectHolder.RuntimeSettings.Ambient.NotifiesTaskCompletion) {
-                    // The notice is a window: it is shown on the UI thread.
-                    App.Current.Dispatcher.Invoke(() => {
-                        if(succeeded) { 完了メッセージ.Show(Properties.Resources.Message_Export_Track); }
-                        else { 失敗メッセージ.Show(Properties.Resources.Message_Export_AtLeastOneToBeFailed); }
-                    });
+                    if(succeeded) { 完了メッセージ.Show(Properties.Resources.Message_Export_Track); }
+                    else { 失敗メッセージ.Show(Properties.Resources.Message_Export_AtLeastOneToBeFailed); }
                 }
                 
                 #endregion

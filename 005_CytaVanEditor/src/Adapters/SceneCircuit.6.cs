@@ -46,8 +46,8 @@ namespace CytaVan.Editor.Adapters
 						// about again.
 						if (!overwriteResultCode.HasFlag(上書き確認Dialog.ResultCode.ApplyAll))
 						{
-							// The dialog is a window: it is asked on the UI thread.
-							overwriteResultCode = App.Current.Dispatcher.Invoke(() => 完了メッセージ.Show上書き確認(String.Format(Resources.Message_Confirm_Overwrite, track.OutputPath)));
+							// 完了メッセージ asks on the UI thread.
+							overwriteResultCode = 完了メッセージ.Show上書き確認(String.Format(Resources.Message_Confirm_Overwrite, track.OutputPath));
 							if (overwriteResultCode.HasFlag(上書き確認Dialog.ResultCode.NotOverwrite))
 								continue;
 
