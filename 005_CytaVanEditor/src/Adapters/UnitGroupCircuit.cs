@@ -371,20 +371,12 @@ namespace CytaVan.Editor.Adapters
         /// From the track header's volume knob (KnobControlAdaptation.EditedCommand) when an edit
         /// ends, with the value before and after it: the change becomes one undo step.
         /// </summary>
-        public ICommand VolumeEditedCommand => this.volumeEditedCommand ?? (this.volumeEditedCommand = DelegateCommand.Create<double[]>(values =>
-        {
-            double before = values[0], after = values[1];
-            if (before != after) ObjectHolder.UndoBuffer.Record(() => this.Volume = after, () => this.Volume = before);
-        }));
+        public ICommand VolumeEditedCommand => this.volumeEditedCommand ?? (this.volumeEditedCommand = CreateEditedCommand(value => this.Volume = value));
 
         /// <summary>
         /// From the track header's pan knob, as <see cref="VolumeEditedCommand"/>.
         /// </summary>
-        public ICommand PanEditedCommand => this.panEditedCommand ?? (this.panEditedCommand = DelegateCommand.Create<double[]>(values =>
-        {
-            double before = values[0], after = values[1];
-            if (before != after) ObjectHolder.UndoBuffer.Record(() => this.Pan = after, () => this.Pan = before);
-        }));
+        public ICommand PanEditedCommand => this.panEditedCommand ?? (this.panEditedCommand = CreateEditedCommand(value => this.Pan = value));
 
         // フリーズ
 

@@ -1,4 +1,7 @@
+using System;
 using System.ComponentModel;
+using System.Windows.Input;
+using CytaVan.Editor.MissionAssistant;
 
 namespace CytaVan.Editor.Adapters
 {
@@ -16,5 +19,16 @@ namespace CytaVan.Editor.Adapters
                 propertyNames.ForEach(propertyName => this.PropertyChanged(this, new PropertyChangedEventArgs(propertyName)));
             }
         }
+
+        /// <summary>
+        /// The command a knob (KnobControlAdaptation.EditedCommand) or an adjuster
+        /// (ParameterAdjuster.DragCompletedCommand) runs when an edit ends, with the value before and
+        /// after it: a change becomes one undo step that sets the value through <paramref name="setter"/>.
+        /// </summary>
+        protected static ICommand CreateEditedCommand(Action<double> setter) => DelegateCommand.Create<double[]>(values =>
+        {
+            double before = values[0], after = values[1];
+            if (before != after) ObjectHolder.UndoBuffer.Record(() => setter(after), () => setter(before));
+        });
     }
 }

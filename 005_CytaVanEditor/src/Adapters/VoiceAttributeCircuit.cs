@@ -1,7 +1,6 @@
 using System.Diagnostics;
 using System.Windows.Input;
 using CytaVan.Editor.Data;
-using CytaVan.Editor.MissionAssistant;
 
 namespace CytaVan.Editor.Adapters
 {
@@ -55,11 +54,7 @@ namespace CytaVan.Editor.Adapters
         /// From the attribute's adjuster (ParameterAdjuster.DragCompletedCommand) when an edit ends,
         /// with the value before and after it: the change becomes one undo step.
         /// </summary>
-        public ICommand EditedCommand => this.editedCommand ?? (this.editedCommand = DelegateCommand.Create<double[]>(values =>
-        {
-            double before = values[0], after = values[1];
-            if (before != after) ObjectHolder.UndoBuffer.Record(() => this.Value = after, () => this.Value = before);
-        }));
+        public ICommand EditedCommand => this.editedCommand ?? (this.editedCommand = CreateEditedCommand(value => this.Value = value));
 
         public VoiceAttributeCircuit(TextVocalCircuit owner, VoiceAttribute data)
         {
