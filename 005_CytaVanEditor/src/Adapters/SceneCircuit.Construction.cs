@@ -162,8 +162,8 @@ namespace CytaVan.Editor.Adapters
 
 		/// <summary>
 		/// Whether the licence lets a track of <paramref name="category"/> be added: a talk or song
-		/// track needs that editor's feature (ProductLibrary.TalkIsAvailable/SongIsAvailable), as
-		/// EnumerateAddableTracks offers them.
+		/// track needs that editor's feature (ProductLibrary.TalkIsAvailable/SongIsAvailable). The
+		/// Add commands and the track list (EnumerateAddableTracks) take this one rule.
 		/// </summary>
 		private static bool IsAddable(UnitCategory category)
 		{
@@ -177,9 +177,9 @@ namespace CytaVan.Editor.Adapters
 
 		private IEnumerable<AddTrackDataList> EnumerateAddableTracks()
 		{
-			if (ObjectHolder.ProductLibrary.TalkIsAvailable)
+			if (IsAddable(UnitCategory.TextVocal))
 				yield return new AddTrackDataList(UnitCategory.TextVocal, null, Resources.Fragment_TalkTrack);
-			if (ObjectHolder.ProductLibrary.SongIsAvailable)
+			if (IsAddable(UnitCategory.SingerSong))
 				foreach (var cast in ObjectHolder.ProductLibrary.AvailableSongVocalSourcesWithConsiderTrial)
 					yield return new AddTrackDataList(UnitCategory.SingerSong, cast.Id, cast.Name);
 			yield return new AddTrackDataList(UnitCategory.OuterAudio, null, Resources.Fragment_AudioTrack);
