@@ -209,7 +209,7 @@ namespace CytaVan.Editor.Adapters
             {
                 ShowDialog(new ApplicationSettingDialog(), new ApplicationSettingDialogCircuit());
                 // OK puts new settings in place; the Transport and Talk menus' checks and the portrait pane read them again
-                this.NotifyPropertyChanged(nameof(ReturnsToBeginningOnStopped), nameof(ContinualInput));
+                this.NotifyPropertyChanged(nameof(ReturnsToBeginningOnStopped), nameof(ContinualInput), nameof(AllowsInterrupt));
                 this.CurrentScene.UpdatePortraitImage(null);
                 this.CurrentScene.NotifyPropertyChanged(nameof(SceneCircuit.ShowsCharacterVisual), nameof(SceneCircuit.UpsideRightWidth));
             });

@@ -139,6 +139,17 @@ namespace CytaVan.Editor.Adapters
             }
         }
 
+        /// <summary>Talk ▸ Auto alignment: the setting that lets a talk line's change move the lines after it (SceneCircuit, TextVocalCircuit read it).</summary>
+        public bool AllowsInterrupt
+        {
+            get { return ObjectHolder.RuntimeSettings.TalkEditor.AllowsInterrupt; }
+            set
+            {
+                ObjectHolder.RuntimeSettings.TalkEditor.AllowsInterrupt = value;
+                this.NotifyPropertyChanged(nameof(AllowsInterrupt));
+            }
+        }
+
         // 表示モードと、MainWindowBehavior が双方向に結ぶウインドウの配置
 
         public double Left { get { return this.left; } set { this.left = value; this.NotifyPropertyChanged(nameof(Left)); } }
