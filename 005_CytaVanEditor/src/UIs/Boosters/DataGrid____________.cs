@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
@@ -34,11 +35,12 @@ namespace CytaVan.Editor.UIs.Boosters
                 var presenter = Utility.FindFirstElement(this.AssociatedObject.ItemContainerGenerator.ContainerFromItem(this.AssociatedObject.SelectedItem) as DataGridRow, element => element is DataGridCellsPresenter) as DataGridCellsPresenter;
                 if (presenter != null)
                 {
-                    var cell = presenter.ItemContainerGenerator.ContainerFromIndex(0) as DataGridCell;
+                    // The first cell that takes typing: a read-only column (the talk list's cast) is passed over.
+                    var cell = Enumerable.Range(0, this.AssociatedObject.Columns.Count).Select(index => presenter.ItemContainerGenerator.ContainerFromIndex(index) as DataGridCell).FirstOrDefault(item => item != null && !item.IsReadOnly);
                     if (cell != null)
                     {
                         // CurrentCell is set as well as focus, so keyboard navigation starts from
-                        // the first cell of the selected row.
+                        // that cell of the selected row.
                         this.AssociatedObject.CurrentCell = new DataGridCellInfo(cell);
                         cell.Focus();
                         Keyboard.Focus(cell);
