@@ -302,6 +302,12 @@ namespace CytaVan.Editor.UIs
 
 		private void TalkAnalyzeControl_Edited(object sender, EventArgs e)
 		{
+			// The edit is one undo step on the line the graph shows (the unit, or the talk editor's selected line).
+			using (ObjectHolder.UndoBuffer.DeclareRecordingSection())
+			{
+				ObjectHolder.UndoBuffer.Record(new TalkAnalyzeActionHolder(Core.DataContext as TextVocalCircuit ?? (Core.DataContext as TalkEditorCircuit)?.SelectedUnit as TextVocalCircuit));
+			}
+
 			if (ModifiedByOperationCommand != null)
 			{
 				// Deferred at DataBind priority so the command runs after pending binding updates
