@@ -17,11 +17,11 @@ namespace CytaVan.Editor.MissionAssistant
 		private static readonly List<IVocalizer> vocalizers = new List<IVocalizer>();
 
 		/// <summary>
-		/// Creates a vocalizer for an available talk cast with no label.
+		/// Creates a vocalizer for an available talk cast with an empty label.
 		/// </summary>
 		public static IVocalizer Create(VocalizerLevel level, string castId, bool useInfoboard)
 		{
-			return Create(level, castId, null, useInfoboard);
+			return Create(level, castId, string.Empty, useInfoboard);
 		}
 
 		/// <summary>
