@@ -256,6 +256,9 @@ namespace CytaVan.Editor.Adapters
             this.InquiresForOutputText = inquiresForOutputText;
             this.InquiresForOutputLAB = inquiresForOutputLAB;
             this.InquiresForNumbering = inquiresForNumbering;
+            // The text and timing-data options start from the settings their submit saves them to.
+            this.RequiresToOutputText = MissionAssistant.ObjectHolder.RuntimeSettings.TalkEditor.ProvidesTextData;
+            this.RequiresToOutputLAB = MissionAssistant.ObjectHolder.RuntimeSettings.TalkEditor.ProvidesTimingData;
             // This must run after Tracks is assigned, because the setter walks Tracks. It also
             // writes the value straight back into the runtime setting it was read from.
             this.HidesExclusions = MissionAssistant.ObjectHolder.RuntimeSettings.Ambient.HidesUnrelatedTracksOnTrackList;
