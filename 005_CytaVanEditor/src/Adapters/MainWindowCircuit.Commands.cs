@@ -49,6 +49,7 @@ namespace CytaVan.Editor.Adapters
         public ICommand RegisterWordCommand { get; private set; }
         public ICommand UserDictionaryCommand { get; private set; }
         public ICommand PhraseClipsCommand { get; private set; }
+        public ICommand ResetPhonemeGraphCommand { get; private set; }
 
         // ソング: ツールと調整モードの切り替え、小節
         public ICommand ArrowToolSwitchCommand { get; private set; }
@@ -167,6 +168,9 @@ namespace CytaVan.Editor.Adapters
             this.RegisterWordCommand = DelegateCommand.Create(() => this.Sequence.UserGlossary.AddCommand.Execute(null));
             this.UserDictionaryCommand = DelegateCommand.Create(() => ShowDialog(new UserGlossaryDialog(), this.Sequence.UserGlossary));
             this.PhraseClipsCommand = DelegateCommand.Create(() => this.CurrentScene.TalkEditor.InsertPhraseClips());
+            // Phoneme graph ▸ Reset, on the selected line while it has its analysis (an empty line has none)
+            this.ResetPhonemeGraphCommand = DelegateCommand.Create(() => (this.CurrentScene.TalkEditor.SelectedUnit as TextVocalCircuit).ResetPhonemeGraph(),
+                () => (this.CurrentScene?.TalkEditor.SelectedUnit as TextVocalCircuit)?.Data.TSAnalyzedDataEditor != null);
 
             // ソング: ツールは道具バーのボタンを、調整モードは道具バーの分析モードを切り替える
             this.ArrowToolSwitchCommand = DelegateCommand.Create(() => ObjectHolder.ToolBar.IsArrowButtonChecked = true);
@@ -209,7 +213,7 @@ namespace CytaVan.Editor.Adapters
             {
                 ShowDialog(new ApplicationSettingDialog(), new ApplicationSettingDialogCircuit());
                 // OK puts new settings in place; the Transport and Talk menus' checks and the portrait pane read them again
-                this.NotifyPropertyChanged(nameof(ReturnsToBeginningOnStopped), nameof(ContinualInput), nameof(AllowsInterrupt));
+                this.NotifyPropertyChanged(nameof(ReturnsToBeginningOnStopped), nameof(ContinualInput), nameof(AllowsInterrupt), nameof(ShowsLengthManipulator));
                 this.CurrentScene.UpdatePortraitImage(null);
                 this.CurrentScene.NotifyPropertyChanged(nameof(SceneCircuit.ShowsCharacterVisual), nameof(SceneCircuit.UpsideRightWidth));
             });

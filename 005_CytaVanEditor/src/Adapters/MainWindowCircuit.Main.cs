@@ -150,6 +150,17 @@ namespace CytaVan.Editor.Adapters
             }
         }
 
+        /// <summary>Talk ▸ Phoneme graph ▸ Show the duration manipulator: the setting both phoneme graphs' IsOverlayDuration follow.</summary>
+        public bool ShowsLengthManipulator
+        {
+            get { return ObjectHolder.RuntimeSettings.TalkEditor.ShowsLengthManipulator; }
+            set
+            {
+                ObjectHolder.RuntimeSettings.TalkEditor.ShowsLengthManipulator = value;
+                this.NotifyPropertyChanged(nameof(ShowsLengthManipulator));
+            }
+        }
+
         // 表示モードと、MainWindowBehavior が双方向に結ぶウインドウの配置
 
         public double Left { get { return this.left; } set { this.left = value; this.NotifyPropertyChanged(nameof(Left)); } }

@@ -372,6 +372,26 @@ namespace CytaVan.Editor.Adapters
         }));
 
         /// <summary>
+        /// Talk ▸ Phoneme graph ▸ Reset: the accent phrases go back to the analysis (ClearEditedStates, whose
+        /// record OnOperationNotice merges with the next one) and the graph's pitch, volume and length edits
+        /// are cleared, both in one undo step.
+        /// </summary>
+        public void ResetPhonemeGraph()
+        {
+            var before = Phonemes;
+            Data.TSAnalyzedDataEditor.ClearEditedStates();
+            var after = BasePhonemes.Select(item => new Phoneme { Data = item.Data, AccentGroupMark = item.AccentGroupMark, AccentState = item.AccentState }).ToArray();
+            NormalizePauseDuration(after, null);
+            Action<IEnumerable<Phoneme>> apply = phonemes =>
+            {
+                Phonemes = phonemes;
+                Duration = TimeSpan.FromSeconds(GetVocalizer(true).GetDuration(BuildPhonemeCluster()));
+            };
+            apply(after);
+            ObjectHolder.UndoBuffer.Record(() => apply(after), () => apply(before));
+        }
+
+        /// <summary>
         /// Synthesizes the part and plays it on the scene's player as the samples come; a looping
         /// line starts again when it ends, until stopped.
         /// </summary>
