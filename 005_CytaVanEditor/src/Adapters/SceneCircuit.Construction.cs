@@ -26,6 +26,7 @@ namespace CytaVan.Editor.Adapters
 		// File ▸ Import audio/text, File ▸ Export track and Talk ▸ Input sentence, over the scene's own jobs (the main window's menu has the other exports)
 		public ICommand ImportAudioCommand { get; private set; }
 		public ICommand ImportTextCommand { get; private set; }
+		public ICommand ImportAozoraBunkoTextCommand { get; private set; }
 		public ICommand InputSentenceCommand { get; private set; }
 		public ICommand ExportTrackCommand { get; private set; }
 
@@ -95,7 +96,8 @@ namespace CytaVan.Editor.Adapters
 				Process.Start(PortraitImageServer.UserFolderPath);
 			});
 			ImportAudioCommand = DelegateCommand.Create(ImportAudio);
-			ImportTextCommand = DelegateCommand.Create(ImportText);
+			ImportTextCommand = DelegateCommand.Create(() => ImportText(false));
+			ImportAozoraBunkoTextCommand = DelegateCommand.Create(() => ImportText(true));
 			InputSentenceCommand = DelegateCommand.Create(InputSentence);
 			ExportTrackCommand = DelegateCommand.Create(Execute_ExportTrack, () => UnitGroups.Any(item => item.Category == UnitCategory.SingerSong));
 		}
@@ -427,7 +429,7 @@ namespace CytaVan.Editor.Adapters
 		}
 
 		/// <summary>Asks for a text file and makes talk lines of its lines (see CreateAndAddVocalsByInputText).</summary>
-		private void ImportText()
+		private void ImportText(bool asAozoraBunko)
 		{
 			var dialog = new Microsoft.Win32.OpenFileDialog
 			{
@@ -435,7 +437,10 @@ namespace CytaVan.Editor.Adapters
 				Filter = Resources.Dialog_FileFilter_TextOrCSVFile
 			};
 			if (!dialog.ShowDialog(App.Current.MainWindow).GetValueOrDefault()) return;
-			var lines = File.ReadAllLines(dialog.FileName, ObjectHolder.RuntimeSettings.TalkEditor.OutputEncoding);
+			// An Aozora Bunko file (chosen as one, or told by its footer) is Shift-JIS, and its notes (［＃…］) are dropped.
+			var isAozoraBunko = asAozoraBunko || TalkerEmbeddedDirective.Is青空文庫(dialog.FileName);
+			var lines = File.ReadAllLines(dialog.FileName, isAozoraBunko ? System.Text.Encoding.GetEncoding("shift-jis") : ObjectHolder.RuntimeSettings.TalkEditor.OutputEncoding);
+			if (isAozoraBunko) lines = lines.Select(TalkerEmbeddedDirective.TrimCommentFor青空文庫).ToArray();
 			var busyIndicator = App.Current.MainWindowCircuit.BusyIndicator;
 			busyIndicator.Begin(Resources.Message_Information_LoadingText, false, lines.Length);
 			busyIndicator.Attachment = lines;
