@@ -11,16 +11,12 @@ namespace CytaVan.Editor.UIs
     public partial class WaveformsExportDialogForTalkTrack : Window
     {
         /// <summary>
-        /// Only loads the XAML-declared controls; OK closes with true, Cancel with false.
+        /// Only loads the XAML-declared controls; OK runs the circuit's SubmitCommand and closes
+        /// (DialogResultBridge), Cancel closes.
         /// </summary>
         public WaveformsExportDialogForTalkTrack()
         {
             InitializeComponent();
-        }
-
-        private void okButton_Click(object sender, RoutedEventArgs e)
-        {
-            this.DialogResult = true;
         }
     }
 }
