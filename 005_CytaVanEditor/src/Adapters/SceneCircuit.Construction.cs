@@ -28,6 +28,8 @@ namespace CytaVan.Editor.Adapters
 		public ICommand ImportTextCommand { get; private set; }
 		public ICommand InputSentenceCommand { get; private set; }
 		public ICommand ExportTrackCommand { get; private set; }
+		/// <summary>File ▸ Export ▸ Waveform for each text and a talk lane's menu: WaveformsExportDialogForTalkTrack for the given talk track (the selected one from the main menu).</summary>
+		public ICommand ExportWaveformForEachTextCommand { get; private set; }
 
 		/// <summary>
 		/// Builds the scene over <paramref name="data"/>; without data a new scene is made with the
@@ -98,6 +100,9 @@ namespace CytaVan.Editor.Adapters
 			ImportTextCommand = DelegateCommand.Create(ImportText);
 			InputSentenceCommand = DelegateCommand.Create(InputSentence);
 			ExportTrackCommand = DelegateCommand.Create(Execute_ExportTrack, () => UnitGroups.Any(item => item.Category == UnitCategory.SingerSong));
+			ExportWaveformForEachTextCommand = DelegateCommand.Create<UnitGroupCircuit>(
+				group => new WaveformsExportDialogForTalkTrack { Owner = App.Current.MainWindow, DataContext = new WaveformsExportDialogCircuitForTalkTrack(group ?? SelectedGroup) }.ShowDialog(),
+				group => (group ?? SelectedGroup)?.Category == UnitCategory.TextVocal);
 		}
 
 		private GroupCastSetterCircuit[] groupCastSetters;
