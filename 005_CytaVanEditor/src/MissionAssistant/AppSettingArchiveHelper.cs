@@ -486,6 +486,9 @@ namespace CytaVan.Editor.MissionAssistant
                         var method = actives[System.IO.Path.GetFileName(file)];
                         switch (method)
                         {
+                            // The runtime settings row offers no method (Inapplicable): its
+                            // file is copied in place as Overwrite/Replace are.
+                            case ImportingMethod.Inapplicable:
                             case ImportingMethod.Overwrite:
                             case ImportingMethod.Replace:
                                 System.IO.File.Copy(file, destFile, true);
