@@ -309,10 +309,9 @@ namespace CytaVan.Editor.Adapters
 			if (portraitImageSetting != setting)
 			{
 				portraitImageSetting = setting;
-				if (ShowsCharacterVisual)
-				{
-					NotifyPropertyChanged(nameof(PortraitImageSetting), nameof(UpsideRightWidth));
-				}
+				// Told whatever ShowsCharacterVisual says: the portrait-only view shows it too, and
+				// the side pane still follows UpsideRightWidth, which checks that setting.
+				NotifyPropertyChanged(nameof(PortraitImageSetting), nameof(UpsideRightWidth));
 			}
 			// The image path is stored even when the setting is unchanged, so the saved state
 			// always matches the last call.
