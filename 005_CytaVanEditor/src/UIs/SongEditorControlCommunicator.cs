@@ -87,7 +87,7 @@ namespace CytaVan.Editor.UIs
 			// The undo depth lives under the Ambient settings group, not SongEditor. Any change
 			// here affects the whole application's operation record limit.
 			SongEditorControlAdapter.Core.SetBinding(CytaVan.SongEditorControl.SongEditorControl.UndoLevelsProperty, new Binding("UndoLevels") { Source = this, Mode = BindingMode.TwoWay });
-			// The toolbar's tools, edit mode and quantize are the song editor's own (the Song menu
+			// The toolbar's tools, edit mode, overlays and quantize are the song editor's own (the Song menu
 			// sets the toolbar); each change is kept in the current scene for saving.
 			var toolBar = ObjectHolder.ToolBar;
 			SongEditorControlAdapter.Core.SetBinding(CytaVan.SongEditorControl.SongEditorControl.IsArrowButtonCheckedProperty, new Binding("IsArrowButtonChecked") { Source = toolBar, Mode = BindingMode.TwoWay });
@@ -97,6 +97,7 @@ namespace CytaVan.Editor.UIs
 			SongEditorControlAdapter.Core.SetBinding(CytaVan.SongEditorControl.SongEditorControl.IsBulkSelectionButtonCheckedProperty, new Binding("IsBulkSelectionButtonChecked") { Source = toolBar, Mode = BindingMode.TwoWay });
 			SongEditorControlAdapter.Core.SetBinding(CytaVan.SongEditorControl.SongEditorControl.AnalyzeModeProperty, new Binding("AnalyzeMode") { Source = toolBar, Mode = BindingMode.TwoWay });
 			SongEditorControlAdapter.Core.SetBinding(CytaVan.SongEditorControl.SongEditorControl.QuantizeProperty, new Binding("Quantize") { Source = toolBar, Mode = BindingMode.TwoWay });
+			SongEditorControlAdapter.Core.SetBinding(CytaVan.SongEditorControl.SongEditorControl.AnalyzeReferProperty, new Binding("AnalyzeRefer") { Source = toolBar, Mode = BindingMode.TwoWay });
 			foreach (var property in new[] {
 				CytaVan.SongEditorControl.SongEditorControl.IsArrowButtonCheckedProperty, CytaVan.SongEditorControl.SongEditorControl.IsPenButtonCheckedProperty,
 				CytaVan.SongEditorControl.SongEditorControl.IsLineButtonCheckedProperty, CytaVan.SongEditorControl.SongEditorControl.IsEraserButtonCheckedProperty,
