@@ -532,6 +532,7 @@ namespace CytaVan.Editor.Adapters
                             else
                             {
                                 ObjectHolder.ToolBar.IsStopButtonChecked = true;
+                                if (Parent.UnitGroups.Any(item => item.Category == UnitCategory.SingerSong)) ObjectHolder.SongEditor.Stop();
                                 ObjectHolder.SongEditor.IsPlaying = false;
                                 App.Current.IndependentProperties.ResetActivityLevel();
                             }
