@@ -345,11 +345,12 @@ namespace CytaVan.Editor.Adapters
                 using (BinaryWriter writer = new BinaryWriter(File.Open(text, FileMode.Create, FileAccess.Write, FileShare.Read)))
                 {
                     BusyIndicatorCircuit busyIndicator = App.Current.MainWindowCircuit.BusyIndicator;
+                    // The song editor is a control: its length and sequence are read on the UI thread.
                     // Expected sample count for progress, e.g. a 10 s song gives 480000; each
                     // chunk advances by its fraction of that.
-                    double total = (double)(48000 * ObjectHolder.SongEditor.GetSongLength(groupId).TotalSeconds);
+                    double total = (double)(48000 * App.Current.Dispatcher.Invoke(() => (TimeSpan)ObjectHolder.SongEditor.GetSongLength(groupId)).TotalSeconds);
                     bool result = false;
-                    if (ObjectHolder.SongEditor.GetSongSequence(groupId, new Action<double[]>(delegate (double[] data)
+                    if (App.Current.Dispatcher.Invoke(() => (bool)ObjectHolder.SongEditor.GetSongSequence(groupId, new Action<double[]>(delegate (double[] data)
                         {
                             data.ForEach(delegate (double item)
                             {
@@ -360,7 +361,7 @@ namespace CytaVan.Editor.Adapters
                         {
                             result = isSucceeded;
                             signal.Set();
-                        })))
+                        }))))
                     {
                         // Blocks until the completion callback fires; wait only when the sequence
                         // actually started, or it would never be signalled.
