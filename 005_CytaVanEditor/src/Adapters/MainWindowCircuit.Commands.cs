@@ -66,6 +66,8 @@ namespace CytaVan.Editor.Adapters
         public ICommand AddMeasureCommand { get; private set; }
         public ICommand InsertMeasuresCommand { get; private set; }
         public ICommand DeleteMeasuresCommand { get; private set; }
+        public ICommand FillSpacesCommand { get; private set; }
+        public ICommand SongInputSentenceCommand { get; private set; }
 
         // 再生
         public ICommand PlayOrPauseCommand { get; private set; }
@@ -184,6 +186,8 @@ namespace CytaVan.Editor.Adapters
             this.AddMeasureCommand = DelegateCommand.Create(() => ExecuteOnSongEditor(SongEditorControl.SongEditorControl.ExtendMeasureCommand));
             this.InsertMeasuresCommand = DelegateCommand.Create(() => ExecuteOnSongEditor(SongEditorControl.SongEditorControl.InsertMeasureCommand));
             this.DeleteMeasuresCommand = DelegateCommand.Create(() => ExecuteOnSongEditor(SongEditorControl.SongEditorControl.DeleteMeasureCommand));
+            this.FillSpacesCommand = DelegateCommand.Create(() => ExecuteOnSongEditor(SongEditorControl.SongEditorControl.FillSpacesCommand));
+            this.SongInputSentenceCommand = DelegateCommand.Create(() => ExecuteOnSongEditor(SongEditorControl.SongEditorControl.LyricCommand));
 
             // 再生
             this.PlayOrPauseCommand = DelegateCommand.Create(() => (this.CurrentScene.AudioControl.IsPlaying ? this.CurrentScene.AudioControl.PauseCommand : this.CurrentScene.AudioControl.PlayCommand).Execute(null));
