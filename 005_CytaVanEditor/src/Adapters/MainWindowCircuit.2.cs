@@ -390,7 +390,11 @@ namespace CytaVan.Editor.Adapters
                 IsSelectedCore = value == TimeBase.Time;
             }
 
-            protected override void OnSelected() => App.Current.MainWindowCircuit.CurrentScene.TimeBase = Value;
+            protected override void OnSelected()
+            {
+                App.Current.MainWindowCircuit.CurrentScene.TimeBase = Value;
+                App.Current.MainWindowCircuit.NotifyPropertyChanged(nameof(ToolBarTimeBase));
+            }
         }
     }
 }

@@ -197,6 +197,8 @@ namespace CytaVan.Editor.Adapters
                 var circuit = new LocationInputDialogCircuit(this.CurrentScene.TimeBase, this.CurrentScene.Duration, this.CurrentScene.PlaybackTime, new Measure(ObjectHolder.ToolBar.Bars));
                 if (ShowDialog(new LocationInputDialog(), circuit) == true) this.CurrentScene.PlaybackTime = circuit.Time;
             });
+            // A click on the toolbar's time display (not while playing) is this command, as the song editor takes its tempo and beat clicks
+            ToolBarControl.ToolBarControl.TimeClick += (sender, e) => this.MoveToSpecifiedPositionCommand.Execute(null);
             this.MoveToSelectedItemCommand = DelegateCommand.Create(() => this.CurrentScene.PlaybackTime = this.SelectedItem.StartTime.Value, () => this.SelectedItem?.StartTime != null);
 
             // 表示

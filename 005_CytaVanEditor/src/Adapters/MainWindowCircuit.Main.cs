@@ -179,6 +179,21 @@ namespace CytaVan.Editor.Adapters
         public IEnumerable<VerticalTransportPlacementPatternCircuit> VerticalTransportPlacementPatterns => verticalTransportPlacementPatterns;
         public IEnumerable<TimeBasePatternCircuit> TimeBasePatterns => timeBasePatterns;
 
+        /// <summary>
+        /// The toolbar's time base (0 bars, 1 time): the one the Time base lists have chosen. The toolbar's own
+        /// time-base menu chooses there too while the time base may be changed (CanChangeTimeBase, as those lists
+        /// are enabled); otherwise the toolbar shows the chosen one again.
+        /// </summary>
+        public int ToolBarTimeBase
+        {
+            get { return timeBasePatterns.FirstOrDefault(item => item.IsSelected)?.Value == TimeBase.Bars ? 0 : 1; }
+            set
+            {
+                if (this.CurrentScene?.CanChangeTimeBase == true) timeBasePatterns.First(item => item.Value == (value == 0 ? TimeBase.Bars : TimeBase.Time)).IsSelected = true;
+                this.NotifyPropertyChanged(nameof(ToolBarTimeBase));
+            }
+        }
+
         private SceneCircuit currentScene;
         private int? trialDaysOfRemainder;
         private string projectFilePath;

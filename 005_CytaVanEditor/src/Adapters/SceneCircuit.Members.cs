@@ -84,10 +84,25 @@ namespace CytaVan.Editor.Adapters
 				if (value < TimeSpan.Zero) value = TimeSpan.Zero;
 				if (playbackTime == value) return;
 				playbackTime = value;
-				NotifyPropertyChanged(nameof(PlaybackTime));
+				NotifyPropertyChanged(nameof(PlaybackTime), nameof(Bars));
 				// While playing, the line under the cursor is highlighted.
 				if (AudioControl != null && AudioControl.IsPlaying)
 					TextVocalの再生時ハイライトをアシストします.SceneCircuitのPlaybackTimeの更新とともに(this, value);
+			}
+		}
+
+		/// <summary>
+		/// The playback cursor as the toolbar's bars display shows it: the bar (from 0, as the song editor and the
+		/// location dialog count), the beat (from 1) and the tick (960 a beat), at the bar length of the ruler's bars
+		/// (AudioControlCircuit.SecondsPerBar).
+		/// </summary>
+		public int[] Bars
+		{
+			get
+			{
+				var bars = PlaybackTime.TotalSeconds / AudioControl.SecondsPerBar;
+				var beats = (bars - Math.Floor(bars)) * AudioControl.Rhythm.Numerator;
+				return new[] { (int)bars, (int)beats + 1, (int)((beats - Math.Floor(beats)) * 960) };
 			}
 		}
 
