@@ -219,7 +219,7 @@ namespace CytaVan.Editor.UIs.Fragments.Timeline
 						// prompt. Dropping on another lane only warns.
 						if (capturingLane == target)
 						{
-							if (!AllowsOverlap && HasCollided(capturedElement) && WalkersCollidedCommand != null)
+							if (!AllowsOverlap && HasCollided(capturedElement, locator) && WalkersCollidedCommand != null)
 							{
 								if (Notice.ShowQuestion(Properties.Resources.Message_Confirm_CreateNewTrack_ElementOverlapping) == MessageBoxResult.Yes)
 								{
@@ -234,7 +234,8 @@ namespace CytaVan.Editor.UIs.Fragments.Timeline
 								ReceivedWalkerCommand.Execute(new ReceivedWalkerCommandParameter(DataContext, extraSelections.Select(item => item.DataContext).ToArray(), extraSelections.IndexOf(capturedElement), destination / AnchorLine));
 							}
 						}
-						else if (!target.AllowsOverlap && target.HasCollided(capturedElement))
+						// The target lane tests its units against this lane's ghost (it has none of its own).
+						else if (!target.AllowsOverlap && target.HasCollided(capturedElement, locator))
 						{
 							Notice.ShowWarning(Properties.Resources.Message_Warning_ElementOverlapping);
 						}
@@ -534,7 +535,7 @@ namespace CytaVan.Editor.UIs.Fragments.Timeline
 		/// </summary>
 		private FrameworkElement ContainerOf(FrameworkElement item) => item == null || item.GetType() == typeof(SelectorItem) ? item : ContainerOf(item.TemplatedParent as FrameworkElement);
 
-		private bool HasCollided(FrameworkElement element)
+		private bool HasCollided(FrameworkElement element, LocatorGhost ghost)
 		{
 			foreach (var item in Items)
 			{
@@ -542,11 +543,11 @@ namespace CytaVan.Editor.UIs.Fragments.Timeline
 				if (container != element)
 				{
 					var center1 = container.ActualWidth / 2;
-					var center2 = locator.Width / 2;
+					var center2 = ghost.Width / 2;
 					// Two spans overlap when the distance between their centres is less than the
 					// sum of their half widths. Widths 100 and 60 with centres 40 apart give 40 <
 					// 80, so they collide.
-					if (Math.Abs(Canvas.GetLeft(container) + center1 - (locator.LocationX + center2)) < center1 + center2) { return true; }
+					if (Math.Abs(Canvas.GetLeft(container) + center1 - (ghost.LocationX + center2)) < center1 + center2) { return true; }
 				}
 			}
 			return false;
