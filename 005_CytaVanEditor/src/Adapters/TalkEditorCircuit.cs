@@ -98,6 +98,9 @@ namespace CytaVan.Editor.Adapters
 		/// <summary>TalkEditor_Menu_ExportWaveform: the selected line as a WAV file (with LAB and text as the settings ask).</summary>
 		public ICommand ExportWaveformCommand { get; private set; }
 
+		/// <summary>TalkEditor_Menu_Move: the selected line and the lines after it move by what RelativeTimeInputDialog says (SceneCircuit.RelocateFollowingUnits).</summary>
+		public ICommand MoveCommand { get; private set; }
+
 		public double AttributeEditorRatio { get; private set; }
 
 		public double PhonemeGraphRatio { get; private set; }
@@ -134,6 +137,7 @@ namespace CytaVan.Editor.Adapters
 			InsertPhraseClipCommand = DelegateCommand.Create(InsertPhraseClips);
 			RegisterPhraseClipCommand = DelegateCommand.Create(RegisterPhraseClip, () => SelectedUnit is TextVocalCircuit line && line.IsValid);
 			ExportWaveformCommand = DelegateCommand.Create(() => (SelectedUnit as IAudioRenderer).BounceAsName(), () => SelectedUnit is IAudioRenderer);
+			MoveCommand = DelegateCommand.Create(() => Parent.RelocateFollowingUnits(SelectedUnit as TimedUnitCircuit), () => (SelectedUnit as TimedUnitCircuit)?.StartTime != null);
 			parent.PropertyChanged += (sender, e) =>
 			{
 				if (e.PropertyName == nameof(SceneCircuit.SelectedGroup)) RefreshList();

@@ -304,6 +304,13 @@ namespace CytaVan.Editor.Adapters
         /// </summary>
         public ICommand InputSentenceCommand { get; private set; }
 
+        /// <summary>
+        /// The lane menu's Move: the track's targeted units, in start-time order, move where RelativeTimeInputDialog
+        /// says (SceneCircuit.RelocateUnits), pushing the units in their way while the auto alignment of the track's
+        /// kind is on. A song keeps its place, as it isn't dragged.
+        /// </summary>
+        public ICommand MoveUnitsCommand { get; private set; }
+
         public UnitGroupCircuit(SceneCircuit parent, UnitGroup data)
         {
             if (parent == null || data == null)
@@ -329,6 +336,10 @@ namespace CytaVan.Editor.Adapters
                 var filePaths = (parameter[0] as string[] ?? new string[0]).Where(item => string.Equals(Path.GetExtension(item), ".wav", StringComparison.OrdinalIgnoreCase)).ToArray();
                 if (filePaths.Any()) this.parent.ImportAudio(filePaths, this, TimeSpan.FromSeconds(this.parent.PixelsToSeconds(((Point)parameter[1]).X)));
             });
+            this.MoveUnitsCommand = DelegateCommand.Create(() => this.parent.RelocateUnits(
+                this.OwnUnits.OfType<TimedUnitCircuit>().Where(item => item.IsTargeted && item.StartTime != null).OrderBy(item => item.StartTime).ToArray(),
+                this.Category == UnitCategory.OuterAudio ? ObjectHolder.RuntimeSettings.Track.AllowsInterruptForAudio : ObjectHolder.RuntimeSettings.TalkEditor.AllowsInterrupt),
+                () => this.Category != UnitCategory.SingerSong);
             if (data.Category == UnitCategory.TextVocal)
                 this.InputSentenceCommand = DelegateCommand.Create(() => new UIs.TextInputDialog2 { Owner = App.Current.MainWindow, DataContext = new TextInputDialog2Circuit(this) }.ShowDialog());
         }
