@@ -4,7 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using CytaVan.Talk.Primitives;
-using CytaVan.Tests.Controls;
+using CytaVan.Tests.Talk;
 using Xunit;
 
 namespace CytaVan.Tests.Editor
@@ -25,13 +25,7 @@ namespace CytaVan.Tests.Editor
         public TalkTrackTests()
         {
             Directory.CreateDirectory(folder);
-            var dictionary = Path.Combine(folder, "system.dic");
-            File.WriteAllLines(dictionary, new[] { "今日,キョウ,1", "天気,テンキ,1" });
-            var voice = Path.Combine(folder, "a.voice");
-            File.WriteAllText(voice, "a");
-            var type = ControlResourceTests.LoadBeside("CytaVan.Talk").GetType("CytaVan.Talk.Vocalizer", true);
-            vocalizer = (IVocalizer)Activator.CreateInstance(type, true);
-            Assert.Equal(VocalizerResult.Success, vocalizer.Load(dictionary, null, new[] { voice }, Language.Japanese));
+            vocalizer = VocalizerTests.CreateLoaded(folder);
             var launcherType = typeof(global::CytaVan.Editor.Definitions).Assembly.GetType("CytaVan.Editor.MissionAssistant.VocalLauncher", true);
             launcher = Activator.CreateInstance(launcherType, true);
         }
