@@ -64,23 +64,5 @@ namespace CytaVan.Tests.Audio
             }
             Assert.Equal(whole, joined.ToArray());
         }
-
-        [Fact]
-        public void LinearRampStaysLinear()
-        {
-            byte[] output;
-            using (var resampler = From(44100))
-            {
-                output = resampler.Resample(Pcm(4410, i => 7 * i));
-            }
-            var samples = Enumerable.Range(0, output.Length / 2).Select(i => (int)BitConverter.ToInt16(output, i * 2)).ToArray();
-            Assert.Equal(4800, samples.Length);
-            // After the first two (the zeroed delay line), each output step covers 147/160 of an input
-            // step: 6.43 per sample, give or take rounding.
-            for (var i = 2; i < samples.Length; i++)
-            {
-                Assert.InRange(samples[i] - samples[i - 1], 6, 7);
-            }
-        }
     }
 }

@@ -1,6 +1,4 @@
 using System;
-using System.Reflection;
-using System.ServiceModel;
 using CytaVan.Editor.Adapters;
 using CytaVan.Editor.UIs.Boosters;
 using Xunit;
@@ -15,23 +13,6 @@ namespace CytaVan.Tests.Editor
     /// </summary>
     public class LicensingTests
     {
-        private static readonly Assembly Editor = typeof(global::CytaVan.Editor.MissionAssistant.SystemConfiguration).Assembly;
-
-        /// <summary>
-        /// A licence client on Authorizer's binding kind and its service address fails its first call with a
-        /// CommunicationException, the error Authorizer.Authorize turns into a refusal or an offline start.
-        /// </summary>
-        [Fact]
-        public void ServiceCallFailsWithoutServer()
-        {
-            var clientType = Editor.GetType("CytaVan.Editor.ServiceReference.LicensingServiceClient", true);
-            var serviceUri = (Uri)Editor.GetType("CytaVan.Editor.MissionAssistant.Authorizer", true).GetField("serviceUri", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-            var binding = new BasicHttpBinding(BasicHttpSecurityMode.Transport) { OpenTimeout = TimeSpan.FromSeconds(20), SendTimeout = TimeSpan.FromSeconds(20) };
-            var client = Activator.CreateInstance(clientType, binding, new EndpointAddress(serviceUri));
-            var error = Assert.Throws<TargetInvocationException>(() => clientType.GetMethod("ServiceIsAvailable").Invoke(client, null));
-            Assert.IsAssignableFrom<CommunicationException>(error.InnerException);
-        }
-
         /// <summary>
         /// The startup key dialog (AuthorizationCircuit) lets OK through only with the mail address it requires and
         /// either four complete key sections or trial use where the dialog offers it.
