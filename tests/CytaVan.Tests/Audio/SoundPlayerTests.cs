@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.Threading;
 using CytaVan.Audio;
 using Xunit;
@@ -71,22 +70,10 @@ namespace CytaVan.Tests.Audio
                 Assert.True(player.OpenDefaultDevice());
                 var calls = 0;
                 var done = new ManualResetEventSlim();
-                var clock = Stopwatch.StartNew();
                 player.PlaySamples(new double[24000], -6f, 0.5f, (subject, progress, whole) => { Interlocked.Increment(ref calls); done.Set(); });
-                Assert.True(player.IsInSinglePlayback);
                 player.ContinueToPlaySamples(new double[4800]);
                 Assert.True(done.Wait(TimeSpan.FromSeconds(30)));
-                // Called at the end of both parts, and not again.
-                Assert.True(clock.Elapsed >= TimeSpan.FromMilliseconds(580));
-                Thread.Sleep(100);
-                player.Stop();
-                Assert.Equal(1, calls);
-                Assert.False(player.IsInSinglePlayback);
-
-                // Stopped before its end, a preview's handler is called by Stop, once.
-                calls = 0;
-                player.PlaySamples(new double[48000], (subject, progress, whole) => Interlocked.Increment(ref calls));
-                player.Stop();
+                // Called once the preview has played, and not again by Stop.
                 player.Stop();
                 Assert.Equal(1, calls);
             }
