@@ -1,13 +1,13 @@
 // Stands in for Kernel32.dll's LCMapString (Win32), where that entry point is absent (Linux/Mono).
-// Only the flags 011's InternalUtility passes: LCMAP_HIRAGANA, LCMAP_KATAKANA, LCMAP_HALFWIDTH and
-// LCMAP_FULLWIDTH (full width first, then the kana type, then half width). Same contract as the
-// Win32 call: a zero-sized buffer asks for the length, a buffer too small gives 0.
+// Only the flags 011 asks for (InternalUtility.ToHiragana, the one conversion its code calls):
+// LCMAP_FULLWIDTH, then LCMAP_HIRAGANA. Same contract as the Win32 call: a zero-sized buffer asks
+// for the length, a buffer too small gives 0.
 using System;
 using System.Text;
 
 internal static class Kernel32
 {
-	private const uint Hiragana = 0x00100000, Katakana = 0x00200000, HalfWidth = 0x00400000, FullWidth = 0x00800000;
+	private const uint Hiragana = 0x00100000, FullWidth = 0x00800000;
 
 	// U+FF61..U+FF9F (half-width katakana and punctuation) in full width.
 	private const string HalfKanaAsFull = "。「」、・ヲァィゥェォャュョッーアイウエオカキクケコサシスセソタチツテトナニヌネノハヒフヘホマミムメモヤユヨラリルレロワン゛゜";
@@ -17,8 +17,6 @@ internal static class Kernel32
 		var text = source.Substring(0, sourceLength < 0 ? source.Length : sourceLength);
 		if ((flags & FullWidth) != 0) text = Widen(text);
 		if ((flags & Hiragana) != 0) text = ShiftKana(text, 0x30A1, 0x30F6, -0x60);
-		if ((flags & Katakana) != 0) text = ShiftKana(text, 0x3041, 0x3096, 0x60);
-		if ((flags & HalfWidth) != 0) text = Narrow(text);
 		if (destinationLength == 0) return text.Length;
 		if (destination == null || destinationLength < text.Length) return 0;
 		text.CopyTo(0, destination, 0, text.Length);
@@ -54,25 +52,6 @@ internal static class Kernel32
 				b.Append(full);
 			}
 			else b.Append(c);
-		}
-		return b.ToString();
-	}
-
-	private static string Narrow(string text)
-	{
-		var b = new StringBuilder(text.Length);
-		foreach (var c in text)
-		{
-			if (c == '\u3000') { b.Append(' '); continue; }
-			if (c >= '\uFF01' && c <= '\uFF5E') { b.Append((char)(c - '\uFF01' + '!')); continue; }
-			var index = HalfKanaAsFull.IndexOf(c);
-			if (index >= 0) { b.Append((char)('\uFF61' + index)); continue; }
-			// ガ -> ｶﾞ: a voiced katakana splits into its base and the half-width sound mark.
-			var parts = c >= '\u30A1' && c <= '\u30FA' ? c.ToString().Normalize(NormalizationForm.FormD) : null;
-			if (parts != null && parts.Length == 2 && HalfKanaAsFull.IndexOf(parts[0]) >= 0)
-				b.Append((char)('\uFF61' + HalfKanaAsFull.IndexOf(parts[0]))).Append(parts[1] == '\u3099' ? '\uFF9E' : '\uFF9F');
-			else
-				b.Append(c);
 		}
 		return b.ToString();
 	}

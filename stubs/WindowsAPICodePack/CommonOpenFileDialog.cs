@@ -1,6 +1,6 @@
 // Stands in for the Windows API Code Pack shell dialogs (Microsoft.WindowsAPICodePack.Dialogs), which is not
-// served as a package: only the members 005's DialogCircuits.cs calls. A folder picker is shown as the WinForms
-// FolderBrowserDialog, a file picker as the WinForms OpenFileDialog.
+// served as a package: only the members 005's DialogCircuits.cs calls. Its one caller asks for a folder picker
+// (IsFolderPicker), shown as the WinForms FolderBrowserDialog.
 using System;
 using System.Windows;
 using System.Windows.Interop;
@@ -27,27 +27,13 @@ namespace Microsoft.WindowsAPICodePack.Dialogs
         public CommonFileDialogResult ShowDialog(Window ownerWindow)
         {
             var owner = ownerWindow == null ? null : new Win32Window(new WindowInteropHelper(ownerWindow).Handle);
-            if (IsFolderPicker)
+            using (var dialog = new System.Windows.Forms.FolderBrowserDialog { Description = Title, SelectedPath = DefaultFileName ?? InitialDirectory ?? string.Empty })
             {
-                using (var dialog = new System.Windows.Forms.FolderBrowserDialog { Description = Title, SelectedPath = DefaultFileName ?? InitialDirectory ?? string.Empty })
+                if (dialog.ShowDialog(owner) != System.Windows.Forms.DialogResult.OK)
                 {
-                    if (dialog.ShowDialog(owner) != System.Windows.Forms.DialogResult.OK)
-                    {
-                        return CommonFileDialogResult.Cancel;
-                    }
-                    FileName = dialog.SelectedPath;
+                    return CommonFileDialogResult.Cancel;
                 }
-            }
-            else
-            {
-                using (var dialog = new System.Windows.Forms.OpenFileDialog { Title = Title, InitialDirectory = InitialDirectory, FileName = DefaultFileName, ReadOnlyChecked = EnsureReadOnly })
-                {
-                    if (dialog.ShowDialog(owner) != System.Windows.Forms.DialogResult.OK)
-                    {
-                        return CommonFileDialogResult.Cancel;
-                    }
-                    FileName = dialog.FileName;
-                }
+                FileName = dialog.SelectedPath;
             }
             return CommonFileDialogResult.Ok;
         }
