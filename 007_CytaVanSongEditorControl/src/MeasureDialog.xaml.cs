@@ -5,18 +5,21 @@ using System.Windows.Input;
 
 namespace CytaVan.SongEditorControl {
     /// <summary>
-    /// Asks where and how many empty measures to insert, in the current track or in all tracks,
-    /// and has the control insert them.
+    /// Asks from where and how many measures, in the current track or in all tracks, and passes
+    /// them to the control's call that DeleteMeasureDialog or InsertMeasureDialog gives.
     /// </summary>
-    public partial class InsertMeasureDialog : Window {
+    public partial class MeasureDialog : Window {
         private SongEditorControl songEditorControl;
         private int clock;
+        private Func<int, int, bool, bool> change;
 
-        internal InsertMeasureDialog(Window owner, Score score, int clock, SongEditorControl songEditorControl) {
+        internal MeasureDialog(Window owner, int clock, SongEditorControl songEditorControl, string title, Func<int, int, bool, bool> change) {
             InitializeComponent();
             Owner = owner;
+            Title = title;
             this.clock = clock;
             this.songEditorControl = songEditorControl;
+            this.change = change;
         }
 
         private void Window_Loaded(object sender, RoutedEventArgs e) {
@@ -31,10 +34,10 @@ namespace CytaVan.SongEditorControl {
 
         private void okButton_Click(object sender, RoutedEventArgs e) {
             if (int.TryParse(measureText.Text, out var measure) && int.TryParse(lengthText.Text, out var length) && length > 0) {
-                // Measure 0 is the lead-in, so measures are inserted from measure 1 on.
+                // Measure 0 is the lead-in, so measures are counted from measure 1 on.
                 measure = Math.Min(Definition.MeasureMax, Math.Max(1, measure));
                 songEditorControl.IsTargetAllMeasure = allTracksButton.IsChecked == true;
-                this.DialogResult = songEditorControl.InsertMeasure(measure, length, songEditorControl.IsTargetAllMeasure);
+                this.DialogResult = change(measure, length, songEditorControl.IsTargetAllMeasure);
             } else {
                 this.DialogResult = false;
             }
