@@ -382,10 +382,11 @@ namespace CytaVan.Editor.Adapters
             Data.TSAnalyzedDataEditor.ClearEditedStates();
             var after = BasePhonemes.Select(item => new Phoneme { Data = item.Data, AccentGroupMark = item.AccentGroupMark, AccentState = item.AccentState }).ToArray();
             NormalizePauseDuration(after, null);
+            // The length is taken again and the track unfrozen, as after the graph's own edits.
             Action<IEnumerable<Phoneme>> apply = phonemes =>
             {
                 Phonemes = phonemes;
-                Duration = TimeSpan.FromSeconds(GetVocalizer(true).GetDuration(BuildPhonemeCluster()));
+                PhonemesModifiedByOperationCommand.Execute(null);
             };
             apply(after);
             ObjectHolder.UndoBuffer.Record(() => apply(after), () => apply(before));
