@@ -375,22 +375,14 @@ namespace CytaVan.Editor.Adapters
 
             try
             {
-                // With TrackwiseSerialNumber on, only clips in this group are counted. Ordering by
-                // StartTime makes currentIndex this clip's zero-based position.
-                var texts = Parent.Units.OfType<TextVocalCircuit>().Where(item => (!ObjectHolder.RuntimeSettings.TalkEditor.TrackwiseSerialNumber || item.GroupId == GroupId) && item.IsValid).OrderBy(item => item.StartTime);
+                // Ordering by StartTime makes currentIndex this clip's zero-based position.
+                var texts = WaveformsExportDialogCircuitForTalkTrack.NumberedLines(Parent, GroupId, out var digitCount);
                 var currentIndex = texts.IndexOf(this);
-                // Digits for the serial number, at least two: 7 clips give 1, raised to 2, and 150
-                // clips give 3.
-                var digitCount = (int)Math.Log10(texts.Count()) + 1;
-
-                if (digitCount < 2) digitCount = 2;
 
                 var format = ObjectHolder.RuntimeSettings.Ambient.FileNameFormatsForTrackExportDialog.GetValueOrDefault("ExportWaveformForEachText_FileName");
 
                 if (string.IsNullOrWhiteSpace(format)) format = WaveformsExportDialogCircuitForTalkTrack.DefaultFileNamePattern;
 
-                // The suggested name uses at most the first 10 characters of the text, with an
-                // ellipsis when cut.
                 var dialog = Definitions.ShowSaveFileDialogFor単体Wave出力(
                     folderPath: ObjectHolder.RuntimeSettings.Ambient.GetReliableExportFolder(),
                     fileName: WaveformsExportDialogCircuitForTalkTrack.FormatFileName(
@@ -399,7 +391,7 @@ namespace CytaVan.Editor.Adapters
                         currentIndex,
                         digitCount,
                         CastName,
-                        Utility.ProofreadingForFileName(Text.Length > 10 ? Text.Substring(0, 10) + "…" : Text)));
+                        WaveformsExportDialogCircuitForTalkTrack.TextParameterOf(Text)));
 
                 if (dialog != null)
                 {

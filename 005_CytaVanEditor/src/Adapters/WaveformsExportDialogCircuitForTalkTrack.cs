@@ -98,15 +98,11 @@ namespace CytaVan.Editor.Adapters
             ambient.FileNameFormatsForTrackExportDialog[FolderNamePatternKey] = this.FolderNamePattern;
             ambient.FileNameFormatsForTrackExportDialog[FileNamePatternKey] = this.FileNamePattern;
 
-            // The serial number is BounceAsName's: the line's place among the valid lines of its
-            // track (of every track with TrackwiseSerialNumber off) by start time, at least 2 digits.
-            var texts = this.track.Parent.Units.OfType<TextVocalCircuit>().Where(item => (!setting.TrackwiseSerialNumber || item.GroupId == this.track.Id) && item.IsValid).OrderBy(item => item.StartTime).ToArray();
-            var digitCount = Math.Max((int)Math.Log10(Math.Max(texts.Length, 1)) + 1, 2);
-            var lines = texts
+            // Numbered and named as BounceAsName names one line, so a line gets the same name as alone.
+            var lines = NumberedLines(this.track.Parent, this.track.Id, out var digitCount)
                 .Select((item, index) =>
                 {
-                    // $TX$ is the text cut as BounceAsName cuts it, so a line gets the same name as alone.
-                    var text = Utility.ProofreadingForFileName(item.Text.Length > 10 ? item.Text.Substring(0, 10) + "…" : item.Text);
+                    var text = TextParameterOf(item.Text);
                     return new
                     {
                         Line = item,
@@ -164,6 +160,21 @@ namespace CytaVan.Editor.Adapters
                 App.Current.IndependentProperties.ResetActivityLevel();
             });
         }));
+
+        /// <summary>
+        /// The valid talk lines a line's serial number counts (TextVocalCircuit.BounceAsName, this dialog): those of
+        /// the track <paramref name="groupId"/> (of every track with TrackwiseSerialNumber off) by start time;
+        /// <paramref name="digitCount"/> is the serial number's width, at least 2 (150 lines give 3).
+        /// </summary>
+        public static TextVocalCircuit[] NumberedLines(SceneCircuit scene, Guid? groupId, out int digitCount)
+        {
+            var lines = scene.Units.OfType<TextVocalCircuit>().Where(item => (!ObjectHolder.RuntimeSettings.TalkEditor.TrackwiseSerialNumber || item.GroupId == groupId) && item.IsValid).OrderBy(item => item.StartTime).ToArray();
+            digitCount = Math.Max((int)Math.Log10(Math.Max(lines.Length, 1)) + 1, 2);
+            return lines;
+        }
+
+        /// <summary>$TX$ of a line: at most the first 10 characters of its text, with an ellipsis when cut.</summary>
+        public static string TextParameterOf(string text) => Utility.ProofreadingForFileName(text.Length > 10 ? text.Substring(0, 10) + "…" : text);
 
         /// <summary>
         /// Fills a pattern (a blank one falls back to fallbackPattern): the serial number is
