@@ -171,7 +171,7 @@ namespace CytaVan.Editor.Adapters
                                     // closes its gap, moving from the first valid clip that
                                     // follows the deleted one.
                                     var candidateUnit = CurrentScene.Units.OfType<OuterAudioCircuit>()
-                                        .FirstOrDefault(item => item.IsInSelectedGroup && item.IsValid && item.StartTime >= targetedUnits.First().StartTime);
+                                        .Where(item => item.IsInSelectedGroup && item.IsValid && item.StartTime >= targetedUnits.First().StartTime).OrderBy(item => item.StartTime).FirstOrDefault();
 
                                     if (candidateUnit != null)
                                         CurrentScene.RelocateFollowingUnits(candidateUnit, targetedUnits.First().StartTime.Value - candidateUnit.StartTime.Value, false, true);

@@ -190,9 +190,6 @@ namespace CytaVan.Editor.Adapters
 					where item.StartTime >= baseUnit.StartTime
 					orderby item.StartTime
 					select item).ToArray();
-				// Offset for the later clips: the new end of the last target, plus the alignment
-				// interval, minus the start of the first affected clip.
-				TimeSpan affectionImpact = ((!affectedUnits.Any()) ? TimeSpan.Zero : (targetUnits.Last().EndTime.Value + quantity + AutoAlignmentIntervalOf(baseUnit.Category) - affectedUnits.First().StartTime.Value));
 				// Records the current selection, and on both undo and redo reselects only the base
 				// clip.
 				ObjectHolder.UndoBuffer.Record(delegate
@@ -212,20 +209,13 @@ namespace CytaVan.Editor.Adapters
 					}
 					baseUnit.IsSelected = true;
 				}, SelectedGroup);
+				// A frozen track's sound no longer matches once its units move.
+				targetUnits.Select(item => item.Group).Distinct().ToArray().ForEach(item => item?.UnfreezeForcibly());
 				targetUnits.ForEach(delegate(TimedUnitCircuit item)
 				{
-					// Target clips only have their end moved here. Their start is moved with the
-					// affected set below, because that set includes every target.
-					item.EndTime += quantity;
+					// Each target moves by the quantity and keeps its length.
+					item.StartTime += quantity;
 				});
-				if (affectedUnits.Any())
-				{
-					affectedUnits.ForEach(delegate(TimedUnitCircuit item)
-					{
-						item.StartTime += affectionImpact;
-						item.EndTime += affectionImpact;
-					});
-				}
 				TimeSpan? lastEndTime = (affectedUnits.Any() ? affectedUnits.Last().EndTime : targetUnits.Last().EndTime);
 				// Extends the scene so the last clip still fits after the move.
 				ExtendDuration(lastEndTime.Value);
@@ -281,6 +271,7 @@ namespace CytaVan.Editor.Adapters
 				affectedTimeBase = PlaybackTime;
 				break;
 			}
+			targets.Select(item => item.Group).Distinct().ToArray().ForEach(item => item?.UnfreezeForcibly());
 			RelocateUnitsToBeAffectingOtherGroups(targets, targets.First().GroupId, affectedTimeBase, forcedRearrangement, forcesDestinationTime);
 		}
 	}
