@@ -172,6 +172,7 @@ namespace CytaVan.Editor.Adapters
             SongEditorControl.SongEditorControl.soundPlayer = SoundPlayer;
             SongEditorControl.SongEditorControl.Edited += SongEditorControl_Edited;
             SongEditorControl.SongEditorControl.NoteTested += SongEditorControl_NoteTested;
+            SongEditorControl.SongEditorControl.HistoryCleared += SongEditorControl_HistoryCleared;
             // The toolbar's transport buttons (static events of the editor's one toolbar): play,
             // stop (HybridPause: stops, then goes back in stages) and back to the beginning.
             ToolBarControl.ToolBarControl.PlayButtonDown += ToolBar_PlayButtonDown;
@@ -197,6 +198,7 @@ namespace CytaVan.Editor.Adapters
             SongEditorControl.SongEditorControl.soundPlayer = null;
             SongEditorControl.SongEditorControl.Edited -= SongEditorControl_Edited;
             SongEditorControl.SongEditorControl.NoteTested -= SongEditorControl_NoteTested;
+            SongEditorControl.SongEditorControl.HistoryCleared -= SongEditorControl_HistoryCleared;
             ToolBarControl.ToolBarControl.PlayButtonDown -= ToolBar_PlayButtonDown;
             ToolBarControl.ToolBarControl.StopButtonDown -= ToolBar_StopButtonDown;
             ToolBarControl.ToolBarControl.HeadButtonDown -= ToolBar_HeadButtonDown;
@@ -214,6 +216,8 @@ namespace CytaVan.Editor.Adapters
         private void UndoBuffer_Undone(ICancelableAction action)
         {
             Stop();
+            // An undo or a redo may put the song's tempo and beats back.
+            Parent.NotifySongMeterChanged();
         }
 
         private void Parent_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
@@ -331,6 +335,12 @@ namespace CytaVan.Editor.Adapters
         private void SongEditorControl_Edited(object sender, EventArgs e)
         {
             Stop();
+            Parent.NotifySongMeterChanged();
+        }
+
+        private void SongEditorControl_HistoryCleared(object sender, EventArgs e)
+        {
+            Parent.NotifySongMeterChanged();
         }
 
         private void SongEditorControl_NoteTested(object sender, EventArgs e)

@@ -21,6 +21,7 @@ namespace CytaVan.Editor.Adapters
 		private PortraitImageSetting portraitImageSetting;
 		private UnitGroupCircuit selectedGroup;
 		private TimeSpan playbackTime;
+		private SongMeter meter;
 		private TimeSpan duration;
 		private TimeSpan deadEnd;
 		private TimeSpan repeatPoint;
@@ -84,7 +85,7 @@ namespace CytaVan.Editor.Adapters
 				if (value < TimeSpan.Zero) value = TimeSpan.Zero;
 				if (playbackTime == value) return;
 				playbackTime = value;
-				NotifyPropertyChanged(nameof(PlaybackTime), nameof(Bars));
+				NotifyPropertyChanged(nameof(PlaybackTime), nameof(Bars), nameof(Tempo));
 				// While playing, the line under the cursor is highlighted.
 				if (AudioControl != null && AudioControl.IsPlaying)
 					TextVocalの再生時ハイライトをアシストします.SceneCircuitのPlaybackTimeの更新とともに(this, value);
@@ -92,18 +93,24 @@ namespace CytaVan.Editor.Adapters
 		}
 
 		/// <summary>
-		/// The playback cursor as the toolbar's bars display shows it: the bar (from 0, as the song editor and the
-		/// location dialog count), the beat (from 1) and the tick (960 a beat), at the bar length of the ruler's bars
-		/// (AudioControlCircuit.SecondsPerBar).
+		/// The song's tempo and bars, which the toolbar, the ruler and the location dialog count by; read again when
+		/// the song editor reports an edit or a cleared history, and after an undo or a redo (NotifySongMeterChanged).
 		/// </summary>
-		public int[] Bars
+		public SongMeter Meter => meter ?? (meter = SongMeter.OfSong());
+
+		/// <summary>The song's tempo at the playback cursor.</summary>
+		public double Tempo => Meter.TempoAt(PlaybackTime);
+
+		/// <summary>
+		/// The playback cursor as the toolbar's bars display shows it: the song's bar (from 0, as the song editor and
+		/// the location dialog count), the beat (from 1) and the clock within the beat.
+		/// </summary>
+		public int[] Bars => Meter.LocationAt(PlaybackTime);
+
+		public void NotifySongMeterChanged()
 		{
-			get
-			{
-				var bars = PlaybackTime.TotalSeconds / AudioControl.SecondsPerBar;
-				var beats = (bars - Math.Floor(bars)) * AudioControl.Rhythm.Numerator;
-				return new[] { (int)bars, (int)beats + 1, (int)((beats - Math.Floor(beats)) * 960) };
-			}
+			meter = null;
+			NotifyPropertyChanged(nameof(Meter), nameof(Tempo), nameof(Bars));
 		}
 
 		/// <summary>The length of the timeline; it grows with ExtendDuration and never below the content.</summary>

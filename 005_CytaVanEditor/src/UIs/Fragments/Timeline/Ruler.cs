@@ -10,8 +10,8 @@ using CytaVan.Editor.MissionAssistant;
 namespace CytaVan.Editor.UIs.Fragments.Timeline
 {
 	/// <summary>
-	/// The timeline's ruler: ticks and labels in seconds (TimeBase.Time) or in bars (TimeBase.Bars, from
-	/// Tempo and BeatsPerBar), LengthPerSecond × ScaleFactor pixels a second. A click gives the seconds
+	/// The timeline's ruler: ticks and labels in seconds (TimeBase.Time) or in the song's bars (TimeBase.Bars,
+	/// from Meter), LengthPerSecond × ScaleFactor pixels a second. A click gives the seconds
 	/// under the pointer to ClickCommand, a double click to DoubleClickCommand.
 	/// </summary>
 	public sealed class Ruler : FrameworkElement
@@ -22,10 +22,8 @@ namespace CytaVan.Editor.UIs.Fragments.Timeline
 			= DependencyProperty.Register("LengthPerSecond", typeof(double), typeof(Ruler), new FrameworkPropertyMetadata(80D, FrameworkPropertyMetadataOptions.AffectsRender | FrameworkPropertyMetadataOptions.Inherits));
 		public static readonly DependencyProperty TimeBaseProperty
 			= DependencyProperty.Register("TimeBase", typeof(TimeBase), typeof(Ruler), new FrameworkPropertyMetadata(TimeBase.Time, FrameworkPropertyMetadataOptions.AffectsRender));
-		public static readonly DependencyProperty TempoProperty
-			= DependencyProperty.Register("Tempo", typeof(double), typeof(Ruler), new FrameworkPropertyMetadata(120D, FrameworkPropertyMetadataOptions.AffectsRender));
-		public static readonly DependencyProperty BeatsPerBarProperty
-			= DependencyProperty.Register("BeatsPerBar", typeof(int), typeof(Ruler), new FrameworkPropertyMetadata(4, FrameworkPropertyMetadataOptions.AffectsRender));
+		public static readonly DependencyProperty MeterProperty
+			= DependencyProperty.Register("Meter", typeof(SongMeter), typeof(Ruler), new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.AffectsRender));
 		public static readonly DependencyProperty HorizontalOffsetProperty
 			= DependencyProperty.Register("HorizontalOffset", typeof(double), typeof(Ruler), new FrameworkPropertyMetadata(0D, FrameworkPropertyMetadataOptions.AffectsRender));
 		public static readonly DependencyProperty ForegroundProperty
@@ -50,16 +48,11 @@ namespace CytaVan.Editor.UIs.Fragments.Timeline
 			get { return (TimeBase)GetValue(TimeBaseProperty); }
 			set { SetValue(TimeBaseProperty, value); }
 		}
-		/// <summary>Quarter notes a minute.</summary>
-		public double Tempo
+		/// <summary>The song's tempo and bars.</summary>
+		public SongMeter Meter
 		{
-			get { return (double)GetValue(TempoProperty); }
-			set { SetValue(TempoProperty, value); }
-		}
-		public int BeatsPerBar
-		{
-			get { return (int)GetValue(BeatsPerBarProperty); }
-			set { SetValue(BeatsPerBarProperty, value); }
+			get { return GetValue(MeterProperty) as SongMeter; }
+			set { SetValue(MeterProperty, value); }
 		}
 		/// <summary>How far the timeline is scrolled; the ruler draws from there.</summary>
 		public double HorizontalOffset
@@ -127,23 +120,24 @@ namespace CytaVan.Editor.UIs.Fragments.Timeline
 			var height = ActualHeight;
 			var end = HorizontalOffset + ActualWidth;
 
-			if (TimeBase == TimeBase.Bars && Tempo > 0 && BeatsPerBar > 0)
+			if (TimeBase == TimeBase.Bars && Meter != null)
 			{
-				// One bar is BeatsPerBar quarter notes: at 120 and 4/4 it lasts 2 seconds.
-				var beatLength = 60D / Tempo * pixelsPerSecond;
-				var barLength = beatLength * BeatsPerBar;
-				var offsets = new List<double>();
-				for (var bar = 0; bar * barLength <= end; ++bar)
-					offsets.Add(bar * barLength);
-				PrimaryIndicationOffsets = offsets;
-				foreach (var offset in offsets.Where(item => item + barLength >= HorizontalOffset))
+				// A line and its number (from 0, as the toolbar counts) at each bar of the song, and a short line at
+				// each beat where beats stand 4 pixels apart or more: at 120 and 4/4 a bar lasts 2 seconds.
+				var beats = Meter.BeatsUntil(end / pixelsPerSecond).ToArray();
+				PrimaryIndicationOffsets = beats.Where(item => item.Beat == 0).Select(item => item.Seconds * pixelsPerSecond).ToList();
+				var previous = double.NegativeInfinity;
+				foreach (var item in beats)
 				{
-					var x = offset - HorizontalOffset;
-					drawingContext.DrawLine(pen, new Point(x, 0), new Point(x, height));
-					DrawLabel(drawingContext, (offsets.IndexOf(offset) + 1).ToString(CultureInfo.InvariantCulture), x);
-					if (beatLength >= 4D)
-						for (var beat = 1; beat < BeatsPerBar; ++beat)
-							drawingContext.DrawLine(pen, new Point(x + beat * beatLength, height * 0.66), new Point(x + beat * beatLength, height));
+					var x = item.Seconds * pixelsPerSecond - HorizontalOffset;
+					if (item.Beat == 0)
+					{
+						drawingContext.DrawLine(pen, new Point(x, 0), new Point(x, height));
+						DrawLabel(drawingContext, item.Bar.ToString(CultureInfo.InvariantCulture), x);
+					}
+					else if (x - previous >= 4D)
+						drawingContext.DrawLine(pen, new Point(x, height * 0.66), new Point(x, height));
+					previous = x;
 				}
 				return;
 			}
