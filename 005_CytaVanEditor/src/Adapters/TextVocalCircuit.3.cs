@@ -629,6 +629,8 @@ namespace CytaVan.Editor.Adapters
 
             IsSelected = true;
             Group?.IfNotNull(group => group.IsSelected = true);
+            // The graph shows, and 003 undoes into, the talk editor's selected line.
+            Parent.TalkEditor.SelectedUnit = this;
 
             if (そんときのEditMode == EditMode.Phoneme)
             {
