@@ -170,9 +170,9 @@ namespace CytaVan.Editor.Adapters
             this.RegisterWordCommand = DelegateCommand.Create(() => this.Sequence.UserGlossary.AddCommand.Execute(null));
             this.UserDictionaryCommand = DelegateCommand.Create(() => ShowDialog(new UserGlossaryDialog(), this.Sequence.UserGlossary));
             this.PhraseClipsCommand = DelegateCommand.Create(() => this.CurrentScene.TalkEditor.InsertPhraseClips());
-            // Phoneme graph ▸ Reset, on the selected line while it has its analysis (an empty line has none)
+            // Phoneme graph ▸ Reset, on the selected line while it has its analysis (a blank line holds the shared empty one)
             this.ResetPhonemeGraphCommand = DelegateCommand.Create(() => (this.CurrentScene.TalkEditor.SelectedUnit as TextVocalCircuit).ResetPhonemeGraph(),
-                () => (this.CurrentScene?.TalkEditor.SelectedUnit as TextVocalCircuit)?.Data.TSAnalyzedDataEditor != null);
+                () => (this.CurrentScene?.TalkEditor.SelectedUnit as TextVocalCircuit)?.Data.TSAnalyzedDataEditor is { } analysis && analysis != TextVocal.EmptyTSAnalyzedData);
 
             // ソング: ツールは道具バーのボタンを、調整モードは道具バーの分析モードを切り替える
             this.ArrowToolSwitchCommand = DelegateCommand.Create(() => ObjectHolder.ToolBar.IsArrowButtonChecked = true);
