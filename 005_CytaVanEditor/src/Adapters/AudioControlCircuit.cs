@@ -466,7 +466,7 @@ namespace CytaVan.Editor.Adapters
                                     SoundPlayer.Schedule(
                                         new CytaVan.Audio.GeneralDescription(TimeSpan.Zero,
                                         (Parent.SpecifiesDeadEnd ? Parent.DeadEnd
-                                            : ObjectHolder.SongEditor.GetSongLength(id)) - playbackStartLine,
+                                            : App.Current.Dispatcher.Invoke(() => (TimeSpan)ObjectHolder.SongEditor.GetSongLength(id))) - playbackStartLine,
                                             buffer));
                                     // The task blocks until the song buffer holds at least one
                                     // segment of data. This makes sure that data is ready before
