@@ -210,7 +210,7 @@ namespace CytaVan.Editor.Adapters
 					baseUnit.IsSelected = true;
 				}, SelectedGroup);
 				// A frozen track's sound no longer matches once its units move.
-				targetUnits.Select(item => item.Group).Distinct().ToArray().ForEach(item => item?.UnfreezeForcibly());
+				UnitGroupCircuit.UnfreezeAllOf(group => targetUnits.Any(item => item.GroupId == group.Id), false);
 				targetUnits.ForEach(delegate(TimedUnitCircuit item)
 				{
 					// Each target moves by the quantity and keeps its length.
@@ -271,7 +271,7 @@ namespace CytaVan.Editor.Adapters
 				affectedTimeBase = PlaybackTime;
 				break;
 			}
-			targets.Select(item => item.Group).Distinct().ToArray().ForEach(item => item?.UnfreezeForcibly());
+			UnitGroupCircuit.UnfreezeAllOf(group => targets.Any(item => item.GroupId == group.Id), false);
 			RelocateUnitsToBeAffectingOtherGroups(targets, targets.First().GroupId, affectedTimeBase, forcedRearrangement, forcesDestinationTime);
 		}
 	}

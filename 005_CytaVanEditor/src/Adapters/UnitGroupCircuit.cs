@@ -354,7 +354,7 @@ namespace CytaVan.Editor.Adapters
             if (!units.Any() || units.Any(item => item.Category != group.Category)) return;
             var destination = TimeSpan.FromSeconds(parameter.Location) - (units[parameter.BaseWalkerIndex].StartTime.Value - units.First().StartTime.Value);
             // A frozen track's sound no longer matches once its units move.
-            units.Select(item => item.Group).Distinct().ToArray().ForEach(item => item?.UnfreezeForcibly());
+            UnfreezeAllOf(group => units.Any(item => item.GroupId == group.Id), false);
             this.parent.RelocateUnits(units, group.Id, destination, false);
         }
 
