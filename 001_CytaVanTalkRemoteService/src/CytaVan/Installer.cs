@@ -86,6 +86,8 @@ namespace CytaVan
                 // /i registers and /u unregisters. /s keeps regsvr32 from showing dialogs.
                 System.Diagnostics.Process p = System.Diagnostics.Process.Start(new ProcessStartInfo("regsvr32", string.Format("/s /{0} {1}", requiresRegistration ? "i" : "u", Context.Parameters["ttsName"])) { UseShellExecute = false, WorkingDirectory = Context.Parameters["installFolder"].TrimEnd('\\') });
                 p.WaitForExit();
+                if (p.ExitCode != 0 && throwsException)
+                    throw new InvalidOperationException(string.Format("regsvr32 exited with code {0}.", p.ExitCode));
                 string netFxPath = @"C:\Windows\Microsoft.NET\Framework\v4.0.30319";
                 string regasmPath = Path.Combine(netFxPath, "regasm.exe");
                 // The regasm and ngen steps are skipped when the tool is absent from that
@@ -95,6 +97,8 @@ namespace CytaVan
                     //regasm.exe
                     p = System.Diagnostics.Process.Start(new ProcessStartInfo(regasmPath, string.Format("{0} /tlb{1}", Context.Parameters["bridgeName"], requiresRegistration ? string.Empty : " /unregister")) { UseShellExecute = false, CreateNoWindow = true, WindowStyle = System.Diagnostics.ProcessWindowStyle.Hidden, WorkingDirectory = Context.Parameters["installFolder"].TrimEnd('\\') });
                     p.WaitForExit();
+                    if (p.ExitCode != 0 && throwsException)
+                        throw new InvalidOperationException(string.Format("regasm exited with code {0}.", p.ExitCode));
                 }
                 {
                     //ngen.exe
