@@ -55,10 +55,17 @@ namespace CytaVan.Talk.RemoteService
                 }
                 catch (Exception ex)
                 {
-                    if (service != null)
+                    var failed = service;
+                    service = null;
+                    if (failed != null)
                     {
-                        service.WriteLog(ex, "リモートインターフェイスからのエラー通知");
-                        service = null;
+                        try
+                        {
+                            failed.WriteLog(ex, "リモートインターフェイスからのエラー通知");
+                        }
+                        catch
+                        {
+                        }
                     }
                     throw;
                 }
