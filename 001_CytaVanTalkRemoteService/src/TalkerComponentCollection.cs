@@ -14,9 +14,9 @@ namespace CytaVan.Talk.RemoteService
     public sealed class TalkerComponentCollection : IEnumerable<TalkerComponent>, IEnumerable, ITalkerComponentArray
     {
         /// <summary>
-        /// Static, so it is shared by every collection. Keyed by cast name, then by component id.
+        /// Held per collection, so handles stay bound to this owner. Keyed by cast name, then by component id.
         /// </summary>
-        private static readonly Dictionary<string, SortedDictionary<string, TalkerComponent>> eachCastItemsCache = new Dictionary<string, SortedDictionary<string, TalkerComponent>>();
+        private readonly Dictionary<string, SortedDictionary<string, TalkerComponent>> eachCastItemsCache = new Dictionary<string, SortedDictionary<string, TalkerComponent>>();
 
         private readonly TalkerAgent owner;
 
