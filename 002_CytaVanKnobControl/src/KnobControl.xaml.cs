@@ -449,6 +449,10 @@ namespace CytaVan.KnobControl
 					// Ctrl-click resets to DefaultValue. The drag flag is still set below, so the
 					// release reports the reset through Edited.
 					this.Value = this.DefaultValue;
+					var point = e.GetPosition(this.knobBody);
+					this.dragBeginX = point.X;
+					this.dragBeginY = point.Y;
+					this.dragBeginPercent = this.Percent;
 					e.Handled = true;
 				}
 				else
@@ -497,6 +501,17 @@ namespace CytaVan.KnobControl
 
 		private void knobBody_PreviewMouseWheel(object sender, MouseWheelEventArgs e)
 		{
+			// OldValue is taken only at the start of a burst. Further notches restart the 500 ms
+			// timer, so a burst raises at most one Edited.
+			if (!this.wheelDispatcherTimer.IsEnabled)
+			{
+				this.OldValue = this.Value;
+			}
+			else
+			{
+				this.wheelDispatcherTimer.Stop();
+			}
+
 			// Each notch moves 1% of the range, whatever the size of Delta.
 			if (e.Delta > 0)
 			{
@@ -509,16 +524,6 @@ namespace CytaVan.KnobControl
 
 			this.controlToolTip.IsOpen = false;
 			this.valueToolTip.IsOpen = true;
-			// OldValue is taken only at the start of a burst. Further notches restart the 500 ms
-			// timer, so a burst raises at most one Edited.
-			if (!this.wheelDispatcherTimer.IsEnabled)
-			{
-				this.OldValue = this.Value;
-			}
-			else
-			{
-				this.wheelDispatcherTimer.Stop();
-			}
 
 			this.wheelDispatcherTimer.Tag = true;
 			this.wheelDispatcherTimer.Interval = TimeSpan.FromMilliseconds(500);
