@@ -50,6 +50,14 @@ namespace tssinger
         /// </summary>
         public static bool operator ==(Pitch obj1, Pitch obj2)
         {
+            if (ReferenceEquals(obj1, obj2))
+            {
+                return true;
+            }
+            if (ReferenceEquals(obj1, null) || ReferenceEquals(obj2, null))
+            {
+                return false;
+            }
             return (obj1.octave == obj2.octave && obj1.step == obj2.step);
         }
         public static bool operator !=(Pitch obj1, Pitch obj2)
