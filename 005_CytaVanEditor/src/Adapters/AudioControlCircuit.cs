@@ -433,6 +433,8 @@ namespace CytaVan.Editor.Adapters
                     // the whole preparation. If it elapses, the user is notified and the main
                     // window circuit is aborted.
                     再生準備タイムリミッタ.Value.Start();
+                    try
+                    {
                     // Only units that are valid and still sounding at or after the start line are
                     // kept. Muted groups are skipped, except song units, which are passed on with
                     // their muted-or-silent flag instead. Units are ordered by start time so
@@ -489,8 +491,12 @@ namespace CytaVan.Editor.Adapters
                         targetGroup.ScheduleForPlaying(SoundPlayer,
                             playbackStartLine, Parent.SpecifiesDeadEnd ? Parent.DeadEnd.AsNullable() : null);
                     #endregion
-                    再生準備タイムリミッタ.Value.Stop();
-                    再生準備表示タイマ.Value.Stop();
+                    }
+                    finally
+                    {
+                        再生準備タイムリミッタ.Value.Stop();
+                        再生準備表示タイマ.Value.Stop();
+                    }
                     // The task returns false when nothing was scheduled. The continuation then
                     // returns to the stopped state without starting playback.
                     return SoundPlayer.HasSchedule;
