@@ -69,7 +69,8 @@ namespace CytaVan.Editor.Adapters {
       set {
         if (this.timeBase != value) {
           this.timeBase = value;
-          NotifyPropertyChanged(nameof(TimeBase), nameof(InputToolTip));
+          this.input = this.EvaluateInput(value == TimeBase.Bars ? this.initialMeasure.ToString() : TimeSpanToString.Format(this.initialTime));
+          NotifyPropertyChanged(nameof(TimeBase), nameof(InputToolTip), nameof(Input));
         }
       }
     }
