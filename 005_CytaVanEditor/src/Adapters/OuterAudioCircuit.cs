@@ -463,8 +463,12 @@ namespace CytaVan.Editor.Adapters
                 var buffer = new byte[1024 * 1024];
                 do
                 {
-                    var read = Math.Min(buffer.Length, dataLengthInStream);
-                    dataLengthInStream -= stream.Read(buffer, 0, read);
+                    var read = stream.Read(buffer, 0, Math.Min(buffer.Length, dataLengthInStream));
+                    if (read == 0)
+                    {
+                        break;
+                    }
+                    dataLengthInStream -= read;
                     if (riff.Format.BitsPerSample == 8)
                     {
                         // 8-bit PCM is unsigned. Subtracting 128 and shifting left by 8 maps it to
@@ -506,7 +510,12 @@ namespace CytaVan.Editor.Adapters
                         do
                         {
                             var fetchingLength = Math.Min(buffer.Length, dataLengthInStream);
-                            dataLengthInStream -= stream.Read(buffer, 0, fetchingLength);
+                            var read = stream.Read(buffer, 0, fetchingLength);
+                            if (read == 0)
+                            {
+                                break;
+                            }
+                            dataLengthInStream -= read;
                             if (riff.Format.BitsPerSample == 8)
                             {
                                 var work = (short*)bufferPointer;
