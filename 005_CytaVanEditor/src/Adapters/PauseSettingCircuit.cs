@@ -174,7 +174,7 @@ namespace CytaVan.Editor.Adapters
 
                                     sender.Text = item.Symbol;
                                 }
-                                else if (this.Settings.Any(pred => pred != sender.DataContext && pred.Symbol == sender.Text))
+                                else if (this.Settings.Any(pred => pred != sender.DataContext && pred.Symbol == (this.language == Language.Japanese ? Utility.WidenString(sender.Text) : sender.Text)))
                                 {
                                     Notice2.ShowWarning(Properties.Resources.Message_Information_RegisteredSymbol);
 
