@@ -182,6 +182,10 @@ namespace CytaVan.Editor.Adapters
 
             // Drops the cached summary so the next read reflects the new unit.
             attributeGuide = null;
+            NotifyPropertyChanged(nameof(Unit));
+            NotifyPropertyChanged(nameof(IsValid));
+            NotifyPropertyChanged(nameof(CastName));
+            NotifyPropertyChanged(nameof(AttributeGuide));
         }
 
         public void ChangeName()
