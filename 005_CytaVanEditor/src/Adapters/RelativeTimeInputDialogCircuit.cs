@@ -80,7 +80,7 @@ namespace CytaVan.Editor.Adapters
             this.initialTime = initialTime;
 
             // Method is still its default here, so this starts from the initial time.
-            input = method == RelativeTimeInputMethod.Time || method == RelativeTimeInputMethod.Cursor ? CytaVan.Editor.Converters.TimeSpanToString.Format(initialTime, false) : CytaVan.Editor.Converters.TimeSpanToString.Format(TimeSpan.Zero, true);
+            input = EvaluateInput(method == RelativeTimeInputMethod.Time || method == RelativeTimeInputMethod.Cursor ? CytaVan.Editor.Converters.TimeSpanToString.Format(initialTime, false) : CytaVan.Editor.Converters.TimeSpanToString.Format(TimeSpan.Zero, true));
 
             Methods = new[] {
                 new { Title = Properties.Resources.MoveUnitDialog_Method_Time_Title, Description = Properties.Resources.MoveUnitDialog_Method_Time_ToolTip, Method = RelativeTimeInputMethod.Time },
