@@ -329,9 +329,9 @@ namespace CytaVan.Editor.Adapters
 				if (SelectedGroup.Category == UnitCategory.TextVocal)
 				{
 					// With no clip selected, the portrait follows the first clip on the selected
-					// track. First throws if the track has no clips, and the cast can be a text
-					// vocal clip's.
-					ChangePortraitToTypicalImage(UnitCategory.TextVocal, TalkEditor.SelectedUnit == null ? (Units.First(item => SelectedGroupId == item.GroupId) as TextVocalCircuit).CastId : (TalkEditor.SelectedUnit as TextVocalCircuit).CastId);
+					// track, or none if the track has no clips, and the cast can be a text vocal
+					// clip's.
+					ChangePortraitToTypicalImage(UnitCategory.TextVocal, TalkEditor.SelectedUnit == null ? (Units.FirstOrDefault(item => SelectedGroupId == item.GroupId) as TextVocalCircuit)?.CastId : (TalkEditor.SelectedUnit as TextVocalCircuit).CastId);
 				}
 				else
 				{
@@ -345,8 +345,8 @@ namespace CytaVan.Editor.Adapters
 					if (item.CastId == null)
 					{
 						// A text vocal track with no cast of its own takes its icon from the
-						// selected clip's cast. This expects a text vocal clip to be selected.
-						item.ResetGroupIconSetting((TalkEditor.SelectedUnit as TextVocalCircuit).CastId);
+						// selected clip's cast, or none when no text vocal clip is selected.
+						item.ResetGroupIconSetting((TalkEditor.SelectedUnit as TextVocalCircuit)?.CastId);
 					}
 					else
 					{
