@@ -112,8 +112,8 @@ namespace CytaVan.Editor.Adapters {
         this.baseUnit = baseUnit;
       } else {
         // With no base unit, the start time keeps its initial value of zero and the first
-        // available voice is chosen; an empty voice list throws here.
-        this.selectedCast = ObjectHolder.ProductLibrary.AvailableTalkVocalSources.FirstOrDefault().Id;
+        // available voice is chosen; an empty voice list leaves no voice selected.
+        this.selectedCast = ObjectHolder.ProductLibrary.AvailableTalkVocalSources.FirstOrDefault()?.Id;
       }
     }
 
@@ -137,7 +137,7 @@ namespace CytaVan.Editor.Adapters {
             }
           }),
           () => {
-            return !String.IsNullOrWhiteSpace(this.Text);
+            return !String.IsNullOrWhiteSpace(this.Text) && this.SelectedCast != null;
           }
         )));
       }
