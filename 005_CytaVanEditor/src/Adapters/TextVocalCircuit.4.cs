@@ -134,9 +134,9 @@ namespace CytaVan.Editor.Adapters
 				{
 					Phoneme phoneme = array[i];
 					Phoneme phoneme2 = this.Phonemes.ElementAt(num);
-					if (phoneme.Data != phoneme2.Data)
+					if (phoneme.Data != phoneme2.Data && this.Phonemes.Count<Phoneme>() - num > array.Length - i)
 					{
-						// A mismatch skips exactly one old phoneme.
+						// A mismatch skips exactly one old phoneme while the old list has extra phonemes left.
 						phoneme2 = this.Phonemes.ElementAt(++num);
 					}
 					phoneme.Snap(phoneme2);
