@@ -192,8 +192,8 @@ namespace CytaVan.Editor.Adapters
                     busyIndicatorCircuit = App.Current.MainWindowCircuit.BusyIndicator;
                     busyIndicatorCircuit.Begin(Properties.Resources.Message_Information_CreatingFile, false, length, 1.0);
                     // Converts the summed decibel gain to a linear factor, e.g. -6 dB gives about
-                    // 0.5; samples are scaled before the cast to 16-bit short, so values beyond
-                    // the short range wrap.
+                    // 0.5; samples are scaled and clamped to the short range before the cast to
+                    // 16-bit short.
                     double volumeRate = Math.Pow(10.0, (base.Group.Volume + base.Parent.AudioControl.MasterVolume) / 20.0);
                     BinaryWriter writer = new BinaryWriter(File.Open(text, FileMode.Create, FileAccess.Write, FileShare.Read));
                     // Mono, 16-bit, 48 kHz header, sized from the track duration before any sample
@@ -204,7 +204,7 @@ namespace CytaVan.Editor.Adapters
                     // indicator are closed in the completion callback, not here.
                     if (!ObjectHolder.SongEditor.GetSongSequence(this.GroupId.Value, new Action<double[]>(delegate (double[] data)
                     {
-                        byte[][] items = Array.ConvertAll<double, byte[]>(data, (double value) => BitConverter.GetBytes((short)(value * volumeRate)));
+                        byte[][] items = Array.ConvertAll<double, byte[]>(data, (double value) => BitConverter.GetBytes((short)Math.Max(short.MinValue, Math.Min(short.MaxValue, value * volumeRate))));
                         items.ForEach(delegate (byte[] item)
                         {
                             writer.Write(item);
@@ -327,10 +327,16 @@ namespace CytaVan.Editor.Adapters
         }
 
         /// <summary>
-        /// Clears only the path, not the reader; a reader left open mid-file keeps being read from.
+        /// Closes a reader left open mid-file, deletes its temp file and clears the path.
         /// </summary>
         public void Reset()
         {
+            if (this.reader != null)
+            {
+                this.reader.Close();
+                this.reader = null;
+                File.Delete(this.generatedPath);
+            }
             this.generatedPath = null;
         }
 
