@@ -71,15 +71,16 @@ namespace CytaVan.Editor.Adapters
 					filterString = value;
 					// Splits on ASCII and ideographic spaces, then turns the wildcards * and ?
 					// into .* and . in each token. For example "ab* ?c" gives the patterns "ab.*"
-					// and ".c". Other characters pass into the regex unchanged and the patterns
-					// are not anchored, so a match anywhere in the text counts.
+					// and ".c". Other characters pass into the regex unchanged, unless the token
+					// then forms no valid pattern, in which case they are matched literally. The
+					// patterns are not anchored, so a match anywhere in the text counts.
 					filterPatterns =
 						string.IsNullOrEmpty( value )
 						?	null
 						: value
 							.Split( new[]{ ' ', '　' }, StringSplitOptions.RemoveEmptyEntries )
 							.Select(
-								token => System.Text.RegularExpressions.Regex.Replace(
+								token => Utility.ToValidPattern( token, System.Text.RegularExpressions.Regex.Replace(
 									token,
 									@"\*|\?",
 									match =>
@@ -93,7 +94,7 @@ namespace CytaVan.Editor.Adapters
 											}
 											return string.Empty;
 										}
-								)
+								) )
 							)
 							.ToArray();
 					// Patterns must be rebuilt before Refresh, because the view's filter reads

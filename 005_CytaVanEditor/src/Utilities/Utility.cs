@@ -134,6 +134,21 @@ namespace CytaVan.Editor.Utilities
 		}
 
 		/// <summary>
+		/// Gives the pattern when it is a valid regular expression, else the token matched
+		/// literally with its * and ? as wildcards.
+		/// </summary>
+		public static string ToValidPattern( string token, string pattern )
+		{
+			try {
+				new Regex( pattern );
+				return pattern;
+			}
+			catch( ArgumentException ) {
+				return Regex.Escape( token ).Replace( @"\*", ".*" ).Replace( @"\?", "." );
+			}
+		}
+
+		/// <summary>
 		/// 全角のひらがなを、カタカナへ変換します。
 		/// </summary>
 		/// <param name="source">変換元の文字列。</param>
