@@ -71,14 +71,15 @@ namespace CytaVan.Editor.Adapters
 					filterString = value;
 					// Splits on ASCII and ideographic spaces, then turns * into .* and ? into . in
 					// each token. For example "ab* ?c" gives "ab.*" and ".c". Patterns are
-					// unanchored and any other regex characters are used as typed.
+					// unanchored and any other regex characters are used as typed, unless the
+					// token then forms no valid pattern, in which case they are matched literally.
 					filterPatterns =
 						string.IsNullOrEmpty( value )
 						?	null
 						: value
 							.Split( new[]{ ' ', '　' }, StringSplitOptions.RemoveEmptyEntries )
 							.Select(
-								token => System.Text.RegularExpressions.Regex.Replace(
+								token => Utility.ToValidPattern( token, System.Text.RegularExpressions.Regex.Replace(
 									token,
 									@"\*|\?",
 									match =>
@@ -92,7 +93,7 @@ namespace CytaVan.Editor.Adapters
 											}
 											return string.Empty;
 										}
-								)
+								) )
 							)
 							.ToArray();
 					// Refresh must come after filterPatterns is rebuilt, since the filter reads
