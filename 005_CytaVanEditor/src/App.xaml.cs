@@ -86,6 +86,7 @@ namespace CytaVan.Editor {
     }
 
     private Mutex mutex;
+    private bool ownsMutex;
 
     [DllImport( "User32.dll" )]
     private static extern bool SetForegroundWindow( IntPtr hWnd );
@@ -186,6 +187,7 @@ namespace CytaVan.Editor {
         while( true ) {
           try {
             if( this.mutex.WaitOne( 0, false ) == true ) {
+              this.ownsMutex = true;
               // 起動時にモデル等のロードで時間が掛かった場合であってもスプラッシュ スクリーンを見せるように
               // 以降をバックグラウンドで処理する事にする
               this.Dispatcher.BeginInvoke( DispatcherPriority.SystemIdle, new Action( () => {
@@ -239,7 +241,8 @@ namespace CytaVan.Editor {
         foreach( var process in Process.GetProcesses().Where( process => process.ProcessName.StartsWith( productNameBase ) && process.Id != Process.GetCurrentProcess().Id ) ) {
           // This runs on every exit path. Other processes whose name starts with the product name
           // and that have a window are brought to the front and given the command line, and then
-          // this instance shuts down. Matching processes with no window are killed.
+          // this instance shuts down. Matching processes with no window are killed by the instance
+          // that holds the mutex; any other instance shuts down instead.
           if( process.MainWindowHandle != IntPtr.Zero ) {
             SetForegroundWindow( process.MainWindowHandle );
             if( e.Args.Any() == true ) {
@@ -247,6 +250,8 @@ namespace CytaVan.Editor {
             }
 
             // Queued rather than called directly, so OnStartup returns first.
+            this.Dispatcher.BeginInvoke( new Action( () => this.Shutdown() ) );
+          } else if( this.ownsMutex == false ) {
             this.Dispatcher.BeginInvoke( new Action( () => this.Shutdown() ) );
           } else {
             try {
@@ -271,7 +276,8 @@ namespace CytaVan.Editor {
       } catch {
       }
 
-      this.ClearGenericWorkArea();
+      if( this.ownsMutex == true )
+        this.ClearGenericWorkArea();
 
       base.OnExit( e );
     }
