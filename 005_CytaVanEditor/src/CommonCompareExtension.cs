@@ -19,10 +19,9 @@ namespace CytaVan.Editor {
         /// 比較切片として機能する式を指定します。
         /// </param>
         public InstantComparer(Func<TargetType, TargetType, int> evaluator) {
-            // The fallback orders by hash code difference, which can overflow. For example
-            // int.MinValue minus 1 wraps to int.MaxValue, so the order is not stable for large
-            // hashes, and equal hashes compare as 0 even for unequal objects.
-            this.evaluator = evaluator ?? ((lhs, rhs) => lhs.GetHashCode() - rhs.GetHashCode());
+            // The fallback orders by hash code, so equal hashes compare as 0 even for unequal
+            // objects.
+            this.evaluator = evaluator ?? ((lhs, rhs) => lhs.GetHashCode().CompareTo(rhs.GetHashCode()));
         }
 
         // call your evaluator to compare left object and right object.
@@ -173,8 +172,8 @@ namespace CytaVan.Editor {
             // is no fallback for it.
             if (targetSelector == null) throw new ArgumentNullException("targetSelector");
             // Equality and hash both go through the same selector, so they stay consistent. A
-            // selector returning null throws NullReferenceException in both.
-            return new InstantEqualityComparer<TargetType>((lhs, rhs) => targetSelector(lhs).Equals(targetSelector(rhs)), target => targetSelector(target).GetHashCode());
+            // selector returning null gives a key equal to any other null key.
+            return new InstantEqualityComparer<TargetType>((lhs, rhs) => EqualityComparer<ResultType>.Default.Equals(targetSelector(lhs), targetSelector(rhs)), target => EqualityComparer<ResultType>.Default.GetHashCode(targetSelector(target)));
         }
 
         /// <summary>
