@@ -29,7 +29,7 @@ namespace CytaVan.Editor.Converters
         {
             // Measures the name at 10 points in the bold メイリオ typeface defined below, so the width
             // matches how the header renders it.
-            var a = new System.Windows.Media.FormattedText(value as string, System.Globalization.CultureInfo.CurrentCulture, System.Windows.FlowDirection.LeftToRight, typeface, 10D, System.Windows.Media.Brushes.Black);
+            var a = new System.Windows.Media.FormattedText((value as string) ?? string.Empty, System.Globalization.CultureInfo.CurrentCulture, System.Windows.FlowDirection.LeftToRight, typeface, 10D, System.Windows.Media.Brushes.Black);
             // When the text fits within the width given as the parameter, the fixed resource
             // tooltip is shown; otherwise the full name is shown as its tooltip.
             return a.Width <= System.Convert.ToInt32(parameter) ? Properties.Resources.TrackHeader_TrackName_ToolTip : value;
