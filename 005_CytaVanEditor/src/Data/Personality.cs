@@ -260,8 +260,8 @@ namespace CytaVan.Editor.Data
 				}
 				else
 				{
-					// The new Personality element is written without an Id attribute.
-					source.Add(new XElement("Personality", from feeling in this.feelings where !feeling.IsMarker select feeling.ToXElement()));
+					// The new Personality element is written with its Id attribute.
+					source.Add(new XElement("Personality", new XAttribute("Id", this.Id), from feeling in this.feelings where !feeling.IsMarker select feeling.ToXElement()));
 					savingOperation = SavingOperationDetail.Register;
 				}
 
