@@ -88,6 +88,7 @@ namespace CytaVan.Editor.Data
 			catch (Exception exception)
 			{
 				Logger.WriteErrorLog(exception);
+				throw;
 			}
 		}
 
