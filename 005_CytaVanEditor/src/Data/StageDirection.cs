@@ -2,6 +2,7 @@ using CytaVan.Editor.Utilities;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics.Contracts;
+using System.Globalization;
 using System.Linq;
 using System.Xml.Linq;
 using static CytaVan.Editor.Properties.Resources;
@@ -259,9 +260,9 @@ namespace CytaVan.Editor.Data
 		private double ToDouble(string value, double defaultValue)
 		{
 			double result;
-			// TryParse uses the current culture, so a value saved with a comma decimal separator
-			// may read back differently on another locale.
-			return double.TryParse(value, out result) ? result : defaultValue;
+			// The invariant culture is tried first, as XAttribute writes doubles that way; the
+			// current culture is the fallback for values formatted with it.
+			return double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out result) || double.TryParse(value, out result) ? result : defaultValue;
 		}
 	}
 }
