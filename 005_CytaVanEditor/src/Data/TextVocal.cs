@@ -101,11 +101,13 @@ namespace CytaVan.Editor.Data
                         switch (this.Category)
                         {
                             case UnitCategory.TextVocal:
-                                this.Language = ObjectHolder.ProductLibrary.GetAvailableTalkVocalSource(value).Language;
+                                var talkSource = ObjectHolder.ProductLibrary.GetAvailableTalkVocalSource(value);
+                                if (talkSource != null) this.Language = talkSource.Language;
                                 break;
 
                             case UnitCategory.SingerSong:
-                                this.Language = ObjectHolder.ProductLibrary.GetAvailableSongVocalSource(value).Language;
+                                var songSource = ObjectHolder.ProductLibrary.GetAvailableSongVocalSource(value);
+                                if (songSource != null) this.Language = songSource.Language;
                                 break;
                         }
                     }
@@ -495,8 +497,8 @@ namespace CytaVan.Editor.Data
         public TextVocal(XElement element)
             : base(element)
         {
-            // Any failure is only logged. Fields not yet assigned stay at their defaults, so
-            // Phonemes and TSAnalyzedDataEditor may be null.
+            // Any failure is only logged. Phonemes and the direction then fall back to defaults;
+            // an analysis not yet read stays null, so the circuit analyses the text again.
             try
             {
                 this.Text = element.AttributeOf("Text");
@@ -605,6 +607,8 @@ namespace CytaVan.Editor.Data
             catch (Exception ex)
             {
                 Logger.WriteErrorLog(ex);
+                this.Phonemes = this.Phonemes ?? Enumerable.Empty<Phoneme>();
+                this.direction = this.direction ?? new StageDirection(ObjectHolder.ProductLibrary.InitialTalkVocalSource);
             }
         }
 
