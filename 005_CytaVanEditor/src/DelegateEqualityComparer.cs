@@ -49,11 +49,11 @@ namespace CytaVan.Editor
         /// <returns>指定したオブジェクトのハッシュ コード。</returns>
         public int GetHashCode(TargetType target)
         {
-            // The hash ignores the evaluator and uses the type's own GetHashCode. Hash-based users
-            // such as Dictionary or Distinct only call Equals for items whose hashes match, so the
-            // evaluator must never call equal two values with different default hashes. A null
-            // target throws NullReferenceException here.
-            return target.GetHashCode();
+            // The evaluator cannot produce a hash, so a constant is returned. Hash-based users
+            // such as Dictionary or Distinct only call Equals for items whose hashes match, so every
+            // value shares one bucket and the evaluator alone decides equality, at the cost of
+            // linear lookups.
+            return 0;
         }
 
         #endregion
