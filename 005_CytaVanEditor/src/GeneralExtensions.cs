@@ -564,8 +564,8 @@ namespace CytaVan.Editor {
 			}
 
 			var item = sequence[frontIndex];
-			sequence.RemoveAt(frontIndex);
-			sequence.Insert(backIndex, item);
+			sequence[frontIndex] = sequence[backIndex];
+			sequence[backIndex] = item;
 		}
 		public static void Swap<ItemType>(this IList<ItemType> sequence, Predicate<ItemType> condition1, Predicate<ItemType> condition2) {
 			sequence.Swap(sequence.IndexOf(condition1), sequence.IndexOf(condition2));
