@@ -715,6 +715,7 @@ namespace CytaVan.Editor.MissionAssistant
                 }
                 // The merged tree is written from the start of the host stream.
                 host.Position = 0;
+                host.SetLength(0);
                 destRoot.Save(host);
             }
             catch (Exception exp)
@@ -781,6 +782,7 @@ namespace CytaVan.Editor.MissionAssistant
                     }
                 }
                 host.Position = 0;
+                host.SetLength(0);
                 destRoot.Save(host);
             }
             catch (Exception exp)
