@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Xml.Linq;
 using CytaVan.Editor.Utilities;
 
@@ -61,9 +62,9 @@ namespace CytaVan.Editor.MissionAssistant
             // Uses Element, not ElementOf, so a missing element is checked for null here. Missing
             // and "default" both give an empty string.
             this.CurrentDevice = (cd == null || cd.Value == DefaultDeviceIndicator) ? string.Empty : cd.Value;
-            // Parsed with the current culture, while XElement writes the double in invariant form,
-            // so under a comma-decimal culture the value can misparse; failure falls back to 0.
-            this.MasterVolume = (double.TryParse(source.ElementOf("MasterVolume").Value, out var flag)) ? flag : 0;
+            // Parsed with the invariant culture, matching the invariant form XElement writes the
+            // double in; failure falls back to 0.
+            this.MasterVolume = (double.TryParse(source.ElementOf("MasterVolume").Value, NumberStyles.Float, CultureInfo.InvariantCulture, out var flag)) ? flag : 0;
         }
 
         #endregion
