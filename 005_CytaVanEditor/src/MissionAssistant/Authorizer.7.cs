@@ -50,22 +50,22 @@ namespace CytaVan.Editor.MissionAssistant
                     Predicate<DateTime> isAfterStartDate = (DateTime at) => at <= now;
                     Predicate<DateTime> isBeforeEndDate = (DateTime at) => at >= now;
                     DateTime startDate;
-                    if (!DateTime.TryParseExact(setting.AttributeOf("StartDate"), "yyyy/M/d H:m:s", null, System.Globalization.DateTimeStyles.None, out startDate))
+                    if (!DateTime.TryParseExact(setting.AttributeOf("StartDate"), "yyyy/M/d H:m:s", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out startDate))
                     {
                         // A date-only StartDate is compared by day, so "2024/3/5" is active from
                         // midnight that day. An unparseable one becomes MinValue and never blocks.
-                        if (DateTime.TryParseExact(setting.AttributeOf("StartDate"), "yyyy/M/d", null, System.Globalization.DateTimeStyles.None, out startDate))
+                        if (DateTime.TryParseExact(setting.AttributeOf("StartDate"), "yyyy/M/d", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out startDate))
                             isAfterStartDate = (DateTime at) => at.Date <= now.Date;
                         else
                             startDate = DateTime.MinValue;
                     }
 
                     DateTime endDate;
-                    if (!DateTime.TryParseExact(setting.AttributeOf("EndDate"), "yyyy/M/d H:m:s", null, System.Globalization.DateTimeStyles.None, out endDate))
+                    if (!DateTime.TryParseExact(setting.AttributeOf("EndDate"), "yyyy/M/d H:m:s", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out endDate))
                     {
                         // A date-only EndDate stays active through the whole end day; an
                         // unparseable one becomes MaxValue.
-                        if (DateTime.TryParseExact(setting.AttributeOf("EndDate"), "yyyy/M/d", null, System.Globalization.DateTimeStyles.None, out endDate))
+                        if (DateTime.TryParseExact(setting.AttributeOf("EndDate"), "yyyy/M/d", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out endDate))
                             isBeforeEndDate = (DateTime at) => at.Date >= now.Date;
                         else
                             endDate = DateTime.MaxValue;
