@@ -312,14 +312,17 @@ namespace CytaVan.Editor.MissionAssistant
         }
 
         /// <summary>
-        /// The hook is removed on both Dispose and finalization. The disposed flag makes repeat
+        /// The hook is removed on Dispose, when one was added. The disposed flag makes repeat
         /// calls do nothing.
         /// </summary>
         private void Dispose(bool disposing)
         {
             if (!this.disposed)
             {
-                this.hwndSource.RemoveHook(HookProc);
+                if (disposing && this.hwndSource != null)
+                {
+                    this.hwndSource.RemoveHook(HookProc);
+                }
                 this.disposed = true;
             }
         }
