@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text;
 using System.Text.RegularExpressions;
 using CytaVan.Editor.Utilities;
 
@@ -72,15 +73,45 @@ namespace CytaVan.Editor.MissionAssistant
 				return;
 			}
 
-			// Splitting is on spaces only, so a quoted path containing spaces is broken into
-			// separate pieces.
-			var momentsList = directions.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+			// Splitting is on spaces outside double quotes, and the quote characters are removed.
+			var momentsList = SplitArguments(directions);
 			if (momentsList.Length == 0)
 			{
 				return;
 			}
 
 			Analyze(momentsList);
+		}
+
+		private static string[] SplitArguments(string text)
+		{
+			var result = new List<string>();
+			var current = new StringBuilder();
+			var quoted = false;
+			foreach (var c in text)
+			{
+				if (c == '"')
+				{
+					quoted = !quoted;
+				}
+				else if (c == ' ' && !quoted)
+				{
+					if (current.Length > 0)
+					{
+						result.Add(current.ToString());
+						current.Length = 0;
+					}
+				}
+				else
+				{
+					current.Append(c);
+				}
+			}
+			if (current.Length > 0)
+			{
+				result.Add(current.ToString());
+			}
+			return result.ToArray();
 		}
 
 		/// <summary>
