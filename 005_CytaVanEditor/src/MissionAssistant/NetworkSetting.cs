@@ -77,8 +77,8 @@ namespace CytaVan.Editor.MissionAssistant
             var wp = new XElement("WebProxy", new XAttribute("Method", this.WebProxyMethod));
             if (this.WebProxyMethod == WebProxyMethod.Custom)
             {
-                // With Custom and a null address, XAttribute throws ArgumentNullException.
-                wp.Add(new XAttribute("Address", this.WebProxyAddress), new XAttribute("BypassOnLocal", this.BypassProxyOnLocal));
+                // With Custom and a null address, the Address attribute is omitted.
+                wp.Add(this.WebProxyAddress != null ? new XAttribute("Address", this.WebProxyAddress) : null, new XAttribute("BypassOnLocal", this.BypassProxyOnLocal));
             }
             result.Add(wp);
             return result;
