@@ -168,6 +168,8 @@ namespace CytaVan.Editor.MissionAssistant
                     if (index != -1) {
                         Settings.RemoveAt(index);
                         Settings.Insert(index, setting);
+                        Images = new PortraitImageProvider();
+                        ThumbnailImages = new ThumbnailImageProvider(100);
                     }
                     else {
                         Settings.Add(setting);
