@@ -385,7 +385,7 @@ namespace CytaVan.Editor.MissionAssistant {
         /// cache. It returns Size.Empty on failure.
         /// </summary>
         public Size GetImageDimensions() {
-            if (this.imageSource != null) {
+            if ((this.imageSource != null) && this.CloseupRange.IsEmpty) {
                 return new Size(this.imageSource.PixelWidth, this.imageSource.PixelHeight);
             }
 
