@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Xml.Linq;
 using CytaVan.Editor.Adapters;
 using System.CodeDom.Compiler;
@@ -30,7 +31,7 @@ namespace CytaVan.Editor.MissionAssistant
             if (source == null) throw new ArgumentNullException("source");
             this.CastId = source.AttributeOf("Cast");
             double result;
-            this.Alpha = double.TryParse(source.AttributeOf("Alpha"), out result) ? result : 0.0;
+            this.Alpha = double.TryParse(source.AttributeOf("Alpha"), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out result) ? result : 0.0;
         }
 
         public XElement ToXElement()
