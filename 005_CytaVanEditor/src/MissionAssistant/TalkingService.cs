@@ -102,6 +102,7 @@ namespace CytaVan.Editor.MissionAssistant
 				else
 				{
 					channel.StartListening(null);
+					if (this.mutex == null) this.mutex = new Mutex(false, CytaVan.Talk.RemoteService.Definitions.HandshakeKey);
 				}
 				nowListening = true;
 
@@ -140,6 +141,7 @@ namespace CytaVan.Editor.MissionAssistant
 				{
 					this.mutex.ReleaseMutex();
 					this.mutex.Close();
+					this.mutex = null;
 				}
 				catch
 				{
