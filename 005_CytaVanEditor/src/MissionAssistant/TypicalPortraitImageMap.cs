@@ -162,8 +162,8 @@ namespace CytaVan.Editor.MissionAssistant
         /// <param name="target">スナップを図るマップ。</param>
         public void Snap(TypicalPortraitImageMap target) {
             Validate();
-            // Validate runs only on this map. If target has never been validated, its core may be
-            // null and enumerating it throws.
+            // Target is validated too, so its core is resolved from its XML before enumerating it.
+            target.Validate();
             foreach (var item in target.core) {
                 core[item.Key] = item.Value;
             }
@@ -181,9 +181,9 @@ namespace CytaVan.Editor.MissionAssistant
                 return coreSource.IsNullElement() ? null : coreSource;
             }
             // A typical image is left out only when it belongs to this key's own package list,
-            // because that choice is rebuilt from defaults on load. packageCodeMap throws
-            // KeyNotFoundException for a key it does not list.
-            var details = core.Where(item => !item.Value.IsTypical || item.Value.RelatedPackages.Intersect(packageCodeMap[item.Key]).IsNullOrEmpty()).Select(item => new XElement("ImageMapping", new XAttribute("Category", item.Key.Item1), new XAttribute("Cast", item.Key.Item2), new XAttribute("Image", item.Value.PreservableImagePath))).ToArray();
+            // because that choice is rebuilt from defaults on load. A key that packageCodeMap does
+            // not list has no package list of its own.
+            var details = core.Where(item => !item.Value.IsTypical || !packageCodeMap.ContainsKey(item.Key) || item.Value.RelatedPackages.Intersect(packageCodeMap[item.Key]).IsNullOrEmpty()).Select(item => new XElement("ImageMapping", new XAttribute("Category", item.Key.Item1), new XAttribute("Cast", item.Key.Item2), new XAttribute("Image", item.Value.PreservableImagePath))).ToArray();
             // An empty result gives null, not an empty ImageMappings element.
             if (!details.Any()) {
                 return null;
@@ -230,7 +230,7 @@ namespace CytaVan.Editor.MissionAssistant
                     // own packages. Otherwise the default is used: the product's typical portrait,
                     // then the track logo. Only available vocal sources get entries, and mappings
                     // for other casts are dropped.
-                    core[key] = (sourceMap.ContainsKey(key) ? ObjectHolder.PortraitImageServer.Settings.FirstOrDefault(item => (item.PreservableImagePath == sourceMap[key]) && (!item.IsTypical || item.RelatedPackages.Intersect(packageCodeMap[key]).IsNullOrEmpty())) : null) ?? ObjectHolder.PortraitImageServer.Settings.FirstOrDefault(item => item.IsTypical && item.RelatedPackages.Contains(vocalSource.ProductCode)) ?? ObjectHolder.PortraitImageServer.トラック用CeVIOロゴ;
+                    core[key] = (sourceMap.ContainsKey(key) ? ObjectHolder.PortraitImageServer.Settings.FirstOrDefault(item => (item.PreservableImagePath == sourceMap[key]) && (!item.IsTypical || !packageCodeMap.ContainsKey(key) || item.RelatedPackages.Intersect(packageCodeMap[key]).IsNullOrEmpty())) : null) ?? ObjectHolder.PortraitImageServer.Settings.FirstOrDefault(item => item.IsTypical && item.RelatedPackages.Contains(vocalSource.ProductCode)) ?? ObjectHolder.PortraitImageServer.トラック用CeVIOロゴ;
                 }
 
                 // Clearing the source makes this resolve happen only once.
