@@ -316,6 +316,8 @@ namespace CytaVan.Editor.MissionAssistant
 		{
 			// The previous action is popped before re-recording. Pop throws on an empty history,
 			// so a merge needs at least one recorded action.
+			if (!IsActive)
+				return;
 			var previousAction = undoStack.Pop();
 			// Forward runs previous then new; reverse runs new then previous, so the pair undoes
 			// in the opposite order to how it was applied.
@@ -331,6 +333,8 @@ namespace CytaVan.Editor.MissionAssistant
 		{
 			// The popped previous action goes first, so the batch replays it before the merged
 			// ones and revokes it last.
+			if (!IsActive)
+				return;
 			var actionList = new List<ICancelableAction>(new[] { undoStack.Pop() });
 			actionList.AddRange(actions);
 			BatchRecording(actionList);
@@ -428,8 +432,8 @@ namespace CytaVan.Editor.MissionAssistant
 		/// </summary>
 		public void Undo()
 		{
-			// Undo and Redo lock different objects, undoStack here and redoStack in Redo, so the
-			// two are not held against each other.
+			// Undo and Redo both lock undoStack, so the two are serialized against each other and
+			// against Record.
 			lock (undoStack)
 			{
 				if (!CanUndo)
@@ -479,7 +483,7 @@ namespace CytaVan.Editor.MissionAssistant
 		/// </summary>
 		public void Redo()
 		{
-			lock (redoStack)
+			lock (undoStack)
 			{
 				if (!CanRedo)
 					return;
