@@ -36,10 +36,13 @@ namespace CytaVan.Editor {
                 }
                 // Clear runs only after the equality check fails; any exception after this may
                 // leave the box partly filled, since the catch swallows it.
-                subject.SecurePassword.Clear();
+                subject.Clear();
+                var chars = new char[source.Length];
                 for (var i = 0; i < source.Length; i++) {
-                    subject.SecurePassword.AppendChar(Convert.ToChar(Marshal.ReadInt16(pointer, i * 2)));
+                    chars[i] = Convert.ToChar(Marshal.ReadInt16(pointer, i * 2));
                 }
+                subject.Password = new string(chars);
+                Array.Clear(chars, 0, chars.Length);
             } catch {
             } finally {
                 if (pointer != IntPtr.Zero) {
