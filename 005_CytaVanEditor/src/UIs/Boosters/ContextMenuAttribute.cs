@@ -21,31 +21,34 @@ namespace CytaVan.Editor.UIs.Boosters
         protected override void OnAttached()
         {
             base.OnAttached();
-            // Menu handlers are attached on Loaded, not in OnAttached, and Loaded unsubscribes
-            // itself, so they are added only once.
+            // Menu handlers are attached on Loaded, not in OnAttached, and Loaded removes them
+            // first, so they are never added twice.
             this.AssociatedObject.Loaded += AssociatedObject_Loaded;
             this.AssociatedObject.Unloaded += AssociatedObject_Unloaded;
         }
 
         protected override void OnDetaching()
         {
+            this.AssociatedObject.Loaded -= AssociatedObject_Loaded;
+            this.AssociatedObject.Unloaded -= AssociatedObject_Unloaded;
+            this.AssociatedObject.ContextMenuOpening -= AssociatedObject_ContextMenuOpening;
+            this.AssociatedObject.ContextMenuClosing -= AssociatedObject_ContextMenuClosing;
             base.OnDetaching();
         }
 
         private void AssociatedObject_Loaded(object sender, RoutedEventArgs e)
         {
+            this.AssociatedObject.ContextMenuOpening -= AssociatedObject_ContextMenuOpening;
+            this.AssociatedObject.ContextMenuClosing -= AssociatedObject_ContextMenuClosing;
             this.AssociatedObject.ContextMenuOpening += AssociatedObject_ContextMenuOpening;
             this.AssociatedObject.ContextMenuClosing += AssociatedObject_ContextMenuClosing;
-            this.AssociatedObject.Loaded -= AssociatedObject_Loaded;
         }
 
         private void AssociatedObject_Unloaded(object sender, RoutedEventArgs e)
         {
-            // After Unloaded both the menu handlers and this handler are gone; a reload does not
-            // reattach them.
+            // After Unloaded the menu handlers are gone until the next Loaded reattaches them.
             this.AssociatedObject.ContextMenuOpening -= AssociatedObject_ContextMenuOpening;
             this.AssociatedObject.ContextMenuClosing -= AssociatedObject_ContextMenuClosing;
-            this.AssociatedObject.Unloaded -= AssociatedObject_Unloaded;
         }
 
         private void AssociatedObject_ContextMenuOpening(object sender, ContextMenuEventArgs e)
