@@ -33,7 +33,7 @@ namespace CytaVan.Editor.UIs.Boosters
                 // "."; "*" thus needs at least one character.
                 var patterns = string.IsNullOrEmpty(value)
                              ? Enumerable.Empty<string>()
-                             : value.Split(delimiters).Select(item => string.Format("({0}$)", Regex.Escape(item).Replace(@"\*", ".+").Replace(@"\?", ".")));
+                             : value.Split(delimiters, StringSplitOptions.RemoveEmptyEntries).Select(item => string.Format("({0}$)", Regex.Escape(item).Replace(@"\*", ".+").Replace(@"\?", ".")));
                 this.filterPattern = string.Join("|", patterns);
             }
         }
@@ -72,7 +72,7 @@ namespace CytaVan.Editor.UIs.Boosters
                 // The drop passes when no filter is set or at least one path matches.
                 if (string.IsNullOrEmpty(this.filterPattern) || filePathes.Any(path => Regex.IsMatch(path, this.filterPattern, RegexOptions.IgnoreCase))) {
                     // The command's generic type picks the argument: the raw event args, the
-                    // matching paths, the first path, or null.
+                    // matching paths, the first matching path, or null.
                     if (this.ReceiveFileCommand is DelegateCommand<DragEventArgs>) {
                         this.ReceiveFileCommand.Execute(e);
                         // Returns before Handled is set, so the DragEventArgs handler decides
@@ -84,7 +84,7 @@ namespace CytaVan.Editor.UIs.Boosters
                                                        .Where(path => string.IsNullOrEmpty(this.filterPattern) || Regex.IsMatch(path, this.filterPattern, RegexOptions.IgnoreCase))
                                                        .ToArray());
                     else if (this.ReceiveFileCommand is DelegateCommand<string>)
-                        this.ReceiveFileCommand.Execute(filePathes[0]);
+                        this.ReceiveFileCommand.Execute(filePathes.First(path => string.IsNullOrEmpty(this.filterPattern) || Regex.IsMatch(path, this.filterPattern, RegexOptions.IgnoreCase)));
                     else
                         this.ReceiveFileCommand.Execute(null);
                     e.Handled = true;
