@@ -58,9 +58,12 @@ namespace CytaVan.Editor.UIs.Boosters
         {
             if (e.HeightChanged)
             {
-                // A raw invoke with no null check; it relies on the binding above having
-                // subscribed before any height change.
-                this.PropertyChanged(this, new PropertyChangedEventArgs("MaxHeight"));
+                // Nothing is raised until the binding above has subscribed.
+                var handler = this.PropertyChanged;
+                if (handler != null)
+                {
+                    handler(this, new PropertyChangedEventArgs("MaxHeight"));
+                }
             }
         }
     }
