@@ -37,11 +37,14 @@ namespace CytaVan.Editor.UIs.Boosters {
 			// Unloaded removes it.
 			CytaVan.KnobControl.KnobControl.Edited += this.KnobControl_Edited;
 			this.AssociatedObject.Loaded -= AssociatedObject_Loaded;
+			this.AssociatedObject.Unloaded -= AssociatedObject_Unloaded;
+			this.AssociatedObject.Unloaded += AssociatedObject_Unloaded;
 		}
 
 		private void AssociatedObject_Unloaded(object sender, RoutedEventArgs e) {
 			CytaVan.KnobControl.KnobControl.Edited -= this.KnobControl_Edited;
 			this.AssociatedObject.Unloaded -= AssociatedObject_Unloaded;
+			this.AssociatedObject.Loaded += AssociatedObject_Loaded;
 		}
 
 		private void KnobControl_Edited(object sender, EventArgs e) {
