@@ -26,7 +26,7 @@ namespace CytaVan.Editor.UIs.Boosters
         var behavior = o as MainWindowBehavior;
         // Fires only on a change, so the default false adds no handler and setting true twice does
         // not subscribe twice.
-        behavior.DraggingAnywhere((bool)e.NewValue);
+        if (behavior.AssociatedObject != null) behavior.DraggingAnywhere((bool)e.NewValue);
       }));
 
     public bool DraggableAnywhere
@@ -41,6 +41,7 @@ namespace CytaVan.Editor.UIs.Boosters
     {
       base.OnAttached();
       AssociatedObject.Loaded += AssociatedObject_Loaded;
+      if (DraggableAnywhere) DraggingAnywhere(true);
     }
 
     private void AssociatedObject_Loaded(object sender, RoutedEventArgs e)
