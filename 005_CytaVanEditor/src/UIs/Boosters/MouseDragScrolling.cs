@@ -14,8 +14,8 @@ namespace CytaVan.Editor.UIs.Boosters
         : Behavior<FrameworkElement>
     {
         /// <summary>
-        /// Shares the UIElement IsEnabled property; it is read only once, when the element first
-        /// loads, so later changes do not attach or detach the handlers.
+        /// Shares the UIElement IsEnabled property; it is read only when the element loads, so
+        /// later changes do not attach or detach the handlers.
         /// </summary>
         public static readonly DependencyProperty IsEnabledProperty
             = UIElement.IsEnabledProperty.AddOwner(typeof(MouseDragScrolling));
@@ -113,8 +113,8 @@ namespace CytaVan.Editor.UIs.Boosters
             }
             finally
             {
-                // Done in finally so setup runs on the first load only, even after an early return
-                // or an exception.
+                // Done in finally so setup runs once per load, even after an early return or an
+                // exception.
                 AssociatedObject.Loaded -= this.AssociatedObject_Loaded;
             }
         }
@@ -125,6 +125,7 @@ namespace CytaVan.Editor.UIs.Boosters
             AssociatedObject.PreviewMouseUp -= this.AssociatedObject_MouseUp;
             AssociatedObject.MouseMove -= this.AssociatedObject_MouseMove;
             AssociatedObject.Unloaded -= this.AssociatedObject_Unloaded;
+            AssociatedObject.Loaded += this.AssociatedObject_Loaded;
         }
 
         private void AssociatedObject_MouseDown(object sender, MouseButtonEventArgs e)
