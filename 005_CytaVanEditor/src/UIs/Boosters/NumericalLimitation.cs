@@ -121,11 +121,11 @@ namespace CytaVan.Editor.UIs.Boosters
 
       if (e.Property == ValueProperty)
       {
-        // D formats accept only integers; a boxed double with nonzero padding makes string.Format
-        // throw.
+        // A custom zero-padding format pads the integer part and keeps any fraction of the boxed
+        // double.
         ahShit.AssociatedObject.Text = (ahShit.PaddingCountByZero == 0)
           ? e.NewValue.ToString()
-          : string.Format($"{{0:D{ahShit.PaddingCountByZero}}}", e.NewValue);
+          : string.Format($"{{0:{new string('0', ahShit.PaddingCountByZero)}.################}}", e.NewValue);
       }
     }
 
@@ -155,14 +155,16 @@ namespace CytaVan.Editor.UIs.Boosters
       AssociatedObject.MaxLength = double.MaxValue.ToString().Length;// 進数分しか入力できないようにする。
       AssociatedObject.Text = (PaddingCountByZero == 0)
         ? Value.ToString()
-        : string.Format($"{{0:D{PaddingCountByZero}}}", Value);
+        : string.Format($"{{0:{new string('0', PaddingCountByZero)}.################}}", Value);
 
       AssociatedObject.PreviewKeyDown += AssociatedObject_PreviewKeyDown;
       AssociatedObject.LostFocus += AssociatedObject_LostFocus;
       DataObject.AddPastingHandler(AssociatedObject, AssociatedObject_DataObjectPasting);
 
-      // Handlers are added on Loaded and removed on Unloaded, each unsubscribing itself, so one
-      // load/unload cycle is covered.
+      // Handlers are added on Loaded and removed on Unloaded, each unsubscribing itself and
+      // subscribing the other, so every load/unload cycle is covered.
+      AssociatedObject.Unloaded -= AssociatedObject_Unloaded;
+      AssociatedObject.Unloaded += AssociatedObject_Unloaded;
       AssociatedObject.Loaded -= AssociatedObject_Loaded;
     }
 
@@ -176,6 +178,7 @@ namespace CytaVan.Editor.UIs.Boosters
       DataObject.RemovePastingHandler(AssociatedObject, AssociatedObject_DataObjectPasting);
 
       AssociatedObject.Unloaded -= AssociatedObject_Unloaded;
+      AssociatedObject.Loaded += AssociatedObject_Loaded;
     }
 
     private void AssociatedObject_PreviewKeyDown(object sender, KeyEventArgs e)
@@ -265,7 +268,10 @@ namespace CytaVan.Editor.UIs.Boosters
         AssociatedObject.Text = AssociatedObject.Text.Replace(".", string.Empty);
       }
 
-      var value = Convert.ToDouble(AssociatedObject.Text);
+      if (!double.TryParse(AssociatedObject.Text, out var value))
+      {
+        AssociatedObject.Text = "0";
+      }
       if (value < Minimum)
       {
         AssociatedObject.Text = Minimum.ToString();
