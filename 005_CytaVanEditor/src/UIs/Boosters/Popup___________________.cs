@@ -35,19 +35,23 @@ namespace CytaVan.Editor.UIs.Boosters
 
         /// <summary>
         /// Opened is hooked on Loaded rather than in OnAttached, and unhooked on Unloaded; if the
-        /// popup is loaded again, Opened stays unhooked because the Loaded handler has already
-        /// removed itself.
+        /// popup is loaded again, Opened is hooked again because the Unloaded handler re-hooks
+        /// the Loaded handler.
         /// </summary>
         private void AssociatedObject_Loaded(object sender, RoutedEventArgs e)
         {
             this.AssociatedObject.Opened += this.AssociatedObject_Opened;
             this.AssociatedObject.Loaded -= this.AssociatedObject_Loaded;
+            this.AssociatedObject.Unloaded -= this.AssociatedObject_Unloaded;
+            this.AssociatedObject.Unloaded += this.AssociatedObject_Unloaded;
         }
 
         private void AssociatedObject_Unloaded(object sender, RoutedEventArgs e)
         {
             this.AssociatedObject.Opened -= this.AssociatedObject_Opened;
             this.AssociatedObject.Unloaded -= this.AssociatedObject_Unloaded;
+            this.AssociatedObject.Loaded -= this.AssociatedObject_Loaded;
+            this.AssociatedObject.Loaded += this.AssociatedObject_Loaded;
         }
 
         private void AssociatedObject_Opened(object sender, System.EventArgs e)
