@@ -143,8 +143,8 @@ namespace CytaVan.Editor.UIs.Boosters
 
             AssociatedObject.VerticalZoom = ObjectHolder.RuntimeSettings.TalkEditor.TalkAnalyzeScaleRatio;
 
-            // Unsubscribed after the first load, so the reset and the zoom setting run once per
-            // attach.
+            // Unsubscribed after each load and re-added on unload, so the reset and the zoom
+            // setting run once per load.
             AssociatedObject.Loaded -= AssociatedObject_Loaded;
         }
         void AssociatedObject_Unloaded(object sender, RoutedEventArgs e)
@@ -152,7 +152,7 @@ namespace CytaVan.Editor.UIs.Boosters
             TalkAnalyze.Edited -= TalkAnalyzeControl_Edited;
             TalkAnalyze.Play -= TalkAnalyzeControl_Play;
 
-            AssociatedObject.Unloaded -= AssociatedObject_Unloaded;
+            AssociatedObject.Loaded += AssociatedObject_Loaded;
         }
 
 
