@@ -59,7 +59,7 @@ namespace CytaVan.Editor.UIs.Boosters
         private void AssociatedObject_Unloaded(object sender, RoutedEventArgs e)
         {
             AssociatedObject.SelectionChanged -= this.AssociatedObject_SelectionChanged;
-            AssociatedObject.Unloaded -= this.AssociatedObject_Unloaded;
+            AssociatedObject.Loaded += this.AssociatedObject_Loaded;
         }
 
         private void AssociatedObject_SelectionChanged(object sender, RoutedEventArgs e)
