@@ -114,6 +114,7 @@ namespace CytaVan.Editor.UIs.Boosters
         {
             (sender as TextBox).LostKeyboardFocus -= element_LostKeyboardFocus;
             (sender as TextBox).Unloaded -= element_Unloaded;
+            (sender as TextBox).Loaded += element_Loaded;
         }
 
         private static void element_LostKeyboardFocus(object sender, KeyboardFocusChangedEventArgs e)
