@@ -97,7 +97,11 @@ namespace CytaVan.Editor.UIs.Boosters
         /// the stored Value.
         /// </summary>
         public static readonly DependencyProperty ShowsEffectiveValueProperty = DependencyProperty.Register("ShowsEffectiveValue", typeof(bool), typeof(百分率Sliderにおけるツマミの見た目センター調整), new FrameworkPropertyMetadata(false, (o, _) => {
-            (o as 百分率Sliderにおけるツマミの見た目センター調整).Reset();
+            var behavior = o as 百分率Sliderにおけるツマミの見た目センター調整;
+            if (behavior.AssociatedObject != null)
+            {
+                behavior.Reset();
+            }
         }));
 
 
@@ -108,14 +112,14 @@ namespace CytaVan.Editor.UIs.Boosters
             this.AssociatedObject.Loaded += this.AssociatedObject_Loaded;
             this.AssociatedObject.Unloaded += this.AssociatedObject_Unloaded;
             this.AssociatedObject.ValueChanged += this.AssociatedObject_ValueChanged;
-            this.AssociatedObject.AddHandler(Thumb.DragStartedEvent, new DragStartedEventHandler(this.AssociatedObject_DragStarted));
-            this.AssociatedObject.AddHandler(Thumb.DragCompletedEvent, new DragCompletedEventHandler(this.AssociatedObject_DragCompleted));
         }
 
 
         private void AssociatedObject_Loaded(object sender, RoutedEventArgs e)
         {
             this.Reset();
+            this.AssociatedObject.AddHandler(Thumb.DragStartedEvent, new DragStartedEventHandler(this.AssociatedObject_DragStarted));
+            this.AssociatedObject.AddHandler(Thumb.DragCompletedEvent, new DragCompletedEventHandler(this.AssociatedObject_DragCompleted));
             this.AssociatedObject.Loaded -= this.AssociatedObject_Loaded;
         }
 
@@ -123,7 +127,7 @@ namespace CytaVan.Editor.UIs.Boosters
         {
             this.AssociatedObject.RemoveHandler(Thumb.DragStartedEvent, new DragStartedEventHandler(this.AssociatedObject_DragStarted));
             this.AssociatedObject.RemoveHandler(Thumb.DragCompletedEvent, new DragCompletedEventHandler(this.AssociatedObject_DragCompleted));
-            this.AssociatedObject.Unloaded -= this.AssociatedObject_Unloaded;
+            this.AssociatedObject.Loaded += this.AssociatedObject_Loaded;
             this.AssociatedObject.ValueChanged -= this.AssociatedObject_ValueChanged;
         }
 
