@@ -46,6 +46,16 @@ namespace CytaVan.Editor.UIs.Boosters
 
             this.AssociatedObject.MouseDoubleClick += this.AssociatedObject_MouseDoubleClick;
             this.AssociatedObject.Unloaded += this.AssociatedObject_Unloaded;
+            this.AssociatedObject.Loaded += this.AssociatedObject_Loaded;
+        }
+
+
+        private void AssociatedObject_Loaded(object sender, RoutedEventArgs e)
+        {
+            this.AssociatedObject.MouseDoubleClick -= this.AssociatedObject_MouseDoubleClick;
+            this.AssociatedObject.MouseDoubleClick += this.AssociatedObject_MouseDoubleClick;
+            this.AssociatedObject.Unloaded -= this.AssociatedObject_Unloaded;
+            this.AssociatedObject.Unloaded += this.AssociatedObject_Unloaded;
         }
 
 
