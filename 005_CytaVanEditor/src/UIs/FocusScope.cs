@@ -66,8 +66,9 @@ namespace CytaVan.Editor.UIs
         {
             instances.Add(this);
 
-            // The handler unsubscribes itself, so a control that is loaded again is not re-added.
+            // The unload handler unsubscribes itself; the load handler re-adds a control that is loaded again.
             this.Unloaded += this.FocusScope_Unloaded;
+            this.Loaded += this.FocusScope_Loaded;
         }
 
         private void FocusScope_Unloaded(object sender, RoutedEventArgs e)
@@ -75,6 +76,15 @@ namespace CytaVan.Editor.UIs
             instances.Remove(this);
 
             this.Unloaded -= this.FocusScope_Unloaded;
+        }
+
+        private void FocusScope_Loaded(object sender, RoutedEventArgs e)
+        {
+            if (!instances.Contains(this))
+            {
+                instances.Add(this);
+                this.Unloaded += this.FocusScope_Unloaded;
+            }
         }
 
         private sealed class ScopingScope : IDisposable
