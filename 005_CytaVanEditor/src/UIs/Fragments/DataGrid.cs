@@ -354,8 +354,8 @@ namespace CytaVan.Editor.UIs.Fragments {
         }
 
         private void 局地戦用DataGrid_Loaded(object sender, RoutedEventArgs e) {
-            // Handlers are attached once: Loaded unsubscribes itself, so a later reload does not
-            // reattach ScrollChanged after Unloaded removed it.
+            // Handlers are attached once: Loaded unsubscribes itself, and a later reload
+            // reattaches ScrollChanged through 局地戦用DataGrid_Reloaded after Unloaded removed it.
             ScrollChanged += 局地戦用DataGrid_ScrollChanged;
             Loaded -= 局地戦用DataGrid_Loaded;
             // The visibilities in force at first load are what ModifyScrollBarVisibility restores
@@ -367,7 +367,12 @@ namespace CytaVan.Editor.UIs.Fragments {
 
         private void 局地戦用DataGrid_Unloaded(object sender, RoutedEventArgs e) {
             ScrollChanged -= 局地戦用DataGrid_ScrollChanged;
-            Unloaded -= 局地戦用DataGrid_Unloaded;
+            Loaded += 局地戦用DataGrid_Reloaded;
+        }
+
+        private void 局地戦用DataGrid_Reloaded(object sender, RoutedEventArgs e) {
+            Loaded -= 局地戦用DataGrid_Reloaded;
+            ScrollChanged += 局地戦用DataGrid_ScrollChanged;
         }
 
         private void 局地戦用DataGrid_ScrollChanged(object sender, ScrollChangedEventArgs e) {
