@@ -23,6 +23,18 @@ namespace CytaVan.Editor.UIs.Fragments
         public ToggleButtonトリガーのPopup()
         {
             this.Unloaded += ToggleButtonトリガーのPopup_Unloaded;
+            this.Loaded += ToggleButtonトリガーのPopup_Loaded;
+        }
+
+        private void ToggleButtonトリガーのPopup_Loaded(object sender, RoutedEventArgs e)
+        {
+            if (this.PlacementTarget is ToggleButton toggleButton)
+            {
+                toggleButton.Checked -= trigger_Checked;
+                toggleButton.Checked += trigger_Checked;
+            }
+            this.Unloaded -= ToggleButtonトリガーのPopup_Unloaded;
+            this.Unloaded += ToggleButtonトリガーのPopup_Unloaded;
         }
 
         private static void OnPlacementTargetChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
