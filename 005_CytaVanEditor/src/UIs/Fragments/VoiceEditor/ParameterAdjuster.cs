@@ -1,3 +1,4 @@
+using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
@@ -116,8 +117,7 @@ namespace CytaVan.Editor.UIs.Fragments.VoiceEditor
         }
 
         /// <summary>
-        /// Value captured at drag start; it is also resent on a track click, so it may be stale
-        /// from an earlier drag.
+        /// Value captured at drag start.
         /// </summary>
         private double startPoint;
 
@@ -198,7 +198,7 @@ namespace CytaVan.Editor.UIs.Fragments.VoiceEditor
             base.OnPreviewMouseLeftButtonDown(e);
 
             // Clicks on the thumb may revert the value; any other click inside the slider reports
-            // a completed change with the last stored start value.
+            // a completed change from the value before the click to the value after it.
             if ((e.OriginalSource as FrameworkElement).TemplatedParent is Thumb)
             {
                 // Exact comparison: Ctrl with any other modifier held does not revert.
@@ -209,7 +209,8 @@ namespace CytaVan.Editor.UIs.Fragments.VoiceEditor
             }
             else
             {
-                Execute(DragCompletedCommand, new double[] { startPoint, Value });
+                double start = Value;
+                Dispatcher.BeginInvoke(new Action(() => Execute(DragCompletedCommand, new double[] { start, Value })));
             }
         }
 
