@@ -24,7 +24,7 @@ namespace CytaVan.Editor.UIs.Fragments.VoiceEditor
       {
         // The lookup ignores case, so "CTV-ENF-R1_HAPPY" and "ctv-enf-r1_happy" reach the same
         // role. ToLower follows the current culture.
-        switch (toCompare.ToLower())
+        switch ((toCompare ?? string.Empty).ToLower())
         {
           // The cases must cover every key the DragCompleted handlers use. The prefix before the
           // underscore selects the group, such as A, B, C or ONE, or a voice-specific set.
