@@ -121,6 +121,7 @@ namespace CytaVan.Editor.UIs
 		/// </summary>
 		public TalkAnalyzeControlAdapter()
 		{
+			Loaded += TalkAnalyzeControlAdapter_Loaded;
 			Unloaded += TalkAnalyzeControlAdapter_Unloaded;
 			IsVisibleChanged += TalkAnalyzeControlAdapter_IsVisibleChanged;
 			// Removed again on Unloaded; an adapter that is never loaded stays in this list.
@@ -140,6 +141,16 @@ namespace CytaVan.Editor.UIs
 			// when an adapter becomes visible.
 			Core.VerticalZoom = ObjectHolder.RuntimeSettings.TalkEditor.TalkAnalyzeScaleRatio;
 			Core.HorizontalZoom = ObjectHolder.RuntimeSettings.TalkEditor.TalkAnalyzeScaleRatio_Horizontal;
+		}
+
+		private void TalkAnalyzeControlAdapter_Loaded(object sender, RoutedEventArgs e)
+		{
+			// Already registered on the first load; after an unload, rejoin and rehook.
+			if (instances.Contains(this)) return;
+			instances.Add(this);
+			IsVisibleChanged += TalkAnalyzeControlAdapter_IsVisibleChanged;
+			Unloaded += TalkAnalyzeControlAdapter_Unloaded;
+			if (IsVisible) TalkAnalyzeControlAdapter_IsVisibleChanged(this, new DependencyPropertyChangedEventArgs());
 		}
 
 		private void TalkAnalyzeControlAdapter_Unloaded(object sender, RoutedEventArgs e)
