@@ -40,7 +40,10 @@ namespace CytaVan.Editor.Utilities
         [DllImport("user32.dll")]
         static extern int SendMessage(IntPtr hWnd, int msg, IntPtr wParam, IntPtr lParam);
 
-        [DllImport("user32.dll")]
+        [DllImport("kernel32.dll")]
+        static extern void SetLastError(uint dwErrCode);
+
+        [DllImport("user32.dll", SetLastError = true)]
         static extern IntPtr SetClipboardViewer(IntPtr hWndNewViewer);
 
         [DllImport("user32.dll")]
@@ -88,11 +91,12 @@ namespace CytaVan.Editor.Utilities
         {
             if (hwndSource != null && !disposed && !IsEnabled)
             {
+                SetLastError(0);
                 hNextViewer = SetClipboardViewer(hwndSource.Handle);
 
                 // Zero is returned both on failure and when no other viewer exists. A last error
                 // of 0 is taken as the second case.
-                if (hNextViewer != IntPtr.Zero || GetLastError() == 0)
+                if (hNextViewer != IntPtr.Zero || Marshal.GetLastWin32Error() == 0)
                 {
                     hwndSource.AddHook(HookProc);
                     IsEnabled = true;
@@ -128,7 +132,7 @@ namespace CytaVan.Editor.Utilities
                 End();
 
                 if (hwndSource != null)
-                    hwndSource.Dispose();
+                    hwndSource = null;
 
                 disposed = true;
             }
