@@ -39,9 +39,9 @@ namespace CytaVan.Editor.Utilities
             }
             else
             {
-                // A different cursor replaces the current one with a zero count, so Unset leaves
-                // it showing.
-                count = 0;
+                // A different cursor replaces the current one and adds to the count, so matching
+                // Unset calls clear it.
+                count++;
             }
 
             // Runs after Unset too, so Set(null) clears the override at once even while nested
