@@ -153,22 +153,21 @@ namespace CytaVan.Editor.Utilities
     /// </summary>
     private static MessageBoxResult Show(String message, String caption, MessageBoxButton button, MessageBoxImage icon, bool ownerIsActiveWindow)
     {
-      // Application.Windows is read on the calling thread before any dispatch. SingleOrDefault
+      // Application.Windows is read on the UI thread when the owner is chosen. SingleOrDefault
       // throws if more than one window reports IsActive. When no window is active, the main window
       // is used instead.
-      Window owner = !ownerIsActiveWindow ? Application.Current.MainWindow : Application.Current.Windows.Cast<Window>().SingleOrDefault(window => window.IsActive) ?? Application.Current.MainWindow;
+      Func<Window> getOwner = () => !ownerIsActiveWindow ? Application.Current.MainWindow : Application.Current.Windows.Cast<Window>().SingleOrDefault(window => window.IsActive) ?? Application.Current.MainWindow;
 
       System.Windows.Threading.Dispatcher dispatcher = Application.Current.Dispatcher;
       //スレッドアクセス権が有るか確認してから生成が一般的と思われます。
       if (dispatcher.CheckAccess())
       {
-        return ShowDialog(owner, message, caption, button, icon);
+        return ShowDialog(getOwner(), message, caption, button, icon);
       }
       else
       {
-        // The owner chosen above is captured by the lambda, so it is not chosen again on the UI
-        // thread.
-        return dispatcher.Invoke(() => ShowDialog(owner, message, caption, button, icon));
+        // The owner is chosen inside the lambda, so it is read on the UI thread.
+        return dispatcher.Invoke(() => ShowDialog(getOwner(), message, caption, button, icon));
       }
     }
     private static MessageBoxResult ShowDialog(Window owner, string message, string caption, MessageBoxButton button, MessageBoxImage icon)
