@@ -71,8 +71,8 @@ namespace CytaVan.Editor.Utilities
                 // echo back, and finally rehooks it.
                 rightCollection.CollectionChanged -= rightCollection_CollectionChanged;
 
-                // Replace and Reset are not mirrored: setting an item by index or calling Clear
-                // leaves the other list unchanged.
+                // Replace and Reset are mirrored too: setting an item by index replaces the item at
+                // the same index, and a reset rebuilds the other list from this one.
                 switch (e.Action)
                 {
                     case NotifyCollectionChangedAction.Add:
@@ -87,6 +87,16 @@ namespace CytaVan.Editor.Utilities
 
                     case NotifyCollectionChangedAction.Move:
                         rightCollection.Move(e.OldStartingIndex, e.NewStartingIndex);
+                        break;
+
+                    case NotifyCollectionChangedAction.Replace:
+                        rightCollection[e.NewStartingIndex] = leftToRightConverter(e.NewItems[0] as LeftType);
+                        break;
+
+                    case NotifyCollectionChangedAction.Reset:
+                        rightCollection.Clear();
+                        foreach (LeftType item in leftCollection)
+                            rightCollection.Add(leftToRightConverter(item));
                         break;
                 }
             }
@@ -116,6 +126,16 @@ namespace CytaVan.Editor.Utilities
 
                     case NotifyCollectionChangedAction.Move:
                         leftCollection.Move(e.OldStartingIndex, e.NewStartingIndex);
+                        break;
+
+                    case NotifyCollectionChangedAction.Replace:
+                        leftCollection[e.NewStartingIndex] = rightToLeftConverter(e.NewItems[0] as RightType);
+                        break;
+
+                    case NotifyCollectionChangedAction.Reset:
+                        leftCollection.Clear();
+                        foreach (RightType item in rightCollection)
+                            leftCollection.Add(rightToLeftConverter(item));
                         break;
                 }
             }
