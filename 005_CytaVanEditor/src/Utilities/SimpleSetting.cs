@@ -115,9 +115,9 @@ namespace CytaVan.Editor.Utilities
           builder.Append(GenerationSeparator);
         }
         // This removes one separator. For a root-level child (one parent) the prefix is then
-        // empty; for a grandchild it is ".". On a group without a parent the length would become
-        // -1 and throw.
-        builder.Length--;
+        // empty; for a grandchild it is ".". A group without a parent has no prefix.
+        if (builder.Length > 0)
+          builder.Length--;
         return $"{GroupHeadBracket}{builder}{Name}{GroupFootBracket}";
       }
     }
@@ -269,7 +269,7 @@ namespace CytaVan.Editor.Utilities
         using (StreamWriter writer = new StreamWriter(File.Open(outputPath, FileMode.Create, FileAccess.Write, FileShare.Read), Encoding.GetEncoding("shift-jis")))
         {
           // The whole tree, including this group's own header, is written. This is a root, so its
-          // RecordingExpression drops one character too many.
+          // RecordingExpression has no separator prefix.
           writer.WriteLine(ToFlatString(this));
         }
       }
@@ -362,7 +362,7 @@ namespace CytaVan.Editor.Utilities
     private static string AdjustDataSource(string source)
     {
       string pattern =
-        $@"({Regex.Escape(DirectiveSign)}import ['""]?(?<path>.+)['""]?$)|(?<comment>{Regex.Escape(CommentSign)}.+$)";
+        $@"({Regex.Escape(DirectiveSign)}import ['""]?(?<path>.+?)['""]?\r?$)|(?<comment>{Regex.Escape(CommentSign)}.+$)";
       // With Multiline, '$' ends each match at its own line end, so an import or comment affects
       // only its line.
       return Regex.Replace(source, pattern, HandleReplacing, RegexOptions.Multiline);
