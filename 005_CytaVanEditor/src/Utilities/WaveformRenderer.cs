@@ -271,7 +271,7 @@ namespace CytaVan.Editor.Utilities
             for (double x = offset; x < range; x++)
             {
                 // オーディオバッファデータの位置をシーク
-                stream.Position = bitsOffset + (int)(x * bitsPerPixel);
+                stream.Position = bitsOffset + ((int)(x * bitsPerPixel) & ~1);
                 var read = stream.Read(buffer, 0, buffer.Length);
                 // The sample is little-endian 16-bit. The inversion flips the sign so that
                 // positive values draw upward. The buffer needs at least 2 bytes.
@@ -291,10 +291,10 @@ namespace CytaVan.Editor.Utilities
         }
         private void Render2_8bit_2ch(Stream stream, Size canvasSize, double offset, double range, double bitsPerPixel)
         {
-            // Each channel gets a field of height/2 - 1 centred within it. This puts both channels
-            // around the same centre line, since no Y offset separates the first channel from the
-            // second.
+            // Each channel gets a field of height/2 - 1 centred within it. The first channel is
+            // drawn in the upper half and the second channel in the lower half.
             var drawer = new DrawingHelper2(RenderingToolbox, this.pen, canvasSize.Height / 2 - 1, (canvasSize.Height / 2 - 1) / 2, 255);
+            var drawer2 = new DrawingHelper2(RenderingToolbox, this.pen, canvasSize.Height / 2 - 1, canvasSize.Height / 2 + (canvasSize.Height / 2 - 1) / 2, 255);
 
             var buffer = new byte[(int)bitsPerPixel];
             // 一番先頭がヘッダー情報を除いたオフセットになります
@@ -303,7 +303,7 @@ namespace CytaVan.Editor.Utilities
             for (double x = offset; x < range; x++)
             {
                 // オーディオバッファデータの位置をシーク
-                stream.Position = bitsOffset + (int)(x * bitsPerPixel);
+                stream.Position = bitsOffset + ((int)(x * bitsPerPixel) & ~1);
                 var read = stream.Read(buffer, 0, buffer.Length);
 
                 // Stereo frames are interleaved left/right, so even bytes belong to channel 1 and
@@ -329,12 +329,13 @@ namespace CytaVan.Editor.Utilities
                         maximumPeak2 = aByte2;
                 }
                 drawer.Draw(x, (minimumPeak1), (maximumPeak1));
-                drawer.Draw(x, (minimumPeak2), (maximumPeak2));
+                drawer2.Draw(x, (minimumPeak2), (maximumPeak2));
             }
         }
         private void Render2_16bit_2ch(Stream stream, Size canvasSize, double offset, double range, double bitsPerPixel)
         {
             var drawer = new DrawingHelper2(RenderingToolbox, this.pen, canvasSize.Height / 2 - 1, (canvasSize.Height / 2 - 1) / 2, short.MaxValue - short.MinValue);
+            var drawer2 = new DrawingHelper2(RenderingToolbox, this.pen, canvasSize.Height / 2 - 1, canvasSize.Height / 2 + (canvasSize.Height / 2 - 1) / 2, short.MaxValue - short.MinValue);
 
             var buffer = new byte[(int)bitsPerPixel];
             // 一番先頭がヘッダー情報を除いたオフセットになります
@@ -343,7 +344,7 @@ namespace CytaVan.Editor.Utilities
             for (double x = offset; x < range; x++)
             {
                 // オーディオバッファデータの位置をシーク
-                stream.Position = bitsOffset + (int)(x * bitsPerPixel);
+                stream.Position = bitsOffset + ((int)(x * bitsPerPixel) & ~3);
                 var read = stream.Read(buffer, 0, buffer.Length);
 
                 // A 16-bit stereo frame is 4 bytes: bytes 0–1 hold channel 1 and bytes 2–3 hold
@@ -369,7 +370,7 @@ namespace CytaVan.Editor.Utilities
                         maximumPeak2 = sample2;
                 }
                 drawer.Draw(x, (minimumPeak1), (maximumPeak1));
-                drawer.Draw(x, (minimumPeak2), (maximumPeak2));
+                drawer2.Draw(x, (minimumPeak2), (maximumPeak2));
             }
         }
 
