@@ -500,6 +500,7 @@ namespace CytaVan.Audio
         internal void Reset()
         {
             fieldProgress_ = 0;
+            removedCount_ = 0;
             fieldRange_ = 0;
             writingField_ = null;
 
