@@ -163,6 +163,9 @@ namespace CytaVan.SongEditorControl
             commands.Add(new MementoCommand<ScoreBeat[], Score>(Score.BeatListMemento, beatMemento));
 
             commandManager.Invoke(commands);
+
+            Score.TempoListMemento = tempoMemento;
+            Score.BeatListMemento = beatMemento;
         }
 
         /// <summary>
