@@ -81,7 +81,8 @@ namespace CytaVan.SongEditorControl
         /// </summary>
         private void okButton_Click(object sender, RoutedEventArgs e)
         {
-            // Adds the checked tracks to SelectedTrackNumber before the caller reads the result.
+            // Recounts the checked tracks into SelectedTrackNumber before the caller reads the result.
+            this.midi.SelectedTrackNumber = 0;
             foreach (MidiTrack track in this.midi.Tracks) {
                 if (track.IsChecked == true) {
                     this.midi.SelectedTrackNumber += 1;
