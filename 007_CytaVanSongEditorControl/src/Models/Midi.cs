@@ -215,8 +215,8 @@ namespace CytaVan.SongEditorControl.Models
                                 }
 
                                 // In channel mode this indexes the channel tracks by file-track
-                                // number, so it needs at most 16 file tracks.
-                                var track2 = midiTracks[track];
+                                // number; later file tracks get a spare track that only takes a name.
+                                var track2 = (track < midiTracks.Count) ? midiTracks[track] : new MidiTrack();
 
                                 int clock = 0;
                                 ulong deltaTime = 0;
@@ -328,9 +328,8 @@ namespace CytaVan.SongEditorControl.Models
                                     //ControlChange
                                     else if (preEventType >= 0xb0 && preEventType <= 0xbf)
                                     {
-                                        // Here 0x7e as the controller byte is taken to carry one
-                                        // extra data byte.
-                                        data3Read += (data3[data3Read] == 0x7e) ? 3 : 2;
+                                        // Every control change carries two data bytes.
+                                        data3Read += 2;
                                     }
                                     //ProgramChange
                                     else if (preEventType >= 0xc0 && preEventType <= 0xcf)
@@ -738,9 +737,8 @@ namespace CytaVan.SongEditorControl.Models
 
                         bodyList.AddRange(trackDeltaZero);
 
-                        // The writer puts octave 0 at note 12 (octave + 1) * 12, while the reader
-                        // uses noteNum / 12, so a file that is read and written back moves up one
-                        // octave.
+                        // Score octaves are one below MIDI octaves (Score.LoadFromMidi subtracts 1),
+                        // so score octave 4, step 0 is note 60.
                         var pitchKeyNumber = (byte)((noteElement.PitchOctave + 1) * 12 + noteElement.PitchStep);
                         trackNoteOnData[1] = pitchKeyNumber;
                         bodyList.AddRange(trackNoteOnData);
