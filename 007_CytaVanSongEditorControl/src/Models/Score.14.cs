@@ -256,9 +256,9 @@ namespace CytaVan.SongEditorControl.Models
 
                         if (this.NewTiming != null)
                         {
-                            // Only timings before the end of this new segment are moved.
+                            // Only timings before the end of this old segment are moved.
                             // TimingIndex carries over, so each entry is converted once.
-                            while (TimingIndex < this.NewTiming.Length && this.NewTiming[TimingIndex] < NewInv2)
+                            while (TimingIndex < this.NewTiming.Length && this.NewTiming[TimingIndex] < OldInv2)
                             {
                                 if (this.NewTiming[TimingIndex] != -2e+10)
                                 {
@@ -345,12 +345,12 @@ namespace CytaVan.SongEditorControl.Models
                         // of the previous phoneme. For example, i=2 starts at entry 9 and ends at
                         // entry 14.
                         int timingPtr = i * 5 - 1;
-                        start = this.NewTiming[timingPtr] == -2e+10 ?
+                        start = this.NewTiming == null || this.NewTiming[timingPtr] == -2e+10 ?
                             this.BaseTiming[timingPtr] : this.NewTiming[timingPtr];
                     }
 
                     int timingPtr2 = (i + 1) * 5 - 1;
-                    double end = this.NewTiming[timingPtr2] == -2e+10 ?
+                    double end = this.NewTiming == null || this.NewTiming[timingPtr2] == -2e+10 ?
                         this.BaseTiming[timingPtr2] : this.NewTiming[timingPtr2];
 
                     // Seconds are written in 100 ns units, so 1.5 s becomes 15000000.
