@@ -126,7 +126,7 @@ namespace CytaVan.SongEditorControl.Models
                         // Same split as the tempo case, this time at time-signature changes. The
                         // note variable still holds the element that was removed, so a tail that
                         // crosses a beat change is handled on the next restart.
-                        if (BeatList.Count >= 2)
+                        if (BeatList.Count >= 2 && eraser.Contains(note))
                         {
                             foreach (var beat in BeatList)
                             {
@@ -1022,8 +1022,8 @@ namespace CytaVan.SongEditorControl.Models
         internal int FillSpaces(int duration)
         {
             int changeCount = 0;
-            // Range comes from TestFillSpaces, which must run first. The indices are assumed to
-            // point at notes, since each element is cast directly to ScoreNote.
+            // Range comes from TestFillSpaces, which must run first. Elements inside the range
+            // that are not notes are skipped.
             if (duration > 0 && duration <= 960 && lastSelectNoteIndex < ElementList.Count)
             {
                 var changedElements = new List<ScoreElement>();
@@ -1031,6 +1031,10 @@ namespace CytaVan.SongEditorControl.Models
                 ScoreNote prevNote = null;
                 for (int i = firstSelectNoteIndex; i <= lastSelectNoteIndex; i++)
                 {
+                    if (ElementList[i].Type != ScoreElementType.Note)
+                    {
+                        continue;
+                    }
                     var note = (ScoreNote)ElementList[i];
                     if (prevNote != null)
                     {
