@@ -687,6 +687,9 @@ namespace CytaVan.SongEditorControl.Models {
         // samples are shifted; marker entries stay unset.
         int startPara = (int)(GetTime(clock) / 5d);
         int endPara = (int)(GetTime(clock + duration) / 5d);
+        if (endPara > NewLogF0.Length) {
+          endPara = NewLogF0.Length;
+        }
         // Shift in log frequency for movePitch semitones: twelve semitones add one Log2, one
         // octave.
         double dif = Definition.Log2 * movePitch / 12d;
