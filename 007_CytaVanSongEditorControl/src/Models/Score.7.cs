@@ -500,6 +500,7 @@ namespace CytaVan.SongEditorControl.Models
             {
                 endMeasure = int.MaxValue;
                 int beatClock = timeResoluthion * beats;
+                int runResolution = timeResoluthion;
                 while (bi < BeatList.Count)
                 {
                     ScoreBeat be = BeatList[bi++];
@@ -515,10 +516,11 @@ namespace CytaVan.SongEditorControl.Models
                     }
                 }
 
-                // The last run has endMeasure int.MaxValue, so the loop always ends there.
-                if (endMeasure >= measure)
+                // Bar endMeasure is the first bar of the next signature, so it is left to the next
+                // run; the last run has endMeasure int.MaxValue, so the loop always ends there.
+                if (endMeasure > measure)
                 {
-                    retClock += beatClock * (measure - pastMeasure) + beat * timeResoluthion + tick;
+                    retClock += beatClock * (measure - pastMeasure) + beat * runResolution + tick;
                     return retClock;
                 }
                 else
