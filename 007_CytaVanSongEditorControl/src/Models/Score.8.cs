@@ -391,7 +391,7 @@ namespace CytaVan.SongEditorControl.Models
                                                     if (phonLastIndex - phonIndex >= 2)
                                                     {
                                                         note.Phonetic = note.Lyric.Substring(phonIndex + 1, phonLastIndex - phonIndex - 1);
-                                                        note.Lyric = (phonIndex > 0 ? note.Lyric.Substring(0, phonIndex - 1) : null);
+                                                        note.Lyric = (phonIndex > 0 ? note.Lyric.Substring(0, phonIndex) : null);
                                                     }
                                                 }
                                                 // Middle and end syllables get a leading "-",
