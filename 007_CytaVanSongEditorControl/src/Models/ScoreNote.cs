@@ -267,6 +267,8 @@ namespace CytaVan.SongEditorControl.Models
                 return true;
             }
 
+            PitchStep -= value;
+
             return false;
         }
     }
