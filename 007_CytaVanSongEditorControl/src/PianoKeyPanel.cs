@@ -142,11 +142,24 @@ namespace CytaVan.SongEditorControl
         public PianoKeyPanel()
         {
             // 8 octaves of 13 rows each. At the default NoteHeight of 14 this is 1456. The value
-            // comes from NoteHeight when the panel is constructed, so a later NoteHeight change
-            // leaves it as it was.
+            // comes from NoteHeight when the panel is constructed, and is recomputed whenever
+            // NoteHeight changes.
             extent.Height = NoteHeight * (13 * 8);
         }
         #endregion
+
+        protected override void OnPropertyChanged(DependencyPropertyChangedEventArgs e)
+        {
+            base.OnPropertyChanged(e);
+            if (e.Property == NoteHeightProperty)
+            {
+                extent.Height = NoteHeight * (13 * 8);
+                if (this.scrollOwner != null)
+                {
+                    this.scrollOwner.InvalidateScrollInfo();
+                }
+            }
+        }
 
         #region インスタンスのメソッド
 
