@@ -224,14 +224,13 @@ namespace CytaVan.SongEditorControl
 				double num = 18.0;
 				// This is the thumb length WPF would give in pixels: viewport / (range + viewport)
 				// * track length. If it falls under 18 px, ViewportSize is raised so the thumb is
-				// exactly 18 px. Track is read before its null check here, so the check only
-				// protects the assignment.
-				double viewportSize = pianoRollScrollViewer.ViewportWidth / (pianoRollHorizontalScrollBar.Maximum - pianoRollHorizontalScrollBar.Minimum + pianoRollScrollViewer.ViewportWidth) * pianoRollHorizontalScrollBar.Track.ActualWidth;
+				// exactly 18 px. Without a Track the length is NaN and the assignment is skipped.
+				double viewportSize = (pianoRollHorizontalScrollBar.Track != null) ? (pianoRollScrollViewer.ViewportWidth / (pianoRollHorizontalScrollBar.Maximum - pianoRollHorizontalScrollBar.Minimum + pianoRollScrollViewer.ViewportWidth) * pianoRollHorizontalScrollBar.Track.ActualWidth) : double.NaN;
 				if (!double.IsNaN(viewportSize) && pianoRollHorizontalScrollBar.Track != null)
 				{
 					pianoRollHorizontalScrollBar.ViewportSize = ((viewportSize < num && pianoRollHorizontalScrollBar.Track.ActualWidth > num) ? (num * (pianoRollHorizontalScrollBar.Maximum - pianoRollHorizontalScrollBar.Minimum) / (pianoRollHorizontalScrollBar.Track.ActualWidth - num)) : pianoRollScrollViewer.ViewportWidth);
 				}
-				double viewportSize2 = pianoRollScrollViewer.ViewportHeight / (pianoRollVerticalScrollBar.Maximum - pianoRollVerticalScrollBar.Minimum + pianoRollScrollViewer.ViewportHeight) * pianoRollVerticalScrollBar.Track.ActualHeight;
+				double viewportSize2 = (pianoRollVerticalScrollBar.Track != null) ? (pianoRollScrollViewer.ViewportHeight / (pianoRollVerticalScrollBar.Maximum - pianoRollVerticalScrollBar.Minimum + pianoRollScrollViewer.ViewportHeight) * pianoRollVerticalScrollBar.Track.ActualHeight) : double.NaN;
 				if (!double.IsNaN(viewportSize2) && pianoRollVerticalScrollBar.Track != null)
 				{
 					pianoRollVerticalScrollBar.ViewportSize = ((viewportSize2 < num && pianoRollVerticalScrollBar.Track.ActualHeight > num) ? (num * (pianoRollVerticalScrollBar.Maximum - pianoRollVerticalScrollBar.Minimum) / (pianoRollVerticalScrollBar.Track.ActualHeight - num)) : pianoRollScrollViewer.ViewportHeight);
