@@ -540,6 +540,10 @@ namespace CytaVan.SongEditorControl
                                 // The erase drag starts even when no note was hit, so a drag that
                                 // begins in empty space still erases notes it passes over.
                                 isDragDone = pianoRollPanel.DragStart(pointX, pointY, PianoRollPanel.DragModeKind.Erase);
+                                if (isDragDone)
+                                {
+                                    Mouse.Capture(pianoRollPanel);
+                                }
                             }
 
                             pianoRollPanel.InvalidateVisual();
