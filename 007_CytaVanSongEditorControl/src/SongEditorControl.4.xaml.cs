@@ -240,13 +240,14 @@ namespace CytaVan.SongEditorControl
       if (score != null && fileName != null)
       {
         string ext = Path.GetExtension(fileName);
-        if (string.Compare(ext, ".xml", true) == 0)
+        if (string.Compare(ext, ".xml", true) == 0 || string.Compare(ext, ".musicxml", true) == 0)
         {
           List<Memento.ICommand> commandList = new List<Memento.ICommand>();
           // MusicXML always brings its tempo and beat map with it, so that map is recorded as an
           // undo step.
           bool conductorTrack = true;
-          score.LoadFromMusicXml(fileName, conductorTrack);
+          if (score.LoadFromMusicXml(fileName, conductorTrack) == null)
+            return false;
           // QuantizeNote reports what it adjusted: 1 is length, 2 is position, and any other
           // non-zero value is both. The user is told after the undo commands are stored.
           int importStatus = score.QuantizeNote();
@@ -330,11 +331,13 @@ namespace CytaVan.SongEditorControl
                 strMessage = Properties.Resources.AdjustNotesPositionLength;
               MessageBox.Show(Application.Current.MainWindow, strMessage, Properties.Resources.MidiImportDialogTitle, MessageBoxButton.OK, MessageBoxImage.Information);
             }
+            score.BaseTiming = score.BaseC0 = score.BaseLogF0 = score.BaseVibAmp = score.BaseVibFrq = null;
+            score.NewTiming = score.NewC0 = score.NewLogF0 = score.NewVibAmp = score.NewVibFrq = score.NewAlpha = null;
+            score.PhonemeSequence = null;
+            score.IsWroteNewTiming = score.IsWroteNewC0 = score.IsWroteNewLogF0 = score.IsWroteNewVibAmp = score.IsWroteNewVibFrq = score.IsWroteNewAlpha = false;
           }
-          score.BaseTiming = score.BaseC0 = score.BaseLogF0 = score.BaseVibAmp = score.BaseVibFrq = null;
-          score.NewTiming = score.NewC0 = score.NewLogF0 = score.NewVibAmp = score.NewVibFrq = score.NewAlpha = null;
-          score.PhonemeSequence = null;
-          score.IsWroteNewTiming = score.IsWroteNewC0 = score.IsWroteNewLogF0 = score.IsWroteNewVibAmp = score.IsWroteNewVibFrq = score.IsWroteNewAlpha = false;
+          else
+            return false;
         }
         else if (string.Compare(ext, ".ccs", true) == 0)
         {
