@@ -167,12 +167,12 @@ namespace CytaVan.SongEditorControl
 								Score score = item.Value;
 								if (IsTargetAllMeasure || score == Score) {
 									foreach (ScoreTempo elem in Score.TempoList) {
-										if (elem.Clock > totalClock) {
+										if (score == Score && elem.Clock > totalClock) {
 											elem.Clock += wholeNoteLength;
 										}
 									}
 									foreach (ScoreBeat elem in Score.BeatList) {
-										if (elem.Clock > totalClock) {
+										if (score == Score && elem.Clock > totalClock) {
 											elem.Clock += wholeNoteLength;
 										}
 									}
@@ -259,8 +259,10 @@ namespace CytaVan.SongEditorControl
 					int beforeStartClock = (startClock <= 0) ? 0 : startClock - 1;
 					ScoreTempo beforeTempoElem = Score.GetTempoElement(beforeStartClock);
 					ScoreTempo endTempoElem = Score.GetTempoElement(endClock);
+					bool endTempoAtEnd = endTempoElem != null && endTempoElem.Clock == endClock;
 					ScoreBeat beforeBeatElem = Score.GetBeatElement(beforeStartClock);
 					ScoreBeat endBeatElem = Score.GetBeatElement(endClock);
+					bool endBeatAtEnd = endBeatElem != null && endBeatElem.Clock == endClock;
 					// Removing from a List invalidates its enumerator, so the scan restarts from
 					// the beginning after each removal. The mark at clock 0 is never removed, so
 					// the song always keeps an initial tempo.
@@ -278,7 +280,7 @@ namespace CytaVan.SongEditorControl
 					// If the tempo after the cut differs from the one before it, the later tempo
 					// is re-inserted at the cut point. Otherwise the kept music would play at the
 					// wrong tempo.
-					if (beforeTempoElem != null && endTempoElem != null && beforeTempoElem.Tempo != endTempoElem.Tempo) {
+					if (beforeTempoElem != null && endTempoElem != null && !endTempoAtEnd && beforeTempoElem.Tempo != endTempoElem.Tempo) {
 						ScoreTempo keepTempo = new ScoreTempo(endTempoElem.Tempo) {
 							Clock = startClock,
 						};
@@ -300,7 +302,7 @@ namespace CytaVan.SongEditorControl
 					}
 					// A time signature that changes across the cut is carried to the cut point,
 					// the same way as tempo.
-					if (beforeBeatElem != null && endBeatElem != null) {
+					if (beforeBeatElem != null && endBeatElem != null && !endBeatAtEnd) {
 						if (beforeBeatElem.Beats != endBeatElem.Beats || beforeBeatElem.BeatType != endBeatElem.BeatType) {
 							ScoreBeat keepBeat = new ScoreBeat(endBeatElem.Beats, endBeatElem.BeatType) {
 								Clock = startClock,
@@ -316,10 +318,13 @@ namespace CytaVan.SongEditorControl
 						if (IsTargetAllMeasure || score == Score) {
 							// Key and dynamics are read before any elements are removed, so the
 							// values in force on both sides of the cut are still available.
-							ScoreKey beforeKey = Score.GetKey(beforeStartClock);
-							ScoreKey endKey = Score.GetKey(endClock);
-							ScoreDynamics beforeDynamics = Score.GetDynamics(beforeStartClock);
-							ScoreDynamics endDynamics = Score.GetDynamics(endClock);
+							ScoreKey beforeKey = score.GetKey(beforeStartClock);
+							ScoreKey endKey = score.GetKey(endClock);
+							ScoreDynamics beforeDynamics = score.GetDynamics(beforeStartClock);
+							ScoreDynamics endDynamics = score.GetDynamics(endClock);
+							bool endKeyAtEnd = endKey != null && endKey.Clock == endClock;
+							bool endDynamicsAtEnd = endDynamics != null && endDynamics.Clock == endClock;
+							HashSet<ScoreNote> trimmedNotes = new HashSet<ScoreNote>();
 							for (IEnumerator<ScoreElement> enumElem = score.ElementList.GetEnumerator(); enumElem.MoveNext();) {
 								ScoreElement elem = enumElem.Current;
 								if (elem.Type == ScoreElementType.Note) {
@@ -344,7 +349,7 @@ namespace CytaVan.SongEditorControl
 										// startClock plus any part past endClock. A note at 0
 										// lasting 4000 with a cut of 1920 to 3840 becomes 1920+160
 										// = 2080.
-										if (endNoteClock > startClock) {
+										if (endNoteClock > startClock && trimmedNotes.Add(note)) {
 											note.Duration = (uint)(startClock - note.Clock);
 											if (endNoteClock > endClock) {
 												note.Duration += (uint)(endNoteClock - endClock);
@@ -367,22 +372,22 @@ namespace CytaVan.SongEditorControl
 									elem.Clock -= shiftDelta;
 								}
 							}
-							if (beforeKey != null && endKey != null) {
+							if (beforeKey != null && endKey != null && !endKeyAtEnd) {
 								if (beforeKey.Fifths != endKey.Fifths || beforeKey.Mode != endKey.Mode) {
 									ScoreKey keepKey = new ScoreKey(endKey.Fifths, endKey.Mode) {
 										Clock = startClock,
 										Measure = endKey.Measure - length,
 									};
-									Score.ElementList.Add(keepKey);
+									score.ElementList.Add(keepKey);
 								}
 							}
-							if (beforeDynamics != null && endDynamics != null && beforeDynamics.Dynamics != endDynamics.Dynamics) {
+							if (beforeDynamics != null && endDynamics != null && !endDynamicsAtEnd && beforeDynamics.Dynamics != endDynamics.Dynamics) {
 								ScoreDynamics keepDynamics = new ScoreDynamics(endDynamics.Dynamics) {
 									Clock = startClock,
 								};
-								Score.ElementList.Add(keepDynamics);
+								score.ElementList.Add(keepDynamics);
 							}
-							Score.ElementList.Sort();
+							score.ElementList.Sort();
 							score.UpdateTotalLength();
 							if (score.IsWroteNewLogF0 || score.IsWroteNewC0 || score.IsWroteNewVibAmp || score.IsWroteNewVibFrq || score.IsWroteNewAlpha) {
 								score.ShortenParameter5(start, end);
