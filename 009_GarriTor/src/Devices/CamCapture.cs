@@ -183,10 +183,9 @@ namespace GarriTor.Devices
 
 				byte devIsLost = (byte)(cam->IsDeviceLost() == true ? 1 : 0);
 
-                // The cached flag keeps the native answer, while the returned value is its
-                // inverse.
+                // The cached flag and the returned value both keep the native answer.
                 isDeviceLost = (devIsLost) == 0 ? false : true;
-                return ((devIsLost) == 0 ? true : false);
+                return ((devIsLost) == 0 ? false : true);
 			}
 		}
 
