@@ -144,7 +144,7 @@ namespace GarriTor.Encoder
         unsafe public void SetRateControl(RateControlTypes controlType,
             int IQuantizer, int PQuantizer)
         {
-            if (controlType == RateControlTypes.VARIABLE_BITRATE)
+            if (controlType == RateControlTypes.CONSTANT_QUALITY)
             {
                 this.encoder->rate_control_ = 0;
                 this.encoder->codec_.encoder_.quantizer_i_ = IQuantizer;
