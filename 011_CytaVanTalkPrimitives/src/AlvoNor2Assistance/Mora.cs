@@ -123,8 +123,13 @@ namespace CytaVan.Talk.Primitives.AlvoNor2Assistance
 
         public override Int32 GetHashCode()
         {
-            // This is the object's identity hash, so equal moras can have different hash codes.
-            return base.GetHashCode();
+            // The hash follows Equals: the joined phonemes compared ignoring case.
+            if (this.Phonemes == null)
+            {
+                return 0;
+            }
+
+            return StringComparer.CurrentCultureIgnoreCase.GetHashCode(String.Join(String.Empty, this.Phonemes));
         }
 
         /// <summary>
