@@ -109,8 +109,8 @@ namespace CytaVan.Talk.Primitives.AlvoNor2Assistance
 
         public override Int32 GetHashCode()
         {
-            // This is the identity hash, so two Equal words can have different hash codes.
-            return base.GetHashCode();
+            // The hash depends only on the mora count, so two Equal words share a hash code.
+            return this.Moras == null ? 0 : this.Moras.Length;
         }
 
         /// <summary>
