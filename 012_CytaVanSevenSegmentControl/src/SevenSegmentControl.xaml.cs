@@ -47,15 +47,15 @@ namespace CytaVan.SevenSegmentControl
                     0.0,
                     (d, e) =>
                     {
-                        // Setting Value while the edit box is open commits its text first, so the
-                        // box never lingers showing a stale number.
+                        // Setting Value while the edit box is open closes it without committing, so
+                        // the box never lingers showing a stale number.
                         var control = d as SevenSegmentControl;
                         if (control.textBox != null)
                         {
-                            // The new value is written into the box before committing, so the
-                            // commit parses the value just set rather than what the user typed.
+                            // The new value is written into the box before it closes, so the
+                            // typed text is discarded and the value just set stays.
                             control.textBox.Text = e.NewValue.ToString();
-                            control.textBoxEnd(true);
+                            control.textBoxEnd(false);
                         }
                         control.SetToolTip();
                     }));
