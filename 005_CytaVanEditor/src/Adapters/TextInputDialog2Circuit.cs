@@ -151,9 +151,9 @@ namespace CytaVan.Editor.Adapters {
     /// <see cref="TextInputDialog2Circuit"/> クラスの新しいインスタンスを初期化します。
     /// </summary>
     public TextInputDialog2Circuit(UnitGroupCircuit entryGroup) {
-      // When no group is given, the first available talk voice is used; FirstOrDefault returns
-      // null on an empty list, so .Id then throws.
-      this.selectedCast = entryGroup.IfNotNull(item => item.CastId) ?? ObjectHolder.ProductLibrary.AvailableTalkVocalSources.FirstOrDefault().Id;
+      // When no group is given, the first available talk voice is used; an empty voice list
+      // leaves no voice selected.
+      this.selectedCast = entryGroup.IfNotNull(item => item.CastId) ?? ObjectHolder.ProductLibrary.AvailableTalkVocalSources.FirstOrDefault()?.Id;
       // The start time is set the same way as the ClickPoint case, while
       // selectedStartTimeSpecification is left at its default, ClickPoint, so the two agree when
       // the dialog opens.
@@ -183,7 +183,7 @@ namespace CytaVan.Editor.Adapters {
           () => {
             // Submit is only enabled while the text has a character that is not whitespace, so
             // Text is not null when the action runs.
-            return !String.IsNullOrWhiteSpace(this.Text);
+            return !String.IsNullOrWhiteSpace(this.Text) && this.SelectedCast != null;
           }
         )));
       }
