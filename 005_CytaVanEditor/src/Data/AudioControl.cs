@@ -2,6 +2,7 @@ namespace CytaVan.Editor.Data
 {
     using CytaVan.Editor.MissionAssistant;
     using CytaVan.Editor.Utilities;
+    using System.Globalization;
     using System.Xml.Linq;
 
     public sealed class AudioControl : ModelBase, IPreservable
@@ -74,12 +75,12 @@ namespace CytaVan.Editor.Data
         {
             double doubleValue;
             // A missing or unparsable tempo falls back to 78.
-            this.Tempo = double.TryParse(element.AttributeOf("Tempo"), out doubleValue) ? doubleValue : defaultTempo;
+            this.Tempo = double.TryParse(element.AttributeOf("Tempo"), NumberStyles.Float, CultureInfo.InvariantCulture, out doubleValue) ? doubleValue : defaultTempo;
             this.Rhythm = new Rhythm(element.AttributeOf("Rhythm"));
             // Sets the field directly, so loading raises no change notice and leaves the stored
             // preference alone. A missing or unparsable value gives 0.0, not the stored
             // preference.
-            this.masterVolume = double.TryParse(element.AttributeOf("MasterVolume"), out doubleValue) ? doubleValue : 0.0;
+            this.masterVolume = double.TryParse(element.AttributeOf("MasterVolume"), NumberStyles.Float, CultureInfo.InvariantCulture, out doubleValue) ? doubleValue : 0.0;
             this.Sensor = new AlterationSensor(this);
         }
 
