@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 using System.Linq;
 using System.Xml.Linq;
 using CytaVan.Editor.Utilities;
@@ -133,11 +134,11 @@ namespace CytaVan.Editor.Data
 				var volumeText = element.AttributeOf("Volume");
 				// A missing or unparsable attribute leaves the value at 0, which matches
 				// ToXElement leaving out zero values.
-				if (!string.IsNullOrWhiteSpace(volumeText) && double.TryParse(volumeText, out value)) this.Volume = value;
+				if (!string.IsNullOrWhiteSpace(volumeText) && double.TryParse(volumeText, NumberStyles.Float, CultureInfo.InvariantCulture, out value)) this.Volume = value;
 				var speedText = element.AttributeOf("Speed");
-				if (!string.IsNullOrWhiteSpace(speedText) && double.TryParse(speedText, out value)) this.Speed = value;
+				if (!string.IsNullOrWhiteSpace(speedText) && double.TryParse(speedText, NumberStyles.Float, CultureInfo.InvariantCulture, out value)) this.Speed = value;
 				var toneText = element.AttributeOf("Tone");
-				if (!string.IsNullOrWhiteSpace(toneText) && double.TryParse(toneText, out value)) this.Tone = value;
+				if (!string.IsNullOrWhiteSpace(toneText) && double.TryParse(toneText, NumberStyles.Float, CultureInfo.InvariantCulture, out value)) this.Tone = value;
 				var accentStateText = element.AttributeOf("Accent");
 				if (!string.IsNullOrWhiteSpace(accentStateText))
 				{
