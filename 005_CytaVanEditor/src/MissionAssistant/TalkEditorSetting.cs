@@ -3,6 +3,7 @@ using System.CodeDom.Compiler;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Diagnostics.CodeAnalysis;
+using System.Globalization;
 using System.Linq;
 using System.Runtime.Versioning;
 using System.Text;
@@ -110,7 +111,7 @@ namespace CytaVan.Editor.MissionAssistant
 			double width;
 			// This is read and written as a plain number, so only pixel widths survive a round
 			// trip.
-			this.CastSelectionColumnWidth = new DataGridLength(double.TryParse(source.ElementOf("CastSelectionColumnWidth").Value, out width) ? width : 29.0);
+			this.CastSelectionColumnWidth = new DataGridLength(double.TryParse(source.ElementOf("CastSelectionColumnWidth").Value, NumberStyles.Float, CultureInfo.InvariantCulture, out width) ? width : 29.0);
 			CastSelectionViewStyle castSelectionViewStyle;
 			this.CastSelectionViewStyle = (Enum.TryParse<CastSelectionViewStyle>(source.ElementOf("CastSelectionViewStyle").Value, out castSelectionViewStyle) ? castSelectionViewStyle : CastSelectionViewStyle.Image);
 			SongAnalysisNavigationMode analysisNavigationMode;
@@ -154,9 +155,9 @@ namespace CytaVan.Editor.MissionAssistant
 			double scale;
 			// The vertical scale is clamped to 1..64. For example 0.3 becomes 1 and 100 becomes
 			// 64.
-			this.TalkAnalyzeScaleRatio = (double.TryParse(source.ElementOf("PhonemeGraphScale").Value, out scale) ? Math.Min(64.0, Math.Max(1.0, scale)) : 1.0);
+			this.TalkAnalyzeScaleRatio = (double.TryParse(source.ElementOf("PhonemeGraphScale").Value, NumberStyles.Float, CultureInfo.InvariantCulture, out scale) ? Math.Min(64.0, Math.Max(1.0, scale)) : 1.0);
 			// The horizontal scale has its own range, 0.5..12, so it can zoom out below 1.
-			this.TalkAnalyzeScaleRatio_Horizontal = (double.TryParse(source.ElementOf("PhonemeGraphScale_Horizontal").Value, out scale) ? Math.Min(12.0, Math.Max(0.5, scale)) : 1.0);
+			this.TalkAnalyzeScaleRatio_Horizontal = (double.TryParse(source.ElementOf("PhonemeGraphScale_Horizontal").Value, NumberStyles.Float, CultureInfo.InvariantCulture, out scale) ? Math.Min(12.0, Math.Max(0.5, scale)) : 1.0);
 			this.ShowsLengthLogarithmically = (bool.TryParse(source.ElementOf("ShowsLengthLogarithmically").Value, out boolValue) ? boolValue : true);
 			this.ShowsLengthManipulator = (bool.TryParse(source.ElementOf("ShowsLengthManipulator").Value, out boolValue) ? boolValue : true);
 			this.ShowsPhonemesByLegacyStyle = (bool.TryParse(source.ElementOf("ShowsPhonemesByLegacyStyle").Value, out boolValue) ? boolValue : false);
@@ -178,7 +179,7 @@ namespace CytaVan.Editor.MissionAssistant
 						// Durations must lie in 0..10. Anything outside that range, or
 						// unparseable, takes the prototype default for the language, for example
 						// 0.2.
-						if (!double.TryParse(definition.AttributeOf("Default"), out defaultValue) || defaultValue < 0.0 || defaultValue > 10.0)
+						if (!double.TryParse(definition.AttributeOf("Default"), NumberStyles.Float, CultureInfo.InvariantCulture, out defaultValue) || defaultValue < 0.0 || defaultValue > 10.0)
 						{
 							// This indexer throws if the parsed language has no prototype entry.
 							defaultValue = TalkEditorSetting.pauseDurationsPrototype[language][string.Empty];
@@ -189,7 +190,7 @@ namespace CytaVan.Editor.MissionAssistant
 						Dictionary<string, double> dictionary = definition.Elements("Pause").ToDictionary((XElement item) => item.AttributeOf("Symbol"), delegate(XElement item)
 						{
 							double duration;
-							if (!double.TryParse(item.AttributeOf("Duration"), out duration) || duration < 0.0 || duration > 10.0)
+							if (!double.TryParse(item.AttributeOf("Duration"), NumberStyles.Float, CultureInfo.InvariantCulture, out duration) || duration < 0.0 || duration > 10.0)
 							{
 								duration = defaultValue;
 							}
