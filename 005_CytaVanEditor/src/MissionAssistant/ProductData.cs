@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Windows;
@@ -239,9 +240,9 @@ namespace CytaVan.Editor.MissionAssistant
             Name = Enum.TryParse(source.AttributeOf("Name"), out nameTmp) ? nameTmp : BasicEffectorName.None;
 
             double value;
-            Minimum = double.TryParse(source.AttributeOf("Minimum"), out value) ? value : 0.0;
-            Maximum = double.TryParse(source.AttributeOf("Maximum"), out value) ? value : 0.0;
-            InitialValue = double.TryParse(source.AttributeOf("InitialValue"), out value) ? value : 0.0;
+            Minimum = double.TryParse(source.AttributeOf("Minimum"), NumberStyles.Float, CultureInfo.InvariantCulture, out value) ? value : 0.0;
+            Maximum = double.TryParse(source.AttributeOf("Maximum"), NumberStyles.Float, CultureInfo.InvariantCulture, out value) ? value : 0.0;
+            InitialValue = double.TryParse(source.AttributeOf("InitialValue"), NumberStyles.Float, CultureInfo.InvariantCulture, out value) ? value : 0.0;
         }
     }
 
@@ -443,7 +444,7 @@ namespace CytaVan.Editor.MissionAssistant
             Title = source.AttributeOf("Title");
 
             double value;
-            InitialValue = double.TryParse(source.AttributeOf("InitialValue"), out value) ? value : 0.0;
+            InitialValue = double.TryParse(source.AttributeOf("InitialValue"), NumberStyles.Float, CultureInfo.InvariantCulture, out value) ? value : 0.0;
 
             //言語表示情報を所有しているか
             var them = source.Elements("Title");
@@ -688,7 +689,7 @@ namespace CytaVan.Editor.MissionAssistant
                     // Needs the exact form yyyy-MM-dd HH:mm:ss, for example 2001-02-03 04:05:06.
                     // Anything else, or a missing attribute, gives the load time instead of
                     // failing.
-                    result.TimeStamp = DateTime.TryParseExact(source.AttributeOf("TimeStamp"), "yyyy-MM-dd HH:mm:ss", null, System.Globalization.DateTimeStyles.None, out time)
+                    result.TimeStamp = DateTime.TryParseExact(source.AttributeOf("TimeStamp"), "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture, DateTimeStyles.None, out time)
                         ? time
                         : DateTime.Now;
                 }
