@@ -399,9 +399,9 @@ namespace CytaVan.Editor.MissionAssistant
 					// A StartDate with a time is compared to the exact instant. A date-only value
 					// is compared by day, so it counts from midnight. A missing or unreadable
 					// value becomes MinValue and never blocks the entry.
-					if (!DateTime.TryParseExact(xElement1.AttributeOf("StartDate"), "yyyy/M/d H:m:s", null, DateTimeStyles.None, out var dateTime))
+					if (!DateTime.TryParseExact(xElement1.AttributeOf("StartDate"), "yyyy/M/d H:m:s", CultureInfo.InvariantCulture, DateTimeStyles.None, out var dateTime))
 					{
-						if (DateTime.TryParseExact(xElement1.AttributeOf("StartDate"), "yyyy/M/d", null, DateTimeStyles.None, out dateTime))
+						if (DateTime.TryParseExact(xElement1.AttributeOf("StartDate"), "yyyy/M/d", CultureInfo.InvariantCulture, DateTimeStyles.None, out dateTime))
 						{
 							predicate1 = (DateTime a) => a.Date <= now.Date;
 						}
@@ -413,9 +413,9 @@ namespace CytaVan.Editor.MissionAssistant
 					// EndDate follows the same rules as StartDate. A date-only end keeps the entry
 					// shown through the whole of that day. A missing or unreadable end becomes
 					// MaxValue.
-					if (!DateTime.TryParseExact(xElement1.AttributeOf("EndDate"), "yyyy/M/d H:m:s", null, DateTimeStyles.None, out DateTime dateTime2))
+					if (!DateTime.TryParseExact(xElement1.AttributeOf("EndDate"), "yyyy/M/d H:m:s", CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime dateTime2))
 					{
-						if (DateTime.TryParseExact(xElement1.AttributeOf("EndDate"), "yyyy/M/d", null, DateTimeStyles.None, out dateTime2))
+						if (DateTime.TryParseExact(xElement1.AttributeOf("EndDate"), "yyyy/M/d", CultureInfo.InvariantCulture, DateTimeStyles.None, out dateTime2))
 						{
 							predicate = (DateTime a) => a.Date >= now.Date;
 						}
