@@ -256,7 +256,7 @@ namespace CytaVan.Editor.Adapters
                                 foreach (var sample in samples)
                                 {
                                     // A rate of exactly 1 skips the multiply.
-                                    if (outerVolumeRate != 1) writer.Write(SampleConverter.Convert((short)(sample * outerVolumeRate)));
+                                    if (outerVolumeRate != 1) writer.Write(SampleConverter.Convert((short)Math.Max(short.MinValue, Math.Min(short.MaxValue, sample * outerVolumeRate))));
                                     else writer.Write(SampleConverter.Convert((short)sample));
                                 }
 
