@@ -347,10 +347,11 @@ namespace CytaVan.Editor.Adapters
                     this.filterString = value;
                     // Splits on ASCII and full-width spaces and turns each token into a regex
                     // where "*" becomes ".*" and "?" becomes "."; other characters pass through
-                    // unescaped, so they keep their regex meaning. An empty or null value sets the
-                    // patterns to null, which ShowsThis never reads because it checks FilterString
-                    // first.
-                    this.filterPatterns = string.IsNullOrEmpty(value) ? null : value.Split(new[] { ' ', '　' }, StringSplitOptions.RemoveEmptyEntries).Select(token => System.Text.RegularExpressions.Regex.Replace(token, @"\*|\?", match =>
+                    // unescaped, so they keep their regex meaning, unless the token then forms no
+                    // valid pattern, in which case they are matched literally. An empty or null
+                    // value sets the patterns to null, which ShowsThis never reads because it
+                    // checks FilterString first.
+                    this.filterPatterns = string.IsNullOrEmpty(value) ? null : value.Split(new[] { ' ', '　' }, StringSplitOptions.RemoveEmptyEntries).Select(token => CytaVan.Editor.Utilities.Utility.ToValidPattern(token, System.Text.RegularExpressions.Regex.Replace(token, @"\*|\?", match =>
                     {
                         switch (match.Value)
                         {
@@ -358,7 +359,7 @@ namespace CytaVan.Editor.Adapters
                             case "?": return @".";
                             default: return string.Empty;
                         }
-                    })).ToArray();
+                    }))).ToArray();
                     // The view must be refreshed after filterPatterns is replaced, because the
                     // filter reads those patterns; FilteringResultIsEmpty is raised afterwards so
                     // it sees the refreshed count.
