@@ -62,6 +62,21 @@ namespace CytaVan.Tests.Audio
             }
         }
 
+        /// <summary>
+        /// A source that has been mixed (mixing trims what it has played) and is then stored
+        /// again, as a talk line is when it plays again, has the length of its new samples.
+        /// </summary>
+        [Fact]
+        public void ASourceStoredAgainAfterMixingHasItsNewLength()
+        {
+            var source = new SoundBuffer(48000, 1);
+            source.StoreSamples(48000, 1, new double[4800]);
+            var mix = new SoundBuffer(48000, 1, TimeSpan.FromMilliseconds(100));
+            mix.Mix(TimeSpan.Zero, TimeSpan.FromMilliseconds(50), new IPlaybackDescription[] { new GeneralDescription(TimeSpan.Zero, TimeSpan.FromMilliseconds(100), source) });
+            source.StoreSamples(48000, 1, new double[4800]);
+            Assert.Equal(TimeSpan.FromMilliseconds(100), source.Duration);
+        }
+
         [Fact]
         public void PlaySamplesCallsItsHandlerOnce()
         {

@@ -1,10 +1,13 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
+using System.Reflection;
 using System.Security;
 using System.Security.Cryptography;
 using System.Text;
+using System.Threading;
 using System.Xml.Linq;
 using CytaVan.Editor;
 using CytaVan.Editor.Data;
@@ -65,6 +68,8 @@ namespace CytaVan.Tests.Editor
         {
             var network = new NetworkSetting(new NetworkSetting { WebProxyMethod = WebProxyMethod.Custom, WebProxyAddress = new Uri("http://proxy.invalid:8080/"), BypassProxyOnLocal = true }.ToXElement());
             Assert.Equal(new object[] { WebProxyMethod.Custom, "http://proxy.invalid:8080/", true }, new object[] { network.WebProxyMethod, network.WebProxyAddress.ToString(), network.BypassProxyOnLocal });
+            var noAddress = new NetworkSetting(new NetworkSetting { WebProxyMethod = WebProxyMethod.Custom }.ToXElement());
+            Assert.Equal(new object[] { WebProxyMethod.Custom, null }, new object[] { noAddress.WebProxyMethod, noAddress.WebProxyAddress });
 
             var audioElement = new AudioSetting { CurrentDevice = string.Empty, MasterVolume = -6 }.ToXElement();
             Assert.Equal(AudioSetting.DefaultDeviceIndicator, audioElement.Element("CurrentDevice").Value);
@@ -81,6 +86,44 @@ namespace CytaVan.Tests.Editor
             var window = new MainWindowSetting(new XElement("RuntimeSettings").ElementOf("MainWindowSetting"));
             Assert.Equal(string.Empty, window.Owner);
             Assert.Equal("MainWindowSetting", window.ToXElement().Name.LocalName);
+        }
+
+        /// <summary>
+        /// Settings are written in invariant form, so on a system whose culture writes a decimal
+        /// comma they read back with their fractions.
+        /// </summary>
+        [Fact]
+        public void FractionsReadBackUnderACommaDecimalCulture()
+        {
+            var culture = Thread.CurrentThread.CurrentCulture;
+            try
+            {
+                Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+                Assert.Equal(-0.5, new AudioSetting(new AudioSetting { MasterVolume = -0.5 }.ToXElement()).MasterVolume);
+                Assert.Equal(0.5, new SongDirection(new SongDirection("SONG-1", 0.5).ToXElement()).Alpha);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
+
+        /// <summary>
+        /// Importing phrase clips into a clip file that is longer than the merged tree (here
+        /// padded with spaces) leaves a file holding the merged tree alone.
+        /// </summary>
+        [Fact]
+        public void MergedPhraseClipFileHoldsOnlyTheMergedTree()
+        {
+            var merge = typeof(AppSettingArchiveHelper).GetMethod("MergeSettings", BindingFlags.NonPublic | BindingFlags.Static);
+            var host = new MemoryStream();
+            var text = Encoding.UTF8.GetBytes("<PhraseClips>" + new string(' ', 1000) + "</PhraseClips>");
+            host.Write(text, 0, text.Length);
+            host.Position = 0;
+            var guest = new MemoryStream(Encoding.UTF8.GetBytes("<PhraseClips><Clip Id=\"X\" /></PhraseClips>"));
+            merge.Invoke(null, new object[] { SettingDataKind.PhraseClips, host, guest });
+            host.Position = 0;
+            Assert.Equal("X", XElement.Load(host).Element("Clip").AttributeOf("Id"));
         }
 
         /// <summary>

@@ -35,6 +35,10 @@ namespace CytaVan.Tests.Editor
 
             Assert.Equal(@"C:\work\song.ccs", loadingType.GetProperty("FilePath").GetValue(loading));
             Assert.Single(((IEnumerable)helperType.GetProperty("Switches").GetValue(helper)).Cast<object>());
+
+            var quoted = create(helperType, "\"C:\\Program Files\\CytaVan\\CytaVan Creative Studio.exe\" /load:\"C:\\My Songs\\song.ccs\"");
+            loading = helperType.GetMethod("Find").MakeGenericMethod(loadingType).Invoke(quoted, null);
+            Assert.Equal(@"C:\My Songs\song.ccs", loadingType.GetProperty("FilePath").GetValue(loading));
         }
     }
 }

@@ -75,6 +75,25 @@ namespace CytaVan.Tests.Song
             Assert.Equal(new[] { 0, 3, 4 }, new[] { beat.Clock, beat.Beats, beat.BeatType });
         }
 
+        /// <summary>
+        /// A control change of controller 126 (mono mode on) has the usual two data bytes, so the
+        /// note after it is still read.
+        /// </summary>
+        [Fact]
+        public void AControlChange126KeepsTheRestOfTheTrack()
+        {
+            var midi = Write(
+                Header(1, 1, 480),
+                Chunk("MTrk",
+                    0x00, 0xB0, 0x7E, 0x00,
+                    0x00, 0x90, 60, 100,
+                    0x83, 0x60, 0x80, 60, 0,
+                    0x00, 0xFF, 0x2F, 0x00));
+
+            Assert.Equal(0, midi.GetTrack());
+            Assert.Equal(1, midi.Tracks[0].NoteNumber);
+        }
+
         [Theory]
         [InlineData(false, 1, 1, 480, -1)]    // no MThd
         [InlineData(true, 2, 1, 480, -2)]     // format 2

@@ -19,6 +19,7 @@ namespace CytaVan.Tests.Talk
         public sealed class Side : MarshalByRefObject
         {
             public void StartHost() { TalkingServiceHost.Instance.Start(); }
+            public void StopHost() { TalkingServiceHost.Instance.Stop(); }
             public void DisposeHost() { TalkingServiceHost.Instance.Dispose(); }
             public Version EditorVersion() { return typeof(TalkingServiceHost).Assembly.GetName().Version; }
             public bool IsHostStarted() { return ServiceControl.IsHostStarted; }
@@ -43,6 +44,12 @@ namespace CytaVan.Tests.Talk
                 host.StartHost();
                 Assert.True(client.IsHostStarted());
                 Assert.Equal(host.EditorVersion(), client.HostVersion());
+
+                // Stopped, then started again.
+                host.StopHost();
+                Assert.False(client.IsHostStarted());
+                host.StartHost();
+                Assert.True(client.IsHostStarted());
 
                 host.DisposeHost();
                 Assert.False(client.IsHostStarted());
