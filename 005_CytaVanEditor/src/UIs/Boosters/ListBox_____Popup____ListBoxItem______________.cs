@@ -17,8 +17,17 @@ namespace CytaVan.Editor.UIs.Boosters
         {
             base.OnAttached();
 
+            this.AssociatedObject.Loaded += this.AssociatedObject_Loaded;
             this.AssociatedObject.Unloaded += this.AssociatedObject_Unloaded;
             this.AssociatedObject.PreviewMouseUp += this.AssociatedObject_PreviewMouseUp;
+        }
+
+        private void AssociatedObject_Loaded(object sender, RoutedEventArgs e)
+        {
+            this.AssociatedObject.PreviewMouseUp -= this.AssociatedObject_PreviewMouseUp;
+            this.AssociatedObject.PreviewMouseUp += this.AssociatedObject_PreviewMouseUp;
+            this.AssociatedObject.Unloaded -= this.AssociatedObject_Unloaded;
+            this.AssociatedObject.Unloaded += this.AssociatedObject_Unloaded;
         }
 
 
