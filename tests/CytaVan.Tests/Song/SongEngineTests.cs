@@ -9,7 +9,7 @@ using Xunit;
 namespace CytaVan.Tests.Song
 {
     /// <summary>
-    /// 007 reaches CytaVan.Song.dll only by reflection and dynamic (Models/Score.cs:203-282 and
+    /// 007 reaches CytaVan.Song.dll only by reflection and dynamic (Score's constructor and
     /// the singer calls): the names and shapes it uses are checked against the built assembly.
     /// </summary>
     public class SongEngineTests
@@ -21,7 +21,7 @@ namespace CytaVan.Tests.Song
             return folder;
         }
 
-        // Shapes of 007's callbacks (Score.9-14), bound the way Score's constructor binds them.
+        // Shapes of 007's callbacks (Score's playback, sequence and parameter pieces), bound the way Score's constructor binds them.
         void End() { }
         void Block(IntPtr value, int length) { }
         void Phonemes(IntPtr p, int pn, IntPtr b, int bn) { }
