@@ -1318,7 +1318,7 @@ namespace CytaVan.SongEditorControl {
 					c2Clock = (pianoRollPanel.offset.X + pianoRollPanel.ViewportWidth) * 960 / pianoRollPanel.MeterWidth;
 				}
 				do {
-					double yukari = tempo;
+					double segmentTempo = tempo;
 					// A very large clock used as the end of the last tempo segment when no further
 					// tempo change exists.
 					c1 = 982056960L;
@@ -1326,7 +1326,7 @@ namespace CytaVan.SongEditorControl {
 					// that repeat the current tempo do not end the segment.
 					while(r < Score.TempoList.Count) {
 						ScoreTempo scoreTempo = Score.TempoList[r++];
-						if(yukari != scoreTempo.Tempo) {
+						if(segmentTempo != scoreTempo.Tempo) {
 							c1 = scoreTempo.Clock;
 							tempo = scoreTempo.Tempo;
 							break;
@@ -1337,10 +1337,10 @@ namespace CytaVan.SongEditorControl {
 						// inside the tempo segment that contains them, so they can be framed after
 						// the loop.
 						if(c1Clock < c1 && !c1Width.HasValue) {
-							c1Width = (width + (double)(c1Clock - lastClock) * 60 / yukari / 960) * 80 * horizontalScale;
+							c1Width = (width + (double)(c1Clock - lastClock) * 60 / segmentTempo / 960) * 80 * horizontalScale;
 						}
 						if(c2Clock < c1 && !c2Width.HasValue) {
-							c2Width = (width + (double)(c2Clock - lastClock) * 60 / yukari / 960) * 80 * horizontalScale;
+							c2Width = (width + (double)(c2Clock - lastClock) * 60 / segmentTempo / 960) * 80 * horizontalScale;
 						}
 					}
 					while(c < score.ElementList.Count) {
@@ -1350,7 +1350,7 @@ namespace CytaVan.SongEditorControl {
 								break;
 							}
 							if(note.PitchStep >= 0) {
-								double noteX = (width + (note.Clock - lastClock) * 60 / yukari / 960) * 80 * horizontalScale;
+								double noteX = (width + (note.Clock - lastClock) * 60 / segmentTempo / 960) * 80 * horizontalScale;
 								double noteWidth;
 								long endClock = note.Clock + note.Duration;
 								// A note that crosses into later tempo segments gets its width by
@@ -1358,7 +1358,7 @@ namespace CytaVan.SongEditorControl {
 								// outer loop's position alone.
 								if(endClock > c1) {
 									int t2 = r;
-									double secondWidth = width + (c1 - lastClock) * 60 / yukari / 960;
+									double secondWidth = width + (c1 - lastClock) * 60 / segmentTempo / 960;
 									long clock2 = c1;
 									double tempo2 = tempo;
 									while(true) {
@@ -1380,7 +1380,7 @@ namespace CytaVan.SongEditorControl {
 										clock2 = tc;
 									}
 								} else {
-									noteWidth = note.Duration * 60 / yukari / 960 * 80 * horizontalScale;
+									noteWidth = note.Duration * 60 / segmentTempo / 960 * 80 * horizontalScale;
 								}
 								// Notes above or below the strip are clamped to its top or bottom
 								// row so they still show.
@@ -1403,7 +1403,7 @@ namespace CytaVan.SongEditorControl {
 						}
 						c++;
 					}
-					width += (c1 - lastClock) * 60 / yukari / 960;
+					width += (c1 - lastClock) * 60 / segmentTempo / 960;
 					lastClock = c1;
 				} while(c < score.ElementList.Count || (pianoRollPanel != null && !c2Width.HasValue));
 				if(pianoRollPanel != null && c1Width.HasValue && c2Width.HasValue) {
@@ -1646,7 +1646,7 @@ namespace CytaVan.SongEditorControl {
 			double pntX = 0;
 			double pntPosX = 0;
 			while(true) {
-				double yukari = keepTempo;
+				double segmentTempo = keepTempo;
 				// Samples are taken every 5 ms of real time, so each tempo segment is walked
 				// separately. widvalue is the segment length in ms; wid is the pixel width of one
 				// 5 ms sample. At 120 BPM and 80 px: wid = 80 * 120 * 5 / 60000 = 0.8 px, so
@@ -1654,14 +1654,14 @@ namespace CytaVan.SongEditorControl {
 				double tick = 982056960;
 				while(clock < Score.TempoList.Count) {
 					ScoreTempo scoreTempo = Score.TempoList[clock++];
-					if(yukari != scoreTempo.Tempo) {
+					if(segmentTempo != scoreTempo.Tempo) {
 						tick = scoreTempo.Clock;
 						keepTempo = scoreTempo.Tempo;
 						break;
 					}
 				}
-				double widvalue = (tick - posX) * 60000 / yukari / 960;
-				double wid = MeterWidth * yukari * 5 / 60000;
+				double widvalue = (tick - posX) * 60000 / segmentTempo / 960;
+				double wid = MeterWidth * segmentTempo * 5 / 60000;
 				double wid2 = wid < 1 ? 1 : wid;
 				// Skips segments that end left of the viewport without visiting their samples.
 				if(pntPosX + widvalue / 5 * wid > offset.X) { // point(interval-default:1pixel)毎に処理
@@ -1763,8 +1763,8 @@ namespace CytaVan.SongEditorControl {
 						// Records the first sample at or right of the mouse, measured from the
 						// start of the segment.
 						if (pos < 0 && (pntPosX >= mousePoint.X + offset.X)) {
-							double hslx = mousePoint.X + offset.X - pntX;
-							pos = (int)(clockX / 5 + hslx / wid);
+							double distanceIntoSegment = mousePoint.X + offset.X - pntX;
+							pos = (int)(clockX / 5 + distanceIntoSegment / wid);
 						}
 						pntPosX += wid2;
 					}
@@ -1791,18 +1791,18 @@ namespace CytaVan.SongEditorControl {
 			double linePntX = 0;
 			double linePosX = 0;
 			while(true) {
-				double yukari = now;
+				double segmentTempo = now;
 				double tick = 982056960;
 				while(count < Score.TempoList.Count) {
 					ScoreTempo scoreTempo = Score.TempoList[count++];
-					if(yukari != scoreTempo.Tempo) {
+					if(segmentTempo != scoreTempo.Tempo) {
 						tick = scoreTempo.Clock;
 						now = scoreTempo.Tempo;
 						break;
 					}
 				}
-				double widvalue = (tick - posX) * 60000 / yukari / 960;
-				double wid = MeterWidth * yukari * 5 / 60000;
+				double widvalue = (tick - posX) * 60000 / segmentTempo / 960;
+				double wid = MeterWidth * segmentTempo * 5 / 60000;
 				double wid2 = wid < 1 ? 1 : wid;
 				if(linePosX + widvalue / 5 * wid > offset.X) { // point(interval-default:1pixel)毎に処理
 					// 画面左部の計算
@@ -1876,18 +1876,18 @@ namespace CytaVan.SongEditorControl {
 			double pntX = 0;
 			double pntPosX = 0;
 			while(true) {
-				double yukari = keepTempo;
+				double segmentTempo = keepTempo;
 				double tick = 982056960;
 				while(count < Score.TempoList.Count) {
 					ScoreTempo scoreTempo = Score.TempoList[count++];
-					if(yukari != scoreTempo.Tempo) {
+					if(segmentTempo != scoreTempo.Tempo) {
 						tick = scoreTempo.Clock;
 						keepTempo = scoreTempo.Tempo;
 						break;
 					}
 				}
-				double widvalue = (tick - posX) * 60000 / yukari / 960;
-				double wid = MeterWidth * yukari * 5 / 60000;
+				double widvalue = (tick - posX) * 60000 / segmentTempo / 960;
+				double wid = MeterWidth * segmentTempo * 5 / 60000;
 				double wid2 = wid < 1 ? 1 : wid;
 				if(pntPosX + widvalue / 5 * wid > offset.X) { // point(interval-default:1pixel)毎に処理
 					// 画面左部の計算
@@ -1962,18 +1962,18 @@ namespace CytaVan.SongEditorControl {
 			double linePntX = 0;
 			double linePosX = 0;
 			while(true) {
-				double yukari = now;
+				double segmentTempo = now;
 				double tick = 982056960;
 				while(count < Score.TempoList.Count) {
 					ScoreTempo scoreTempo = Score.TempoList[count++];
-					if(yukari != scoreTempo.Tempo) {
+					if(segmentTempo != scoreTempo.Tempo) {
 						tick = scoreTempo.Clock;
 						now = scoreTempo.Tempo;
 						break;
 					}
 				}
-				double widvalue = (tick - posX) * 60000 / yukari / 960;
-				double wid = MeterWidth * yukari * 5 / 60000;
+				double widvalue = (tick - posX) * 60000 / segmentTempo / 960;
+				double wid = MeterWidth * segmentTempo * 5 / 60000;
 				double wid2 = wid < 1 ? 1 : wid;
 				if(linePosX + widvalue / 5 * wid > offset.X) { // point(interval-default:1pixel)毎に処理
 					// 画面左部の計算
@@ -2090,11 +2090,11 @@ namespace CytaVan.SongEditorControl {
 				}
 				string phoneme = null;
 				while(true) {
-					double yukari = now;
+					double segmentTempo = now;
 					double tick = 982056960;
 					while(count < Score.TempoList.Count) {
 						ScoreTempo scoreTempo = Score.TempoList[count++];
-						if(yukari != scoreTempo.Tempo) {
+						if(segmentTempo != scoreTempo.Tempo) {
 							tick = scoreTempo.Clock;
 							now = scoreTempo.Tempo;
 							break;
@@ -2102,7 +2102,7 @@ namespace CytaVan.SongEditorControl {
 					}
 					// Unlike the curve samplers, posX here is in seconds and widvalue is the
 					// segment length in seconds.
-					double widvalue = (tick - clockX) * 60 / yukari / 960;
+					double widvalue = (tick - clockX) * 60 / segmentTempo / 960;
 					double chosei2 = -1;
 					while(true) {
 						Pen linePenWork, lineNewWork;
@@ -2112,9 +2112,9 @@ namespace CytaVan.SongEditorControl {
 						if((pIdx + 1) % 5 == 0) {
 							linePenWork = linePen5;
 							lineNewWork = linePen5New;
-							int ppp = (pIdx / 5) + 1;
-							if(ppp < Score.PhonemeSequence.Length) {
-								phoneme = Score.PhonemeSequence[ppp];
+							int phonemeIndex = (pIdx / 5) + 1;
+							if(phonemeIndex < Score.PhonemeSequence.Length) {
+								phoneme = Score.PhonemeSequence[phonemeIndex];
 							}
 						} else {
 							linePenWork = linePen;
@@ -2130,7 +2130,7 @@ namespace CytaVan.SongEditorControl {
 						if(Score.BaseTiming[p] < posX + widvalue) {
 							// Seconds after the segment start are turned back to clocks (seconds *
 							// tempo * 960 / 60) and then to pixels.
-							double x = ((yukari * 960 * (Score.BaseTiming[p] - posX)) / 60.0f + clockX) * MeterWidth / 960 - offset.X;
+							double x = ((segmentTempo * 960 * (Score.BaseTiming[p] - posX)) / 60.0f + clockX) * MeterWidth / 960 - offset.X;
 							if(Score.NewTiming[p] == -2E+10) {
 								if(p == q) {
 									lyricQueue.Enqueue(x);
@@ -2155,7 +2155,7 @@ namespace CytaVan.SongEditorControl {
 						// An edited boundary is queued on its own; the pair is drawn once both
 						// queues hold an entry.
 						if(!isNext && Score.NewTiming[q] != -2E+10 && Score.NewTiming[q] < posX + widvalue) {
-							double x = (yukari * 960 * (Score.NewTiming[q] - posX)) / 60.0f + clockX;
+							double x = (segmentTempo * 960 * (Score.NewTiming[q] - posX)) / 60.0f + clockX;
 							lyricQueue2.Enqueue(x * MeterWidth / 960 - offset.X);
 							if(q < Score.NewTiming.Length - 1) {
 								q++;
@@ -2204,9 +2204,9 @@ namespace CytaVan.SongEditorControl {
 											ex = viewport.Width - sx;
 										}
 										if(ex >= 1) {
-											double biw = viewport.Height - (LyricFontSize + 16 + 4) - 12;
+											double beltTop = viewport.Height - (LyricFontSize + 16 + 4) - 12;
 											Brush brush = refer ? timingBeltBgBrushL : timingBeltBgBrush;
-											drawingContext.DrawRectangle(brush, null, new Rect(sx, biw, ex, LyricFontSize + 24 + 2));
+											drawingContext.DrawRectangle(brush, null, new Rect(sx, beltTop, ex, LyricFontSize + 24 + 2));
 										}
 										if(oldStr + LyricFontSize >= 0 && oldStr <= viewport.Width) {
 											FormattedText text = new FormattedText(lastPhoneme, CultureInfo.CurrentUICulture, FlowDirection.LeftToRight, lyricTypeface, LyricFontSize, Brushes.White, DpiScale);
@@ -2392,8 +2392,8 @@ namespace CytaVan.SongEditorControl {
 								}
 								dragWidthLeftXout = dragWidthLeftX - offset.X;
 								dragInterval = MeterWidth * DragNote.Duration / 960;
-								int midashi = (int)Math.Floor(height / NoteHeight);
-								dragY = midashi * NoteHeight - offset.Y;
+								int rowIndex = (int)Math.Floor(height / NoteHeight);
+								dragY = rowIndex * NoteHeight - offset.Y;
 								int dragX = (int)Math.Floor(960 * dragWidthLeftX / MeterWidth);
 								if(RangeSelectionMode == SongEditorControl.RangeSelectionModeKind.Bulk) {
 									RangeSelectionAdjustClock = dragX - DragNote.Clock;
@@ -2406,7 +2406,7 @@ namespace CytaVan.SongEditorControl {
 								}
 								// A row index is turned back to a pitch offset: rows count down
 								// from pitch 103.
-								int dragPitch = 103 - ((int)DragNote.PitchOctave * 12 + DragNote.PitchStep) - midashi;
+								int dragPitch = 103 - ((int)DragNote.PitchOctave * 12 + DragNote.PitchStep) - rowIndex;
 								DrawSelectedNote(drawingContext, dragX - DragNote.Clock, 0, dragPitch, !(RangeSelectionMode == SongEditorControl.RangeSelectionModeKind.Bulk));
 								break;
 							case DragModeKind.Select:
@@ -2490,7 +2490,7 @@ namespace CytaVan.SongEditorControl {
 			double analyzeX = MeterWidth * Score.TotalLength / 960 - offset.X;
 			// posX here is the vertical pixel offset of the first partly visible row, not a clock
 			// position.
-			int yukari = (int)(offset.Y / NoteHeight);
+			int row = (int)(offset.Y / NoteHeight);
 			double posX = -offset.Y % NoteHeight;
 			double posY;
 
@@ -2516,72 +2516,72 @@ namespace CytaVan.SongEditorControl {
 							double wid = right < 0 ? viewport.Width - pos : right - pos;
 							if(wid > 0) {
 								posY = posX;
-								yukari = (int)(offset.Y / NoteHeight);
+								row = (int)(offset.Y / NoteHeight);
 								while(posY < viewport.Height) {
 									// Row r maps to pitch class (r + 4) % 12: row 0 is pitch 103
 									// and 103 % 12 = 7, and the table order runs downward through
 									// the octave.
-									int oct = (yukari + 4) / 12;
-									int kai = (yukari + 4) % 12;
-									Brush textu, range;
+									int oct = (row + 4) / 12;
+									int pitchClass = (row + 4) % 12;
+									Brush rowBrush, range;
 									if(AnalyzeMode != 0) {
 										if(PianoRollAnalyzeBG == 4) {
-											textu = pitchBgBrushTableB0[kai];
-											range = pitchBgBrushTableB3[kai];
+											rowBrush = pitchBgBrushTableB0[pitchClass];
+											range = pitchBgBrushTableB3[pitchClass];
 										} else {
-											textu = pitchBgBrushTableA[kai];
-											range = pitchBgBrushTable3[kai];
+											rowBrush = pitchBgBrushTableA[pitchClass];
+											range = pitchBgBrushTable3[pitchClass];
 										}
 									} else if(PianoRollBG == 1 || PianoRollBG == 2) {
 										// Minor keys (Mode != 0) shift by 3 so the colors follow
 										// the relative major, then rotate by the key's root so hue
 										// follows scale degree.
-										int kai2 = k.Mode != 0 ? kai + 3 : kai;
-										kai2 = (kai2 + ScoreKey.RootStep[k.Mode][fifths]) % 12;
+										int degree = k.Mode != 0 ? pitchClass + 3 : pitchClass;
+										degree = (degree + ScoreKey.RootStep[k.Mode][fifths]) % 12;
 										// Rows whose pitch class is the key root get the highlight
 										// variant.
-										if(IsKeyHighlightChecked && (11 - kai) == ScoreKey.RootStep[k.Mode][fifths]) {
-											textu = PianoRollBG == 1 ? pitchBgBrushTableRL[kai2] : pitchBgBrushTablePL[kai2];
-											range = pitchBgBrushTableL3[kai2];
+										if(IsKeyHighlightChecked && (11 - pitchClass) == ScoreKey.RootStep[k.Mode][fifths]) {
+											rowBrush = PianoRollBG == 1 ? pitchBgBrushTableRL[degree] : pitchBgBrushTablePL[degree];
+											range = pitchBgBrushTableL3[degree];
 										} else {
-											textu = PianoRollBG == 1 ? pitchBgBrushTableR[kai2] : pitchBgBrushTableP[kai2];
-											range = pitchBgBrushTable3[kai2];
+											rowBrush = PianoRollBG == 1 ? pitchBgBrushTableR[degree] : pitchBgBrushTableP[degree];
+											range = pitchBgBrushTable3[degree];
 										}
 									} else if(PianoRollBG == 3) {
-										if(IsKeyHighlightChecked && (11 - kai) == ScoreKey.RootStep[k.Mode][fifths]) {
-											textu = pitchBgBrushTableML[kai];
-											range = pitchBgBrushTableL3[kai];
+										if(IsKeyHighlightChecked && (11 - pitchClass) == ScoreKey.RootStep[k.Mode][fifths]) {
+											rowBrush = pitchBgBrushTableML[pitchClass];
+											range = pitchBgBrushTableL3[pitchClass];
 										} else {
-											textu = pitchBgBrushTableM[kai];
-											range = pitchBgBrushTable3[kai];
+											rowBrush = pitchBgBrushTableM[pitchClass];
+											range = pitchBgBrushTable3[pitchClass];
 										}
 									} else if(PianoRollBG == 4) {
-										if(IsKeyHighlightChecked && (11 - kai) == ScoreKey.RootStep[k.Mode][fifths]) {
-											textu = pitchBgBrushTableB0L[kai];
-											range = pitchBgBrushTableB3L[kai];
+										if(IsKeyHighlightChecked && (11 - pitchClass) == ScoreKey.RootStep[k.Mode][fifths]) {
+											rowBrush = pitchBgBrushTableB0L[pitchClass];
+											range = pitchBgBrushTableB3L[pitchClass];
 										} else {
-											textu = pitchBgBrushTableB0[kai];
-											range = pitchBgBrushTableB3[kai];
+											rowBrush = pitchBgBrushTableB0[pitchClass];
+											range = pitchBgBrushTableB3[pitchClass];
 										}
 									} else if(PianoRollBG == 5) {
-										if(IsKeyHighlightChecked && (11 - kai) == ScoreKey.RootStep[k.Mode][fifths]) {
-											textu = pitchBgBrushTableAL[kai];
-											range = pitchBgBrushTableL3[kai];
+										if(IsKeyHighlightChecked && (11 - pitchClass) == ScoreKey.RootStep[k.Mode][fifths]) {
+											rowBrush = pitchBgBrushTableAL[pitchClass];
+											range = pitchBgBrushTableL3[pitchClass];
 										} else {
-											textu = pitchBgBrushTableA[kai];
-											range = pitchBgBrushTable3[kai];
+											rowBrush = pitchBgBrushTableA[pitchClass];
+											range = pitchBgBrushTable3[pitchClass];
 										}
 									} else {
 										// Outer octaves and the octaves next to them get different
 										// base tables, marking the usual vocal range.
-										bool kuro = (oct < 2 || oct > 6);
-										bool seppaku = (oct == 2 || oct == 6);
-										if(IsKeyHighlightChecked && (11 - kai) == ScoreKey.RootStep[k.Mode][fifths]) {
-											textu = kuro ? pitchBgBrushTableL2[kai] : (seppaku ? pitchBgBrushTableL1[kai] : pitchBgBrushTableL0[kai]);
-											range = pitchBgBrushTableL3[kai];
+										bool isOuterOctave = (oct < 2 || oct > 6);
+										bool isNextToOuterOctave = (oct == 2 || oct == 6);
+										if(IsKeyHighlightChecked && (11 - pitchClass) == ScoreKey.RootStep[k.Mode][fifths]) {
+											rowBrush = isOuterOctave ? pitchBgBrushTableL2[pitchClass] : (isNextToOuterOctave ? pitchBgBrushTableL1[pitchClass] : pitchBgBrushTableL0[pitchClass]);
+											range = pitchBgBrushTableL3[pitchClass];
 										} else {
-											textu = kuro ? pitchBgBrushTable2[kai] : (seppaku ? pitchBgBrushTable1[kai] : pitchBgBrushTable0[kai]);
-											range = pitchBgBrushTable3[kai];
+											rowBrush = isOuterOctave ? pitchBgBrushTable2[pitchClass] : (isNextToOuterOctave ? pitchBgBrushTable1[pitchClass] : pitchBgBrushTable0[pitchClass]);
+											range = pitchBgBrushTable3[pitchClass];
 										}
 									}
 									if(AnalyzeMode != 0 && (pos + wid) > analyzeX) {
@@ -2590,58 +2590,58 @@ namespace CytaVan.SongEditorControl {
 										// with the range color.
 										double width2 = ((pos + wid) - (viewport.Width - analyzeX));
 										if(width2 > 0) {
-											drawingContext.DrawRectangle(textu, null, new Rect(pos, posY, width2, NoteHeight));
+											drawingContext.DrawRectangle(rowBrush, null, new Rect(pos, posY, width2, NoteHeight));
 										}
 										drawingContext.DrawRectangle(range, null, new Rect(analyzeX < 0 ? 0 : analyzeX, posY, viewport.Width, NoteHeight));
 									} else if(AnalyzeMode == 0 && pos <= pathBefore) {
 										double width2 =
 											right > 0 ? right - pathBefore : wid;
 										if(width2 > 0) {
-											drawingContext.DrawRectangle(textu, null, new Rect(pathBefore, posY, width2, NoteHeight));
+											drawingContext.DrawRectangle(rowBrush, null, new Rect(pathBefore, posY, width2, NoteHeight));
 										}
 										drawingContext.DrawRectangle(range, null, new Rect(0, posY, pathBefore, NoteHeight));
 									} else {
-										drawingContext.DrawRectangle(textu, null, new Rect(pos, posY, wid, NoteHeight));
+										drawingContext.DrawRectangle(rowBrush, null, new Rect(pos, posY, wid, NoteHeight));
 									}
 									posY += NoteHeight;
-									yukari++;
+									row++;
 								}
 
 								// Separator lines fall on the boundary under each row; the +0.5
 								// centers the 1 px line on a pixel.
 								posY = posX + NoteHeight + 0.5;
-								yukari = (int)(offset.Y / NoteHeight);
+								row = (int)(offset.Y / NoteHeight);
 								while(posY < viewport.Height) {
-									int kai = (yukari + 4) % 12;
-									Pen pen = pitchLineColorTable0[kai];
+									int pitchClass = (row + 4) % 12;
+									Pen pen = pitchLineColorTable0[pitchClass];
 									Pen analyzeMeterPen;
 									if(AnalyzeMode != 0) {
 										if(PianoRollAnalyzeBG == 4) {
-											pen = pitchLineColorTableB0[kai];
-											analyzeMeterPen = pitchLineColorTableB[kai];
+											pen = pitchLineColorTableB0[pitchClass];
+											analyzeMeterPen = pitchLineColorTableB[pitchClass];
 										} else {
-											analyzeMeterPen = pitchLineColorTableA[kai];
+											analyzeMeterPen = pitchLineColorTableA[pitchClass];
 										}
 									} else if(PianoRollBG == 1 || PianoRollBG == 2) {
 										if(k.Mode != 0) {
-											kai += 3;
+											pitchClass += 3;
 										}
-										kai = (kai + ScoreKey.RootStep[k.Mode][fifths]) % 12;
-										pen = pitchLineColorTable0[kai];
+										pitchClass = (pitchClass + ScoreKey.RootStep[k.Mode][fifths]) % 12;
+										pen = pitchLineColorTable0[pitchClass];
 										if(PianoRollBG == 1) {
-											analyzeMeterPen = pitchLineColorTableR[kai];
+											analyzeMeterPen = pitchLineColorTableR[pitchClass];
 										} else {
-											analyzeMeterPen = pitchLineColorTableP[kai];
+											analyzeMeterPen = pitchLineColorTableP[pitchClass];
 										}
 									} else if(PianoRollBG == 3) {
-										analyzeMeterPen = pitchLineColorTableM[kai];
+										analyzeMeterPen = pitchLineColorTableM[pitchClass];
 									} else if(PianoRollBG == 4) {
-										pen = pitchLineColorTableB0[kai];
-										analyzeMeterPen = pitchLineColorTableB[kai];
+										pen = pitchLineColorTableB0[pitchClass];
+										analyzeMeterPen = pitchLineColorTableB[pitchClass];
 									} else if(PianoRollBG == 5) {
-										analyzeMeterPen = pitchLineColorTableA[kai];
+										analyzeMeterPen = pitchLineColorTableA[pitchClass];
 									} else {
-										analyzeMeterPen = pitchLineColorTable[kai];
+										analyzeMeterPen = pitchLineColorTable[pitchClass];
 									}
 									// The null check follows the per-row table only; when it holds
 									// a pen the second pen used below always exists too, since
@@ -2662,7 +2662,7 @@ namespace CytaVan.SongEditorControl {
 										}
 									}
 									posY += NoteHeight;
-									yukari++;
+									row++;
 								}
 								right = pos;
 							}
