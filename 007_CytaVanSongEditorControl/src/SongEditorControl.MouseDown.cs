@@ -382,11 +382,11 @@ namespace CytaVan.SongEditorControl
                                     // threshold; others get the fixed SelectedNoteResizeWidth.
                                     // With a threshold of 4, a 20 px note gets a 5 px grip at each
                                     // end.
-                                    double yohaku = noteWidth < 8 * SelectedNoteResizeThreshold ? noteWidth / SelectedNoteResizeThreshold : SelectedNoteResizeWidth;
+                                    double gripWidth = noteWidth < 8 * SelectedNoteResizeThreshold ? noteWidth / SelectedNoteResizeThreshold : SelectedNoteResizeWidth;
 
                                     // The left edge is tested first, so where the two grips
                                     // overlap, a press resizes the start of the note.
-                                    if (pointX >= noteX && pointX < noteX + yohaku)
+                                    if (pointX >= noteX && pointX < noteX + gripWidth)
                                     {
                                         RangeSelectionMode = RangeSelectionModeKind.None;
                                         // The drag is anchored at the note edge rather than at the
@@ -394,7 +394,7 @@ namespace CytaVan.SongEditorControl
                                         // being moved.
                                         isDragDone = pianoRollPanel.NoteDragStart(noteX, pointY, PianoRollPanel.DragModeKind.SizeW, ScoreNote);      // サイズ左端編集
                                     }
-                                    else if (pointX >= noteMaxX - yohaku && pointX < noteMaxX)
+                                    else if (pointX >= noteMaxX - gripWidth && pointX < noteMaxX)
                                     {
                                         RangeSelectionMode = RangeSelectionModeKind.None;
                                         isDragDone = pianoRollPanel.NoteDragStart(noteMaxX, pointY, PianoRollPanel.DragModeKind.SizeE, ScoreNote);          // サイズ右端編集
