@@ -73,7 +73,7 @@ namespace CytaVan.KnobControl.Knob3
             inactiveBarImage = new BitmapSource[barImageCount];
             activeBarImage = new BitmapSource[barImageCount];
             // Scale of -1 on X flips a frame left to right.
-            var flipScaleTranform = new ScaleTransform(-1, 1, 0, 0);
+            var flipScaleTransform = new ScaleTransform(-1, 1, 0, 0);
             // i fills slots 0..40 from the files, while j fills slots 80..41 with mirrored copies,
             // so slot 80 is frame 0 flipped.
             for (int i = 0, j = barImageCount - 1; i < inactiveBarFilename.Length; ++i, --j)
@@ -91,12 +91,12 @@ namespace CytaVan.KnobControl.Knob3
                 // At i = j = 40 the middle frame fills its own slot and gets no mirrored copy.
                 if (i < j)
                 {
-                    var ifbi = new TransformedBitmap(ibi, flipScaleTranform);
-                    ifbi.Freeze();
-                    inactiveBarImage[j] = ifbi;
-                    var afbi = new TransformedBitmap(abi, flipScaleTranform);
-                    afbi.Freeze();
-                    activeBarImage[j] = afbi;
+                    var inactiveFlipped = new TransformedBitmap(ibi, flipScaleTransform);
+                    inactiveFlipped.Freeze();
+                    inactiveBarImage[j] = inactiveFlipped;
+                    var activeFlipped = new TransformedBitmap(abi, flipScaleTransform);
+                    activeFlipped.Freeze();
+                    activeBarImage[j] = activeFlipped;
                 }
             }
 
