@@ -711,9 +711,9 @@ namespace CytaVan.Editor.Adapters
             SoundPlayer貸し出し中 = true;
             // While the audition plays, note tests are unhooked so that they do not trigger Stop.
             // The handler is hooked again, and the player released, when the samples finish.
-            ObjectHolder.SongEditor.GetAuditionSequence(Parent.SelectedGroup.Id, (Action<double[]>)(genelatedSampleData =>
+            ObjectHolder.SongEditor.GetAuditionSequence(Parent.SelectedGroup.Id, (Action<double[]>)(generatedSamples =>
             {
-                generatedSongSamples.AddRange(genelatedSampleData);
+                generatedSongSamples.AddRange(generatedSamples);
                 if (generatedSongSamples.Count >= bufferSize)
                 {
                     if (!App.Current.MainWindowCircuit.CurrentScene.AudioControl.SoundPlayer.IsPlaying)

@@ -474,8 +474,8 @@ namespace CytaVan.Editor.Adapters
                         // 8-bit PCM is unsigned. Subtracting 128 and shifting left by 8 maps it to
                         // signed 16-bit, so 0 becomes -32768 and 255 becomes 32512. The output is
                         // twice as many bytes.
-                        var convering = Array.ConvertAll(Array.ConvertAll(buffer, (input) => (short)((input - 128) << 8)), (input) => BitConverter.GetBytes(input)).SelectMany((item) => item).ToArray();
-                        work.Write(convering, 0, read * 2);
+                        var samples16 = Array.ConvertAll(Array.ConvertAll(buffer, (input) => (short)((input - 128) << 8)), (input) => BitConverter.GetBytes(input)).SelectMany((item) => item).ToArray();
+                        work.Write(samples16, 0, read * 2);
                     }
                     else
                     {

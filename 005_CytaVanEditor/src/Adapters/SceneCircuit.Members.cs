@@ -331,12 +331,12 @@ namespace CytaVan.Editor.Adapters
 		/// selected one (a new track when there is none); with <paramref name="appliesAutoAlignment"/>
 		/// the units they meet move back.
 		/// </summary>
-		public void AddTextVocal改(string text, string castId, TimeSpan startTime, TextVocalCircuit baseUnit, bool appliesAutoAlignment)
+		public void AddTextVocalsAt(string text, string castId, TimeSpan startTime, TextVocalCircuit baseUnit, bool appliesAutoAlignment)
 		{
-			AddTextVocal改(text, castId, startTime, baseUnit?.Group, appliesAutoAlignment);
+			AddTextVocalsAt(text, castId, startTime, baseUnit?.Group, appliesAutoAlignment);
 		}
 
-		public void AddTextVocal改(string text, string castId, TimeSpan startTime, UnitGroupCircuit entryGroup, bool appliesAutoAlignment)
+		public void AddTextVocalsAt(string text, string castId, TimeSpan startTime, UnitGroupCircuit entryGroup, bool appliesAutoAlignment)
 		{
 			var group = entryGroup ?? SelectedGroup;
 			using (ObjectHolder.UndoBuffer.DeclareRecordingSection())

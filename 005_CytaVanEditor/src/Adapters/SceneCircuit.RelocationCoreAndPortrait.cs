@@ -14,7 +14,7 @@ namespace CytaVan.Editor.Adapters
 {
 	public sealed partial class SceneCircuit : ViewModelBase
 	{
-		void __RelocateUnits(IEnumerable<TimedUnitCircuit> targets, Guid? groupId, TimeSpan destinationTime, bool forcedRearrangement, bool forcesDestinationTime, bool affectsOtherGroups)
+		void RelocateUnitsCore(IEnumerable<TimedUnitCircuit> targets, Guid? groupId, TimeSpan destinationTime, bool forcedRearrangement, bool forcesDestinationTime, bool affectsOtherGroups)
 		{
 			try
 			{
@@ -265,7 +265,7 @@ namespace CytaVan.Editor.Adapters
 		{
 			// Only the destination track is rearranged. Other tracks are never pushed through this
 			// entry point.
-			__RelocateUnits(targets, groupId, destinationTime, forcedRearrangement, forcesDestinationTime, false);
+			RelocateUnitsCore(targets, groupId, destinationTime, forcedRearrangement, forcesDestinationTime, false);
 		}
 		/// <summary>
 		/// ユニットを指定したグループへ移動（立ち絵トラックを含めた他のトラックも再配置に巻き込む）させます。<br />
@@ -279,7 +279,7 @@ namespace CytaVan.Editor.Adapters
 		public void RelocateUnitsToBeAffectingOtherGroups(IEnumerable<TimedUnitCircuit> targets, Guid? groupId, TimeSpan destinationTime, bool forcedRearrangement, bool forcesDestinationTime = false)
 		{
 			// Whether other tracks are also pushed follows the runtime setting, not a parameter.
-			__RelocateUnits(targets, groupId, destinationTime, forcedRearrangement, forcesDestinationTime, ObjectHolder.RuntimeSettings.TalkEditor.EditingAffectsOtherTracksToo);
+			RelocateUnitsCore(targets, groupId, destinationTime, forcedRearrangement, forcesDestinationTime, ObjectHolder.RuntimeSettings.TalkEditor.EditingAffectsOtherTracksToo);
 		}
 		/// <summary>
 		/// ユニットを指定したガイドへ移動させます。<br />

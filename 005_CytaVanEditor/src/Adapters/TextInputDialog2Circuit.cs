@@ -169,7 +169,7 @@ namespace CytaVan.Editor.Adapters {
         return (this.submitCommand ?? (this.submitCommand = DelegateCommand.Create(
           new Action<DialogResultSetterContext>(p => {
             if (this.Text.IsPronounceable()) {
-              App.Current.MainWindowCircuit.CurrentScene.AddTextVocal改(this.Text, this.SelectedCast, this.StartTime ?? TimeSpan.Zero, this.entryGroup, this.AppliesAutoAlignment);
+              App.Current.MainWindowCircuit.CurrentScene.AddTextVocalsAt(this.Text, this.SelectedCast, this.StartTime ?? TimeSpan.Zero, this.entryGroup, this.AppliesAutoAlignment);
             } else {
               // Setting Canceled keeps the dialog open so that the user can edit the text that has
               // been cut down.

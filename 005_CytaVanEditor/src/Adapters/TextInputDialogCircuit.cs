@@ -126,8 +126,8 @@ namespace CytaVan.Editor.Adapters {
           new Action<DialogResultSetterContext>(p => {
             if (this.Text.IsPronounceable()) {
               // baseUnit is null when the dialog was opened without a unit, and it is passed to
-              // AddTextVocal改 as it is.
-              App.Current.MainWindowCircuit.CurrentScene.AddTextVocal改(this.Text, this.SelectedCast, this.StartTime ?? TimeSpan.Zero, this.baseUnit, this.AppliesAutoAlignment);
+              // AddTextVocalsAt as it is.
+              App.Current.MainWindowCircuit.CurrentScene.AddTextVocalsAt(this.Text, this.SelectedCast, this.StartTime ?? TimeSpan.Zero, this.baseUnit, this.AppliesAutoAlignment);
             } else {
               // The dialog stays open after the unpronounceable characters are removed, so the
               // user can check the text before submitting again.

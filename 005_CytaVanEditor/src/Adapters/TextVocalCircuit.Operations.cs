@@ -221,7 +221,7 @@ namespace CytaVan.Editor.Adapters
                     // パスが途中で書き換えられるのでいったん退避サセテオコウ.
                     outputPath = Path.Combine(Path.GetDirectoryName(outputPath), Utility.ProofreadingForFileName(Path.GetFileName(outputPath)));
 
-                    var bmsy = App.Current.MainWindowCircuit.BusyIndicator;
+                    var busyIndicator = App.Current.MainWindowCircuit.BusyIndicator;
                     // Expected sample count at 48 kHz, used only for progress.
                     var totalSamples = 48000 * Duration.Value.TotalSeconds;
                     var riffHeader = new RIFFHeaderAssistant(1, 16, 48000, Duration.Value.TotalSeconds);
@@ -261,7 +261,7 @@ namespace CytaVan.Editor.Adapters
                                 }
 
                                 // Progress as a fraction of the expected sample count.
-                                bmsy.IfNotNull(board => board.ProgressValueAsRate = passedSamples / totalSamples);
+                                busyIndicator.IfNotNull(board => board.ProgressValueAsRate = passedSamples / totalSamples);
                                 break;
                             case VocalizerCallbackSubject.Phrase:
 
@@ -403,10 +403,10 @@ namespace CytaVan.Editor.Adapters
 
                     App.Current.IndependentProperties.ActivityLevel = ActivityLevel.SimpleAlteration;
 
-                    var bmsy = App.Current.MainWindowCircuit.BusyIndicator;
+                    var busyIndicator = App.Current.MainWindowCircuit.BusyIndicator;
 
                     // 長い文の場合は処理中の表示を行う.
-                    if (Text.Length >= 20) bmsy.Begin(Properties.Resources.Message_Information_CreatingFile);
+                    if (Text.Length >= 20) busyIndicator.Begin(Properties.Resources.Message_Information_CreatingFile);
 
                     // The export runs off the UI thread. The continuation runs on the captured
                     // synchronization context, so notices are shown there.
@@ -416,7 +416,7 @@ namespace CytaVan.Editor.Adapters
                     }).ContinueWith(task =>
                     {
                         // End runs even when Begin was skipped for text under 20 characters.
-                        bmsy.End();
+                        busyIndicator.End();
 
                         if (task.Exception == null)
                         {

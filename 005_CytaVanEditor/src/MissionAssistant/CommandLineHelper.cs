@@ -74,13 +74,13 @@ namespace CytaVan.Editor.MissionAssistant
 			}
 
 			// Splitting is on spaces outside double quotes, and the quote characters are removed.
-			var momentsList = SplitArguments(directions);
-			if (momentsList.Length == 0)
+			var arguments = SplitArguments(directions);
+			if (arguments.Length == 0)
 			{
 				return;
 			}
 
-			Analyze(momentsList);
+			Analyze(arguments);
 		}
 
 		private static string[] SplitArguments(string text)
@@ -131,10 +131,10 @@ namespace CytaVan.Editor.MissionAssistant
 				Trace.WriteLine("コマンドライン：" + description);
 
 				// 解析
-				var momets = Regex.Match(description, pattern);
+				var match = Regex.Match(description, pattern);
 
 				// スイッチの種類
-				var functionText = momets.Groups["function"].Value;
+				var functionText = match.Groups["function"].Value;
 				CommandLineSwitchType type;
 				// Names are matched to CommandLineSwitchType ignoring case, and unknown names are
 				// skipped. Since \w+ also matches digits, "/1" parses as Load.
@@ -147,7 +147,7 @@ namespace CytaVan.Editor.MissionAssistant
 				// 重複チェック
 				if (!switchTypes.Any(item => item.Type == type))
 				{
-					var @switch = this.CreateSwitch(type, momets.Groups["parameter"].Value);
+					var @switch = this.CreateSwitch(type, match.Groups["parameter"].Value);
 					if(@switch != null)
 					{
 						switchTypes.Add(@switch);

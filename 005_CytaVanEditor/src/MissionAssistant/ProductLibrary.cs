@@ -464,7 +464,7 @@ namespace CytaVan.Editor.MissionAssistant
 
             try
             {
-                var csp = new MD5CryptoServiceProvider();
+                var md5 = new MD5CryptoServiceProvider();
                 var config = XElement.Parse(Properties.Resources.SecretConfiguration).Element("VocalSourceAttributes");
 
                 IEnumerable<ProductAppendix> appendices = null;
@@ -575,7 +575,7 @@ namespace CytaVan.Editor.MissionAssistant
 
                             using (var stream = File.Open(path, FileMode.Open, FileAccess.Read, FileShare.Read))
                             {
-                                var fileChecksum = BitConverter.ToString(csp.ComputeHash(stream)).Replace(@"-", String.Empty);
+                                var fileChecksum = BitConverter.ToString(md5.ComputeHash(stream)).Replace(@"-", String.Empty);
                                 return String.Compare(item.AttributeOf(@"MD5"), fileChecksum, ignoreCase: true) == 0;
                             }
                         })
@@ -612,7 +612,7 @@ namespace CytaVan.Editor.MissionAssistant
 
                                 using (var stream = File.Open(filePath, FileMode.Open, FileAccess.Read, FileShare.Read))
                                 {
-                                    if (String.Compare(BitConverter.ToString(csp.ComputeHash(stream)).Replace(@"-", String.Empty), definition.AttributeOf(@"MD5"), ignoreCase: true) == 0)
+                                    if (String.Compare(BitConverter.ToString(md5.ComputeHash(stream)).Replace(@"-", String.Empty), definition.AttributeOf(@"MD5"), ignoreCase: true) == 0)
                                         remaining--;
                                 }
                             }

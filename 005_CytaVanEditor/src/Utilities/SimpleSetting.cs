@@ -223,9 +223,9 @@ namespace CytaVan.Editor.Utilities
         // Data before the first header has no group and is not kept.
         return root;
       }
-      catch (Exception catc)
+      catch (Exception exception)
       {
-        Logger.WriteErrorLog(catc);
+        Logger.WriteErrorLog(exception);
         // A failed import or any other parse error gives null instead of a partial tree.
         return null;
       }

@@ -464,7 +464,7 @@ namespace CytaVan.Editor.Utilities
 			}
 
 			if( condition == null ) {
-				condition = destution => true;
+				condition = _ => true;
 			}
 
 			var parent = VisualTreeHelper.GetParent( axis );

@@ -114,7 +114,7 @@ namespace CytaVan.Editor.UIs.Boosters
     // 依存関係プロパティが変化したときに呼ばれる
     private static void OnDependencyPropertyChanged(DependencyObject o, DependencyPropertyChangedEventArgs e)
     {
-      if (!((o as NumericalLimitation) is NumericalLimitation ahShit))
+      if (!((o as NumericalLimitation) is NumericalLimitation limitation))
       {
         return;
       }
@@ -123,9 +123,9 @@ namespace CytaVan.Editor.UIs.Boosters
       {
         // A custom zero-padding format pads the integer part and keeps any fraction of the boxed
         // double.
-        ahShit.AssociatedObject.Text = (ahShit.PaddingCountByZero == 0)
+        limitation.AssociatedObject.Text = (limitation.PaddingCountByZero == 0)
           ? e.NewValue.ToString()
-          : string.Format($"{{0:{new string('0', ahShit.PaddingCountByZero)}.################}}", e.NewValue);
+          : string.Format($"{{0:{new string('0', limitation.PaddingCountByZero)}.################}}", e.NewValue);
       }
     }
 
