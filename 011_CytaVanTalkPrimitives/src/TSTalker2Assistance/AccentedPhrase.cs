@@ -351,16 +351,16 @@ namespace CytaVan.Talk.Primitives.TSTalker2Assistance
 				// 合成前の状態が存在する場合
 				startValue = target.HighOrLow.Substring(0, moraIndex);
 				string combinedHighOrLows = string.Join(string.Empty, Array.ConvertAll(target.StateBeforeCombining, delegate(WordDefinition item){return item.HighOrLow;}));
-				WordDefinition[] theOtherAnswer = definitions.GetRange(foundWordIndex, definitions.Count - foundWordIndex).ToArray();
+				WordDefinition[] remainingDefinitions = definitions.GetRange(foundWordIndex, definitions.Count - foundWordIndex).ToArray();
 				// If the words from here to the end still match the pre-combine set, the original
 				// combined pattern is restored unchanged.
-				if (WordDefinition.ArrayEquals(target.StateBeforeCombining, theOtherAnswer)) {
+				if (WordDefinition.ArrayEquals(target.StateBeforeCombining, remainingDefinitions)) {
 					// 合成＋中央区切り：何もせず
 					endValue = combinedHighOrLows;
 				}
 				else {
 					// 合成＋合成：並び比較
-					string nowHighOrLows = string.Join(string.Empty, Array.ConvertAll(theOtherAnswer, delegate(WordDefinition item){return item.HighOrLow;}));
+					string nowHighOrLows = string.Join(string.Empty, Array.ConvertAll(remainingDefinitions, delegate(WordDefinition item){return item.HighOrLow;}));
 					// Fits the pre-combine pattern to the current length. It is cut when the
 					// current pattern is shorter and padded with 'l' when it is longer. For
 					// example, "lhh" against a current length of 5 gives "lhhll".
@@ -400,7 +400,7 @@ namespace CytaVan.Talk.Primitives.TSTalker2Assistance
 				// 旧語句
 				var phonemes = target.Phonemes.Split('|');
 				var pronunciation = target.Pronunciation;
-				int ppsr = 0;
+				int pronunciationIndex = 0;
 				var text = new StringBuilder();
 				var pronu = new StringBuilder();
 				WordDefinition word;
@@ -409,13 +409,13 @@ namespace CytaVan.Talk.Primitives.TSTalker2Assistance
 				for (i = 0; i < moraIndex; ++i) {
 					string s = Mora.MoraTextFrom(phonemes[i]);
 					text.Append(InternalUtility.ToHiragana(s));
-					pronu.Append(pronunciation.Substring(ppsr, s.Length));
-					ppsr += s.Length;
+					pronu.Append(pronunciation.Substring(pronunciationIndex, s.Length));
+					pronunciationIndex += s.Length;
 					// A '’' mark that follows a mora's reading stays with that mora. It is copied
 					// into the same half so that the two halves together keep the whole
 					// pronunciation.
-					if (ppsr < pronunciation.Length && pronunciation[ppsr] == '’')
-						pronu.Append(pronunciation[ppsr++]);
+					if (pronunciationIndex < pronunciation.Length && pronunciation[pronunciationIndex] == '’')
+						pronu.Append(pronunciation[pronunciationIndex++]);
 				}
 				// 旧語句を切り詰める
 				target.Text = text.ToString();
@@ -433,10 +433,10 @@ namespace CytaVan.Talk.Primitives.TSTalker2Assistance
 				for (i = moraIndex; i < phonemes.Length; ++i) {
 					string s = Mora.MoraTextFrom(phonemes[i]);
 					text.Append(InternalUtility.ToHiragana(s));
-					pronu.Append(pronunciation.Substring(ppsr, s.Length));
-					ppsr += s.Length;
-					if (ppsr < pronunciation.Length && pronunciation[ppsr] == '’')
-						pronu.Append(pronunciation[ppsr++]);
+					pronu.Append(pronunciation.Substring(pronunciationIndex, s.Length));
+					pronunciationIndex += s.Length;
+					if (pronunciationIndex < pronunciation.Length && pronunciation[pronunciationIndex] == '’')
+						pronu.Append(pronunciation[pronunciationIndex++]);
 				}
 				word = new WordDefinition();
 				word.Text = text.ToString();

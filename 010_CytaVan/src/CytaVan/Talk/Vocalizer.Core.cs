@@ -620,14 +620,14 @@ namespace CytaVan.Talk
         /// </summary>
         private void RemakeIndexMap(IEnumerable<string> paths)
         {
-            Dictionary<string, uint> iidm = indexMap_;
-            if (iidm == null)
+            Dictionary<string, uint> indexMap = indexMap_;
+            if (indexMap == null)
             {
                 indexMap_ = new Dictionary<string, uint>();
             }
             else
             {
-                iidm.Clear();
+                indexMap.Clear();
             }
             uint i = 0;
             foreach (string file in paths)
