@@ -692,8 +692,7 @@ namespace CytaVan.Editor.Adapters
 
         public int CountOfClips(string castId, string text)
         {
-            var count = this.Clips.Count(item => item.IsValid && item.Unit.CastId == castId && item.Unit.Text == text);
-            return count;
+            return this.Clips.Count(item => item.IsValid && item.Unit.CastId == castId && item.Unit.Text == text);
         }
     }
 

@@ -518,8 +518,7 @@ namespace CytaVan.Editor.Adapters
             }
             else
             {
-                var result = new TextVocalCircuit(parent, data);
-                return result;
+                return new TextVocalCircuit(parent, data);
             }
         }
     }

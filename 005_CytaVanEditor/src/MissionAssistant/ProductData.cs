@@ -724,10 +724,9 @@ namespace CytaVan.Editor.MissionAssistant
                         }
                         else
                         {
-                            Language langNameTmp;
                             // A single token is read as an enum name without regard to case, for
                             // example "english". Anything unknown becomes Japanese.
-                            result.Language = Enum.TryParse<Language>(languageNameOrCode, true, out langNameTmp) ? langNameTmp : Editor.Language.Japanese;
+                            result.Language = Enum.TryParse<Language>(languageNameOrCode, true, out var language) ? language : Editor.Language.Japanese;
                         }
                     }
                     else

@@ -32,8 +32,7 @@ namespace GarriTor.Network
 						UnicastIPAddressInformation current = enumerator.Current;
 						if (current.Address.AddressFamily == AddressFamily.InterNetwork)
 						{
-							string localIP = current.Address.ToString();
-							return localIP;
+							return current.Address.ToString();
 						}
 					}
 				}

@@ -10,8 +10,7 @@ namespace CytaVan.SongEditorControl {
       var shownParam = (AnalyzeFlags)System.Convert.ToInt32(parameter);
       // True when any bit of the parameter is also set in the value; the parameter may arrive as a
       // string or a number.
-      var result = ((targetValue & shownParam) != 0);
-      return result;
+      return (targetValue & shownParam) != 0;
     }
 
     public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture) {
