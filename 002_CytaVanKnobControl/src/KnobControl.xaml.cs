@@ -173,8 +173,8 @@ namespace CytaVan.KnobControl
 				if (this.Size == 1)
 				{
 					var knobBody = new CytaVan.KnobControl.Knob1.KnobBody();
-					knobBody.SetValue(Canvas.WidthProperty, Convert.ToDouble(21));
-					knobBody.SetValue(Canvas.HeightProperty, Convert.ToDouble(21));
+					knobBody.SetValue(Canvas.WidthProperty, 21.0);
+					knobBody.SetValue(Canvas.HeightProperty, 21.0);
 					var percentBinding = new System.Windows.Data.Binding("Percent") { Mode = System.Windows.Data.BindingMode.OneWay };
 					knobBody.SetBinding(CytaVan.KnobControl.Knob1.KnobBody.PercentProperty, percentBinding);
 					var isActiveBinding = new System.Windows.Data.Binding("IsActive") { Mode = System.Windows.Data.BindingMode.OneWay };
@@ -191,8 +191,8 @@ namespace CytaVan.KnobControl
 				else if (this.Size == 2)
 				{
 					var knobBody = new CytaVan.KnobControl.Knob2.KnobBody();
-					knobBody.SetValue(Canvas.WidthProperty, Convert.ToDouble(39));
-					knobBody.SetValue(Canvas.HeightProperty, Convert.ToDouble(39));
+					knobBody.SetValue(Canvas.WidthProperty, 39.0);
+					knobBody.SetValue(Canvas.HeightProperty, 39.0);
 					var percentBinding = new System.Windows.Data.Binding("Percent") { Mode = System.Windows.Data.BindingMode.OneWay };
 					knobBody.SetBinding(CytaVan.KnobControl.Knob2.KnobBody.PercentProperty, percentBinding);
 					var isActiveBinding = new System.Windows.Data.Binding("IsActive") { Mode = System.Windows.Data.BindingMode.OneWay };
@@ -207,8 +207,8 @@ namespace CytaVan.KnobControl
 				else
 				{
 					var knobBody = new CytaVan.KnobControl.Knob3.KnobBody();
-					knobBody.SetValue(Canvas.WidthProperty, Convert.ToDouble(45));
-					knobBody.SetValue(Canvas.HeightProperty, Convert.ToDouble(45));
+					knobBody.SetValue(Canvas.WidthProperty, 45.0);
+					knobBody.SetValue(Canvas.HeightProperty, 45.0);
 					var percentBinding = new System.Windows.Data.Binding("Percent") { Mode = System.Windows.Data.BindingMode.OneWay };
 					knobBody.SetBinding(CytaVan.KnobControl.Knob3.KnobBody.PercentProperty, percentBinding);
 					var isActiveBinding = new System.Windows.Data.Binding("IsActive") { Mode = System.Windows.Data.BindingMode.OneWay };

@@ -175,7 +175,7 @@ namespace CytaVan.SongEditorControl
                                     }
                                     if (this.AnalyzeNavigationType == 2 && num2 != 0.0)
                                     {
-                                        str = string.Format(num2 < 0.0 ? "({0:F2}){1:F2}Cent" : "(+{0:F2}){1:F2}Cent", (object)num2, (object)val1);
+                                        str = string.Format(num2 < 0.0 ? "({0:F2}){1:F2}Cent" : "(+{0:F2}){1:F2}Cent", num2, val1);
                                         break;
                                     }
                                     str = val1.ToString("0.00Cent");
@@ -221,7 +221,7 @@ namespace CytaVan.SongEditorControl
                                     }
                                     if (this.AnalyzeNavigationType == 2 && num2 != 0.0)
                                     {
-                                        str = string.Format(num2 < 0.0 ? "({0:F2}){1:F2}Hz" : "(+{0:F2}){1:F2}Hz", (object)num2, (object)val1);
+                                        str = string.Format(num2 < 0.0 ? "({0:F2}){1:F2}Hz" : "(+{0:F2}){1:F2}Hz", num2, val1);
                                         break;
                                     }
                                     str = val1.ToString("0.00Hz");
@@ -344,19 +344,19 @@ namespace CytaVan.SongEditorControl
                                 double num1 = val1 - this.Score.CS7EngineAlpha;
                                 if (this.AnalyzeNavigationType == 3)
                                 {
-                                    str = string.Format(num1 < 0.0 ? "{0:F2}" : "+{0:F2}", (object)num1);
+                                    str = string.Format(num1 < 0.0 ? "{0:F2}" : "+{0:F2}", num1);
                                     break;
                                 }
                                 // num1 != val1 holds only when CS7EngineAlpha is nonzero. Without
                                 // it, both parts of the tooltip would be the same number.
                                 if (this.AnalyzeNavigationType == 2 && num1 != 0.0 && num1 != val1)
                                 {
-                                    string str1 = string.Format(num1 < 0.0 ? "({0:F2})" : "(+{0:F2})", (object)num1);
-                                    string str2 = string.Format(val1 < 0.0 ? "{0:F2}" : "+{0:F2}", (object)val1);
+                                    string str1 = string.Format(num1 < 0.0 ? "({0:F2})" : "(+{0:F2})", num1);
+                                    string str2 = string.Format(val1 < 0.0 ? "{0:F2}" : "+{0:F2}", val1);
                                     str = str1 + str2;
                                     break;
                                 }
-                                str = string.Format(val1 < 0.0 ? "{0:F2}" : "+{0:F2}", (object)val1);
+                                str = string.Format(val1 < 0.0 ? "{0:F2}" : "+{0:F2}", val1);
                                 break;
                             }
                             break;

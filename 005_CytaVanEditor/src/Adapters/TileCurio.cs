@@ -62,7 +62,7 @@ namespace CytaVan.Editor.Adapters
                         }
                         return;
                     }
-                    Notice.ShowWarning(Properties.Resources.Message_Warning_CannotChangeCast, new object[0]);
+                    Notice.ShowWarning(Properties.Resources.Message_Warning_CannotChangeCast);
                 }
             }
         }
@@ -232,7 +232,7 @@ namespace CytaVan.Editor.Adapters
                                 File.Delete(labPath);
                             }
                             Logger.WriteLog(TraceEventType.Error, "GetSongSequence() 呼出し後、処理中のエラー");
-                            Notice.ShowInformation(Properties.Resources.Message_Error_Abort, new object[0]);
+                            Notice.ShowInformation(Properties.Resources.Message_Error_Abort);
                         }
                     })))
                     {
@@ -354,7 +354,7 @@ namespace CytaVan.Editor.Adapters
                     // The song editor is a control: its length and sequence are read on the UI thread.
                     // Expected sample count for progress, e.g. a 10 s song gives 480000; each
                     // chunk advances by its fraction of that.
-                    double total = (double)(48000 * App.Current.Dispatcher.Invoke(() => (TimeSpan)ObjectHolder.SongEditor.GetSongLength(groupId)).TotalSeconds);
+                    double total = 48000 * App.Current.Dispatcher.Invoke(() => (TimeSpan)ObjectHolder.SongEditor.GetSongLength(groupId)).TotalSeconds;
                     bool result = false;
                     if (App.Current.Dispatcher.Invoke(() => (bool)ObjectHolder.SongEditor.GetSongSequence(groupId, new Action<double[]>(delegate (double[] data)
                         {

@@ -91,7 +91,7 @@ namespace CytaVan.Editor.Data
       }
       else
       {
-        List<UserPhrase> userPhraseList = new List<UserPhrase>(source.Select<string, UserPhrase>((Func<string, UserPhrase>) (item => new UserPhrase(item))));
+        List<UserPhrase> userPhraseList = new List<UserPhrase>(source.Select(item => new UserPhrase(item)));
         userPhraseList.AddRange(UserGlossary.Load());
         this.Phrases = new ObservableCollection<UserPhrase>(userPhraseList.Distinct<UserPhrase>());
       }
@@ -111,7 +111,7 @@ namespace CytaVan.Editor.Data
 
     public override string ToString()
     {
-      return string.Join(Environment.NewLine, this.Phrases.Select<UserPhrase, string>((Func<UserPhrase, string>) (item => item.ToString())));
+      return string.Join(Environment.NewLine, this.Phrases.Select(item => item.ToString()));
     }
 
     public void Save()
@@ -120,16 +120,16 @@ namespace CytaVan.Editor.Data
       {
         // FileMode.Create truncates, so a failure partway through leaves a partial file rather
         // than the previous contents.
-        using (StreamWriter streamWriter = new StreamWriter((Stream) System.IO.File.Open(UserGlossary.path_20160511版, FileMode.Create, FileAccess.Write, FileShare.Read), UserGlossary.UTF8))
-          this.Phrases.Select<UserPhrase, string>((Func<UserPhrase, string>) (item => item.ToString_20160511版())).ForEach<string>((Action<string>) (item => streamWriter.WriteLine(item)));
+        using (StreamWriter streamWriter = new StreamWriter(System.IO.File.Open(UserGlossary.path_20160511版, FileMode.Create, FileAccess.Write, FileShare.Read), UserGlossary.UTF8))
+          this.Phrases.Select(item => item.ToString_20160511版()).ForEach(item => streamWriter.WriteLine(item));
         // Failures writing the older formats are logged and ignored, so the merged engine file
         // below is still regenerated.
         try
         {
-          using (StreamWriter streamWriter = new StreamWriter((Stream) System.IO.File.Open(UserGlossary.path_20150727版, FileMode.Create, FileAccess.Write, FileShare.Read), UserGlossary.UTF8))
-            this.Phrases.Select<UserPhrase, string>((Func<UserPhrase, string>) (item => item.ToString())).ForEach<string>((Action<string>) (item => streamWriter.WriteLine(item)));
-          using (StreamWriter streamWriter = new StreamWriter((Stream) System.IO.File.Open(UserGlossary.path_初期版, FileMode.Create, FileAccess.Write, FileShare.Read), UserGlossary.SJIS))
-            this.Phrases.Select<UserPhrase, string>((Func<UserPhrase, string>) (item => item.ToString())).ForEach<string>((Action<string>) (item => streamWriter.WriteLine(item)));
+          using (StreamWriter streamWriter = new StreamWriter(System.IO.File.Open(UserGlossary.path_20150727版, FileMode.Create, FileAccess.Write, FileShare.Read), UserGlossary.UTF8))
+            this.Phrases.Select(item => item.ToString()).ForEach(item => streamWriter.WriteLine(item));
+          using (StreamWriter streamWriter = new StreamWriter(System.IO.File.Open(UserGlossary.path_初期版, FileMode.Create, FileAccess.Write, FileShare.Read), UserGlossary.SJIS))
+            this.Phrases.Select(item => item.ToString()).ForEach(item => streamWriter.WriteLine(item));
         }
         catch (Exception ex)
         {
@@ -158,8 +158,8 @@ namespace CytaVan.Editor.Data
         if (System.IO.File.Exists(UserGlossary.ActualPath))
         {
           Logger.WriteLog(System.Diagnostics.TraceEventType.Information, "ユーザ辞書読み込み");
-          using (StreamReader streamReader = new StreamReader((Stream) System.IO.File.Open(UserGlossary.ActualPath, FileMode.Open, FileAccess.Read, FileShare.Read), UserGlossary.UTF8))
-            return ((IEnumerable<UserPhrase>) streamReader.ReadLines().Select<string, UserPhrase>((Func<string, UserPhrase>) (item => new UserPhrase(item))).GroupBy<UserPhrase, string>((Func<UserPhrase, string>) (item => item.Word)).Select<IGrouping<string, UserPhrase>, UserPhrase>((Func<IGrouping<string, UserPhrase>, UserPhrase>) (item => item.Last<UserPhrase>()))).ToArray<UserPhrase>();
+          using (StreamReader streamReader = new StreamReader(System.IO.File.Open(UserGlossary.ActualPath, FileMode.Open, FileAccess.Read, FileShare.Read), UserGlossary.UTF8))
+            return streamReader.ReadLines().Select(item => new UserPhrase(item)).GroupBy(item => item.Word).Select(item => item.Last()).ToArray();
         }
       }
       catch (Exception ex)
@@ -181,18 +181,18 @@ namespace CytaVan.Editor.Data
         {
           if (System.IO.File.Exists(UserGlossary.path_20150727版))
           {
-            using (StreamReader streamReader = new StreamReader((Stream) System.IO.File.Open(UserGlossary.path_20150727版, FileMode.Open, FileAccess.Read, FileShare.Read), UserGlossary.UTF8))
+            using (StreamReader streamReader = new StreamReader(System.IO.File.Open(UserGlossary.path_20150727版, FileMode.Open, FileAccess.Read, FileShare.Read), UserGlossary.UTF8))
             {
-              using (StreamWriter streamWriter = new StreamWriter((Stream) System.IO.File.Open(UserGlossary.path_20160511版, FileMode.Create, FileAccess.Write, FileShare.Read), UserGlossary.UTF8))
-                streamWriter.WriteLines(streamReader.ReadLines().Select<string, string>((Func<string, string>) (line => UserPhrase.ConvertLineTo20160511版(line))));
+              using (StreamWriter streamWriter = new StreamWriter(System.IO.File.Open(UserGlossary.path_20160511版, FileMode.Create, FileAccess.Write, FileShare.Read), UserGlossary.UTF8))
+                streamWriter.WriteLines(streamReader.ReadLines().Select(line => UserPhrase.ConvertLineTo20160511版(line)));
             }
           }
           else if (System.IO.File.Exists(UserGlossary.path_初期版))
           {
-            using (StreamReader streamReader = new StreamReader((Stream) System.IO.File.Open(UserGlossary.path_初期版, FileMode.Open, FileAccess.Read, FileShare.Read), UserGlossary.SJIS))
+            using (StreamReader streamReader = new StreamReader(System.IO.File.Open(UserGlossary.path_初期版, FileMode.Open, FileAccess.Read, FileShare.Read), UserGlossary.SJIS))
             {
-              using (StreamWriter streamWriter = new StreamWriter((Stream) System.IO.File.Open(UserGlossary.path_20160511版, FileMode.Create, FileAccess.Write, FileShare.Read), UserGlossary.UTF8))
-                streamWriter.WriteLines(streamReader.ReadLines().Select<string, string>((Func<string, string>) (line => UserPhrase.ConvertLineTo20160511版(line))));
+              using (StreamWriter streamWriter = new StreamWriter(System.IO.File.Open(UserGlossary.path_20160511版, FileMode.Create, FileAccess.Write, FileShare.Read), UserGlossary.UTF8))
+                streamWriter.WriteLines(streamReader.ReadLines().Select(line => UserPhrase.ConvertLineTo20160511版(line)));
             }
           }
         }
@@ -213,15 +213,15 @@ namespace CytaVan.Editor.Data
       try
       {
         System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(outputPath));
-        using (StreamWriter streamWriter = new StreamWriter((Stream) System.IO.File.Open(outputPath, FileMode.Create, FileAccess.Write, FileShare.Read)))
+        using (StreamWriter streamWriter = new StreamWriter(System.IO.File.Open(outputPath, FileMode.Create, FileAccess.Write, FileShare.Read)))
         {
           FileInfo fileInfo = new FileInfo(UserGlossary.ActualPath);
           if (fileInfo.Exists && fileInfo.Length > 0L)
           {
-            using (StreamReader streamReader = new StreamReader((Stream) System.IO.File.Open(UserGlossary.ActualPath, FileMode.Open, FileAccess.Read, FileShare.Read)))
+            using (StreamReader streamReader = new StreamReader(System.IO.File.Open(UserGlossary.ActualPath, FileMode.Open, FileAccess.Read, FileShare.Read)))
             {
               // Splitting on Environment.NewLine assumes the resource uses CRLF line breaks.
-              List<string> list = new List<string>((IEnumerable<string>) CytaVan.Editor.Properties.Resources.KnownWords.Split(new string[1]{ Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries));
+              List<string> list = new List<string>(CytaVan.Editor.Properties.Resources.KnownWords.Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries));
               while (!streamReader.EndOfStream)
               {
                 try
@@ -234,7 +234,7 @@ namespace CytaVan.Editor.Data
                   {
                     // SingleOrDefault throws if two known words share a word part. The empty catch
                     // then drops that user line, which is also left out of the output.
-                    string word = list.SingleOrDefault<string>((Func<string, bool>) (item => item.Match("^(?<word>.+)\\s*\\[.+\\]").Groups["word"].Value == match1.Groups["word"].Value));
+                    string word = list.SingleOrDefault(item => item.Match("^(?<word>.+)\\s*\\[.+\\]").Groups["word"].Value == match1.Groups["word"].Value);
                     if (word != null)
                       list.Remove(word);
                     streamWriter.WriteLine(str);
@@ -244,7 +244,7 @@ namespace CytaVan.Editor.Data
                 {
                 }
               }
-              list.ForEach((Action<string>) (item => streamWriter.WriteLine(item)));
+              list.ForEach(item => streamWriter.WriteLine(item));
             }
           }
           else if (!string.IsNullOrEmpty(CytaVan.Editor.Properties.Resources.KnownWords))

@@ -83,7 +83,7 @@ namespace CytaVan.Editor.Data
       }
       else
       {
-        List<UserPhraseForChinese> phraseForChineseList = new List<UserPhraseForChinese>(source.Select<string, UserPhraseForChinese>((Func<string, UserPhraseForChinese>) (item => new UserPhraseForChinese(item))));
+        List<UserPhraseForChinese> phraseForChineseList = new List<UserPhraseForChinese>(source.Select(item => new UserPhraseForChinese(item)));
         phraseForChineseList.AddRange(UserGlossaryForChinese.Load());
         this.Phrases = new ObservableCollection<UserPhraseForChinese>(phraseForChineseList.Distinct<UserPhraseForChinese>());
       }
@@ -91,15 +91,15 @@ namespace CytaVan.Editor.Data
 
     public override string ToString()
     {
-      return string.Join(Environment.NewLine, this.Phrases.Select<UserPhraseForChinese, string>((Func<UserPhraseForChinese, string>) (item => item.ToString())));
+      return string.Join(Environment.NewLine, this.Phrases.Select(item => item.ToString()));
     }
 
     public void Save()
     {
       try
       {
-        using (StreamWriter streamWriter = new StreamWriter((Stream) System.IO.File.Open(UserGlossaryForChinese.path_20161013版, FileMode.Create, FileAccess.Write, FileShare.Read), UserGlossaryForChinese.UTF8))
-          this.Phrases.Select<UserPhraseForChinese, string>((Func<UserPhraseForChinese, string>) (item => item.ToString())).ForEach<string>((Action<string>) (item => streamWriter.WriteLine(item)));
+        using (StreamWriter streamWriter = new StreamWriter(System.IO.File.Open(UserGlossaryForChinese.path_20161013版, FileMode.Create, FileAccess.Write, FileShare.Read), UserGlossaryForChinese.UTF8))
+          this.Phrases.Select(item => item.ToString()).ForEach(item => streamWriter.WriteLine(item));
         if (!string.IsNullOrEmpty(UserGlossaryForChinese.virtualPath))
           UserGlossaryForChinese.GenerateConvenientSubstitute(UserGlossaryForChinese.virtualPath);
         else
@@ -122,8 +122,8 @@ namespace CytaVan.Editor.Data
         if (System.IO.File.Exists(UserGlossaryForChinese.ActualPath))
         {
           Logger.WriteLog(System.Diagnostics.TraceEventType.Information, "ユーザ辞書（中国語）読み込み");
-          using (StreamReader streamReader = new StreamReader((Stream) System.IO.File.Open(UserGlossaryForChinese.ActualPath, FileMode.Open, FileAccess.Read, FileShare.Read), UserGlossaryForChinese.UTF8))
-            return streamReader.ReadLines().Select<string, UserPhraseForChinese>((Func<string, UserPhraseForChinese>) (item => new UserPhraseForChinese(item))).ToArray<UserPhraseForChinese>();
+          using (StreamReader streamReader = new StreamReader(System.IO.File.Open(UserGlossaryForChinese.ActualPath, FileMode.Open, FileAccess.Read, FileShare.Read), UserGlossaryForChinese.UTF8))
+            return streamReader.ReadLines().Select(item => new UserPhraseForChinese(item)).ToArray();
         }
       }
       catch (Exception ex)
@@ -142,14 +142,14 @@ namespace CytaVan.Editor.Data
       try
       {
         System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(outputPath));
-        using (StreamWriter streamWriter = new StreamWriter((Stream) System.IO.File.Open(outputPath, FileMode.Create, FileAccess.Write, FileShare.Read)))
+        using (StreamWriter streamWriter = new StreamWriter(System.IO.File.Open(outputPath, FileMode.Create, FileAccess.Write, FileShare.Read)))
         {
           FileInfo fileInfo = new FileInfo(UserGlossaryForChinese.ActualPath);
           if (fileInfo.Exists && fileInfo.Length > 0L)
           {
-            using (StreamReader streamReader = new StreamReader((Stream) System.IO.File.Open(UserGlossaryForChinese.ActualPath, FileMode.Open, FileAccess.Read, FileShare.Read)))
+            using (StreamReader streamReader = new StreamReader(System.IO.File.Open(UserGlossaryForChinese.ActualPath, FileMode.Open, FileAccess.Read, FileShare.Read)))
             {
-              List<string> list = new List<string>((IEnumerable<string>) CytaVan.Editor.Properties.Resources.KnownWords_ZH_CN.Split(new string[1]{ Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries));
+              List<string> list = new List<string>(CytaVan.Editor.Properties.Resources.KnownWords_ZH_CN.Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries));
               while (!streamReader.EndOfStream)
               {
                 try
@@ -160,7 +160,7 @@ namespace CytaVan.Editor.Data
                   {
                     // A duplicated key in the resource makes SingleOrDefault throw. The user line
                     // is then skipped silently.
-                    string word = list.SingleOrDefault<string>((Func<string, bool>) (item => item.Match("^(?<word>.+)\\s*\\[.+\\]").Groups["word"].Value == match1.Groups["word"].Value));
+                    string word = list.SingleOrDefault(item => item.Match("^(?<word>.+)\\s*\\[.+\\]").Groups["word"].Value == match1.Groups["word"].Value);
                     if (word != null)
                       list.Remove(word);
                     streamWriter.WriteLine(str);
@@ -170,7 +170,7 @@ namespace CytaVan.Editor.Data
                 {
                 }
               }
-              list.ForEach((Action<string>) (item => streamWriter.WriteLine(item)));
+              list.ForEach(item => streamWriter.WriteLine(item));
             }
           }
           else if (!string.IsNullOrEmpty(CytaVan.Editor.Properties.Resources.KnownWords_ZH_CN))

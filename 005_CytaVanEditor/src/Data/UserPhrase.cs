@@ -59,7 +59,7 @@ namespace CytaVan.Editor.Data
           // Strips leading long-vowel marks, the middle dot and anything that is not kana or the
           // unvoiced mark. A value with nothing left does not change the reading; it only raises a
           // notification so the bound field can revert.
-          value = Regex.Replace(Utility.WidenString(value), string.Format("(^ー+)|[^\\p{{IsHiragana}}\\p{{IsKatakana}}{0}]|・", (object) "’"), string.Empty);
+          value = Regex.Replace(Utility.WidenString(value), string.Format("(^ー+)|[^\\p{{IsHiragana}}\\p{{IsKatakana}}{0}]|・", "’"), string.Empty);
           if (string.IsNullOrEmpty(value))
           {
             this.NotifyPropertyChanged(nameof (Reading));
@@ -185,18 +185,18 @@ namespace CytaVan.Editor.Data
     {
       // Oldest format. MoraCount is never set by the parser, so entries loaded from a file write 0
       // here.
-      return string.Format("{0},{1},{0},{5},{2},{3}/{4},*", (object) this.Word, (object) UserPhrase.categoryValues[this.CategoryIndex], (object) this.Reading, this.Unaccented ? (object) 0 : (object) (this.AccentIndex + 1), (object) this.MoraCount, (object) this.Reading.Replace("’", string.Empty));
+      return string.Format("{0},{1},{0},{5},{2},{3}/{4},*", this.Word, UserPhrase.categoryValues[this.CategoryIndex], this.Reading, this.Unaccented ? 0 : this.AccentIndex + 1, this.MoraCount, this.Reading.Replace("’", string.Empty));
     }
 
     public string ToString_20160511版()
     {
-      return string.Format("{0} [{1}] {2},PRIORITY=\"{3}\",ORIGINAL=\"{0}\",READ=\"{4}\",ACCENT=\"{5}\"", (object) this.Word, (object) this.Reading, (object) UserPhrase.categoryValues_20160511版[this.CategoryIndex], (object) this.Priority, (object) this.Reading.Replace("’", string.Empty), this.Unaccented ? (object) 0 : (object) (this.AccentIndex + 1));
+      return string.Format("{0} [{1}] {2},PRIORITY=\"{3}\",ORIGINAL=\"{0}\",READ=\"{4}\",ACCENT=\"{5}\"", this.Word, this.Reading, UserPhrase.categoryValues_20160511版[this.CategoryIndex], this.Priority, this.Reading.Replace("’", string.Empty), this.Unaccented ? 0 : this.AccentIndex + 1);
     }
 
     public string ToString_20160511版_試聴用()
     {
       // Same as the saved format, but priority is fixed at 5.
-      return string.Format("{0} [{1}] {2},PRIORITY=\"{3}\",ORIGINAL=\"{0}\",READ=\"{4}\",ACCENT=\"{5}\"", (object) this.Word, (object) this.Reading, (object) UserPhrase.categoryValues_20160511版[this.CategoryIndex], (object) 5, (object) this.Reading.Replace("’", string.Empty), this.Unaccented ? (object) 0 : (object) (this.AccentIndex + 1));
+      return string.Format("{0} [{1}] {2},PRIORITY=\"{3}\",ORIGINAL=\"{0}\",READ=\"{4}\",ACCENT=\"{5}\"", this.Word, this.Reading, UserPhrase.categoryValues_20160511版[this.CategoryIndex], 5, this.Reading.Replace("’", string.Empty), this.Unaccented ? 0 : this.AccentIndex + 1);
     }
 
     public static string ConvertLineTo20160511版(string source)
@@ -207,7 +207,7 @@ namespace CytaVan.Editor.Data
       if (!match.Success)
         return (string) null;
       int index = UserPhrase.categoryValues.IndexOf<string>(match.Groups["category"].Value);
-      return string.Format("{0} [{1}] {2},PRIORITY=\"{3}\",ORIGINAL=\"{0}\",READ=\"{4}\",ACCENT=\"{5}\"", (object) match.Groups["word"].Value, (object) match.Groups["reading"].Value, (object) UserPhrase.categoryValues_20160511版[index], (object) 3, (object) match.Groups["reading"].Value.Replace("’", string.Empty), (object) match.Groups["accentIndex"].Value);
+      return string.Format("{0} [{1}] {2},PRIORITY=\"{3}\",ORIGINAL=\"{0}\",READ=\"{4}\",ACCENT=\"{5}\"", match.Groups["word"].Value, match.Groups["reading"].Value, UserPhrase.categoryValues_20160511版[index], 3, match.Groups["reading"].Value.Replace("’", string.Empty), match.Groups["accentIndex"].Value);
     }
 
     public static string ConvertLine20160511版To初期版(string source)
@@ -218,7 +218,7 @@ namespace CytaVan.Editor.Data
       int index = UserPhrase.categoryValues_20160511版.IndexOf<string>(match.Groups["category"].Value);
       // The mora count is recomputed from the reading without unvoiced marks.
       int count = UserPhraseCircuit.CountMorasForReading(match.Groups["pureReading"].Value);
-      return string.Format("{0},{1},{2},{3},{4},{5}/{6},*", (object) match.Groups["word"].Value, (object) UserPhrase.categoryValues[index], (object) match.Groups["original"].Value, (object) match.Groups["pureReading"].Value, (object) match.Groups["reading"].Value, (object) match.Groups["accentIndex"].Value, (object) count);
+      return string.Format("{0},{1},{2},{3},{4},{5}/{6},*", match.Groups["word"].Value, UserPhrase.categoryValues[index], match.Groups["original"].Value, match.Groups["pureReading"].Value, match.Groups["reading"].Value, match.Groups["accentIndex"].Value, count);
     }
 
     /// <summary>

@@ -75,7 +75,7 @@ namespace CytaVan.Editor.Data
 
     public override string ToString()
     {
-      return string.Format("{0} [{1}] PRIORITY=\"{2}\"", (object) this.Word, (object) this.Reading, (object) this.Priority);
+      return string.Format("{0} [{1}] PRIORITY=\"{2}\"", this.Word, this.Reading, this.Priority);
     }
 
     bool IEquatable<UserPhraseForChinese>.Equals(UserPhraseForChinese other)

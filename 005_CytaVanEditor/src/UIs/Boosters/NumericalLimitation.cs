@@ -114,7 +114,7 @@ namespace CytaVan.Editor.UIs.Boosters
     // 依存関係プロパティが変化したときに呼ばれる
     private static void OnDependencyPropertyChanged(DependencyObject o, DependencyPropertyChangedEventArgs e)
     {
-      if (!((o as NumericalLimitation) is NumericalLimitation limitation))
+      if (!(o is NumericalLimitation limitation))
       {
         return;
       }

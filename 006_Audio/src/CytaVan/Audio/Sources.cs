@@ -562,7 +562,7 @@ namespace CytaVan.Audio
             {
                 // Balance is held between -1 and 1.
                 volumeBalance_ = (float)Math.Max((double)-1,
-                  (double)Math.Min((double)1, (double)value));
+                  Math.Min((double)1, (double)value));
             }
         }
         public float DampingFactor
