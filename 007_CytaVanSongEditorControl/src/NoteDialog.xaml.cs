@@ -62,7 +62,7 @@ namespace CytaVan.SongEditorControl
             if (inStep != null && inOctave != null)
             {
                 // Row 0 holds pitch 103, so C4 (4 * 12 + 0 = 48) lands 55 rows below y.
-                Top = y + (((103/* 96+7 */ - ((inOctave * 12) + inStep)))).Value * NoteHeight;
+                Top = y + (((Definition.PitchRawBottom - ((inOctave * 12) + inStep)))).Value * NoteHeight;
             }
             else
             {

@@ -211,7 +211,7 @@ namespace CytaVan.SongEditorControl {
 
 		public static readonly DependencyProperty MeterWidthProperty =
 			DependencyProperty.Register("MeterWidth", typeof(double), typeof(PianoRollPanel),
-			new FrameworkPropertyMetadata((double)80.0, FrameworkPropertyMetadataOptions.AffectsRender | FrameworkPropertyMetadataOptions.SubPropertiesDoNotAffectRender,
+			new FrameworkPropertyMetadata(Definition.DefaultMeterWidth, FrameworkPropertyMetadataOptions.AffectsRender | FrameworkPropertyMetadataOptions.SubPropertiesDoNotAffectRender,
 			  delegate(DependencyObject d, DependencyPropertyChangedEventArgs e) {
 				PianoRollPanel pianoRollPanel = d as PianoRollPanel;
 				if(pianoRollPanel != null && pianoRollPanel.Score != null) {
@@ -256,7 +256,7 @@ namespace CytaVan.SongEditorControl {
 
 		public static readonly DependencyProperty NoteHeightProperty =
 			DependencyProperty.Register("NoteHeight", typeof(double), typeof(PianoRollPanel),
-			new FrameworkPropertyMetadata((double)14.0, FrameworkPropertyMetadataOptions.AffectsRender | FrameworkPropertyMetadataOptions.SubPropertiesDoNotAffectRender,
+			new FrameworkPropertyMetadata(Definition.DefaultNoteHeight, FrameworkPropertyMetadataOptions.AffectsRender | FrameworkPropertyMetadataOptions.SubPropertiesDoNotAffectRender,
 			  delegate(DependencyObject d, DependencyPropertyChangedEventArgs e) {
 				PianoRollPanel pianoRollPanel = d as PianoRollPanel;
 				if(pianoRollPanel != null && pianoRollPanel.Score != null) {
@@ -1162,8 +1162,8 @@ namespace CytaVan.SongEditorControl {
 			// lookup inside that bar instead of just past its end.
 			Score.GetLocation((int)(ExtentWidth * 960 / MeterWidth) - 1, out measure, out beat, out tatum, out beats, out beatType);
 			// Caps growth so the bar count never reaches 999.
-			if(measure + length >= 999) {
-				length = 999 - measure;
+			if(measure + length >= Definition.MeasureMax) {
+				length = Definition.MeasureMax - measure;
 			}
 			if(length > 0) {
 				double width = MeterWidth * 4 / beatType * beats;
@@ -1439,7 +1439,7 @@ namespace CytaVan.SongEditorControl {
 				// coordinates tied to the note rows.
 				double vibAmpHeight = viewport.Height - 8.0f - 8;
 				double vibAmpBottom = viewport.Height - 8.0f;
-				double logF0Bottom = NoteHeight * 103;
+				double logF0Bottom = NoteHeight * Definition.PitchRawBottom;
 				double logF0Pos = logF0Bottom - offset.Y + (NoteHeight / 2) + 0.5;
 
 				if(Score.BaseTiming != null) {
@@ -2406,7 +2406,7 @@ namespace CytaVan.SongEditorControl {
 								}
 								// A row index is turned back to a pitch offset: rows count down
 								// from pitch 103.
-								int dragPitch = 103 - ((int)DragNote.PitchOctave * 12 + DragNote.PitchStep) - rowIndex;
+								int dragPitch = Definition.PitchRawBottom - ((int)DragNote.PitchOctave * 12 + DragNote.PitchStep) - rowIndex;
 								DrawSelectedNote(drawingContext, dragX - DragNote.Clock, 0, dragPitch, !(RangeSelectionMode == SongEditorControl.RangeSelectionModeKind.Bulk));
 								break;
 							case DragModeKind.Select:
@@ -2989,7 +2989,7 @@ namespace CytaVan.SongEditorControl {
 						}
 						double noteX = MeterWidth * note.NewClock / 960 - offset.X;
 						double noteWidth = MeterWidth * note.NewDuration / 960;
-						double noteTop = (103 - (note.NewPitchOctave * 12 + note.NewPitchStep)) * NoteHeight - offset.Y;
+						double noteTop = (Definition.PitchRawBottom - (note.NewPitchOctave * 12 + note.NewPitchStep)) * NoteHeight - offset.Y;
 						drawingContext.DrawRectangle(null, dragGuideNoteLinePen, new Rect(noteX + 0.5, noteTop + 0.5, noteWidth, NoteHeight - 1));
 
 						if(posXMin > noteX) {

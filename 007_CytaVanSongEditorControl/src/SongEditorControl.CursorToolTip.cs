@@ -27,7 +27,7 @@ namespace CytaVan.SongEditorControl
             switch (this.AnalyzeMode)
             {
                 case 1:
-                    height = this.NoteHeight * 103.0;
+                    height = this.NoteHeight * Definition.PitchRawBottom;
                     bottom = height - this.pianoRollScrollViewer.VerticalOffset + this.NoteHeight / 2.0 + 0.5;
                     // Pitch rescales height and bottom from NoteHeight, overriding the values
                     // passed in. A -20000000000.0 entry in a New array means "not edited, use

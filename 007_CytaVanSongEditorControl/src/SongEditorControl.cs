@@ -697,7 +697,7 @@ namespace CytaVan.SongEditorControl
                                     if (dragIndex < Score.NewLogF0.Length)
                                     {
                                         // ピアノロール上のスクロール依存の物理座標からF0への値に変換 音域は ScoreType と Definition 参照
-                                        height = NoteHeight * 103;
+                                        height = NoteHeight * Definition.PitchRawBottom;
                                         bottom = (height - pianoRollScrollViewer.VerticalOffset) + (NoteHeight / 2) + 0.5; // 半音幅の 1/2 ずらして位置を中央に合わせる
                                         // Maps the pixel distance up from the bottom linearly onto
                                         // the log-F0 range, then clamps it to the allowed range.

@@ -130,7 +130,7 @@ namespace CytaVan.SongEditorControl
 			if (!IsPlay) {
 				Score.GetLocation(Score.MaxLength - 1, out var tempMeasure, out var tempBeat, out var tempUnit, out var tempClock, out int totalLength);
 				// Inserting is refused when the last measure plus the new measures would pass 999.
-				if (tempMeasure <= 999 - length) {
+				if (tempMeasure <= Definition.MeasureMax - length) {
 					// Past the end of the song nothing needs shifting; only the visible width
 					// grows, counting from at least 32 measures.
 					if (measure > tempMeasure) {

@@ -465,7 +465,7 @@ namespace CytaVan.SongEditorControl.Models
                     // the top is 55 × NoteHeight.
                     var rectLeft = Score.MeterWidth * note.Clock / 960;
                     var rectWidth = Score.MeterWidth * note.Duration / 960;
-                    var rectTop = (103 - (note.PitchOctave * 12 + note.PitchStep)) * Score.NoteHeight;
+                    var rectTop = (Definition.PitchRawBottom - (note.PitchOctave * 12 + note.PitchStep)) * Score.NoteHeight;
                     // Half-open hit test: the right and bottom edges belong to the next cell.
                     if (x >= rectLeft && x < rectLeft + rectWidth && y >= rectTop && y < rectTop + Score.NoteHeight)
                     {
@@ -497,7 +497,7 @@ namespace CytaVan.SongEditorControl.Models
                     note.IsSelected = false;
                     var rectLeft = Score.MeterWidth * note.Clock / 960;
                     var rectWidth = Score.MeterWidth * note.Duration / 960;
-                    var rectTop = (103 - (note.PitchOctave * 12 + note.PitchStep)) * Score.NoteHeight;
+                    var rectTop = (Definition.PitchRawBottom - (note.PitchOctave * 12 + note.PitchStep)) * Score.NoteHeight;
                     // Strict overlap test: a rectangle that only touches a note's edge does not
                     // select it.
                     if (x + w > rectLeft && x < rectLeft + rectWidth && y + h > rectTop && y < rectTop + Score.NoteHeight)

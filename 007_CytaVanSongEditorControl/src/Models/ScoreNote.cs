@@ -246,7 +246,7 @@ namespace CytaVan.SongEditorControl.Models
             // step 9.
             var pitch = (int)PitchOctave * 12 + PitchStep;
 
-            if (0 <= pitch && pitch <= 103)
+            if (Definition.PitchMin <= pitch && pitch <= Definition.PitchMax)
             {
                 // Borrow whole octaves until the step is non-negative. This cannot drive the
                 // octave below zero because the pitch was checked to be at least 0.
