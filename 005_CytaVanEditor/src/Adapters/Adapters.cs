@@ -351,15 +351,7 @@ namespace CytaVan.Editor.Adapters
                     // valid pattern, in which case they are matched literally. An empty or null
                     // value sets the patterns to null, which ShowsThis never reads because it
                     // checks FilterString first.
-                    this.filterPatterns = string.IsNullOrEmpty(value) ? null : value.Split(new[] { ' ', '　' }, StringSplitOptions.RemoveEmptyEntries).Select(token => CytaVan.Editor.Utilities.Utility.ToValidPattern(token, System.Text.RegularExpressions.Regex.Replace(token, @"\*|\?", match =>
-                    {
-                        switch (match.Value)
-                        {
-                            case "*": return @".*";
-                            case "?": return @".";
-                            default: return string.Empty;
-                        }
-                    }))).ToArray();
+                    this.filterPatterns = string.IsNullOrEmpty(value) ? null : value.Split(new[] { ' ', '　' }, StringSplitOptions.RemoveEmptyEntries).Select(CytaVan.Editor.Utilities.Utility.WildcardToPattern).ToArray();
                     // The view must be refreshed after filterPatterns is replaced, because the
                     // filter reads those patterns; FilteringResultIsEmpty is raised afterwards so
                     // it sees the refreshed count.

@@ -79,23 +79,7 @@ namespace CytaVan.Editor.Adapters
 						?	null
 						: value
 							.Split( new[]{ ' ', '　' }, StringSplitOptions.RemoveEmptyEntries )
-							.Select(
-								token => Utility.ToValidPattern( token, System.Text.RegularExpressions.Regex.Replace(
-									token,
-									@"\*|\?",
-									match =>
-										{
-											switch ( match.Value )
-											{
-												case "*":
-													return ".*";
-												case "?":
-													return ".";
-											}
-											return string.Empty;
-										}
-								) )
-							)
+							.Select( Utility.WildcardToPattern )
 							.ToArray();
 					// Patterns must be rebuilt before Refresh, because the view's filter reads
 					// filterPatterns.

@@ -78,23 +78,7 @@ namespace CytaVan.Editor.Adapters
 						?	null
 						: value
 							.Split( new[]{ ' ', '　' }, StringSplitOptions.RemoveEmptyEntries )
-							.Select(
-								token => Utility.ToValidPattern( token, System.Text.RegularExpressions.Regex.Replace(
-									token,
-									@"\*|\?",
-									match =>
-										{
-											switch ( match.Value )
-											{
-												case "*":
-													return ".*";
-												case "?":
-													return ".";
-											}
-											return string.Empty;
-										}
-								) )
-							)
+							.Select( Utility.WildcardToPattern )
 							.ToArray();
 					// Refresh must come after filterPatterns is rebuilt, since the filter reads
 					// it.

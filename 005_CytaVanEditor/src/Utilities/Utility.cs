@@ -134,11 +134,12 @@ namespace CytaVan.Editor.Utilities
 		}
 
 		/// <summary>
-		/// Gives the pattern when it is a valid regular expression, else the token matched
-		/// literally with its * and ? as wildcards.
+		/// Turns the wildcards * and ? of a filter token into .* and . and leaves other characters
+		/// as regex; a token that then forms no valid pattern is matched literally instead.
 		/// </summary>
-		public static string ToValidPattern( string token, string pattern )
+		public static string WildcardToPattern( string token )
 		{
+			var pattern = Regex.Replace( token, @"\*|\?", match => match.Value == "*" ? ".*" : "." );
 			try {
 				new Regex( pattern );
 				return pattern;
