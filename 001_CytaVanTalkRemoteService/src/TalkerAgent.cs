@@ -41,7 +41,9 @@ namespace CytaVan.Talk.RemoteService
             }
         }
 
-        private string cast;
+        // Starts empty, so a talker created without a cast gets the same empty cast as one whose
+        // cast is cleared.
+        private string cast = string.Empty;
         public string Cast
         {
             get

@@ -1193,8 +1193,10 @@ internal unsafe partial class Module1
     internal static string GetLastErrorMessage()
     {
         uint code = GetLastError();
-        FormatMessageW(4352u, null, code, 1024u, null, 0, null);
-        return new string((char*)(null));
+        char* buffer = null;
+        // With FORMAT_MESSAGE_ALLOCATE_BUFFER the call stores the address of the text it allocates.
+        FormatMessageW(4352u, null, code, 1024u, (char*)(&buffer), 0, null);
+        return new string(buffer);
     }
 
     internal static void UnmountFeedbackHandler(CytaVan.Audio.FeedbackHandlerMounter* __this)
@@ -2064,7 +2066,7 @@ internal unsafe partial class Module1
     [return: global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static bool IsFormatPcm(tWAVEFORMATEX* format)
     {
-        return *((ushort*)(format)) != 0;
+        return *((ushort*)(format)) == 1;
     }
 
     internal static void NoOpFeedback(

@@ -1452,6 +1452,7 @@ namespace CytaVan.ToolBarControl
         {
             if (playButton.IsChecked == false)
             {
+                var volumeBefore = Volume;
                 if (e.Delta > 0)
                 {
                     // Each notch moves 1% of the knob, whatever the size of the wheel delta.
@@ -1468,7 +1469,7 @@ namespace CytaVan.ToolBarControl
                 // notches restart the 500 ms wait, so one event covers the whole burst.
                 if (!wheelDispatcherTimer.IsEnabled)
                 {
-                    OldVolume = Volume;
+                    OldVolume = volumeBefore;
                 }
                 else
                 {

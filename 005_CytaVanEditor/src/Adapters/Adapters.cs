@@ -476,9 +476,9 @@ namespace CytaVan.Editor.Adapters
                         case Key.A:
                             if (e.KeyboardDevice.Modifiers == ModifierKeys.Control)
                             {
-                                // Ctrl+A selects only valid clips, the same ones that ShowsThis
-                                // can display.
-                                this.Clips.ForEachIf(item => item.IsValid, item => item.IsSelected = true);
+                                // Ctrl+A selects only the clips that ShowsThis displays, so clips
+                                // hidden by the filters are never deleted with the selection.
+                                this.Clips.ForEachIf(item => this.ShowsThis(item), item => item.IsSelected = true);
                             }
                             break;
                     }

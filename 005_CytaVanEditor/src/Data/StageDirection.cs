@@ -119,9 +119,10 @@ namespace CytaVan.Editor.Data
 				foreach (var item in element.Elements("Component"))
 				{
 					// Components are matched by name, and saved names with no match are dropped.
-					// SingleOrDefault throws if two components share a name, and the catch then
-					// leaves later values at their defaults.
-					var component = Components.SingleOrDefault(_component => _component.Name == item.AttributeOf("Name"));
+					// Where vocal sources share a name, the n-th saved element of that name goes to
+					// the n-th component of it, the order in which ToXElement wrote them.
+					var component = Components.Where(_component => _component.Name == item.AttributeOf("Name"))
+						.ElementAtOrDefault(item.ElementsBeforeSelf("Component").Count(other => other.AttributeOf("Name") == item.AttributeOf("Name")));
 					if (component != null)
 						component.Value = ToDouble(item.AttributeOf("Value"), 1.0);
 				}

@@ -170,7 +170,7 @@ namespace CytaVan.Editor.UIs
         private void SongEditorAdapter_Loaded(object sender, RoutedEventArgs e)
         {
             // Attaching the shared editor here moves it into this adapter; handlers detach after
-            // one call, so a reused adapter does not attach it again.
+            // one call, and an unload arms Loaded again so a reloaded adapter shows the editor.
             Child = core.Value;
             Loaded -= SongEditorAdapter_Loaded;
         }
@@ -179,6 +179,7 @@ namespace CytaVan.Editor.UIs
         {
             Child = null;
             Unloaded -= SongEditorAdapter_Unloaded;
+            Loaded += SongEditorAdapter_Loaded;
         }
     }
 }

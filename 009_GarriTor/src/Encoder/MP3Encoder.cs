@@ -142,14 +142,13 @@ namespace GarriTor.Encoder
 		{
 			get
 			{
-				// Any native mode other than 0 is reported as ABR, so reading back never yields a
-				// third mode.
-				return (NativeMethods.MPEGAEncoderGetBitrateMode(encoder) == 0) ? BitrateModes.CBR : BitrateModes.ABR;
+				// Any native mode other than 0 is reported as VARIABLE_BITRATE.
+				return (NativeMethods.MPEGAEncoderGetBitrateMode(encoder) == 0) ? BitrateModes.CONSTANT_BITRATE : BitrateModes.VARIABLE_BITRATE;
 			}
 			set
 			{
-				// Everything except CBR is written as 1, so the native side only ever sees 0 or 1.
-				NativeMethods.MPEGAEncoderSetBitrateMode(encoder, (value == BitrateModes.CBR) ? 0 : 1);
+				// Everything except CONSTANT_BITRATE is written as 1, so the native side sees 0 or 1.
+				NativeMethods.MPEGAEncoderSetBitrateMode(encoder, (value == BitrateModes.CONSTANT_BITRATE) ? 0 : 1);
 			}
 		}
 

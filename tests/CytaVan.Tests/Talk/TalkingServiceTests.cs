@@ -32,6 +32,12 @@ namespace CytaVan.Tests.Talk
         }
 
         [Fact]
+        public void ATalkerCreatedWithoutACastListsNoComponents()
+        {
+            Assert.Empty(new CytaVan.Talk.RemoteService.Talker().Components);
+        }
+
+        [Fact]
         public void AClientSeesTheStartedHostAndItsVersionUntilItIsDisposed()
         {
             var setup = new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory };

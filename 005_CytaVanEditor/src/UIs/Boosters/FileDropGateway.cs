@@ -53,13 +53,21 @@ namespace CytaVan.Editor.UIs.Boosters
         }
 
         /// <summary>
-        /// Handlers are removed on Unloaded, so an element that is loaded again after unloading no
-        /// longer accepts drops.
+        /// Handlers are removed on Unloaded and added again when the element is loaded again, so
+        /// it still accepts drops after a reload.
         /// </summary>
         private void AssociatedObject_Unloaded(object sender, RoutedEventArgs e)
         {
             this.AssociatedObject.PreviewDrop -= this.AssociatedObject_PreviewDrop;
             this.AssociatedObject.Unloaded -= this.AssociatedObject_Unloaded;
+            this.AssociatedObject.Loaded += this.AssociatedObject_Loaded;
+        }
+
+        private void AssociatedObject_Loaded(object sender, RoutedEventArgs e)
+        {
+            this.AssociatedObject.Loaded -= this.AssociatedObject_Loaded;
+            this.AssociatedObject.PreviewDrop += this.AssociatedObject_PreviewDrop;
+            this.AssociatedObject.Unloaded += this.AssociatedObject_Unloaded;
         }
 
         private void AssociatedObject_PreviewDrop(object sender, DragEventArgs e)

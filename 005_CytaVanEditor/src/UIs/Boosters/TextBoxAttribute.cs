@@ -38,10 +38,11 @@ namespace CytaVan.Editor.UIs.Boosters
 
             if (e.Property == LanguageProperty)
             {
-                // A null Language value would make this cast throw.
-                switch ((Language)e.NewValue)
+                // A null Language value matches no case and leaves the IME settings as they are.
+                switch (e.NewValue as Language?)
                 {
                     case Language.Japanese:
+                        InputMethod.SetIsInputMethodEnabled(host, true);
                         InputMethod.SetPreferredImeState(host, InputMethodState.On);
                         // Japanese turns the IME on in native full-width conversion; English turns
                         // the IME off entirely.
@@ -57,7 +58,7 @@ namespace CytaVan.Editor.UIs.Boosters
             else if (e.Property == ResetsScrollPositionOnTextChangedProperty)
             {
                 // Handlers are added only when the value turns true; clearing it later leaves them
-                // attached until Unload.
+                // attached.
                 if ((bool)e.NewValue)
                 {
                     host.TextChanged += element_TextChanged;
@@ -72,10 +73,21 @@ namespace CytaVan.Editor.UIs.Boosters
         private static void element_TextChanged(object sender, TextChangedEventArgs e)
             => (sender as TextBox).ScrollToHome();
 
+        /// <summary>
+        /// The handlers leave with the text box and come back when it is loaded again.
+        /// </summary>
         private static void element_Unloaded(object sender, RoutedEventArgs e)
         {
             (sender as TextBox).TextChanged -= element_TextChanged;
             (sender as TextBox).Unloaded -= element_Unloaded;
+            (sender as TextBox).Loaded += element_Loaded;
+        }
+
+        private static void element_Loaded(object sender, RoutedEventArgs e)
+        {
+            (sender as TextBox).Loaded -= element_Loaded;
+            (sender as TextBox).TextChanged += element_TextChanged;
+            (sender as TextBox).Unloaded += element_Unloaded;
         }
     }
 }
