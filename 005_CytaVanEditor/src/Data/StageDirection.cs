@@ -121,8 +121,9 @@ namespace CytaVan.Editor.Data
 					// Components are matched by name, and saved names with no match are dropped.
 					// Where vocal sources share a name, the n-th saved element of that name goes to
 					// the n-th component of it, the order in which ToXElement wrote them.
-					var component = Components.Where(_component => _component.Name == item.AttributeOf("Name"))
-						.ElementAtOrDefault(item.ElementsBeforeSelf("Component").Count(other => other.AttributeOf("Name") == item.AttributeOf("Name")));
+					var name = item.AttributeOf("Name");
+					var component = Components.Where(_component => _component.Name == name)
+						.ElementAtOrDefault(item.ElementsBeforeSelf("Component").Count(other => other.AttributeOf("Name") == name));
 					if (component != null)
 						component.Value = ToDouble(item.AttributeOf("Value"), 1.0);
 				}
